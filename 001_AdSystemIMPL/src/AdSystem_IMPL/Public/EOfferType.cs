@@ -1,0 +1,13 @@
+namespace adsystem.impl
+{
+	public enum EOfferTypes
+	{
+		OFFER_HALf_OF_GAME_COST = 1, 
+		OFFER_RESERVED = 2, 
+		OFFER_BUY_FOR_HALF_PRICE = 3, 
+		OFFER_SPECIAL_GAME = 4, 
+		OFFER_AMAZON_FULL_GAME_SALE = 5, 
+		OFFER_AMAZON_POINTS_FOR_FREE = 6, 
+		OFFER_AMAZON_CE_UPGRADE_FOR_FREE = 7, 
+	}
+}

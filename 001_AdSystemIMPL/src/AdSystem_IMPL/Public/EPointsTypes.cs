@@ -1,0 +1,8 @@
+namespace adsystem.impl
+{
+	public enum EPointsTypes
+	{
+		POINTS_DEFAULT = 0,
+		POINTS_PREMIUM = 1,
+	}
+}

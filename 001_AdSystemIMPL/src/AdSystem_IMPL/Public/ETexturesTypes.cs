@@ -1,0 +1,9 @@
+namespace adsystem.impl
+{
+    public enum ETextureTypes
+    {
+        UNKNOWN = 0,
+        JPEG,
+        PNG,
+    };
+}

@@ -1,0 +1,8 @@
+namespace adsystem.impl
+{
+	public interface ICommunicator
+	{
+		void OnCommunicatorResponseReceived();
+		void OnCommunicatorResponseReceiveFailed();
+		void OnCommunicatorDeviceIdLoaded();
+	}}

@@ -1,0 +1,7 @@
+namespace adsystem.impl
+{
+    public interface IDortarexOfferwall {
+        void OnDortarexOfferwallLoaded(int adCount);
+        void OnDortarexOfferwallLoadFailed();
+    };
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class Languages : MonoBehaviour {
+	
+	public string language;
+	
+	
+}

@@ -1,0 +1,4 @@
+public class HelmetPartStage : BattleItemPartStage
+{
+	public HelmetAttributes attributes;
+}

@@ -1,0 +1,4 @@
+public class WeaponPartStage : BattleItemPartStage
+{
+	public WeaponAttributes attributes;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RatingRewardItem : MonoBehaviour {
+    public tk2dTextMesh reward;
+    public tk2dTextMesh position;
+}

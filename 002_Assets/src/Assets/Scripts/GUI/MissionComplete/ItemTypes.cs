@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ItemTypes : MonoBehaviour {
+	public SniperArena.Items item;
+}

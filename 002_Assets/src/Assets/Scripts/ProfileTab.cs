@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ProfileTab : MonoBehaviour
+{
+    public static ProfileMenuBase.Sections tabWhenProfileOpen;
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public static class Guild {
+	public static string GUILD_NAME = string.Empty;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class PreviewMenuFill : MonoBehaviour
+{
+    void Start ()
+    {
+    
+    }
+    
+    void Update ()
+    {
+    
+    }
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LookAt : MonoBehaviour {
+
+    public Transform target;
+
+	void Update () {
+        transform.LookAt(target.position);
+	}
+}

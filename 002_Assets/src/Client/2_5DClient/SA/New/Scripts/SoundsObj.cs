@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SoundsObj : MonoBehaviour {
+
+	void Start () {
+	    
+	}
+	
+	void Update () {
+	    
+	}
+}

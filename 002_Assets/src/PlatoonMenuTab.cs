@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class PlatoonMenuTab : MonoBehaviour {
+    public MenuPlatoons.Sections section;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MenuBackground : MonoBehaviour
+{
+    void Start()
+    {
+        Backgrounds.Instance.Add(transform);
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OffPositionCameraAnchor : MonoBehaviour
+{
+    public Vector2 offset;
+}

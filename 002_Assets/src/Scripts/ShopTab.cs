@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShopTab : MonoBehaviour
+{
+	public static MenuShopBase.Sections tabWhenShopOpen = MenuShopBase.Sections.diamons;
+
+}

@@ -1,0 +1,9 @@
+namespace adsystem
+{
+	public interface ICommunicator
+	{
+		void OnCommunicatorResponseReceived();
+		void OnCommunicatorResponseReceiveFailed();
+		void OnCommunicatorDeviceIdLoaded();
+	}
+}

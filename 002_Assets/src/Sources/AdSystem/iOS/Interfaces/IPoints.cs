@@ -1,0 +1,7 @@
+namespace adsystem
+{
+	public interface IPoints
+    {
+        bool OnPointsReceived(string name, int count, int type);
+    }
+}

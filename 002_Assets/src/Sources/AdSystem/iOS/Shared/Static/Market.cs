@@ -1,0 +1,8 @@
+namespace adsystem
+{
+	public enum EMarket
+	{
+		GOOGLE = 0,
+		AMAZON = 1
+	};
+}
