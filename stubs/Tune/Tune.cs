@@ -1,0 +1,31 @@
+// Stand-in for the TUNE attribution SDK (vendor library, absent): measures nothing; each call is recorded in Tune.Calls.
+using System.Collections.Generic;
+
+namespace TuneSDK
+{
+    public class TuneItem
+    {
+        public string name;
+        public double unitPrice, revenue;
+        public int quantity;
+        public TuneItem(string name) { this.name = name; }
+    }
+
+    public class TuneEvent
+    {
+        public string name, currencyCode, receipt, receiptSignature;
+        public double revenue;
+        public TuneItem[] eventItems;
+        public TuneEvent(string name) { this.name = name; }
+    }
+
+    public static class Tune
+    {
+        public static readonly List<string> Calls = new();
+        public static void Init(string advertiserId, string conversionKey) => Calls.Add("Init " + advertiserId);
+        public static void SetPackageName(string packageName) => Calls.Add("SetPackageName " + packageName);
+        public static void MeasureSession() => Calls.Add("MeasureSession");
+        public static void SetUserId(string userId) => Calls.Add("SetUserId " + userId);
+        public static void MeasureEvent(TuneEvent e) => Calls.Add("MeasureEvent " + e.name + " " + e.revenue + " " + e.currencyCode);
+    }
+}
