@@ -12,9 +12,12 @@ public class Player
 {
     public const float Frame = 1f / 30;
     public bool Quit { get; private set; }
+    public readonly Services Services = new Services();
+    int sentShown, postsShown;
 
     public void Start()
     {
+        Services.Start();
         Engine.Reset();
         PlayerPrefs.Reload();
         Engine.SceneBuilder = Scenes.Build;
@@ -22,7 +25,7 @@ public class Player
         Engine.Step(0);
     }
 
-    public void Stop() { Engine.Reset(); }
+    public void Stop() { Engine.Reset(); Services.Stop(); }
 
     /// <summary>Runs frames for the given seconds of game time.</summary>
     public void Wait(float seconds)
@@ -53,10 +56,36 @@ public class Player
                 var key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
                 Input.Press(key, true); Wait(Frame); Input.Press(key, false); Wait(Frame);
                 return "";
+            case "click":
+                var item = Find(line.Trim().Substring(6))?.GetComponent<tk2dUIItem>();
+                return item != null && item.Click() ? Settle() : "nothing to click there";
+            case "type":
+                var input = Find(arg)?.GetComponent<tk2dUITextInput>();
+                return input != null && input.SimulateTyping(rest) ? Settle() : "no text field " + arg;
             case "show": return Show();
+            case "sent": return Sent();
+            case "push": Services.Game.Push(arg, rest); return Settle();
+            case "server":
+                if (arg == "off") { Services.Game.Stop(); Services.Game = null; }
+                else if (arg == "on" && Services.Game == null) { Services.StartGame(); sentShown = 0; }
+                else if (arg == "error") Services.Game.LoginError = short.Parse(rest);
+                return "";
             case "quit": Quit = true; return "";
-            default: return "unknown command: " + words[0] + " (wait, key, show, quit)";
+            default: return "unknown command: " + words[0] + " (wait, click, type, key, show, sent, push, server, quit)";
         }
+    }
+
+    /// <summary>A few frames, for what a command set off to show.</summary>
+    string Settle() { Wait(0.2f); return ""; }
+
+    /// <summary>What the client sent to the game server and posted to the web server since the last call.</summary>
+    public string Sent()
+    {
+        var sb = new StringBuilder();
+        var sent = Services.Game?.Sent ?? new GameServerStandIn.Request[0];
+        for (; sentShown < sent.Length; sentShown++) sb.Append("sent ").Append(sent[sentShown]).Append('\n');
+        lock (Services.Posts) for (; postsShown < Services.Posts.Count; postsShown++) sb.Append("posted ").Append(Services.Posts[postsShown]).Append('\n');
+        return sb.ToString().TrimEnd();
     }
 
     /// <summary>What is on screen: the active objects with their texts, sprites and buttons.</summary>

@@ -1,6 +1,6 @@
 // The scenes, as the host builds them (scenes are not written): for each scene name the code loads, the
 // objects and components the code expects to find there, each created blank with its serialized
-// references set to blank objects, as a scene would hand them.
+// references set to blank objects, as a scene would hand them; and the prefabs the code instantiates.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,35 +9,88 @@ using UnityEngine;
 
 public static class Scenes
 {
-    // scene name -> (object name, components)
-    static readonly Dictionary<string, (string name, Type[] components)[]> table = new Dictionary<string, (string, Type[])[]>
+    public class Entry
     {
-        ["Setplatform"] = new[]
-        {
-            ("tk2dCamera", new[] { typeof(tk2dCamera) }),
-            ("ToolkitPlatform", new[] { typeof(ToolkitPlatform) }),
-        },
+        public string name, tag;
+        public Type[] components;
+        public Action<GameObject> setup; // the values the scene gives its objects
+        public Entry(string name, params Type[] components) { this.name = name; this.components = components; }
+    }
+
+    // scene name -> the objects the code finds there (by type, name, tag or singleton)
+    static readonly Dictionary<string, Entry[]> table = new Dictionary<string, Entry[]>
+    {
+        ["Setplatform"] = new[] { new Entry("tk2dCamera", typeof(tk2dCamera)), new Entry("ToolkitPlatform", typeof(ToolkitPlatform)) },
         ["Prepare"] = new[]
         {
-            ("tk2dCamera", new[] { typeof(tk2dCamera) }),
+            new Entry("tk2dCamera", typeof(tk2dCamera)),
+            new Entry("SceneName", typeof(SceneNameControl)),
+            new Entry("DialogCamera", typeof(DialogCamera)) { tag = "DialogCamera" },
+            new Entry("SocketServer", typeof(SocketServer)),
+            new Entry("LogCallback", typeof(LogCallback)),
+            new Entry("SAAndroidBilling", typeof(SAAndroidBilling)),
+            new Entry("SAFacebook", typeof(SAFacebook)),
+            new Entry("LogoAnimation", typeof(Animator), typeof(LogoAnimation)),
+            new Entry("ConnectionControl", typeof(ConnectionControl)) { setup = go =>
+            {
+                var cc = go.GetComponent<ConnectionControl>();
+                cc.menuSoundLoading.contenttype = cc.gameMenuSoundLoading.contenttype = LoadingBundle.ContentTypes.AC;
+            } },
+        },
+    };
+
+    // serialized GameObject fields that hold a prefab: field name -> the prefab's components
+    static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>
+    {
+        ["warningDialogPrefab"] = new[] { typeof(WarningDialog) },
+    };
+
+    // what the scene's animations do once they have played (their clips' events)
+    static readonly Dictionary<string, Action> played = new Dictionary<string, Action>
+    {
+        ["Prepare"] = () =>
+        {
+            var logo = UnityEngine.Object.FindObjectOfType<LogoAnimation>();
+            var bar = new GameObject("loadingProgress", typeof(tk2dUIProgressBar)); // the loading bar sits in a progress bar
+            bar.transform.SetParent(logo.transform, false);
+            logo.loadingBar.transform.SetParent(bar.transform, false);
+            logo.ShowLoadingBar(new AnimationEvent());
         },
     };
 
     public static void Build(string scene)
     {
+        Resources.PrefabBuilder = Prefab;
         if (!table.TryGetValue(scene, out var objects)) { Debug.LogWarning("[host] no scene table for " + scene); return; }
         var made = new List<GameObject>();
-        foreach (var (name, components) in objects)
+        foreach (var e in objects)
         {
-            var go = new GameObject(name);
+            var go = new GameObject(e.name);
+            if (e.tag != null) go.tag = e.tag;
             go.SetActive(false);
-            foreach (var type in components) go.AddComponent(type);
+            foreach (var type in e.components) go.AddComponent(type);
             made.Add(go);
         }
         var inScene = made.SelectMany(g => g.GetComponents<Component>()).ToList();
-        foreach (var c in inScene) Fill(c, inScene, 0);
+        foreach (var c in inScene)
+        {
+            if (c is SceneNameControl s) s.sceneName = (SniperArena.SceneNames)Enum.Parse(typeof(SniperArena.SceneNames), scene);
+            Fill(c, inScene, 0);
+        }
+        foreach (var (e, go) in objects.Zip(made)) e.setup?.Invoke(go);
         Debug.Log("[host] built " + scene + ": " + string.Join(", ", objects.Select(o => o.name + " (" + string.Join(" ", o.components.Select(t => t.Name)) + ")")));
         foreach (var go in made) go.SetActive(true);
+        if (played.TryGetValue(scene, out var action)) action();
+    }
+
+    /// <summary>A blank prefab with the given component (or none), filled as a scene fills its objects.</summary>
+    static UnityEngine.Object Prefab(Type type, string name)
+    {
+        var go = Engine.Prefab(name);
+        if (type == typeof(GameObject)) return go;
+        var c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+        Fill(c, new List<Component>(), 0);
+        return c;
     }
 
     static bool Serialized(FieldInfo f)
@@ -54,9 +107,17 @@ public static class Scenes
             {
                 if (f.GetValue(c) is object v && !(v is UnityEngine.Object o && o == null)) continue;
                 var type = f.FieldType;
-                if (type.IsArray && Blankable(type.GetElementType())) f.SetValue(c, Array.CreateInstance(type.GetElementType(), 0));
+                if (type.IsArray) f.SetValue(c, Array.CreateInstance(type.GetElementType(), 0));
+                else if (type == typeof(GameObject) && prefabs.TryGetValue(f.Name, out var parts))
+                {
+                    var prefab = Engine.Prefab(f.Name);
+                    foreach (var p in parts) Fill(prefab.AddComponent(p), new List<Component>(), depth + 1);
+                    f.SetValue(c, prefab);
+                }
                 else if (Blankable(type))
                     f.SetValue(c, inScene.FirstOrDefault(x => type.IsInstanceOfType(x) && x != c) ?? Blank(type, f.Name, c.transform, inScene, depth + 1));
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(c, Activator.CreateInstance(type)); // Unity's serializer creates these itself
             }
     }
 
@@ -68,7 +129,7 @@ public static class Scenes
     static object Blank(Type type, string name, Transform parent, List<Component> inScene, int depth)
     {
         if (depth > 3) return null;
-        var go = new GameObject(name);
+        var go = Engine.InScene(parent.gameObject) ? new GameObject(name) : Engine.Prefab(name);
         go.transform.SetParent(parent, false);
         if (type == typeof(GameObject)) return go;
         if (type == typeof(Transform)) return go.transform;

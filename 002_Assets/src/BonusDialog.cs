@@ -110,7 +110,7 @@ public class BonusDialog : DialogBasic
 
     public void SetTuning(Tunings.TuningGroups tuningGroup, int tuningType, int amount)
     {
-        tuning.SetActive(true);
+        this.tuning.SetActive(true);
         tuningMask.SetActive(tuningGroup==(Tunings.TuningGroups.HelmetCamo)||tuningGroup==(Tunings.TuningGroups.WeaponCamo));
 
         Tunings.Tuning tuning = Tunings.GetTuning(tuningGroup, tuningType);

@@ -61,8 +61,8 @@ public class GameSpecialDevice : MonoBehaviour {
 	public GameObject freeScope = null;
 	
 	public void Reset() {
-		worktime = Helmets.GetActiveHelmet().attributes.battery + Weapons.GetActiveWeapon().ir_bonus;
-		proctime = Helmets.GetActiveHelmet().attributes.frequencyTech;
+		worktime = (float)(Helmets.GetActiveHelmet().attributes.battery + Weapons.GetActiveWeapon().ir_bonus);
+		proctime = (float)Helmets.GetActiveHelmet().attributes.frequencyTech;
 		
 		workedtime = 0;
 		HudBridge.instance.UpdateVisionMesh((int)(Mathf.Ceil(worktime - workedtime)));
@@ -117,8 +117,8 @@ public class GameSpecialDevice : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		worktime = Helmets.GetActiveHelmet().attributes.battery + Weapons.GetActiveWeapon().ir_bonus;
-		proctime = Helmets.GetActiveHelmet().attributes.frequencyTech;
+		worktime = (float)(Helmets.GetActiveHelmet().attributes.battery + Weapons.GetActiveWeapon().ir_bonus);
+		proctime = (float)Helmets.GetActiveHelmet().attributes.frequencyTech;
 	
 		actionButtons.hideButton.OnDown += OnSpecialButtonDown;
 		

@@ -35,7 +35,7 @@ namespace Sfs2X.Entities.Data
 
     public interface ISFSArray : IEnumerable
     {
-        int Size(); object GetElementAt(int i); void RemoveElementAt(int i);
+        int Size(); int Count { get; } object GetElementAt(int i); void RemoveElementAt(int i);
         string GetUtfString(int i); ISFSObject GetSFSObject(int i);
         void AddInt(int v); void AddUtfString(string v); void AddSFSObject(ISFSObject v);
     }
@@ -153,6 +153,7 @@ namespace Sfs2X.Entities.Data
         public override string ToString() => ToJson();
 
         public int Size() => l.Count;
+        public int Count => l.Count;
         public object GetElementAt(int i) => l[i];
         public void RemoveElementAt(int i) => l.RemoveAt(i);
         public string GetUtfString(int i) => SFSObject.Get<string>(l[i]);

@@ -71,9 +71,13 @@ namespace UnityEngine
         /// <summary>The folder of the game's Resources: a TextAsset is read from Folder/path.* (any extension).</summary>
         public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
+        /// <summary>Builds a blank prefab as the game's assets would hand it; set by the host.</summary>
+        public static Func<Type, string, Object> PrefabBuilder;
+
         /// <summary>A blank asset: a GameObject (with the component asked for) kept out of the scene, or an empty object of the type.</summary>
         internal static Object Blank(Type type, string name)
         {
+            if (PrefabBuilder != null && (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))) return PrefabBuilder(type, name);
             if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) || type == typeof(Object))
             {
                 var go = new GameObject(name, false) { active = false };

@@ -35,7 +35,11 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Roots { get { return Objects.Where(g => g.transform.parent == null).ToList(); } }
 
-        internal static void Register(GameObject go) { Objects.Add(go); }
+        internal static void Register(GameObject go) { go.inScene = true; Objects.Add(go); }
+
+        /// <summary>A prefab: an object kept out of the scene, whose components don't wake until a copy is made.</summary>
+        public static GameObject Prefab(string name) { return new GameObject(name, false); }
+        public static bool InScene(GameObject go) { return go.inScene; }
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
@@ -144,12 +148,11 @@ namespace UnityEngine
 
         // coroutines
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        // Unity's StopCoroutine(name) stops only those started by name.
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method = null)
         {
-            var c = new Coroutine { Owner = owner, Routine = routine, Method = routine?.GetType().Name };
+            var c = new Coroutine { Owner = owner, Routine = routine, Method = method };
             if (routine == null) { c.Done = true; return c; }
-            var n = c.Method.IndexOf('>');
-            if (c.Method.StartsWith("<") && n > 0) c.Method = c.Method.Substring(1, n - 1);
             c.Stack.Push(routine);
             coroutines.Add(c);
             Advance(c);
@@ -262,7 +265,7 @@ namespace UnityEngine
             root.name = go.name + "(Clone)";
             if (parent != null) root.transform.SetParentRaw(parent);
             if (parent == null) { root.transform.localPosition = go.transform.position; root.transform.localRotation = go.transform.rotation; }
-            foreach (var g in all) Objects.Add((GameObject)map[g]);
+            foreach (var g in all) Register((GameObject)map[g]);
             foreach (var g in all.Select(x => (GameObject)map[x]).Where(x => x.activeInHierarchy).ToList())
                 foreach (var c in g.components.ToList()) if (c is Behaviour) { Wake(c); Enable(c); }
             return map[original];

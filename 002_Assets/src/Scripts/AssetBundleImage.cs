@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using AssetBundles;
 
-[RequireComponent(typeof(UnityEngine.Renderer))]
+[UnityEngine.RequireComponent(typeof(UnityEngine.Renderer))]
 public class AssetBundleImage : UnityEngine.MonoBehaviour
 {
 	public string bundle;

@@ -8,13 +8,13 @@ public class SniperArena : MonoBehaviour
 {
     private static Action<Items> m_ItemChangeHandler;
 
-    public enum InputType { mobile, mouse }
+    public enum InputType { mobile, mouse, touch = mobile, buttons = mobile, TOUCHSCREEN = mobile }
 
     public static InputType inputType = InputType.mobile;
     public static SceneNames currentSceneName;
     public static string gametoload;
     public enum SceneNames { Setplatform, Prepare, Menu, Matchmaking, Game }
-    public enum Items { weapon, helmet, special, drone }
+    public enum Items { weapon, helmet, special, drone, NONE }
     private static Items m_currentItem = Items.weapon;
     public static int battle_mode;
     public static int current_territory_id;
@@ -254,7 +254,12 @@ public class SniperArena : MonoBehaviour
 
     public enum BoosterTypes { health, bullet, location }
 
-    public enum BattleMode : int { DeathMatch, TeamVsTeam, SquadWar, SquadTournament, QualifyingRound, OpenTeamVsOpenTeam, Platoon }
+    public enum BattleMode : int { DeathMatch, TeamVsTeam, SquadWar, SquadTournament, QualifyingRound, OpenTeamVsOpenTeam, Platoon,
+        DailyQuest, JoinTop, PvP24, // map-select tabs only
+        FFA = DeathMatch, DM = DeathMatch, OpenFourteenNoGraphics = DeathMatch, JoinRandom = DeathMatch,
+        CompanyClash = SquadWar, Company = SquadTournament, TeamDeathmatch = Platoon }
+    public const int SNIPER_STANDARD = (int)BattleMode.DeathMatch, SNIPER_FRIEND = (int)BattleMode.TeamVsTeam, SNIPER_INFECTION = (int)BattleMode.OpenTeamVsOpenTeam,
+        SNIPER_PLAYGROUND = (int)BattleMode.QualifyingRound, SNIPER_SQUAD_WAR = (int)BattleMode.SquadWar, SNIPER_TOURNAMENT = (int)BattleMode.SquadTournament;
 
     public enum SquadWarState { Unknown, Qualification, Final }
     public static SquadWarState last_squad_war_state = SquadWarState.Unknown;

@@ -176,7 +176,7 @@ public static class Sounds
             return audioObject;
         }
 
-        public void PlaySoundRandom(string[] clipsName)
+        public void PlaySoundRandom(params string[] clipsName)
         {
             // play random clip
             int random = Random.Range(0, clipsName.Length);

@@ -12,6 +12,7 @@ public class LoadGameButton : MonoBehaviour
 	private bool loadstarted;
 
 	public static string extra = string.Empty;
+	public static string a { get { return extra; } set { extra = value; } }
 
 	void Start() 
 	{

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using WordCollection = System.Collections.Generic.List<Localization.Word>;
+using WordCollection = System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, string>>;
 
 public class LocalizationTextMeshWithCountry : LocalizationTextMesh {
 	

@@ -40,7 +40,7 @@ public class LogCallback : MonoBehaviour
 		}
 	}
 	
-	public void Trace(string message, string stack)
+	public void Trace(string message, string stack = "")
 	{
 		Handler(message, stack, LogType.Exception);
 	}

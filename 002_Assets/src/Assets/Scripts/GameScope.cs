@@ -4,7 +4,7 @@ using System.Collections;
 public class GameScope : MonoBehaviour
 {
 
-    public enum ZoomType  { Radial, Linear };
+    public enum ZoomType  { Radial, Linear, Rotor = Radial };
 
     [System.Serializable]
     public class ScopeShadow

@@ -30,7 +30,7 @@ public class MenuWeaponServiceButton : MenuStateButton
 		if(menuCamBtns == null) 
 			menuCamBtns = transform.parent.GetComponent<MenuWeaponServiceButtons>(); 
  
-		if(buttonType == MenuStateButton.ButtonType.empty && menuCamBtns.menuCamo.item == MenuWeapons.MenuItem.weapon) { 
+		if(buttonType == MenuStateButton.ButtonType.empty && menuCamBtns.menuCamo.item == SniperArena.Items.weapon) { 
 			if(menuCamBtns.menuCamo.GetTuning().moneytype == Money.MoneyTypes.Dollars) { 
 				blueSpites.SetActive(false); 
 				greenSprites.SetActive(true); 
@@ -112,7 +112,7 @@ public class MenuWeaponServiceButton : MenuStateButton
 			helpdlg.Show(); 
 		} 
  
-		if (buttonType == MenuStateButton.ButtonType.empty && menuCamBtns.menuCamo.item == MenuWeapons.MenuItem.weapon) { 
+		if (buttonType == MenuStateButton.ButtonType.empty && menuCamBtns.menuCamo.item == SniperArena.Items.weapon) { 
 			Weapon weapon = menuCamBtns.menuCamo.GetCurrentWeapon(); 
 			if(weapon != null) { 
 				if(weapon.handling_leftuses > 0) { 
@@ -172,7 +172,7 @@ public class MenuWeaponServiceButton : MenuStateButton
  
 	void OnEnable() { 
 		if(buttonType == MenuStateButton.ButtonType.empty) { 
-			if(menuCamBtns.menuCamo.item == MenuWeapons.MenuItem.weapon) { 
+			if(menuCamBtns.menuCamo.item == SniperArena.Items.weapon) { 
 				SocketServerLink.GetServer().OnTuningBuyed += OnWeaponHandleBuyed; 
 			} 
 			button.GetComponent<UnityEngine.Collider>().enabled = true; 
@@ -187,7 +187,7 @@ public class MenuWeaponServiceButton : MenuStateButton
  
 	void OnDisable() { 
 		if(buttonType == MenuStateButton.ButtonType.empty && SocketServerLink.GetServer() != null) { 
-			if(menuCamBtns.menuCamo.item == MenuWeapons.MenuItem.weapon) { 
+			if(menuCamBtns.menuCamo.item == SniperArena.Items.weapon) { 
 				SocketServerLink.GetServer().OnTuningBuyed -= OnWeaponHandleBuyed; 
 			} 
 		} 

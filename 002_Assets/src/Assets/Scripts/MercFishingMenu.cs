@@ -2,7 +2,6 @@ using System;
 using UnityEngine;    
     
 using System.Globalization;    
-using Smart;    
     
 public class MercFishingMenu : MonoBehaviour {    
     public tk2dTextMesh[] mercs_league;    

@@ -1,7 +1,6 @@
 using UnityEngine; 
  
  
-using Smart; 
  
 public class MercHireButton : MonoBehaviour { 
 	tk2dUIItem button; 

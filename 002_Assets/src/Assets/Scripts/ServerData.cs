@@ -36,6 +36,7 @@ public class ServerData {
 	public static MercLeague[] merc_leagues;
 	public static Contract contract;
 	public static Mercenary mercenary = null;
+	public enum AOResult { IN_PROGRESS } // Contract.result of a running contract
 	public static List<ChatRegion> chat_regions;
 	public static List<ChatRegionLanguage> chat_region_languages;
 

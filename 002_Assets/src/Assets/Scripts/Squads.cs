@@ -8,6 +8,7 @@ public class SquadAlliance
     public const int ACCEPTED = 1;
     public const int JOINED = 2;
     public const int LEAVING = 3;
+    public enum STATUS { INVITED = SquadAlliance.INVITED, ACCEPTED = SquadAlliance.ACCEPTED }
 
 	public int squad_id;
 	public string squad_name;
@@ -156,6 +157,7 @@ public class SquadMember
 	public const int STATUS_OFFICER = 2;
 	public const int STATUS_MEMBER = 1;
 	public const int STATUS_RECRUIT = 0;
+	public enum STATUS { OFFICER = STATUS_OFFICER, LEADER = STATUS_COMMANDER }
 
     public SquadMember(ISFSObject o) 
 	{

@@ -35,6 +35,7 @@ public class TransferGift : MonoBehaviour {
 			
 			if (SAUser.gift_dollars == 0 && SAUser.gift_crystals == 0) {
 				MenuNotEnoughMoney.Instance.NotEnoughCrystals();
+				return;
 			}
 
 			if (dialog.CheckEnteredNumber() == false) {

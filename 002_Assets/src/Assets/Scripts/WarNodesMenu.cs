@@ -435,7 +435,7 @@ public class WarNodesMenu : MonoBehaviour
 		if (map != string.Empty)
 			SniperArena.gametoload = map;
 		SniperArena.battle_mode = is_tournament ?
-								  BattleModeTypes.BATTLE_MODE_TOURNAMENT : BattleModeTypes.BATTLE_MODE_CAMPAIGN;
+								  (int)SniperArena.BattleMode.SquadTournament : (int)SniperArena.BattleMode.SquadWar;
 
 		loadstarted = false;
 		Stamina.Use(ServerData.GetStaminaCost(SniperArena.gametoload));

@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SmartFoxClientAPI.Data;
-using SmartFoxClientAPI;
     
 public class MenuSquadSettings : MonoBehaviour {
     public tk2dSprite SquadEmblem;

@@ -38,7 +38,7 @@ public class MenuUpgradeButton : MenuStateButton
 		this.costType = costType;
 		if(buttonType == ButtonType.upgrade)
 		{
-			if(costType == Money.MoneyTypes.FreeDollars)
+			if(costType == Money.MoneyTypes.Dollars)
 	    	{
 				blueSpites.SetActive(false);
 				greenSprites.SetActive(true);
@@ -96,7 +96,7 @@ public class MenuUpgradeButton : MenuStateButton
 				menuUpdBtns.menuUpgrade.partNavigator.LockScroll();
 			}
 			else{
-				if(costType == Money.MoneyTypes.FreeDollars) MenuNotEnoughMoney.Instance.NotEnoughDollars();
+				if(costType == Money.MoneyTypes.Dollars) MenuNotEnoughMoney.Instance.NotEnoughDollars();
 				else MenuNotEnoughMoney.Instance.NotEnoughCrystals();
 			}
 		}

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class MenuWeaponCamouflages : MenuCamouflages 
 {
+	static class Item { public const SniperArena.Items Weapon = SniperArena.Items.weapon; } // the name the checks below use
     public enum AnimStatus
     {
         idle,

@@ -821,7 +821,7 @@ public class Game : MonoBehaviour
             {
                 gameDamage.HitMarker();
                 Sounds.game.PlaySound("bullet_hit_body");
-                if ((shooter_health - gameDamage.heenComp.health > 0.0001))
+                if ((shooter_health / 100f - gameDamage.heenComp.health > 0.0001))
                 {
                     gameDamage.TakeDamageNoSplatter(shooter_health);
                 }

@@ -15,6 +15,8 @@ public class Weapon : BattleItem<WeaponPart, WeaponPart.WeaponPartType,WeaponPar
         PGM2 = 16,
         PGM3 = 20
 	}
+	// type ids under the HUD's names (smart rifles: ORSIS2, DSR502, TRAC300, TRAC3002, PGM3)
+	public static class TYPE { public const int PSG1 = 7, TAC50 = 13, ORSIS_2 = 17, SR502 = 18, SR25H = 19, FT92 = 20; }
 
 	public int type;
 	public string name;

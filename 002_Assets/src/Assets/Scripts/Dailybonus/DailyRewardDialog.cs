@@ -74,7 +74,7 @@ public class DailyRewardDialog : DialogBasic {
 
 	protected override void Update(){
 		base.Update();
-		if(!backButton.gameObject.activeSelf && state == State.Open 
+		if(!backButton.gameObject.activeSelf && state == States.idle 
 		   && !loginReward.getEnabled() && !playReward.getEnabled() && !winReward.getEnabled()){
 			Hide();
 		}

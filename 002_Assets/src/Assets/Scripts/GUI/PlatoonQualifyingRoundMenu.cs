@@ -101,7 +101,7 @@ public class PlatoonQualifyingRoundMenu : MonoBehaviour
         }
 
         territory_name.text = Localization.GetTranslationForWordIndex("PLATOON_WAR_" + platoon_type);
-        ChatMenuTab.platoonTabWhenChatOpen = (ChatMenuElements.Sections)((int)ChatMenuElements.Sections.platoon_0 + platoon_type - 2);
+        ChatMenuTab.platoonTabWhenChatOpen = (ChatMenuElements.Sections)((int)ChatMenuElements.Sections.platoon2x2 + platoon_type - 2);
 
         SocketServer.Instance.OnPlatoonBattle += OnPlatoonBattle;
         SocketServer.Instance.PlatoonGetBattle(platoon_type);
@@ -191,7 +191,7 @@ public class PlatoonQualifyingRoundMenu : MonoBehaviour
             qa_text.GetComponent<LocalizationTextMeshWithArgs>().SetWordIndex("PQRM_END", null);
         } else
         {
-            qa_text.GetComponent<LocalizationTextMeshWithArgs>().SetWordIndex("PQRM_TEXT", aq.battle_round, aq.max_rounds);
+            qa_text.GetComponent<LocalizationTextMeshWithArgs>().SetWordIndex("PQRM_TEXT", new object[]{aq.battle_round, aq.max_rounds});
         }
 
         //Создание нод

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using SniperArena;
+using static SniperArena;
 
 public class MenuUpgrade : MonoBehaviour
 {
@@ -412,7 +412,7 @@ public class MenuUpgrade : MonoBehaviour
             var menuUpdHelmetButton = obj.GetComponent<MenuUpdHelmetButton>();
             helmetpart	= Helmets.GetPart(helmet, menuUpdHelmetButton.helmetPart);
 
-            if (menuUpdHelmetButton.helmetPart == HelmetPart.HelmetPartType.frame)
+            if (menuUpdHelmetButton.helmetPart == HelmetPart.HelmetPartType.armor)
             {
                 Sounds.menu.PlaySound("upgrade_helmet");
             }

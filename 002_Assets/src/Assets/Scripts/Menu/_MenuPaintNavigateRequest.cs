@@ -13,7 +13,7 @@ public class MenuPaintNavigateRequest : MonoBehaviour {
 	
 	void OnClick () {
 		if( navigator.GetCurrentMenu() != requestWeaponMenu ){
-			if( SniperArena.currentItem == ItemTypes.Type.sniperrifle ){				
+			if( SniperArena.currentItem == SniperArena.Items.weapon ){				
 				navigator.SetNextmenu( requestWeaponMenu );
 			}
 		}

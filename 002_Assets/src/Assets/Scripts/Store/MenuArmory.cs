@@ -38,8 +38,8 @@ public class MenuArmory : MonoBehaviour
     
     public enum AnimStatus { idle, hiding, showing }
     
-    private Weapon weapon;
-    private Helmet helmet;
+    public Weapon weapon;
+    public Helmet helmet;
     private Weapon activeWeapon;
     private Helmet activeHelmet;
     

@@ -25,7 +25,7 @@ public static class Localization {
 	}
 
 	public static List<Language> languages = new List<Language>();
-	public static string currentLanguage;
+	public static string currentLanguage = string.Empty; // "default" words until login sets it
 	
 	private static Dictionary<string, Dictionary<string, string>> words = new Dictionary<string, Dictionary<string, string>>();
 

@@ -4,6 +4,8 @@ using Sfs2X.Entities.Data;
 public class SmartHelmet : MonoBehaviour
 {
     private RangeAttribute right = new RangeAttribute(2, 32);
+    public enum Slot { BASE = 1 }
+    public enum Property { scope_zoom = 1 }
 
     public class Settings
     {
@@ -72,6 +74,7 @@ public class SmartHelmet : MonoBehaviour
 
         return level != null && level.stage >= stage;
     }
+    public static bool CanUse(Helmet helmet, System.Enum stage) { return CanUse(helmet, System.Convert.ToInt32(stage)); }
 
     private float Normalize(float min, float max, float val)
     {
@@ -84,7 +87,7 @@ public class SmartHelmet : MonoBehaviour
         Helmet h = Helmets.GetActiveHelmet();
         Settings settings = new Settings(h);
 
-        right = new RangeAttribute(2, w.attributes.zoom);
+        right = new RangeAttribute(2, (float)w.attributes.zoom);
 
         bar.Value = Mathf.Lerp(0, 1, Normalize(right.min, right.max, settings.scope_zoom));
         zoomVal.text = "x" + Mathf.Max(Mathf.Min(settings.scope_zoom, right.max), right.min);

@@ -1,8 +1,7 @@
 using System.Linq;
-using SniperArena;
+using static SniperArena;
 using UnityEngine;
 using System.Collections.Generic;
-using Scripts.UI.MainMenuControllers;
 using UnityEngine;
 
 /// <summary>

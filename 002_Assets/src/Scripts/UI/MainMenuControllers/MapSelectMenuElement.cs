@@ -1,5 +1,4 @@
 using System.Globalization;
-using Scripts.UI.MainMenuControllers;
 using UnityEngine;
 
 public class MapSelectMenuElement : MonoBehaviour

@@ -1,5 +1,5 @@
 using System.Collections;
-using SniperArena;
+using static SniperArena;
 using UnityEngine;
 using System.Collections.Generic;
 

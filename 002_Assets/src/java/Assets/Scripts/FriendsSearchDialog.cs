@@ -19,7 +19,7 @@ public class FriendsSearchDialog : DialogBasic
 	{
 		base.Update();
 		
-		if (SniperArena.inputType == InputType.TOUCHSCREEN)
+		if (SniperArena.inputType == SniperArena.InputType.TOUCHSCREEN)
 		{
 			if(UserInput.IsFocus)
 				dialog.transform.localPosition = startPosition + focusPosition;
@@ -76,7 +76,7 @@ public class FriendsSearchDialog : DialogBasic
 
 	void FixedUpdate() {
 
-		if (state == DialogState.Showed) {
+		if (state == States.idle) {
 			int n;
 			
 			EnableButton (UserInput.Text.Length > 0 && int.TryParse(UserInput.Text, out n));

@@ -22,7 +22,7 @@ public class TerritoryBidDialog : DialogBasic
 	{
 		base.Update();
 		
-		if (SniperArena.inputType == InputType.TOUCHSCREEN)
+		if (SniperArena.inputType == SniperArena.InputType.TOUCHSCREEN)
 		{
 			if(crystalsInput.IsFocus)
 				dialog.transform.localPosition = startPosition + focusPosition;

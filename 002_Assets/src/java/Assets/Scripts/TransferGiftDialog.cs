@@ -27,7 +27,7 @@ public class TransferGiftDialog : DialogBasic
 	{
 		base.Update();
 		
-		if (SniperArena.inputType == InputType.TOUCHSCREEN)
+		if (SniperArena.inputType == SniperArena.InputType.TOUCHSCREEN)
 		{
 			if(dollarsInput.IsFocus || crystalsInput.IsFocus)
 				dialog.transform.localPosition = startPosition + focusPosition;
@@ -109,7 +109,7 @@ public class TransferGiftDialog : DialogBasic
 
 	void FixedUpdate() {
 
-		if (state == DialogState.Showed) {
+		if (state == States.idle) {
 			int n;
 			EnableButton (dollarsInput.Text.Length > 0 && int.TryParse(dollarsInput.Text, out n));
 			EnableButton (crystalsInput.Text.Length > 0 && int.TryParse(crystalsInput.Text, out n));

@@ -22,7 +22,7 @@ public class NicknameDialog : DialogBasic
     protected override void Update()
     {
         base.Update();
-        if (SniperArena.inputType == SniperArena.InputTypes.touch)
+        if (SniperArena.inputType == SniperArena.InputType.touch)
         {
             if (this.nameinput.IsFocus)
                 dialog.transform.localPosition = startPosition + focusPosition;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
 
 public class InGameWarNodeButton : MonoBehaviour
 {

@@ -83,7 +83,7 @@ public class MenuCreateSquad : DialogBasic
         var nextMenu = GameObject.Find("RatingsMenu").GetComponent<MenuElements>();
         menuNavigator.SetNextmenu(nextMenu);
         MenuRating.setSquad = true;
-        MenuRating.rating_tab = (int) MenuRating.RatingTabs.squad;
+        MenuRating.rating_tab = (int) MenuRatingPersonal.Type.squad;
         MenuRatingPersonalControl.setSquad = true;
         MenuRatingPersonal.setSquad = true;
     }

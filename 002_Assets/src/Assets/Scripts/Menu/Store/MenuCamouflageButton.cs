@@ -14,7 +14,8 @@ public abstract class MenuStateButton : MonoBehaviour
 		requiredCup,
 		inDevelop,
         delivery,
-	    install
+	    install,
+		empty = upgrade, auction = upgrade // the buy button's names in MenuWeaponServiceButton, MenuAeroButton
 	}
 	public tk2dUIItem button;
 	public GameObject blueSpites;

@@ -42,7 +42,7 @@ public class ShopCashDiscount : MonoBehaviour
 		price.icon.GetComponent<GUITextPosCorrection>().offset = off;
 		
 		
-		if(type == SASku2.DiscountTypes.usual || type == SASku2.DiscountTypes.second){
+		if(type == SASku2.DiscountTypes.first || type == SASku2.DiscountTypes.second){
 			float actual_price = (float)this.price.price;
 			
 			price.redLine.GetComponent<Renderer>().enabled = true;
@@ -80,7 +80,7 @@ public class ShopCashDiscount : MonoBehaviour
 			
 			
 			
-			if (type == SASku2.DiscountTypes.usual){
+			if (type == SASku2.DiscountTypes.first){
 				price.redLine.transform.localPosition = new Vector3(this.price.icon.transform.localPosition.x + (this.price.icon.GetBounds().size.x / 2f * -1f - this.spacing),
 				                                                    price.redLine.transform.localPosition.y, price.redLine.transform.localPosition.z);
 				

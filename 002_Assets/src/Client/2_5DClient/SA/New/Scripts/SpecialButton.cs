@@ -33,7 +33,7 @@ public class SpecialButton: MonoBehaviour
 
         }
 
-        float battery = Helmets.GetActiveHelmet().attributes.battery + Weapons.GetActiveWeapon().ir_bonus;
+        float battery = (float)(Helmets.GetActiveHelmet().attributes.battery + Weapons.GetActiveWeapon().ir_bonus);
 
         if (battery > 0)
         {

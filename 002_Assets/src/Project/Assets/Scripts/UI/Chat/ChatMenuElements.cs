@@ -13,7 +13,7 @@ public class ChatMenuElements : MonoBehaviour
 
     public static Sections oldSection;
 
-    public enum Sections { region, squad, alliance, platoons,
+    public enum Sections { region, global = region, squad, alliance, platoons,
         platoon2x2,
 	    platoon3x3,
 	    platoon4x4,

@@ -134,7 +134,7 @@ public class GameEnemy : MonoBehaviour
 
 	public void Heal()
 	{
-		health = 1;
+		health = 100;
 	}
 	
 	

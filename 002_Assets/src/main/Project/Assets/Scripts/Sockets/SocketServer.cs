@@ -13,12 +13,9 @@ using System.Collections.ObjectModel;
 
 public partial class SocketServer : MonoBehaviour
 {
-    public delegate void OnISFSObjectDgt(ISFSObject ob);
     public OnISFSObjectDgt OnGameChat;
-    public delegate void OnTuningBuyedDgt();
     public OnTuningBuyedDgt OnTuningBuyed;
 
-    public delegate void OnRankpointsDgt(int points);
     public OnRankpointsDgt OnFirstBlood;
     public OnRankpointsDgt OnHeadshoot;
     public OnRankpointsDgt OnOneHitKill;
@@ -26,21 +23,16 @@ public partial class SocketServer : MonoBehaviour
     public OnRankpointsDgt OnAssistKill;
     public OnRankpointsDgt OnRevengeKill;
 
-    public delegate void OnComboKillDgt(int killpoints, int aditionalpoints);
     public OnComboKillDgt OnComboKill;
     public OnISFSObjectDgt OnBattleResults;
 
     public OnISFSObjectDgt OnBonusHited;
     public OnISFSObjectDgt OnBonusSpawned;
 
-    public delegate void OnISFSArrayDgt(ISFSArray arr);
     public OnISFSArrayDgt OnMapPlayers;
-    public delegate void OnStringDgt(string s);
     public OnStringDgt OnVotedReplay;
-    public delegate void OnIntDgt(int t);
     public OnIntDgt OnVoteTimerTick;
 
-    public delegate void OnSocketServerDgt();
     public OnSocketServerDgt OnFacebookReward;
 
     public OnSocketServerDgt OnGameplayEnd;
@@ -80,33 +72,27 @@ public partial class SocketServer : MonoBehaviour
     public OnPongDgt OnGamePong;
     long gamePingTime;
 
-    public delegate void OnPongDgt(int ping);
 
     public OnIntDgt OnGameTimerTick;
     public OnIntDgt OnSpawnPointSeted;
-    public delegate void OnPlayerAndSpawnDgt(GameStatisticaPlayerInfo player, SpawnData spawn);
     public OnPlayerAndSpawnDgt OnRespawn;
     public OnPlayerAndSpawnDgt OnGameLoaded;
 
     public OnStringDgt OnEnemyExitRoom;
 
-    public delegate void OnEnemyLookAtTargetDgt(string uname, Vector3 pos, Vector3 target, bool running, float speed, int seatid, int hp);
     public OnEnemyLookAtTargetDgt OnEnemyLookAtTarget;
     public OnISFSObjectDgt OnEnemyFire;
 
-    public delegate void OnTakeDamageDgt(int damage, int unamehash, int type);
     public OnTakeDamageDgt OnTakeDamage;
 
     public OnSocketServerDgt OnGameEnd;
     public OnISFSArrayDgt OnUpdateStatistic;
-    public delegate void OnBoolDgt(bool value);
     public OnBoolDgt OnGameFinded;
 
     public OnIntDgt OnDollarsUpdate;
     public OnIntDgt OnCrystalsUpdate;
 
     public OnIntDgt OnWeaponBuyed;
-    public delegate void On5IntDgt(int w, int b, int d, int s, int utype);
     public On5IntDgt OnWeaponDelivered;
     public OnIntDgt OnWeaponInstalled;
     public OnIntDgt OnWeaponAfterInstalled;
@@ -120,7 +106,6 @@ public partial class SocketServer : MonoBehaviour
     public OnIntDgt OnHelmetBuyed;
     public On5IntDgt OnHelmetDelivered;
     public OnIntDgt OnHelmetInstalled;
-    public delegate void OnIntIntIntDgt(int id, int partId, int level);
     public OnIntIntIntDgt OnWeaponPartBuyed;
     public OnIntIntIntDgt OnPostWeaponPartBuyed;
     public OnIntIntIntDgt OnWeaponPartDelivered;
@@ -133,13 +118,11 @@ public partial class SocketServer : MonoBehaviour
     public OnIntIntIntDgt OnHelmetPartInstalled;
 
     public OnFloatIntIntDgt OnStaminaUpdate;
-    public delegate void OnFloatIntIntDgt(float state, int tmax, int recovery);
     public OnSocketServerDgt OnStaminaDonate;
 
     public OnStringDgt OnPlayerExitRoom;
     public OnSocketServerDgt OnSuccessLeavedGame;
 
-    public delegate void OnRewardDgt(int level, int reward);
     public OnRewardDgt OnLevelUp;
     public OnRewardDgt OnRankpointsUp;
     public OnLevelUpDgt OnRatingReward;
@@ -148,13 +131,11 @@ public partial class SocketServer : MonoBehaviour
     public OnLevelUpDgt OnTournamentReward;
     public OnLevelUpDgt OnAllianceReward;
     public OnLevelUpDgt OnTerritoriesReward;
-    public delegate void OnBoosterRewardDgt(int duration, int multiplier);
     public OnBoosterRewardDgt OnSpecialReward;
     public OnLevelUpDgt OnWarBidReturned;
     public OnSocketServerDgt OnCommanderPromotion;
     public OnSocketServerDgt OnVIPPromotion;
 
-    public delegate void OnIntIntDgt(int a, int b);
     public OnIntIntDgt OnDailyReward;
     public OnIntIntDgt OnServerRestart;
 
@@ -176,15 +157,12 @@ public partial class SocketServer : MonoBehaviour
     public OnISFSArrayDgt OnGetChampionRatings;
     public OnIntDgt OnAchievementReward;
 
-    public delegate void OnShopItemDgt(ShopItem item);
     public OnShopItemDgt OnShopBuyOk;
 
     public OnSocketServerDgt OnPlayerProfileReceived;
 
-    public delegate void OnIntIntStringDgt(int a, int b, string s);
     public OnIntIntStringDgt OnQuestProgress;
 
-    public delegate void OnSquadDgt(Squad squad);
     public OnSquadDgt OnSquadDataOk;
     public OnSocketServerDgt OnJoinSquadOk;
     public OnSocketServerDgt OnTerritoryOwnedOk;
@@ -195,7 +173,6 @@ public partial class SocketServer : MonoBehaviour
     public OnSocketServerDgt OnSquadRequestJoinOk;
     public OnSocketServerDgt OnSquadExpandOk;
     public OnIntIntDgt OnSquadChangeMemberStatusOk;
-    public delegate void OnSquadSearchDgt(Squad[] squads);
     public OnSquadSearchDgt OnSquadSearchOk;
     public OnSocketServerDgt OnSquadRequestsOk;
     public OnSocketServerDgt OnSquadInvitesOk;
@@ -218,10 +195,8 @@ public partial class SocketServer : MonoBehaviour
     public OnSquadSearchDgt OnSquadRatingsTournament;
     public OnSquadSearchDgt OnSquadRatingsAlliance;
 
-    public delegate void OnAchievementsDgt(int[] list);
     public OnAchievementsDgt OnPlayerProfileAchievements;
 
-    public delegate void OnCupRatingDgt(CupRating output);
     public OnCupRatingDgt OnGetCupRatings;
 
     public OnIntStringDgt OnBoosterOn;
@@ -277,7 +252,6 @@ public partial class SocketServer : MonoBehaviour
     public Action<int[]> OnAvatarsUpdate;
     public Action<int[]> OnFlagsUpdate;
 
-    public delegate void OnSkuItemReceivedDgt(SkuGuard.Message message);
     public OnSkuItemReceivedDgt OnSkuItemReceived;
 
     public Action<Platoon> OnPlatoon;

@@ -1,0 +1,55 @@
+using System;
+using UnityEngine;
+
+// The profile screen's header. player: whose profile is shown (the screen's "user_id" argument, else the player's own).
+public class ProfileMenuElement : MonoBehaviour
+{
+	public static long player;
+
+	public tk2dSprite avatarIcon;
+	public tk2dSprite flagIcon;
+	public tk2dSprite rankIcon;
+	public new tk2dTextMesh name;
+
+	void OnEnable()
+	{
+		MenuElements menu = GetComponentInParent<MenuElements>();
+		player = menu.args.ContainsKey("user_id") ? Convert.ToInt64(menu.args["user_id"]) : SAUser.USER_DB_ID;
+		SocketServerLink.Instance.OnPlayerProfileReceived += OnPlayerProfileReceived;
+		if (PlayerProfile.Instance.user_id != player)
+			SocketServerLink.Instance.GetPlayerProfile((int)player);
+		Init();
+	}
+
+	void OnDisable()
+	{
+		SocketServerLink.Instance.OnPlayerProfileReceived -= OnPlayerProfileReceived;
+	}
+
+	// The profile came: the header and the open section show it.
+	void OnPlayerProfileReceived()
+	{
+		Init();
+		ProfileMenuBase profileMenu = FindObjectOfType<ProfileMenuBase>();
+		profileMenu.HideAllSections();
+		profileMenu.ShowCurrentSection();
+	}
+
+	// Shows the player's own values, or another player's once get_player_profile has answered.
+	public void Init()
+	{
+		if (player == SAUser.USER_DB_ID)
+			Show(SAUser.avatar_id, SAUser.goose, SAUser.flag_id, Rankpoints.Value, SAUser.GetFullName());
+		else if (PlayerProfile.Instance.user_id == player)
+			Show(PlayerProfile.Instance.avatar_id, PlayerProfile.Instance.goose, PlayerProfile.Instance.flag_id, PlayerProfile.Instance.rankpoints, PlayerProfile.Instance.name);
+	}
+
+	void Show(int avatar, int goose, int flag, long rankpoints, string nickname)
+	{
+		avatarIcon.SetSprite(goose > 0 ? "Goose" : Shop.avatars[avatar].name);
+		flagIcon.SetSprite(ServerData.flagInfo[flag].name);
+		rankIcon.SetSprite(Title.GetImageName(rankpoints));
+		name.text = nickname;
+		name.Commit();
+	}
+}

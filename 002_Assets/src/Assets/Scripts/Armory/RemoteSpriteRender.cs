@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// An icon whose texture comes from a bundle on the file server: SetSprite(bundle path, texture file)
+public class RemoteSpriteRender : MonoBehaviour
+{
+    private static Dictionary<string, Texture2D> cache = new Dictionary<string, Texture2D>();
+    private LoadingBundle loading;
+
+    public void SetSprite(string path, string file)
+    {
+        string key = path + "/" + file;
+        Texture2D tex;
+        if (cache.TryGetValue(key, out tex))
+        {
+            GetComponent<Renderer>().material.mainTexture = tex;
+            return;
+        }
+        if (loading != null)
+            Destroy(loading);
+        loading = gameObject.AddComponent<LoadingBundle>();
+        loading.dontUseMessages = true;
+        loading.autoInstantiate = false;
+        loading.contenttype = LoadingBundle.ContentTypes.Tex2D;
+        loading.formData = path;
+        loading.version = ManifestDownloader.Instance.GetHash(path);
+        loading.OnDownloadedTex2D += delegate(List<Texture2D> objs)
+        {
+            string name = System.IO.Path.GetFileNameWithoutExtension(file);
+            cache[key] = objs.Find(t => t.name == name) ?? objs[0];
+            SetSprite(path, file);
+        };
+        loading.Download();
+    }
+}

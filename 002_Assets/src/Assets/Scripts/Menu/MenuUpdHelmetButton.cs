@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuUpdHelmetButton : MonoBehaviour
+{
+    public HelmetPart.HelmetPartType helmetPart;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuUpdWeaponButton : MonoBehaviour
+{
+    public WeaponPart.WeaponPartType weaponPart;
+}

@@ -1,0 +1,44 @@
+using UnityEngine;
+
+// The nickname dialog's flag picker: regions (FlagRegionElement) open the region's flags (FlagElement);
+// the flag picked becomes the dialog's flag and the picker closes.
+public class ProfileOptionsMenuFlagController : MonoBehaviour
+{
+    public int flag_region_id;
+    public NicknameDialog dialog;
+    public tk2dSprite flagSprite;
+    public GameObject picker;
+    public Transform flagsList;
+    public FlagElement flagPrefab;
+    public float step = 100f;
+
+    public void RefreshFlag(int flag)
+    {
+        dialog.defflag = flag;
+        flagSprite.SetSprite(ServerData.flagInfo[flag].name);
+    }
+
+    public void openBtnClick()
+    {
+        picker.SetActive(!picker.activeSelf);
+    }
+
+    public void openFlagBtnClick()
+    {
+        foreach (Transform child in flagsList)
+            Destroy(child.gameObject);
+        int n = 0;
+        foreach (Flag flag in ServerData.flagInfo.Values)
+        {
+            if (flag.region != flag_region_id)
+                continue;
+            FlagElement element = Instantiate(flagPrefab);
+            element.transform.parent = flagsList;
+            element.transform.localPosition = new Vector3(0f, -step * n++, 0f);
+            element.flagcontroll = this;
+            element.flagSprite.SetSprite(flag.name);
+            element.flagText.text = Localization.GetTranslationForWordIndex(flag.name);
+            element.Init(flag.id);
+        }
+    }
+}

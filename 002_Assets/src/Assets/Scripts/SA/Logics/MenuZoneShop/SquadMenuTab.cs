@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SquadMenuTab : MonoBehaviour {
+    public MenuSquad.Sections section;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MenuArmoryHelmetsButton : MonoBehaviour
+{
+    public int helmetType;
+    public int flagId;
+}

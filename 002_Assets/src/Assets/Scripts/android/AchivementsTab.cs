@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AchivementsTab : MonoBehaviour
+{
+	public static AchivementsMenuBase.Sections tabWhenAchivementsOpen;
+}

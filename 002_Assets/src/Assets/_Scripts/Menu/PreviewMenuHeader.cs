@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks the header text of a preview block
+public class PreviewMenuHeader : MonoBehaviour
+{
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// Builds a bottom scroll's buttons from the weapons or helmets in the data, one copy of the prefab each
+public class BottomItemsController : MonoBehaviour
+{
+    public GameObject prefab;
+    public SniperArena.Items item;
+
+    public Transform[] GetElements()
+    {
+        List<Transform> list = new List<Transform>();
+        if (item == SniperArena.Items.weapon)
+            foreach (Weapon w in Weapons.weapons)
+                Create(w.name, list).AddComponent<MenuArmoryWeaponButton>().weaponType = w.type;
+        if (item == SniperArena.Items.helmet)
+            foreach (Helmet h in Helmets.helmets)
+                Create(h.name, list).AddComponent<MenuArmoryHelmetsButton>().helmetType = h.type;
+        return list.ToArray();
+    }
+
+    private GameObject Create(string name, List<Transform> list)
+    {
+        GameObject go = (GameObject)Instantiate(prefab);
+        go.name = name;
+        go.tag = "BottomBtn";
+        go.transform.parent = transform;
+        list.Add(go.transform);
+        return go;
+    }
+}

@@ -1,0 +1,4 @@
+public class MessageGirl02Dialog : MessageDialog
+{
+    public bool animation;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// The avatar options screen (its AvatarProfileOptionsElements point at it).
+public class ProfileOptionsMenuBase : MonoBehaviour
+{
+}

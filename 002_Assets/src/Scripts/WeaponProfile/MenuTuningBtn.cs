@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuTuningBtn : MonoBehaviour
+{
+	public int tuningType;
+}
