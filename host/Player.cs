@@ -107,6 +107,7 @@ public class Player
             var text = type.GetProperty("text")?.GetValue(c) as string;
             if (text != null) parts.Add("\"" + text + "\"");
         }
+        if (t.GetComponent<Renderer>() is Renderer r && !r.enabled) parts.Add("(off)");
         sb.Append(new string(' ', depth * 2)).Append(t.name);
         if (parts.Count > 0) sb.Append("  ").Append(string.Join(" ", parts));
         sb.Append('\n');

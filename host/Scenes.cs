@@ -7,11 +7,12 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
     public class Entry
     {
-        public string name, tag;
+        public string name, tag, parent;
+        public bool inactive;
         public Type[] components;
         public Action<GameObject> setup; // the values the scene gives its objects
         public Entry(string name, params Type[] components) { this.name = name; this.components = components; }
@@ -37,13 +38,53 @@ public static class Scenes
                 cc.menuSoundLoading.contenttype = cc.gameMenuSoundLoading.contenttype = LoadingBundle.ContentTypes.AC;
             } },
         },
-    };
+        ["Menu"] = new[]
+        {
+            new Entry("tk2dCamera", typeof(tk2dCamera)),
+            new Entry("SceneName", typeof(SceneNameControl)),
+            new Entry("DialogCamera", typeof(DialogCamera)) { tag = "DialogCamera" },
+            new Entry("Menu", typeof(Menu)),
+            new Entry("TopPanel"),
+            new Entry("Nickname", typeof(NicknameDialogControl)) { parent = "TopPanel" },
+            new Entry("Level", typeof(MenuLevel)) { parent = "TopPanel" },
+            new Entry("Rankpoints", typeof(MenuRankpoints)) { parent = "TopPanel" },
+            new Entry("Energy", typeof(MenuStamina)) { parent = "TopPanel", setup = go =>
+            {
+                var bar = go.GetComponent<MenuStamina>().staminaBar.transform; // ten energy cells, lit by StaminaBar
+                bar.GetComponent<StaminaBar>().fillBars = Enumerable.Range(0, 10).Select(i => Child(bar, "cell" + i, typeof(MeshRenderer)).transform).ToArray();
+            } },
+            new Entry("Dollars", typeof(tk2dTextMesh), typeof(MenuDollars)) { parent = "TopPanel" },
+            new Entry("Crystals", typeof(tk2dTextMesh), typeof(MenuCry)) { parent = "TopPanel" },
+            new Entry("Money", typeof(MenuMoney)) { parent = "TopPanel" },
+            new Entry("MenuRoot"),
+            new Entry("MenuNavigator", typeof(MenuNavigator)) { parent = "MenuRoot", setup = go =>
+                go.GetComponent<MenuNavigator>().history = new List<MenuElements> { go.transform.parent.Find("MainMenu").GetComponent<MenuElements>() } },
+        }.Concat(Screen("MainMenu", true, new Entry("MainMenuElements", typeof(MainMenuElements))))
+         .Concat(MenuScreens).Concat(ArmoryScreens).Concat(SocialScreens).ToArray(),
+    }.Concat(BattleScenes).ToDictionary(p => p.Key, p => p.Value);
 
-    // serialized GameObject fields that hold a prefab: field name -> the prefab's components
+    public static GameObject Child(Transform parent, string name, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    /// <summary>A menu screen under MenuRoot, as MenuNavigator finds it, with its elements (active only on the current screen).</summary>
+    public static IEnumerable<Entry> Screen(string name, bool current, params Entry[] elements)
+    {
+        yield return new Entry(name, typeof(MenuElements)) { parent = "MenuRoot", setup = go =>
+            go.GetComponent<MenuElements>().elements = elements.Select(e => go.transform.Find(e.name)).ToArray() };
+        foreach (var e in elements) { e.parent = e.parent ?? name; e.inactive = !current; yield return e; }
+    }
+
+    // serialized GameObject fields that hold a prefab, and prefabs loaded from Resources: name -> the prefab's components
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>
     {
         ["warningDialogPrefab"] = new[] { typeof(WarningDialog) },
-    };
+        ["nicknamedialogprefab"] = new[] { typeof(NicknameDialog) },
+        ["LanguageElement"] = new[] { typeof(LanguageElement), typeof(tk2dTextMesh), typeof(tk2dSprite) },
+    }.Concat(MenuPrefabs).Concat(ArmoryPrefabs).Concat(SocialPrefabs).Concat(BattlePrefabs).ToDictionary(p => p.Key, p => p.Value);
 
     // what the scene's animations do once they have played (their clips' events)
     static readonly Dictionary<string, Action> played = new Dictionary<string, Action>
@@ -77,9 +118,10 @@ public static class Scenes
             if (c is SceneNameControl s) s.sceneName = (SniperArena.SceneNames)Enum.Parse(typeof(SniperArena.SceneNames), scene);
             Fill(c, inScene, 0);
         }
+        foreach (var (e, go) in objects.Zip(made)) if (e.parent != null) go.transform.SetParent(made[Array.FindIndex(objects, x => x.name == e.parent)].transform, false);
         foreach (var (e, go) in objects.Zip(made)) e.setup?.Invoke(go);
         Debug.Log("[host] built " + scene + ": " + string.Join(", ", objects.Select(o => o.name + " (" + string.Join(" ", o.components.Select(t => t.Name)) + ")")));
-        foreach (var go in made) go.SetActive(true);
+        foreach (var (e, go) in objects.Zip(made)) go.SetActive(!e.inactive);
         if (played.TryGetValue(scene, out var action)) action();
     }
 
@@ -87,8 +129,9 @@ public static class Scenes
     static UnityEngine.Object Prefab(Type type, string name)
     {
         var go = Engine.Prefab(name);
-        if (type == typeof(GameObject)) return go;
-        var c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+        if (prefabs.TryGetValue(name, out var parts)) foreach (var p in parts) Fill(go.AddComponent(p), new List<Component>(), 1);
+        if (type == typeof(GameObject) || type == typeof(Transform)) return type == typeof(GameObject) ? go : go.transform;
+        var c = go.GetComponent(type) ?? go.AddComponent(type);
         Fill(c, new List<Component>(), 0);
         return c;
     }
@@ -115,7 +158,7 @@ public static class Scenes
                     f.SetValue(c, prefab);
                 }
                 else if (Blankable(type))
-                    f.SetValue(c, inScene.FirstOrDefault(x => type.IsInstanceOfType(x) && x != c) ?? Blank(type, f.Name, c.transform, inScene, depth + 1));
+                    f.SetValue(c, inScene.FirstOrDefault(x => type.IsInstanceOfType(x) && x != c && type.Assembly == typeof(SniperArena).Assembly) ?? Blank(type, f.Name, c.transform, inScene, depth + 1));
                 else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
                     f.SetValue(c, Activator.CreateInstance(type)); // Unity's serializer creates these itself
             }

@@ -1,23 +1,33 @@
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class StartTests
 {
     [Fact]
     public void SetplatformHandsOverToPrepareAfterTwoSeconds()
     {
-        var player = new Player();
-        player.Start();
+        using var run = new Run(toMenu: false);
         Assert.Equal("Setplatform", Engine.SceneName);
         Assert.NotNull(Object.FindObjectOfType<ToolkitPlatform>());
         Assert.Equal("2x", tk2dSystem.CurrentPlatform);
-        player.Wait(1.9f);
+        run.Player.Wait(1.9f);
         Assert.Equal("Setplatform", Engine.SceneName);
-        player.Wait(0.2f);
+        run.Player.Wait(0.2f);
         Assert.Equal("Prepare", Engine.SceneName);
         Assert.Null(Object.FindObjectOfType<ToolkitPlatform>());
-        player.Stop();
+    }
+
+    [Fact]
+    public void LaunchLogsInAndTheMainMenuShowsTheAccount()
+    {
+        using var run = new Run();
+        var screen = run.Show();
+        Assert.Contains("nickMesh  \"HAWKEYE\"", screen);
+        Assert.Contains("levelMesh  \"5\"", screen);
+        Assert.Contains("Dollars  \"12 500\"", screen);
+        Assert.Contains("Crystals  \"40\"", screen);
+        Assert.Contains("cell7", screen);
+        Assert.Contains("cell8  (off)", screen);
+        Assert.Contains(run.Sent(), s => s.StartsWith("sent check_rewards"));
     }
 }

@@ -1,0 +1,10 @@
+// The Menus area's part of the scenes: its menu screens and prefabs.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static IEnumerable<Entry> MenuScreens => new Entry[0];
+    static Dictionary<string, Type[]> MenuPrefabs => new Dictionary<string, Type[]>();
+}
