@@ -139,7 +139,7 @@ namespace Sfs2X.Entities.Data
         }
     }
 
-    public class SFSArray : ISFSArray
+    public class SFSArray : ISFSArray, ICollection // the game counts one through ICollection
     {
         readonly List<object> l = new List<object>();
         public static SFSArray FromNode(JsonNode n)
@@ -162,5 +162,8 @@ namespace Sfs2X.Entities.Data
         public void AddUtfString(string v) => l.Add(v);
         public void AddSFSObject(ISFSObject v) => l.Add(v);
         public IEnumerator GetEnumerator() => l.GetEnumerator();
+        public void CopyTo(Array a, int i) => ((ICollection)l).CopyTo(a, i);
+        public bool IsSynchronized => false;
+        public object SyncRoot => l;
     }
 }
