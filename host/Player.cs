@@ -17,8 +17,9 @@ public class Player
 
     public void Start()
     {
-        Services.Start();
         Engine.Reset();
+        FreshStatics();
+        Services.Start();
         PlayerPrefs.Reload();
         Engine.SceneBuilder = Scenes.Build;
         SceneManager.LoadScene("Setplatform");
@@ -26,6 +27,40 @@ public class Player
     }
 
     public void Stop() { Engine.Reset(); Services.Stop(); }
+
+    /// <summary>The game's static state as a new process has it (a start after a stop in one process).</summary>
+    static void FreshStatics()
+    {
+        var dataPath = Application.persistentDataPath;
+        foreach (var type in typeof(SniperArena).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters) continue;
+            var fields = type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral).ToList();
+            if (fields.Count == 0) continue;
+            foreach (var f in fields.Where(f => !f.IsInitOnly)) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            if (type.TypeInitializer != null) Rerun(type.TypeInitializer);
+        }
+        Application.persistentDataPath = dataPath;
+        // the game's subscriptions to the stand-ins' static events end with the process too
+        var output = Debug.Output;
+        foreach (var f in typeof(Engine).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+            .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.DeclaringType.Name.StartsWith("<")))
+            f.SetValue(null, null);
+        Debug.Output = output;
+    }
+
+    // Runs a static constructor's code again (reflection's Invoke would not).
+    static void Rerun(System.Reflection.ConstructorInfo cctor)
+    {
+        var method = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, cctor.DeclaringType.Module, true);
+        var il = method.GetILGenerator();
+        il.Emit(System.Reflection.Emit.OpCodes.Ldc_I8, (long)cctor.MethodHandle.GetFunctionPointer());
+        il.Emit(System.Reflection.Emit.OpCodes.Conv_I);
+        il.EmitCalli(System.Reflection.Emit.OpCodes.Calli, System.Reflection.CallingConventions.Standard, typeof(void), Type.EmptyTypes, null);
+        il.Emit(System.Reflection.Emit.OpCodes.Ret);
+        ((Action)method.CreateDelegate(typeof(Action)))();
+    }
 
     /// <summary>Runs frames for the given seconds of game time.</summary>
     public void Wait(float seconds)
@@ -44,6 +79,12 @@ public class Player
             .Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 
+    /// <summary>The active object showing this text (a list's cells share a name, not their labels).</summary>
+    static GameObject Labelled(string text)
+    {
+        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dTextMesh>()).FirstOrDefault(t => t.text == text)?.gameObject;
+    }
+
     public string Command(string line)
     {
         var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -57,22 +98,45 @@ public class Player
                 Input.Press(key, true); Wait(Frame); Input.Press(key, false); Wait(Frame);
                 return "";
             case "click":
-                var item = Find(line.Trim().Substring(6))?.GetComponent<tk2dUIItem>();
+                var target = Find(line.Trim().Substring(6)) ?? Labelled(line.Trim().Substring(6));
+                var item = target?.GetComponent<tk2dUIItem>();
+                var button = target?.GetComponentInChildren<Button>(); // the game's own raycast button: a tap raises its OnPressed
+                if (item == null && button != null) { button.OnPressed?.Invoke(); return Settle(); }
                 return item != null && item.Click() ? Settle() : "nothing to click there";
             case "type":
                 var input = Find(arg)?.GetComponent<tk2dUITextInput>();
                 return input != null && input.SimulateTyping(rest) ? Settle() : "no text field " + arg;
+            case "drag":
+                Drag(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+                return Settle();
             case "show": return Show();
             case "sent": return Sent();
-            case "push": Services.Game.Push(arg, rest); return Settle();
+            case "push": Services.Game.Push(arg, rest); Thread.Sleep(50); return Settle(); // the message crosses the socket
             case "server":
                 if (arg == "off") { Services.Game.Stop(); Services.Game = null; }
                 else if (arg == "on" && Services.Game == null) { Services.StartGame(); sentShown = 0; }
                 else if (arg == "error") Services.Game.LoginError = short.Parse(rest);
                 return "";
+            case "pause": Engine.Pause(arg != "off"); return Settle(); // the app to the background ("pause"), or back ("pause off")
             case "quit": Quit = true; return "";
-            default: return "unknown command: " + words[0] + " (wait, click, type, key, show, sent, push, server, quit)";
+            default: return "unknown command: " + words[0] + " (wait, click, type, key, drag, show, sent, push, server, pause, quit)";
         }
+    }
+
+    /// <summary>A finger drawn across the screen from its middle by (dx, dy) pixels over ten frames, as a player looks around.</summary>
+    void Drag(float dx, float dy)
+    {
+        const int steps = 10;
+        var start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        var step = new Vector2(dx / steps, dy / steps);
+        for (int i = 0; i <= steps + 1; i++)
+        {
+            var phase = i == 0 ? TouchPhase.Began : i <= steps ? TouchPhase.Moved : TouchPhase.Ended;
+            var moved = phase == TouchPhase.Moved ? step : Vector2.zero;
+            Input.touches = new[] { new Touch { fingerId = 0, position = start + step * Math.Min(i, steps), deltaPosition = moved, phase = phase, deltaTime = Frame } };
+            Wait(Frame);
+        }
+        Input.touches = new Touch[0];
     }
 
     /// <summary>A few frames, for what a command set off to show.</summary>
@@ -81,6 +145,7 @@ public class Player
     /// <summary>What the client sent to the game server and posted to the web server since the last call.</summary>
     public string Sent()
     {
+        Thread.Sleep(30); // what was just sent crosses the socket
         var sb = new StringBuilder();
         var sent = Services.Game?.Sent ?? new GameServerStandIn.Request[0];
         for (; sentShown < sent.Length; sentShown++) sb.Append("sent ").Append(sent[sentShown]).Append('\n');

@@ -1,10 +1,295 @@
 // The Armory area's part of the scenes: its menu screens and prefabs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
 {
-    static IEnumerable<Entry> ArmoryScreens => new Entry[0];
-    static Dictionary<string, Type[]> ArmoryPrefabs => new Dictionary<string, Type[]>();
+    static IEnumerable<Entry> ArmoryScreens => new[]
+    {
+        ArmoryMenuButton("ArmoryButton", "ArmoryWeaponMenu"),
+        ArmoryMenuButton("HelmetsButton", "ArmoryHelmetsMenu"),
+        ArmoryMenuButton("ShopButton", "ShopBaseMenu"),
+        ArmoryMenuButton("UpgradeButton", "UpgradeMenu"),
+    }.Concat(Preview3d(Screen("ArmoryWeaponMenu", false, Bottom("WeaponsScroll", SniperArena.Items.weapon), Armory("ArmoryWeapon", SniperArena.Items.weapon, "WeaponsScroll"))))
+     .Concat(Preview3d(Screen("ArmoryHelmetsMenu", false, Bottom("HelmetsScroll", SniperArena.Items.helmet), Armory("ArmoryHelmets", SniperArena.Items.helmet, "HelmetsScroll"))))
+     .Concat(Preview3d(Screen("UpgradeMenu", false, Parts("PartsScroll"), Upgrade("Upgrade", SniperArena.Items.weapon, "PartsScroll"))))
+     .Concat(Screen("ShopBaseMenu", false, new Entry("ShopBaseMenuElements", typeof(MenuShopBase)) { setup = go =>
+        {
+            var shop = go.GetComponent<MenuShopBase>();
+            shop.currentSection = MenuShopBase.Sections.diamons; // the tab the shop opens on
+            shop.tabs.buttons = new[] { "CashTab", "DiamonsTab", "BoostersTab", "AvatarsTab" } // a tab a section, in the sections' order
+                .Select(t => Child(shop.tabs.transform, t, typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>()).ToArray();
+            var cash = Child(go.transform, "CashSection");
+            var diamonds = Child(go.transform, "DiamonsSection");
+            var avatars = Child(go.transform, "AvatarsSection");
+            avatars.SetActive(false); // shown by its tab
+            var items = avatars.AddComponent<MenuShopBuyItems>();
+            Fill(items, new List<Component>(), 1);
+            items.group = Shop.Groups.Avatars;
+            items.scroll.contentContainer = Child(items.scroll.transform, "content");
+            shop.sections = new[] { new MenuShopBase.Section { type = MenuShopBase.Sections.cash, obj = cash }, new MenuShopBase.Section { type = MenuShopBase.Sections.diamons, obj = diamonds },
+                new MenuShopBase.Section { type = MenuShopBase.Sections.avatars, obj = avatars } };
+            foreach (var sku in Skus.GetSkus()) // a row a sku the login names: dollars on the cash tab, crystals on the diamonds tab
+                CashRow((sku.items.First().type == SASkuData.Type.DOLLARS ? cash : diamonds).transform, sku.sku);
+        } }))
+     .Concat(CustomiseScreens);
+
+    /// <summary>The customisation screens (weapon camo, weapon handling, helmet camo, helmet aero), each opened by a main-menu button:
+    /// a bottom scroll of the tunings (a cell a tuning type, as the scene lists them) and the screen's state buttons.</summary>
+    static IEnumerable<Entry> CustomiseScreens => new[]
+    {
+        ArmoryMenuButton("CamouflageButton", "CamouflagesWeaponMenu"),
+        ArmoryMenuButton("HandlingButton", "HandlingWeaponMenu"),
+        ArmoryMenuButton("HelmetCamouflageButton", "CamouflagesHelmetMenu"),
+        ArmoryMenuButton("AeroButton", "AeroHelmetMenu"),
+    }.Concat(Preview3d(Screen("CamouflagesWeaponMenu", false, TuningScroll("WeaponCamoScroll", "cam01", "cam02"),
+        Customise<MenuCamouflageButtons, MenuCamouflageButton>("WeaponCamo", typeof(MenuWeaponCamouflages), SniperArena.Items.weapon, "WeaponCamoScroll"))))
+     .Concat(Screen("HandlingWeaponMenu", false, TuningScroll("HandlingScroll", "handle01", "EmptyBtn"),
+        Customise<MenuWeaponServiceButtons, MenuWeaponServiceButton>("WeaponHandling", typeof(MenuWeaponService), SniperArena.Items.weapon, "HandlingScroll")))
+     .Concat(Screen("CamouflagesHelmetMenu", false, TuningScroll("HelmetCamoScroll", "cam01", "EmptyBtn"),
+        Customise<MenuCamouflageButtons, MenuCamouflageButton>("HelmetCamo", typeof(MenuHelmetCamouflages), SniperArena.Items.helmet, "HelmetCamoScroll")))
+     .Concat(Screen("AeroHelmetMenu", false, TuningScroll("AeroScroll", "aero01", "EmptyBtn"),
+        Customise<MenuAeroButtons, MenuAeroButton>("HelmetAero", typeof(MenuHelmetAero), SniperArena.Items.helmet, "AeroScroll")));
+
+    /// <summary>A customisation screen's bottom scroll: a cell a tuning (named as the tuning, its type the name's number, an Icon with its lock),
+    /// "EmptyBtn" a blank cell the scroll passes over.</summary>
+    static Entry TuningScroll(string name, params string[] cells)
+    {
+        return new Entry(name, typeof(BottomScroll)) { setup = go =>
+        {
+            var scroll = go.GetComponent<BottomScroll>();
+            foreach (var cellName in cells)
+            {
+                var cell = Child(go.transform, cellName, ArmoryPrefabs["BottomItem"]);
+                cell.tag = "BottomBtn";
+                var type = cellName == "EmptyBtn" ? 0 : int.Parse(new string(cellName.Where(char.IsDigit).ToArray()));
+                cell.AddComponent<MenuTuningBtn>().tuningType = type;
+                if (type != 0) Child(Child(cell.transform, "Icon").transform, "Lock");
+            }
+            scroll.useSelector = true;
+            scroll.visibleCells = cells.Length;
+            scroll.selector.AddComponent<tk2dUIItem>();
+            scroll.selector.AddComponent<Animator>();
+            scroll.selector.AddComponent<BoxCollider>();
+        } };
+    }
+
+    /// <summary>A customisation screen (a MenuCamouflages) with its state buttons, the model it shows under its model transform.</summary>
+    static Entry Customise<TButtons, TButton>(string name, Type screen, SniperArena.Items item, string scroll) where TButtons : MenuStateButtons where TButton : MenuStateButton
+    {
+        return new Entry(name, screen) { setup = go =>
+        {
+            var camo = go.GetComponent<MenuCamouflages>();
+            camo.item = item;
+            camo.bottomNavigator = go.transform.parent.Find(scroll).GetComponent<BottomScroll>();
+            if (camo.buttons != null) UnityEngine.Object.DestroyImmediate(camo.buttons.gameObject);
+            var buttons = Child(go.transform, "buttons", typeof(TButtons)).GetComponent<TButtons>();
+            buttons.menuCamo = camo;
+            buttons.upgrade = CustomiseButton<TButton>(buttons, "upgrade", MenuStateButton.ButtonType.upgrade);
+            buttons.installed = CustomiseButton<TButton>(buttons, "installed", MenuStateButton.ButtonType.installed);
+            buttons.required = CustomiseButton<TButton>(buttons, "required", MenuStateButton.ButtonType.required);
+            buttons.requiredCup = CustomiseButton<TButton>(buttons, "requiredCup", MenuStateButton.ButtonType.requiredCup);
+            buttons.requiredMaxPart = CustomiseButton<TButton>(buttons, "requiredMaxPart", MenuStateButton.ButtonType.requiredMaxPart);
+            buttons.requiredTuning = CustomiseButton<TButton>(buttons, "requiredTuning", MenuStateButton.ButtonType.requiredTuning);
+            camo.buttons = buttons;
+            foreach (var rotate in go.GetComponentsInChildren<Menu3DElementInputRotate>(true)) rotate.gameObject.AddComponent<tk2dUIItem>(); // the model turns under a finger
+            if (camo is MenuWeaponCamouflages weapon) // the weapon's model is loaded under the screen's model
+            {
+                UnityEngine.Object.DestroyImmediate(weapon.menuWeaponLoaded.gameObject);
+                weapon.menuWeaponLoaded = weapon.model.gameObject.AddComponent<MenuWeaponLoaded>();
+                Fill(weapon.menuWeaponLoaded, new List<Component>(), 1);
+            }
+        } };
+    }
+
+    static T CustomiseButton<T>(MenuStateButtons buttons, string name, MenuStateButton.ButtonType type) where T : MenuStateButton
+    {
+        var go = Child(buttons.transform, name);
+        var b = go.AddComponent<T>();
+        b.buttonType = type;
+        Fill(b, new List<Component>(), 1);
+        b.button.name = name + "Btn"; // the button to tap, hidden while the purchase waits for its answer
+        b.button.gameObject.AddComponent<BoxCollider>();
+        b.costText = new[] { Child(go.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
+        b.textWait.gameObject.AddComponent<LocalizationTextMesh>();
+        Fill(Child(go.transform, "uses", typeof(ValueBlock)).GetComponent<ValueBlock>(), new List<Component>(), 1); // the reward uses' badge
+        go.SetActive(false);
+        return b;
+    }
+
+    /// <summary>A cash row of the shop: the sku's price, its buy button.</summary>
+    static void CashRow(Transform section, string sku)
+    {
+        var row = Child(section, sku);
+        var details = row.AddComponent<SAAndroidMenuBillingGetSkuDetails>();
+        var element = row.AddComponent<ShopCashElement>();
+        Fill(details, new List<Component>(), 1);
+        Fill(element, new List<Component>(), 1);
+        element.label.gameObject.AddComponent<LocalizationTextMesh>();
+        element.buybutton.gameObject.AddComponent<BoxCollider>();
+        element.stock.crown.gameObject.AddComponent<MeshRenderer>();
+        UnityEngine.Object.DestroyImmediate(element.spinerDialogPrefab);
+        element.spinerDialogPrefab = Engine.Prefab("spinerDialogPrefab");
+        Fill(element.spinerDialogPrefab.AddComponent<SpinerDialog>(), new List<Component>(), 1);
+    }
+
+    static Dictionary<string, Type[]> ArmoryPrefabs => new Dictionary<string, Type[]>
+    {
+        ["BottomItem"] = new[] { typeof(tk2dUIItem), typeof(BoxCollider), typeof(BottomTap) },
+        ["shopprefab"] = new[] { typeof(ShopBuyElement) },
+        ["paintStatPrefab"] = new[] { typeof(MenuPaintStat) },
+    };
+
+    /// <summary>A main-menu button that opens a screen, as the menu's buttons do.</summary>
+    static Entry ArmoryMenuButton(string name, string menu)
+    {
+        return new Entry(name, typeof(tk2dUIItem), typeof(BoxCollider), typeof(MenuNavigateRequest)) { parent = "MainMenuElements", setup = go =>
+        {
+            var request = go.GetComponent<MenuNavigateRequest>();
+            request.requestMenu = null;
+            request.menuName = menu;
+        } };
+    }
+
+    /// <summary>The screens whose 3D models the navigator scales (MenuPreview3dObjects on the screen).</summary>
+    static IEnumerable<Entry> Preview3d(IEnumerable<Entry> screen)
+    {
+        var entries = screen.ToList();
+        entries[0].components = entries[0].components.Append(typeof(MenuPreview3dObjects)).ToArray();
+        return entries;
+    }
+
+    /// <summary>The bottom scroll of an item screen: a cell a weapon or helmet the account has, a selector to tap.</summary>
+    static Entry Bottom(string name, SniperArena.Items item)
+    {
+        return new Entry(name, typeof(BottomScroll), typeof(BottomItemsController)) { setup = go =>
+        {
+            var scroll = go.GetComponent<BottomScroll>();
+            var items = go.GetComponent<BottomItemsController>();
+            items.item = item;
+            UnityEngine.Object.DestroyImmediate(items.prefab); // the scene's prefab, not a blank child
+            items.prefab = Engine.Prefab("BottomItem");
+            foreach (var t in ArmoryPrefabs["BottomItem"]) items.prefab.AddComponent(t);
+            if (item == SniperArena.Items.weapon) items.prefab.AddComponent<MenuArmoryWeaponButton>().flagId = 1; // the maker's flag
+            else items.prefab.AddComponent<MenuArmoryHelmetsButton>().flagId = 1;
+            scroll.useSelector = true;
+            scroll.visibleCells = item == SniperArena.Items.weapon ? 3 : 2; // the account's items, each once on screen
+            scroll.selector.AddComponent<tk2dUIItem>();
+            scroll.selector.AddComponent<Animator>();
+            scroll.selector.AddComponent<BoxCollider>();
+            foreach (var tk2d in Engine.Roots.Where(r => !r.activeSelf).SelectMany(r => r.GetComponentsInChildren<tk2dCamera>(true)))
+            {
+                var camera = tk2d.ScreenCamera; // this scene's tk2d pixel cameras: a unit a pixel
+                camera.orthographic = true;
+                camera.orthographicSize = tk2d.TargetResolution.y / 2;
+            }
+        } };
+    }
+
+    /// <summary>MenuArmory for weapons or helmets, its state buttons under MenuArmoryButtons.</summary>
+    static Entry Armory(string name, SniperArena.Items item, string bottom)
+    {
+        return new Entry(name, typeof(MenuArmory)) { setup = go =>
+        {
+            var armory = go.GetComponent<MenuArmory>();
+            armory.item = item;
+            armory.bottomNavigator = go.transform.parent.Find(bottom).GetComponent<BottomScroll>();
+            armory.buttons.menuArmory = armory;
+            armory.inputRotate.gameObject.AddComponent<tk2dUIItem>();
+            StateButton(armory.buttons.upgrade, MenuArmoryButton.ButtonType.upgrade);
+            StateButton(armory.buttons.delivery, MenuArmoryButton.ButtonType.delivery);
+            StateButton(armory.buttons.install, MenuArmoryButton.ButtonType.install);
+            StateButton(armory.buttons.installed, MenuArmoryButton.ButtonType.installed);
+            StateButton(armory.buttons.required, MenuArmoryButton.ButtonType.required);
+            StateButton(armory.buttons.requiredCup, MenuArmoryButton.ButtonType.requiredCup);
+            StateButton(armory.buttons.requiredCupRank, MenuArmoryButton.ButtonType.requiredCupRank);
+            StateButton(armory.buttons.requiredMaxPart, MenuArmoryButton.ButtonType.requiredMaxPart);
+            armory.menuHelmetLoaded.helmetcontroller.HelmetStorage = new GameObject[Helmets.helmets.Count + 1];
+        } };
+    }
+
+    /// <summary>The upgrade screen's bottom scroll: a cell a weapon part (the scene's buttons, tagged as the scroll finds them).</summary>
+    static Entry Parts(string name)
+    {
+        return new Entry(name, typeof(BottomScroll)) { setup = go =>
+        {
+            var scroll = go.GetComponent<BottomScroll>();
+            foreach (WeaponPart.WeaponPartType part in Enum.GetValues(typeof(WeaponPart.WeaponPartType)))
+            {
+                var cell = Child(go.transform, part.ToString(), ArmoryPrefabs["BottomItem"]);
+                cell.tag = "BottomBtn";
+                cell.AddComponent<MenuUpdWeaponButton>().weaponPart = part;
+            }
+            scroll.useSelector = true;
+            scroll.visibleCells = 3;
+            scroll.selector.AddComponent<tk2dUIItem>();
+            scroll.selector.AddComponent<Animator>();
+            scroll.selector.AddComponent<BoxCollider>();
+        } };
+    }
+
+    /// <summary>MenuUpgrade for the installed weapon: its part's stage arrows and state buttons.</summary>
+    static Entry Upgrade(string name, SniperArena.Items item, string parts)
+    {
+        return new Entry(name, typeof(MenuUpgrade)) { setup = go =>
+        {
+            var upgrade = go.GetComponent<MenuUpgrade>();
+            upgrade.item = item;
+            upgrade.partNavigator = go.transform.parent.Find(parts).GetComponent<BottomScroll>();
+            UnityEngine.Object.DestroyImmediate(upgrade.smartButtons.gameObject);
+            upgrade.smartButtons = null; // the smart kit's buttons: not on this screen
+            Fill(upgrade.model.gameObject.AddComponent<MenuArmoryPosCorrection>(), new List<Component>(), 1);
+            Fill(upgrade.model.gameObject.AddComponent<MenuArmorySizeCorrection>(), new List<Component>(), 1);
+            var loaded = upgrade.model.gameObject.AddComponent<MenuWeaponLoaded>();
+            Fill(loaded, new List<Component>(), 1);
+            upgrade.weaponsLoaded = loaded;
+            upgrade.stages.leftBtn.gameObject.AddComponent<BoxCollider>();
+            upgrade.stages.rightBtn.gameObject.AddComponent<BoxCollider>();
+            upgrade.stages.leftBtn.name = "StageLeft";
+            upgrade.stages.rightBtn.name = "StageRight";
+            UpgradeButton(upgrade.buttons.upgrade, MenuStateButton.ButtonType.upgrade);
+            UpgradeButton(upgrade.buttons.delivery, MenuStateButton.ButtonType.delivery);
+            UpgradeButton(upgrade.buttons.install, MenuStateButton.ButtonType.install);
+            UpgradeButton(upgrade.buttons.installed, MenuStateButton.ButtonType.installed);
+            UpgradeButton(upgrade.buttons.requiredCup, MenuStateButton.ButtonType.requiredCup);
+        } };
+    }
+
+    static void UpgradeButton(MenuUpgradeButton b, MenuStateButton.ButtonType type)
+    {
+        b.buttonType = type;
+        b.button = b.gameObject.AddComponent<tk2dUIItem>();
+        b.gameObject.AddComponent<BoxCollider>();
+        b.costText = new[] { Child(b.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
+        b.gameObject.SetActive(false);
+    }
+
+    static void StateButton(MenuArmoryButton b, MenuArmoryButton.ButtonType type)
+    {
+        b.buttonType = type;
+        b.button = b.gameObject.AddComponent<tk2dUIItem>();
+        b.gameObject.AddComponent<BoxCollider>();
+        b.costText = new[] { Child(b.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
+        b.gameObject.SetActive(false);
+    }
+}
+
+/// <summary>Host: a tap on a bottom cell lands on the scroll's selector, at the cell's place in the game's five-cell layout.</summary>
+public class BottomTap : MonoBehaviour
+{
+    void Start() { name = name.Replace("(Clone)", ""); GetComponent<tk2dUIItem>().OnClick += Tap; }
+
+    void Tap()
+    {
+        // the scroll's layout: the selected cell in the middle of five, a tap two cells aside moves two
+        var scroll = GetComponentInParent<BottomScroll>();
+        var extents = tk2dCamera.Instance.ScreenExtents;
+        int n = scroll.elements.Length / 3, selected = System.Array.IndexOf(scroll.elements, scroll.GetSelectedElement()) % n;
+        int target = System.Array.FindIndex(scroll.elements, e => e.name == name) % n, steps = ((target - selected) % n + n) % n;
+        if (steps > n / 2) steps -= n;
+        Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2f + steps * extents.xMax * 2 / 5, UnityEngine.Screen.height / 2f, 0);
+        scroll.selector.GetComponent<tk2dUIItem>().SimulateClick();
+    }
 }

@@ -1,10 +1,172 @@
-// The battle's part of the scenes: Matchmaking and the level scenes, and their prefabs.
+// The battle's part of the scenes: the map select screen (Menu scene), Matchmaking and the level scenes, and their prefabs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
 {
-    static Dictionary<string, Entry[]> BattleScenes => new Dictionary<string, Entry[]>();
-    static Dictionary<string, Type[]> BattlePrefabs => new Dictionary<string, Type[]>();
+    // the main menu's battle button and the map select carousel: a page a battle mode, each with its scroll of maps
+    static IEnumerable<Entry> BattleMenuScreens => new[]
+    {
+        new Entry("BattleButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "MainMenuElements", setup = go =>
+        {
+            var request = go.GetComponent<MenuNavigateRequest>();
+            request.requestMenu = null; // found by menuName under MenuRoot
+            request.menuName = "MapSelectMenu";
+        } },
+    }.Concat(Screen("MapSelectMenu", false,
+        new Entry("MapSelect", typeof(MapSelectMenu)) { setup = go =>
+        {
+            var menu = go.GetComponent<MapSelectMenu>();
+            menu.allElements = new[] { "ModeFFA", "ModeTeam", "ModeOpenTeam" }.Select(m => go.transform.Find(m).gameObject).ToList();
+            menu.switchSpeed = 3;
+        } })).Concat(Mode("ModeFFA", SniperArena.BattleMode.DeathMatch)).Concat(Mode("ModeTeam", SniperArena.BattleMode.TeamVsTeam))
+     .Concat(Mode("ModeOpenTeam", SniperArena.BattleMode.OpenTeamVsOpenTeam));
+
+    // a battle mode's page of the carousel: its scroll of maps, made by the code from the one map element it holds
+    static Entry[] Mode(string name, SniperArena.BattleMode type) => new[]
+    {
+        new Entry(name, typeof(MapSelectMenuElement)) { parent = "MapSelect", setup = go =>
+            go.GetComponent<MapSelectMenuElement>().HeaderName = Child(go.transform, "HeaderName", typeof(tk2dTextMesh)) },
+        new Entry(name + "Maps", typeof(tk2dUIItem), typeof(MenuMapsScroll)) { parent = name, setup = go =>
+        {
+            var scroll = go.GetComponent<MenuMapsScroll>();
+            scroll.type = type;
+            scroll.mapsParent = go.transform.Find(name + "MapsParent");
+            scroll.firstmapname = name + "Map";
+            scroll.maps = new List<Transform> { scroll.mapsParent.Find(scroll.firstmapname) };
+        } },
+        new Entry(name + "MapsParent") { parent = name + "Maps" },
+        new Entry(name + "Map", typeof(MenuMapElement)) { parent = name + "MapsParent", setup = go =>
+        {
+            var e = go.GetComponent<MenuMapElement>();
+            e.nameMesh.gameObject.AddComponent<LocalizationTextMesh>();
+            e.mapDifficulty.gameObject.AddComponent<LocalizationTextMesh>();
+            e.playButton = go.transform.Find("PlayButton").GetComponent<tk2dUIItem>();
+            e.playButton.GetComponent<LoadGameButton>().type = type;
+        } },
+        new Entry("PlayButton", typeof(tk2dUIItem), typeof(LoadGameButton)) { parent = name + "Map" },
+    };
+
+    static Dictionary<string, Entry[]> BattleScenes => new Dictionary<string, Entry[]>
+    {
+        ["Matchmaking"] = new[]
+        {
+            new Entry("tk2dCamera", typeof(tk2dCamera)),
+            new Entry("SceneName", typeof(SceneNameControl)),
+            new Entry("DialogCamera", typeof(DialogCamera)) { tag = "DialogCamera" },
+            new Entry("Matchmaking", typeof(Matchmaking), typeof(MatchmakingTips)) { setup = go =>
+            {
+                var m = go.GetComponent<Matchmaking>();
+                m.gameSoundLoading.contenttype = m.weaponSoundLoading.contenttype = LoadingBundle.ContentTypes.AC;
+                m.weaponCamoLoading.contenttype = LoadingBundle.ContentTypes.Tex2D;
+            } },
+        },
+        ["Game"] = Level(),
+        ["Game2"] = Level(),
+        ["Game3"] = Level(),
+        ["Game4"] = Level(),
+    };
+
+    // a level: the player (camera, looking, scope, gun) at the origin looking north, the HUD, the game's controllers,
+    // and spawn points in front of the player
+    static Entry[] Level() => Nested(new[]
+    {
+        new Entry("tk2dCamera", typeof(tk2dCamera), typeof(tk2dUICamera)) { tag = "GuiCamera" },
+        new Entry("SceneName") { setup = go => go.AddComponent<SceneNameControl>().sceneName = SniperArena.SceneNames.Game }, // each level is a Game scene
+        new Entry("DialogCamera", typeof(DialogCamera)) { tag = "DialogCamera" },
+        new Entry("Game", typeof(Game), typeof(GameTimer), typeof(GameEvents)), // updates before the gun is ready: Game inits while it loads
+        new Entry("HUD", typeof(HudBridge), typeof(tk2dSlicedSprite)) { setup = go => go.GetComponent<HudBridge>().hitMarker.AddComponent<Animator>() },
+        new Entry("Scope", typeof(GameScope)) { parent = "HUD" },
+        new Entry("ActionButtons", typeof(GameActionButtons)) { parent = "HUD", setup = go => go.GetComponent<GameActionButtons>().hideButton.gameObject.AddComponent<SpecialButton>() },
+        new Entry("Statistic", typeof(GameStatisticBattle)) { parent = "HUD" },
+        new Entry("BattleLog", typeof(GameBattleLog)) { parent = "HUD" },
+        new Entry("Chat", typeof(Chat)) { parent = "HUD" },
+        new Entry("BlackScreen", typeof(BlackScreen)) { parent = "HUD" },
+        new Entry("SerialMessages", typeof(SerialMessages)) { parent = "HUD" },
+        new Entry("DirectionMarker", typeof(HitDirectionMarker)) { parent = "HUD" },
+        new Entry("Player", typeof(GameLooking), typeof(GameScopeControl), typeof(GameShoot), typeof(GameDamage), typeof(WeaponsSetupForGame),
+            typeof(GameSpecialDevice), typeof(GameEnemyFinder)) { tag = "Player", setup = go =>
+        {
+            go.transform.position = new Vector3(0, 1.7f, 0);
+            var look = go.GetComponent<GameLooking>();
+            look.sensitivity = Vector2.one;
+            look.smoothMoving = new Vector3(1, 1, 1);
+            look.limitAngles.min = new Vector3(-80, -30, -10);
+            look.limitAngles.max = new Vector3(80, 30, 10);
+            var scope = go.GetComponent<GameScopeControl>();
+            scope.mainCamera.transform.localPosition = Vector3.zero;
+            var finder = go.GetComponent<GameEnemyFinder>();
+            finder.mainCamera = scope.mainCamera;
+            if (finder.lookAtEnemy != null) UnityEngine.Object.DestroyImmediate(finder.lookAtEnemy.gameObject); // looks at no one yet
+            Bullet(go.GetComponent<GameShoot>().bulletPrefab);
+        } },
+        new Entry("Weapon", typeof(WeaponAnimationControl), typeof(Storage)) { parent = "Player", setup = go =>
+        {
+            var rifles = go.GetComponent<Storage>().RiflesArray;
+            foreach (var name in new[] { "L42Enfield", "M21", "PSG1" })
+                rifles.Add(new Rifle { name = name, shootDelay = 1000, reloadDelay = 2500, zoomDelay = 500, ammoCount = 5 });
+        } },
+        new Entry("GhostSniper", typeof(GhostSniper)) { tag = "GhostSniper", setup = go => Bullet(go.GetComponent<GhostSniper>().bulletPrefab) },
+        new Entry("SpawnPoints", typeof(GameSpawnPoints)) { setup = go => Bullet(go.GetComponent<GameSpawnPoints>().enemyPrefab.GetComponent<GameEnemy>().bulletPrefab) },
+        SpawnPoint(1, 0, 60), SpawnPoint(2, 24, 60), SpawnPoint(3, -30, 80),
+    });
+
+    // the level's objects inside the [Serializable] classes its components and prefabs hold (scope shadows, chat controls...), as blank children
+    static Entry[] Nested(Entry[] entries)
+    {
+        foreach (var e in entries)
+        {
+            var setup = e.setup;
+            e.setup = go => { FillNested(go); setup?.Invoke(go); };
+        }
+        var first = entries[0].setup;
+        entries[0].setup = go =>
+        {
+            var prefab = Resources.PrefabBuilder;
+            Resources.PrefabBuilder = (type, name) => { var o = prefab(type, name); FillNested(o as GameObject ?? ((Component)o).gameObject); return o; };
+            first(go);
+        };
+        return entries;
+    }
+
+    static void FillNested(GameObject go)
+    {
+        foreach (var c in go.GetComponents<MonoBehaviour>())
+            foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Where(Serialized))
+                if (f.GetValue(c) is object o && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && !(o is UnityEngine.Object) && f.FieldType.IsClass)
+                    foreach (var g in f.FieldType.GetFields().Where(g => Blankable(g.FieldType) && g.GetValue(o) == null))
+                        g.SetValue(o, Blank(g.FieldType, g.Name, go.transform, new List<Component>(), 2));
+    }
+
+    // a bullet prefab: its shooter and target are set by each shot
+    static void Bullet(GameObject prefab)
+    {
+        var bullet = prefab.GetComponent<GameBullet>();
+        foreach (var blank in new Component[] { bullet.parentScript, bullet.target?.transform }) if (blank != null) UnityEngine.Object.DestroyImmediate(blank.gameObject);
+        bullet.parentScript = null;
+        bullet.target = null;
+    }
+
+    static Entry SpawnPoint(int id, float x, float z) => new Entry("SpawnPoint" + id, typeof(GameSpawnPoint)) { parent = "SpawnPoints", setup = go =>
+    {
+        go.transform.position = new Vector3(x, 0, z);
+        var p = go.GetComponent<GameSpawnPoint>();
+        p.id = id;
+        p.pose = EnemyAnimationControl.Pose.STAND;
+        if (p.enemy != null) UnityEngine.Object.DestroyImmediate(p.enemy.gameObject); // free until the server places someone there
+    } };
+
+    static Dictionary<string, Type[]> BattlePrefabs => new Dictionary<string, Type[]>
+    {
+        ["enemyPrefab"] = new[] { typeof(GameEnemy), typeof(EnemyAnimationControl) },
+        ["bulletPrefab"] = new[] { typeof(GameBullet) },
+        ["Scope"] = new[] { typeof(GameScope) },
+        ["Scope_PSG1"] = new[] { typeof(GameScope) },
+        ["BS_Row"] = new[] { typeof(BS_Row) },
+        ["BS_Row_Right"] = new[] { typeof(BS_Row) },
+        ["BS_HeaderSingle"] = new[] { typeof(BS_HeaderSingle) },
+        ["BS_HeaderTeam_2"] = new[] { typeof(BS_HeaderTeam) },
+    };
 }

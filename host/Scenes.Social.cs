@@ -1,10 +1,260 @@
 // The Social area's part of the scenes: its menu screens and prefabs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
 {
-    static IEnumerable<Entry> SocialScreens => new Entry[0];
-    static Dictionary<string, Type[]> SocialPrefabs => new Dictionary<string, Type[]>();
+    static IEnumerable<Entry> SocialScreens => new[]
+    {
+        // the main menu's own squad button (SquadMenuInitialization: create-squad dialog, or the player's squad)
+        new Entry("SquadButton", typeof(tk2dUIItem), typeof(SquadMenuInitialization)) { parent = "MainMenu", setup = go =>
+        {
+            var b = go.GetComponent<SquadMenuInitialization>();
+            b.button = go.GetComponent<tk2dUIItem>();
+            b.MySquadInitialization = true;
+            Drop(ref b.menumainratings);
+            OnMainMenu(go);
+        } },
+    }
+    // the squad screen: the tabs and one section object each (MenuSquad.Sections)
+    .Concat(Screen("SquadMenu", false, new Entry("SquadMenuElements", typeof(MenuSquad)) { setup = go =>
+    {
+        var m = go.GetComponent<MenuSquad>();
+        var tabs = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.diplomacy }
+            .Select(s => Child(m.tabs.transform, "Tab_" + s, typeof(tk2dUIItem), typeof(SquadMenuTab))).ToArray();
+        for (int i = 0; i < tabs.Length; i++) tabs[i].GetComponent<SquadMenuTab>().section = (MenuSquad.Sections)new[] { 0, 4, 2 }[i];
+        m.buttons1 = new[] { tabs[0].GetComponent<tk2dUIItem>() };
+        m.buttons2 = tabs.Select(t => t.GetComponent<tk2dUIItem>()).ToArray();
+        m.sections = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.battles, MenuSquad.Sections.diplomacy }
+            .Select(s => new MenuSquad.Section { type = s, obj = go.transform.Find("Squad_" + s).gameObject }).ToArray();
+    } }))
+    .Concat(new[]
+    {
+        new Entry("Squad_squad", typeof(MenuSquadPlayers)) { parent = "SquadMenuElements", setup = go =>
+        {
+            var p = go.GetComponent<MenuSquadPlayers>();
+            p.playerPrefab = ((Component)Prefab(typeof(SquadPlayerElement), "SquadPlayerElement")).gameObject;
+            var join = p.squadJoinButton;
+            join.AddComponent<tk2dUIItem>(); join.AddComponent<SquadJoinButton>();
+            join.name = "SquadJoinButton";
+            Child(join.transform, "label", typeof(tk2dTextMesh));
+            MemberMenus(p.playerPrefab.GetComponent<SquadPlayerElement>());
+            var requests = go.transform.parent.GetComponent<MenuSquad>().squadRequestBtn; // the requests screen's button
+            requests.name = "SquadRequestsButton";
+            requests.AddComponent<tk2dUIItem>();
+            requests.AddComponent<MenuNavigateRequest>().menuName = "SquadRequestMenu";
+        } },
+        new Entry("Squad_settings", typeof(MenuSquadSettings)) { parent = "SquadMenuElements", setup = go =>
+        {
+            var s = go.GetComponent<MenuSquadSettings>();
+            s.SquadName.input.name = "SquadNameInput";
+            s.squadDescription.input.name = "SquadDescriptionInput";
+            s.LocalizationMembershipSettings = new[] { "STATUS_MODERATED", "STATUS_OPEN", "STATUS_CLOSED" };
+            s.MembershipButtons = Options(go, "Membership", 3, out s.MembershipTextMeshes);
+            s.LocalizationTerMinStatusSettings = new[] { "SQUAD_RECRUIT", "SQUAD_MEMBER", "SQUAD_OFFICER", "SQUAD_VICE_COMMANDER", "SQUAD_COMMANDER" };
+            s.TerMinStatusButtons = Options(go, "TerMinStatus", 5, out s.TerMinStatusTextMeshes);
+            s.errormesh.gameObject.AddComponent<MeshRenderer>();
+        } },
+        new Entry("Squad_battles", typeof(MenuSquadBattles)) { parent = "SquadMenuElements" },
+        new Entry("Squad_diplomacy", typeof(MenuSquadDiplomacy)) { parent = "SquadMenuElements", setup = go =>
+        {
+            var d = go.GetComponent<MenuSquadDiplomacy>();
+            d.playerPrefab = RatingRow(typeof(SquadDiplomacyElement));
+            var row = d.playerPrefab.GetComponent<SquadDiplomacyElement>(); // accept and reject sit on the row's control
+            row.squadInviteButton.transform.SetParent(row.squadControlButton.transform, false);
+            row.squadRejectButton.transform.SetParent(row.squadControlButton.transform, false);
+        } },
+    })
+    // the squad's join requests (its officers see them)
+    .Concat(Screen("SquadRequestMenu", false, new Entry("SquadRequests", typeof(MenuSquadRequest)) { setup = go =>
+        go.GetComponent<MenuSquadRequest>().playerPrefab = ((Component)Prefab(typeof(SquadRequestElement), "SquadRequestElement")).gameObject }))
+    // the platoons: a tab a platoon type, one platoon view for them all, opened by the main menu's platoons button
+    .Concat(new[] { new Entry("PlatoonsButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "MainMenu", setup = go =>
+    {
+        var request = go.GetComponent<MenuNavigateRequest>();
+        request.menuName = "PlatoonMenu";
+        request.requestMenu = null; // found by its name
+        OnMainMenu(go);
+    } } })
+    .Concat(Screen("PlatoonMenu", false, new Entry("PlatoonMenuElements", typeof(MenuPlatoons)) { setup = go =>
+    {
+        var m = go.GetComponent<MenuPlatoons>();
+        var types = new[] { (MenuPlatoons.Sections)0, (MenuPlatoons.Sections)1 }; // 2x2, 3x3
+        m.buttons2 = types.Select(t =>
+        {
+            var tab = Child(m.tabs.transform, "Tab_" + MenuPlatoons.SectionToType(t) + "x" + MenuPlatoons.SectionToType(t), typeof(tk2dUIItem), typeof(PlatoonMenuTab));
+            tab.GetComponent<PlatoonMenuTab>().section = t;
+            return tab.GetComponent<tk2dUIItem>();
+        }).ToArray();
+        m.buttons1 = m.buttons2;
+        m.sections = types.Select(t => new MenuPlatoons.Section { type = t, obj = go.transform.Find("Platoon").gameObject }).ToArray();
+    } }))
+    .Concat(new[]
+    {
+        new Entry("Platoon", typeof(MenuPlatoon)) { parent = "PlatoonMenuElements", setup = go =>
+        {
+            var p = go.GetComponent<MenuPlatoon>();
+            p.playerPrefab = ((Component)Prefab(typeof(PlatoonPlayerElement), "PlatoonPlayerElement")).gameObject;
+            MemberMenus(p.playerPrefab.GetComponent<PlatoonPlayerElement>());
+            p.platoonPrefab = ((Component)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow")).gameObject;
+            p.sectionPrefab.AddComponent<tk2dTextMesh>();
+            p.acceptButton.AddComponent<tk2dUIItem>(); p.acceptButton.AddComponent<PlatoonJoinButton>();
+            p.createButton.AddComponent<tk2dUIItem>();
+            p.createButton.name = "CreatePlatoonButton";
+            p.SquadName.input.name = "PlatoonNameInput";
+            p.errormesh.gameObject.AddComponent<MeshRenderer>();
+            Engine.Roots.First(r => r.name == "tk2dCamera").tag = "GuiCamera";
+        } },
+    })
+    // the ratings screen (its lists are the Menu's, see RatingLists), opened by the main menu's ratings button
+    .Concat(new[] { new Entry("RatingsButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "MainMenu", setup = go =>
+    {
+        var request = go.GetComponent<MenuNavigateRequest>();
+        request.menuName = "RatingsMenu";
+        request.requestMenu = null; // found by its name
+        OnMainMenu(go);
+    } } })
+    .Concat(Screen("RatingsMenu", false, new Entry("Ratings")))
+    // friends: search by id (in the ratings screen), add and remove on another player's profile (the menus' ProfileMenu)
+    .Concat(new[]
+    {
+        new Entry("SearchFriendsButton", typeof(tk2dUIItem), typeof(SearchFriends)) { parent = "Ratings", setup = go =>
+        {
+            var search = go.GetComponent<SearchFriends>();
+            search.prefab = ((Component)Prefab(typeof(FriendsSearchDialog), "FriendsSearchDialog")).gameObject;
+            var dialog = search.prefab.GetComponent<FriendsSearchDialog>();
+            dialog.button.name = "SearchButton";
+            dialog.errormesh.gameObject.AddComponent<MeshRenderer>();
+        } },
+        new Entry("FriendInviteButton", typeof(tk2dUIItem), typeof(FriendInviteButton)) { parent = "ProfileMenuElement" },
+        new Entry("FriendDeleteButton", typeof(tk2dUIItem), typeof(FriendDeleteButton)) { parent = "ProfileMenuElement" },
+        // mercenaries: hire the merc whose profile is shown; the running contract's block on the main menu
+        new Entry("MercHireButton", typeof(tk2dUIItem), typeof(MercHireButton)) { parent = "ProfileMenuElement" },
+        new Entry("MercContractInfo", typeof(MercContractInfo)) { parent = "MainMenu", setup = go =>
+        {
+            go.GetComponent<MercContractInfo>().block.SetActive(false);
+            OnMainMenu(go);
+        } },
+    })
+    // the territory war's node map (MenuNavigator's back reads its first element's WarNodesMenu)
+    .Concat(Screen("WarNodesMenu", false, new Entry("WarNodesMenuElements", typeof(WarNodesMenu))))
+    // the chat: a tab and a room each (region, squad, alliance), opened by the main menu's chat button
+    .Concat(new[] { new Entry("ChatButton", typeof(tk2dUIItem), typeof(MenuNavigateRequestChat)) { parent = "MainMenu", setup = go =>
+    {
+        var request = go.GetComponent<MenuNavigateRequestChat>();
+        request.menuName = "ChatMenu";
+        request.requestMenu = null; // found by its name
+        OnMainMenu(go);
+    } } })
+    .Concat(Screen("ChatMenu", false, new Entry("ChatMenuElements", typeof(ChatMenuElements)) { setup = go =>
+    {
+        var c = go.GetComponent<ChatMenuElements>();
+        var rooms = new[] { ChatMenuElements.Sections.region, ChatMenuElements.Sections.squad, ChatMenuElements.Sections.alliance };
+        c.tabs.buttons = rooms.Select(r =>
+        {
+            var tab = Child(c.tabs.transform, "ChatTab_" + r, typeof(tk2dUIItem), typeof(ChatMenuTab));
+            tab.GetComponent<ChatMenuTab>().section = r;
+            return tab.GetComponent<tk2dUIItem>();
+        }).ToArray();
+        c.sections = rooms.Select(r => new ChatMenuElements.Section { type = r, obj = go.transform.Find("Chat_" + r).gameObject }).ToArray();
+    } }))
+    .Concat(new[] { ChatMenuElements.Sections.region, ChatMenuElements.Sections.squad, ChatMenuElements.Sections.alliance }.Select(r =>
+        new Entry("Chat_" + r, typeof(ChatElements)) { parent = "ChatMenuElements", setup = go =>
+        {
+            var c = go.GetComponent<ChatElements>();
+            c.currentSection = r;
+            c.textMessage.input.name = "ChatInput_" + r;
+            c.chatprefab = ((Component)Prefab(typeof(ChatElement), "ChatElement")).gameObject;
+        } }));
+
+    /// <summary>The Menu's rating lists, as the scene has them: each its area and row, in the ratings screen,
+    /// the league list open first (MenuRatingPersonal asks for its area when shown).</summary>
+    static void RatingLists(Menu menu)
+    {
+        var ratings = Engine.Roots.First(r => r.name == "MenuRoot").transform.Find("RatingsMenu/Ratings");
+        void List(MenuRatingPersonal l, MenuRatingPersonal.Areas area, Type row)
+        {
+            l.area = area;
+            l.rowPrefab = RatingRow(row);
+            l.transform.SetParent(ratings, false);
+            l.gameObject.SetActive(area == MenuRatingPersonal.Areas.league);
+        }
+        List(menu.personalLeague, MenuRatingPersonal.Areas.league, typeof(RatingPlayerRow));
+        List(menu.personalWeek, MenuRatingPersonal.Areas.week, typeof(RatingPlayerRow));
+        List(menu.personalRoyal, MenuRatingPersonal.Areas.royale, typeof(RatingPlayerRow));
+        List(menu.squadWeek, MenuRatingPersonal.Areas.squad_week, typeof(RatingSquadRow));
+        List(menu.squadRoyal, MenuRatingPersonal.Areas.squad_royale, typeof(RatingSquadRow));
+        List(menu.mercMyMercs, MenuRatingPersonal.Areas.mercs, typeof(RatingPlayerRow));
+        List(menu.mercMyContracts, MenuRatingPersonal.Areas.contracts, typeof(RatingPlayerRow));
+    }
+
+    /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites.</summary>
+    static GameObject RatingRow(Type row)
+    {
+        var c = (Component)Prefab(row, row.Name);
+        foreach (var name in new[] { "fill", "BlackBG" })
+            if (row.GetField(name)?.GetValue(c) is GameObject g && g.GetComponent<tk2dSlicedSprite>() == null) g.AddComponent<tk2dSlicedSprite>();
+        return c.gameObject;
+    }
+
+    static Dictionary<string, Type[]> SocialPrefabs => new Dictionary<string, Type[]>
+    {
+        ["SquadPlayerElement"] = new[] { typeof(SquadPlayerElement) },
+        ["ChatElement"] = new[] { typeof(ChatElement) },
+        ["SquadRequestElement"] = new[] { typeof(SquadRequestElement) },
+        ["PlatoonPlayerElement"] = new[] { typeof(PlatoonPlayerElement) },
+        ["PlatoonInviteShortRow"] = new[] { typeof(PlatoonInviteShortRow) },
+        ["MercHireDialog"] = new[] { typeof(MercHireDialog), typeof(MercHireDialogParts) },
+        ["RatingPlayerRow"] = new[] { typeof(RatingPlayerRow) },
+        ["RatingSquadRow"] = new[] { typeof(RatingSquadRow) },
+    };
+
+    /// <summary>A squad or platoon member row's menus, closed, each with its buttons (promote, demote, dismiss, leave, accept/reject a request).</summary>
+    static void MemberMenus(Component e)
+    {
+        object F(string name) => e.GetType().GetField(name).GetValue(e);
+        GameObject Menu(string name) => (GameObject)F(name);
+        tk2dUIItem Button(string menu, string name) => Child(Menu(menu).transform, name, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>();
+        void Move(string button, string menu) => ((Component)F(button)).transform.SetParent(Menu(menu).transform, false);
+        ((Component)F("MenuButton")).gameObject.AddComponent<tk2dSprite>();
+        Move("LeaveSquadButton", "MenuLeave");
+        Move("DismissButton", "MenuPromoteDismiss");
+        Move("InviteButton", "MenuNew");
+        Move("RejectButton", "MenuNew");
+        e.GetType().GetField("PromoteButtons").SetValue(e, new[] { Button("MenuPromoteDismiss", "PromoteButton"), Button("MenuPromoteDemote", "PromoteButton") });
+        e.GetType().GetField("DemoteButton").SetValue(e, new[] { Button("MenuPromoteDemote", "DemoteButton"), Button("MenuDemote", "DemoteButton") });
+        var menus = new[] { "MenuLeave", "MenuPromoteDemote", "MenuPromoteDismiss", "MenuDemote", "MenuNew" };
+        e.GetType().GetField("MenuCloseButtons").SetValue(e, menus.Select(m => Button(m, "CloseButton")).ToArray());
+        foreach (var m in menus.Append("Highlight")) Menu(m).SetActive(false);
+    }
+
+    /// <summary>What the merc hire dialog holds beyond its references: its hire button's own name.</summary>
+    public class MercHireDialogParts : MonoBehaviour
+    {
+        void Awake() { GetComponent<MercHireDialog>().button.name = "HireButton"; }
+    }
+
+    /// <summary>An object of the main menu screen: shown and hidden with it.</summary>
+    static void OnMainMenu(GameObject go)
+    {
+        var main = go.transform.parent.GetComponent<MenuElements>();
+        main.elements = main.elements.Concat(new[] { go.transform }).ToArray();
+    }
+
+    /// <summary>Removes a blank the scene would not have there (a reference the scene leaves empty).</summary>
+    static void Drop<T>(ref T c) where T : Component
+    {
+        if (c != null) UnityEngine.Object.DestroyImmediate(c.gameObject);
+        c = null;
+    }
+
+    /// <summary>A drop-down list's option buttons, each with its text.</summary>
+    static tk2dUIItem[] Options(GameObject owner, string name, int n, out tk2dTextMesh[] texts)
+    {
+        var items = Enumerable.Range(0, n).Select(i => Child(owner.transform, name + i, typeof(tk2dUIItem))).ToArray();
+        texts = items.Select(i => Child(i.transform, "text", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
+        return items.Select(i => i.GetComponent<tk2dUIItem>()).ToArray();
+    }
 }

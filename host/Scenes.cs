@@ -29,6 +29,7 @@ public static partial class Scenes
             new Entry("DialogCamera", typeof(DialogCamera)) { tag = "DialogCamera" },
             new Entry("SocketServer", typeof(SocketServer)),
             new Entry("LogCallback", typeof(LogCallback)),
+            new Entry("NotificationsManager", typeof(NotificationsManager)), // takes its mask before the login sets it
             new Entry("SAAndroidBilling", typeof(SAAndroidBilling)),
             new Entry("SAFacebook", typeof(SAFacebook)),
             new Entry("LogoAnimation", typeof(Animator), typeof(LogoAnimation)),
@@ -43,7 +44,7 @@ public static partial class Scenes
             new Entry("tk2dCamera", typeof(tk2dCamera)),
             new Entry("SceneName", typeof(SceneNameControl)),
             new Entry("DialogCamera", typeof(DialogCamera)) { tag = "DialogCamera" },
-            new Entry("Menu", typeof(Menu)),
+            new Entry("Menu", typeof(Menu)) { setup = go => RatingLists(go.GetComponent<Menu>()) },
             new Entry("TopPanel"),
             new Entry("Nickname", typeof(NicknameDialogControl)) { parent = "TopPanel" },
             new Entry("Level", typeof(MenuLevel)) { parent = "TopPanel" },
@@ -60,7 +61,7 @@ public static partial class Scenes
             new Entry("MenuNavigator", typeof(MenuNavigator)) { parent = "MenuRoot", setup = go =>
                 go.GetComponent<MenuNavigator>().history = new List<MenuElements> { go.transform.parent.Find("MainMenu").GetComponent<MenuElements>() } },
         }.Concat(Screen("MainMenu", true, new Entry("MainMenuElements", typeof(MainMenuElements))))
-         .Concat(MenuScreens).Concat(ArmoryScreens).Concat(SocialScreens).ToArray(),
+         .Concat(MenuScreens).Concat(ArmoryScreens).Concat(SocialScreens).Concat(BattleMenuScreens).Concat(OptionsScreens).ToArray(),
     }.Concat(BattleScenes).ToDictionary(p => p.Key, p => p.Value);
 
     public static GameObject Child(Transform parent, string name, params Type[] components)

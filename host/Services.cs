@@ -17,6 +17,7 @@ public class Services
     public GameServer Game;
     public string Web;
     public readonly List<string> Posts = new List<string>();
+    public readonly Dictionary<string, string> Answers = new Dictionary<string, string>(); // test hook: a post's answer by path (else "{}")
     HttpListener http;
 
     public class Settings
@@ -48,7 +49,7 @@ public class Services
 
     public void StartGame()
     {
-        Game = new GameServer(settings.gamePort);
+        Game = new GameServer(settings.gamePort, settings.address);
         Game.LoadAccount(Path.Combine(Data, settings.account));
         Game.Start();
     }
@@ -70,7 +71,7 @@ public class Services
         if (context.Request.HttpMethod == "POST")
         {
             using (var reader = new StreamReader(context.Request.InputStream)) lock (Posts) Posts.Add(context.Request.Url.AbsolutePath + " " + reader.ReadToEnd());
-            body = Encoding.UTF8.GetBytes("{}");
+            lock (Answers) body = Encoding.UTF8.GetBytes(Answers.TryGetValue(context.Request.Url.AbsolutePath, out var answer) ? answer : "{}");
         }
         else if (File.Exists(path)) body = Encoding.UTF8.GetBytes(File.ReadAllText(path).Replace("{web}", Web).Replace("{address}", settings.address));
         else { context.Response.StatusCode = 404; body = new byte[0]; }

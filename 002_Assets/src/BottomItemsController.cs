@@ -12,20 +12,21 @@ public class BottomItemsController : MonoBehaviour
         List<Transform> list = new List<Transform>();
         if (item == SniperArena.Items.weapon)
             foreach (Weapon w in Weapons.weapons)
-                Create(w.name, list).AddComponent<MenuArmoryWeaponButton>().weaponType = w.type;
+                Create<MenuArmoryWeaponButton>(w.name, list).weaponType = w.type;
         if (item == SniperArena.Items.helmet)
             foreach (Helmet h in Helmets.helmets)
-                Create(h.name, list).AddComponent<MenuArmoryHelmetsButton>().helmetType = h.type;
+                Create<MenuArmoryHelmetsButton>(h.name, list).helmetType = h.type;
         return list.ToArray();
     }
 
-    private GameObject Create(string name, List<Transform> list)
+    private T Create<T>(string name, List<Transform> list) where T : Component
     {
         GameObject go = (GameObject)Instantiate(prefab);
         go.name = name;
         go.tag = "BottomBtn";
         go.transform.parent = transform;
         list.Add(go.transform);
-        return go;
+        T button = go.GetComponent<T>(); // the prefab's button (its flag), else a new one
+        return button != null ? button : go.AddComponent<T>();
     }
 }

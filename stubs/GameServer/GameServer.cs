@@ -35,12 +35,13 @@ namespace GameServerStandIn
         public string LoginErrorMessage { get; set; } = "Login refused";
         public event Action<Request> Received;                     // called on the server's thread
 
-        public GameServer(int port = 9933) { Port = port; }
+        readonly IPAddress address;
+        public GameServer(int port = 9933, string address = "127.0.0.1") { Port = port; this.address = IPAddress.Parse(address); }
         public void LoadAccount(string jsonPath) => Account = SFSObject.NewFromJsonData(File.ReadAllText(jsonPath));
 
         public GameServer Start()
         {
-            listener = new TcpListener(IPAddress.Loopback, Port);
+            listener = new TcpListener(address, Port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             new Thread(Accept) { IsBackground = true, Name = "GameServer" }.Start();

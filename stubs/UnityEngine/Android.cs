@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (absent): the device's Java side. AndroidJavaObject/Class and raw AndroidJNI
 // answer each call the game makes with a plain device value (AndroidDevice: locale en_US, Android 9, package
 // com.dortarex.sniperarena, 4 GB free, no Google accounts); unknown calls answer 0/false/""/an empty object.
-// Native alerts (com.sniperarena.utils.Utils.showAlert) are kept in AndroidDevice.Alerts for the host to answer.
+// Raw JNI records the objects it makes and the methods it calls in AndroidJNI.Calls.
+// Native alerts (com.sniperarena.utils.Utils.showAlert) are kept in AndroidDevice.Alerts for the host to answer;
+// alarms set for local notifications in AndroidDevice.Alarms.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +16,8 @@ namespace UnityEngine
         public static string AndroidId = "a1b2c3d4e5f60718", MacAddress = "02:00:00:00:00:00";
         public static string[] GoogleAccounts = new string[0];
         public static long FreeMegabytes = 4096;
+        /// <summary>Local notifications scheduled with the AlarmManager: id, title, text, time (ms since the epoch).</summary>
+        public static readonly List<(int id, string title, string text, long at)> Alarms = new List<(int, string, string, long)>();
         public static readonly List<(string title, string text, string button1, string button2, string target, string callback)> Alerts = new List<(string, string, string, string, string, string)>();
         /// <summary>Presses a button (1 or 2) of the oldest open alert: the target gets callback("1") or callback("0").</summary>
         public static void AnswerAlert(int button)
@@ -75,7 +79,14 @@ namespace UnityEngine
                 case "getBlockSize": return 4096;
                 case "getAvailableBlocks": return (int)(AndroidDevice.FreeMegabytes * 256);
                 case "currentTimeMillis": return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                case "putExtra": return this;
+                case "putExtra": fields[a[0].ToString()] = a[1]; return this;
+                case "getBroadcast": return a[2]; // the pending intent: its intent
+                case "set" when cls == "service:alarm": // a local notification scheduled
+                    var intent = (AndroidJavaObject)a[2];
+                    string Extra(string key) => intent.fields.TryGetValue(AndroidDevice.Package + key, out var v) ? v.ToString() : "";
+                    AndroidDevice.Alarms.Add((int.Parse(Extra(".notificationid")), Extra(".contenttitle"), Extra(".contenttext"), (long)a[1]));
+                    Debug.Log("[device] alarm " + Extra(".notificationid") + ": " + Extra(".contenttext"));
+                    return null;
                 case "compress": return true;
                 case "toByteArray": return new byte[0];
                 case "runOnUiThread": (a.FirstOrDefault() as AndroidJavaRunnable)?.Invoke(); return null;
@@ -111,6 +122,10 @@ namespace UnityEngine
         class Ref { public string cls, name, sig; public object value; }
         static readonly Dictionary<IntPtr, Ref> refs = new Dictionary<IntPtr, Ref>();
         static long next;
+        /// <summary>The Java objects made and the methods called on them ("new cls", "cls.method"), in order, for a run to check.</summary>
+        public static readonly List<string> Calls = new List<string>();
+        static void Record(string call) { lock (Calls) Calls.Add(call); }
+        static string Called(IntPtr method) { var m = Get(method); return m?.cls + "." + m?.name; }
 
         static IntPtr Add(Ref r) { lock (refs) { var h = new IntPtr(++next); refs[h] = r; return h; } }
         static Ref Get(IntPtr h) { lock (refs) return refs.TryGetValue(h, out var r) ? r : null; }
@@ -131,7 +146,7 @@ namespace UnityEngine
         public static IntPtr GetFieldID(IntPtr clazz, string name, string sig) { return Member(clazz, name, "()" + sig); }
         public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig) { return Member(clazz, name, "()" + sig); }
         public static IntPtr GetStaticObjectField(IntPtr clazz, IntPtr field) { return Obj(field); }
-        public static IntPtr NewObject(IntPtr clazz, IntPtr ctor, jvalue[] args) { return New(Get(clazz)?.cls, null); }
+        public static IntPtr NewObject(IntPtr clazz, IntPtr ctor, jvalue[] args) { Record("new " + Get(clazz)?.cls); return New(Get(clazz)?.cls, null); }
         public static IntPtr NewGlobalRef(IntPtr obj) { var r = Get(obj); return r == null ? IntPtr.Zero : Add(r); }
         public static void DeleteGlobalRef(IntPtr obj) { lock (refs) refs.Remove(obj); }
         public static void DeleteLocalRef(IntPtr obj) { lock (refs) refs.Remove(obj); }
@@ -148,10 +163,11 @@ namespace UnityEngine
 
         public static void CallVoidMethod(IntPtr obj, IntPtr method, jvalue[] args)
         {
+            Record(Called(method));
             if (Get(method)?.name == "runOnUiThread" && args.Length > 0) (Get(args[0].l)?.value as AndroidJavaRunnable)?.Invoke();
         }
         public static IntPtr CallObjectMethod(IntPtr obj, IntPtr method, jvalue[] args) { return Obj(method); }
-        public static IntPtr CallStaticObjectMethod(IntPtr clazz, IntPtr method, jvalue[] args) { return Obj(method); }
+        public static IntPtr CallStaticObjectMethod(IntPtr clazz, IntPtr method, jvalue[] args) { Record(Called(method)); return Obj(method); }
         public static string CallStringMethod(IntPtr obj, IntPtr method, jvalue[] args) { return ""; }
         public static bool CallBooleanMethod(IntPtr obj, IntPtr method, jvalue[] args) { return false; }
         public static int CallIntMethod(IntPtr obj, IntPtr method, jvalue[] args) { return 0; }

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (absent): asset bundles in a plain format of their own, Hash128, TextAsset, Resources.
 // Bundle file format: UTF-8 JSON object, asset name -> {"type": "TextAsset", "text": "..."} | {"type": "GameObject"} | {"type": "AudioClip"} | {"type": "Texture2D"} | {"type": "AssetBundleManifest", "bundles": {"<bundle name>": "<32 hex digit hash>", ...}}.
+// A GameObject may describe its model: "tag", "components" (type names), "position" [x,y,z], "box" [cx,cy,cz,sx,sy,sz] (a BoxCollider),
+// "children" {"<name>": {the same}}.
 // Text assets give their text; the others are blank placeholders (a GameObject kept out of the scene).
 using System;
 using System.Collections.Generic;
@@ -49,11 +51,37 @@ namespace UnityEngine
                         asset = new AssetBundleManifest { bundles = p.Value.GetProperty("bundles").EnumerateObject().ToDictionary(b => b.Name, b => b.Value.GetString()) };
                     else asset = Resources.Blank(Type.GetType("UnityEngine." + type) ?? typeof(GameObject), p.Name);
                     asset.name = p.Name;
+                    if (asset is GameObject go) Model(go, p.Value);
                     bundle.assets[p.Name] = asset;
                 }
                 return bundle;
             }
             catch (Exception ex) { Debug.LogError("Not an asset bundle: " + url + ": " + ex.Message); return null; }
+        }
+
+        static void Model(GameObject go, JsonElement e)
+        {
+            if (e.TryGetProperty("tag", out var tag)) go.tag = tag.GetString();
+            if (e.TryGetProperty("position", out var p)) go.transform.localPosition = new Vector3(p[0].GetSingle(), p[1].GetSingle(), p[2].GetSingle());
+            if (e.TryGetProperty("components", out var cs))
+                foreach (var c in cs.EnumerateArray())
+                {
+                    var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(c.GetString()) ?? a.GetType("UnityEngine." + c.GetString())).FirstOrDefault(t => t != null);
+                    if (go.GetComponent(type) == null) go.AddComponent(type);
+                }
+            if (e.TryGetProperty("box", out var b))
+            {
+                var box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();
+                box.center = new Vector3(b[0].GetSingle(), b[1].GetSingle(), b[2].GetSingle());
+                box.size = new Vector3(b[3].GetSingle(), b[4].GetSingle(), b[5].GetSingle());
+            }
+            if (e.TryGetProperty("children", out var ch))
+                foreach (var c in ch.EnumerateObject())
+                {
+                    var child = new GameObject(c.Name, false);
+                    child.transform.SetParent(go.transform, false);
+                    Model(child, c.Value);
+                }
         }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }

@@ -117,6 +117,12 @@ namespace UnityEngine
             foreach (var b in Behaviours()) if (Live(b)) Call(b, message);
         }
 
+        /// <summary>The application goes to the background (true) or comes back (false): OnApplicationPause to every behaviour, as Unity sends it.</summary>
+        public static void Pause(bool pause)
+        {
+            foreach (var b in Behaviours()) if (Live(b)) Call(b, "OnApplicationPause", pause);
+        }
+
         /// <summary>Runs one frame of dt seconds of game time.</summary>
         public static void Step(float dt)
         {

@@ -52,8 +52,11 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             if (typeof(GameObject).IsAssignableFrom(type)) return Engine.Objects.Where(g => g.activeInHierarchy).ToArray();
-            return Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
+            var found = Engine.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
                 .Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length); // as Unity: an array of the type asked for
+            found.CopyTo(typed, 0);
+            return typed;
         }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
@@ -112,6 +115,8 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true)) // as Unity: the required ones first
+                foreach (var t in r.types) if (GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);

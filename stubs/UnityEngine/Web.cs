@@ -45,7 +45,8 @@ namespace UnityEngine
             this.url = url;
             task = Fetch(url, form?.Content());
         }
-        WWW(string url, byte[] cached) { this.url = url; task = Task.FromResult((cached, (string)null, new Dictionary<string, string>())); }
+        // A cached bundle still loads asynchronously, as in Unity.
+        WWW(string url, byte[] cached) { this.url = url; task = Task.Delay(1).ContinueWith(_ => (cached, (string)null, new Dictionary<string, string>())); }
 
         static async Task<(byte[], string, Dictionary<string, string>)> Fetch(string url, HttpContent content)
         {

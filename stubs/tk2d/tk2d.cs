@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))] // as in 2D Toolkit: drawn by the object's renderer
 public class tk2dTextMesh : MonoBehaviour
 {
     string txt = "";
@@ -35,6 +36,7 @@ public class tk2dSpriteCollectionData : UnityEngine.Object
     internal string Name(int id) { return id >= 0 && id < names.Count ? names[id] : ""; }
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dBaseSprite : MonoBehaviour
 {
     public enum Anchor { MiddleCenter }

@@ -16,7 +16,8 @@ public sealed class Run : IDisposable
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "sa-test-" + Guid.NewGuid().ToString("N"));
         beforeStart?.Invoke(Player);
         Player.Start();
-        if (toMenu) WaitFor(() => Engine.SceneName == "Menu");
+        try { if (toMenu) { WaitFor(() => Engine.SceneName == "Menu"); Player.Wait(0.5f); } } // the menu's Start has run
+        catch { Player.Stop(); throw; }
     }
 
     /// <summary>Runs frames until the condition holds (at most a minute of game time).</summary>

@@ -6,6 +6,7 @@ public class RemoteSpriteRender : MonoBehaviour
 {
     private static Dictionary<string, Texture2D> cache = new Dictionary<string, Texture2D>();
     private LoadingBundle loading;
+    private string[] pending; // asked for while inactive: loaded once shown
 
     public void SetSprite(string path, string file)
     {
@@ -16,6 +17,12 @@ public class RemoteSpriteRender : MonoBehaviour
             GetComponent<Renderer>().material.mainTexture = tex;
             return;
         }
+        if (!gameObject.activeInHierarchy)
+        {
+            pending = new[] { path, file };
+            return;
+        }
+        pending = null;
         if (loading != null)
             Destroy(loading);
         loading = gameObject.AddComponent<LoadingBundle>();
@@ -31,5 +38,11 @@ public class RemoteSpriteRender : MonoBehaviour
             SetSprite(path, file);
         };
         loading.Download();
+    }
+
+    private void OnEnable()
+    {
+        if (pending != null)
+            SetSprite(pending[0], pending[1]);
     }
 }

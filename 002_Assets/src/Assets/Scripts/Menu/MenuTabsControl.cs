@@ -12,6 +12,7 @@ public class MenuTabsControl : MonoBehaviour
 	private tk2dUIItem[] hooked = new tk2dUIItem[0];
 	private int current;
 	private bool covering;
+	private bool raising; // OnMaskCover is being raised: a screen marking its tab from there is not covered again
 
 	void Start()
 	{
@@ -48,7 +49,7 @@ public class MenuTabsControl : MonoBehaviour
 	public void SetTabPermament(int index)
 	{
 		current = index;
-		covering = true;
+		covering = !raising;
 	}
 
 	public void ShowMask()
@@ -61,8 +62,10 @@ public class MenuTabsControl : MonoBehaviour
 		if (covering)
 		{
 			covering = false;
+			raising = true;
 			if (OnMaskCover != null)
 				OnMaskCover(current);
+			raising = false;
 		}
 	}
 }

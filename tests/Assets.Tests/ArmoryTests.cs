@@ -1,0 +1,216 @@
+using System.Linq;
+using Xunit;
+
+public class ArmoryTests
+{
+    static Run ToWeapons()
+    {
+        var run = new Run();
+        run.Player.Wait(1);
+        Assert.Equal("", run.Do("click ArmoryButton"));
+        run.Player.Wait(5);
+        return run;
+    }
+
+    [Fact]
+    public void ArmoryMovesBetweenWeaponsShowingNameStatsLockAndState()
+    {
+        using var run = ToWeapons();
+        var screen = run.Show();
+        Assert.Contains("description  \"M21  Mk.1 Mod.3", screen); // the installed weapon first
+        Assert.Contains("installed  MenuArmoryButton", screen);
+
+        run.Do("click PSG1"); // 3000 rank points needed, the player has 1850
+        run.Player.Wait(4);
+        screen = run.Show();
+        Assert.Contains("girlRequiredText  \"PSG1 ARMORY_UNBLOCK_TEXT SERGEANT\"", screen);
+        Assert.Contains("required  MenuArmoryButton", screen);
+        Assert.Contains("valueText  \"70\"", screen);
+
+        run.Do("click L42Enfield"); // owned, delivered, not installed
+        run.Player.Wait(4);
+        screen = run.Show();
+        Assert.Contains("description  \"L42 Enfield  Mk.1 Mod.1", screen);
+        Assert.Contains("install  MenuArmoryButton", screen);
+        Assert.Contains("valueText  \"55\"", screen);
+    }
+
+    [Fact]
+    public void InstallingAWeaponSendsItsTypeAndTheAnswerShowsItInstalled()
+    {
+        using var run = ToWeapons();
+        run.Do("click L42Enfield");
+        run.Player.Wait(4);
+        run.Sent();
+        run.Do("click install");
+        Assert.Contains(run.Sent(), s => s == "sent installweapon {\"weapontype\":[\"int\",4]}");
+        run.Do("push weaponinstalled {\"weapontype\":4}");
+        run.Player.Wait(1);
+        Assert.Contains("installed  MenuArmoryButton", run.Show());
+        Assert.Equal(4, Weapons.GetActiveWeapon().type);
+    }
+
+    static Run ToHelmet01()
+    {
+        var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click HelmetsButton");
+        run.Player.Wait(5);
+        run.Do("click Helmet_01"); // 4000 dollars, delivered in an hour (5 crystals to hurry)
+        run.Player.Wait(4);
+        run.Sent();
+        return run;
+    }
+
+    [Fact]
+    public void BuyingAHelmetPaysSendsItsTypeAndDeliveryAndInstallFollowTheAnswers()
+    {
+        using var run = ToHelmet01();
+        Assert.Contains("upgrade  MenuArmoryButton", run.Show());
+        run.Do("click upgrade");
+        run.Player.Wait(1);
+        Assert.Contains(run.Sent(), s => s == "sent buyhelmet {\"helmettype\":[\"int\",1]}");
+        Assert.Contains("Dollars  \"8 500\"", run.Show()); // paid on the client at once
+        run.Do("push helmetbuyed {\"helmettype\":1}");
+        run.Player.Wait(1);
+        var screen = run.Show();
+        Assert.Contains("delivery  MenuArmoryButton", screen);
+        Assert.Contains("59 ^CbbbbbbffTIME_MIN", screen); // the hour's delivery counting down
+
+        run.Do("click delivery"); // hurry it for crystals
+        run.Player.Wait(1);
+        Assert.Contains(run.Sent(), s => s == "sent forcehelmetdelivery {\"helmettype\":[\"int\",1]}");
+        Assert.Contains("Crystals  \"35\"", run.Show());
+        run.Do("push helmetdelivered {\"helmettype\":1,\"camo_type\":0,\"camo_leftuses\":0,\"aero_type\":0,\"aero_leftuses\":0}");
+        run.Player.Wait(1);
+        Assert.Contains("install  MenuArmoryButton", run.Show());
+
+        run.Do("click install");
+        Assert.Contains(run.Sent(), s => s == "sent installhelmet {\"helmettype\":[\"int\",1]}");
+        run.Do("push helmetinstalled {\"helmettype\":1}");
+        run.Player.Wait(1);
+        Assert.Contains("installed  MenuArmoryButton", run.Show());
+        Assert.Equal(1, Helmets.GetActiveHelmet().type);
+    }
+
+    [Fact]
+    public void BuyingWithoutEnoughDollarsSendsNothingAndOpensTheShopsCashTab()
+    {
+        using var run = ToHelmet01();
+        run.Do("push dollarsupdate {\"dollars\":3000}"); // the server says the player has less than the helmet's 4000
+        run.Do("click upgrade");
+        run.Player.Wait(1);
+        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("sent buyhelmet"));
+        var screen = run.Show();
+        Assert.Contains("Dollars  \"3 000\"", screen);
+        Assert.Contains("com.sniperarena.dollars_5000  SAAndroidMenuBillingGetSkuDetails ShopCashElement", screen);
+        Assert.DoesNotContain("upgrade  MenuArmoryButton", screen); // the armory is gone
+    }
+
+    [Fact]
+    public void BuyingCrystalsWithRealMoneyIsRefusedByTheStoreAndNothingIsCredited()
+    {
+        using var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click ShopButton");
+        run.Player.Wait(1);
+        Assert.Contains("com.sniperarena.crystals_100  SAAndroidMenuBillingGetSkuDetails ShopCashElement", run.Show()); // the crystals tab first
+        run.Do("click CashTab");
+        run.Player.Wait(1);
+        Assert.Contains("com.sniperarena.dollars_5000  SAAndroidMenuBillingGetSkuDetails ShopCashElement", run.Show());
+        run.Sent();
+        run.Do("click buybutton");
+        run.Player.Wait(2);
+        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("posted /androidbilling") || s.StartsWith("sent checkandroidpurchase"));
+        var screen = run.Show();
+        Assert.Contains("Dollars  \"12 500\"", screen);
+        Assert.DoesNotContain("SpinerDialog", screen); // the wait is over, the shop stays
+        Assert.Contains("com.sniperarena.dollars_5000", screen);
+    }
+
+    [Fact]
+    public void APaidPurchaseIsVerifiedByTheWebServerThenCheckedWithTheGameServerAndCredited()
+    {
+        using var run = new Run();
+        run.Player.Services.Answers["/androidbilling/verify"] = "{\"success\":true}";
+        OnePF.OpenIAB.StandInPayNext(new OnePF.Purchase { OrderId = "GPA.1234-5678", OriginalJson = "{\"orderId\":\"GPA.1234-5678\"}", Signature = "c2ln" },
+            new OnePF.SkuDetails { Sku = "com.sniperarena.crystals_100", Price = "$0.99", PriceValue = "0.99", CurrencyCode = "USD" });
+        run.Player.Wait(1);
+        run.Do("click ShopButton");
+        run.Player.Wait(1);
+        run.Sent();
+        run.Do("click buybutton");
+        run.WaitFor(() => run.Player.Services.Game.Sent.Any(r => r.ToString().StartsWith("checkandroidpurchase")), 10);
+        var sent = run.Sent();
+        Assert.Contains(sent, s => s.StartsWith("posted /androidbilling/verify user_id=104857&sender_id=0&originalJson=") && s.Contains("&sku=com.sniperarena.crystals_100&price=0.99&") && s.Contains("currency=USD") && s.Contains("orderId=GPA.1234-5678"));
+        Assert.Contains(sent, s => s == "sent checkandroidpurchase {\"sku\":[\"utf\",\"com.sniperarena.crystals_100\"]}");
+        run.Do("push crystalsupdate {\"crystals\":140}");
+        run.Do("push androidpurchasesuccess {\"boosters\":[\"int[]\",[1,0,0]],\"tuningrewards\":[\"arr\",[]],\"purchases\":[\"arr\",[]]}");
+        run.Player.Wait(1);
+        Assert.Contains("Crystals  \"140\"", run.Show());
+    }
+
+    [Fact]
+    public void UpgradingAPartSendsItsStageAndTheAnswersDeliverAndInstallIt()
+    {
+        using var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click UpgradeButton"); // the installed M21's parts
+        run.Player.Wait(4);
+        run.Do("click barrel"); // stage 1 installed: stage 2 is for sale
+        run.Player.Wait(3);
+        var screen = run.Show();
+        Assert.Contains("description  \"UPGRADE_TRAC300_barrel_2\"", screen);
+        Assert.Contains("upgrade  MenuUpgradeButton", screen);
+
+        run.Do("click silencer"); // nothing bought yet: stage 1, 400 dollars
+        run.Player.Wait(3);
+        Assert.Contains("description  \"UPGRADE_TRAC300_silencer_1\"", run.Show());
+        run.Sent();
+        run.Do("click upgrade");
+        run.Player.Wait(1);
+        Assert.Contains(run.Sent(), s => s == "sent buyweaponpart {\"weapontype\":[\"int\",5],\"parttype\":[\"int\",2],\"partstage\":[\"int\",1]}");
+        run.Do("push weaponpartbuyed {\"weapontype\":5,\"weaponparttype\":2,\"weaponpartstage\":1}");
+        run.Player.Wait(1);
+        screen = run.Show();
+        Assert.Contains("Dollars  \"12 100\"", screen);
+        Assert.Contains("delivery  MenuUpgradeButton", screen);
+        Assert.Contains("14 ^CbbbbbbffTIME_MIN", screen); // the quarter hour's delivery
+
+        run.Do("click delivery");
+        run.Player.Wait(1);
+        Assert.Contains(run.Sent(), s => s == "sent forceweaponpartdelivery {\"weapontype\":[\"int\",5],\"parttype\":[\"int\",2],\"partstage\":[\"int\",1]}");
+        run.Do("push weaponpartdelivered {\"weapontype\":5,\"weaponparttype\":2,\"weaponpartstage\":1}");
+        run.Player.Wait(2);
+        run.Do("click install");
+        run.Player.Wait(1);
+        Assert.Contains(run.Sent(), s => s == "sent installweaponpart {\"weapontype\":[\"int\",5],\"parttype\":[\"int\",2],\"partstage\":[\"int\",1]}");
+        run.Do("push weaponpartinstalled {\"weapontype\":5,\"weaponparttype\":2,\"weaponpartstage\":1}");
+        run.Player.Wait(2);
+        screen = run.Show();
+        Assert.Contains("Crystals  \"38\"", screen);
+        Assert.Contains("valueText  \"1.27\"", screen); // the silencer's speed added
+        Assert.Contains("description  \"UPGRADE_TRAC300_silencer_2\"", screen); // on to the next stage for sale
+    }
+
+    [Fact]
+    public void BuyingAnAvatarPaysSendsItsGroupAndIdAndTheAnswerGivesIt()
+    {
+        using var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click ShopButton");
+        run.Player.Wait(1);
+        run.Do("click AvatarsTab");
+        run.Player.Wait(2);
+        var screen = run.Show();
+        Assert.Contains("price  \"10\"", screen); // avatar 3 for crystals
+        Assert.Contains("price  \"2 500\"", screen); // avatar 4 for dollars
+        run.Sent();
+        run.Do("click buyButton"); // the first row
+        Assert.Contains(run.Sent(), s => s == "sent buy_shop_item {\"group\":[\"int\",0],\"id\":[\"int\",1]}");
+        run.Do("push shop_buy_ok {\"group\":0,\"id\":1}");
+        run.Player.Wait(1);
+        Assert.Contains("Crystals  \"30\"", run.Show());
+        Assert.Contains(3, SAUser.avatars);
+    }
+}

@@ -1,0 +1,146 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+    const string Me = "4691bd348d1b9f69f7c632448918e8ff"; // the stand-in device's id, the player's name in a battle
+
+    /// <summary>A start as on a fresh device: a run before this one in the process left the game's bundles marked as loaded.</summary>
+    static Run Start()
+    {
+        return new Run(beforeStart: _ => typeof(ConnectionControl).GetField("bundles_loaded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false));
+    }
+
+    /// <summary>The last request of this command the client sent, or null.</summary>
+    static GameServerStandIn.Request Sent(Run run, string cmd) { return run.Player.Services.Game.Sent.LastOrDefault(r => r.Cmd == cmd); }
+
+    /// <summary>Runs frames until the condition holds, for up to 30 s of real time (the downloads are real HTTP).</summary>
+    static void Until(Run run, System.Func<bool> condition)
+    {
+        for (var end = System.DateTime.UtcNow.AddSeconds(30); !condition() && System.DateTime.UtcNow < end;) run.Player.Wait(0.25f);
+        Assert.True(condition(), "timed out; on screen:\n" + run.Show());
+    }
+
+    /// <summary>From the main menu through the map select screen: the play button of the map's card in the free-for-all page.</summary>
+    static void PickMap(Run run, string map)
+    {
+        run.Do("click BattleButton");
+        run.Player.Wait(2);
+        var button = Object.FindObjectsOfType<LoadGameButton>().First(b => b.map == map && b.type == SniperArena.BattleMode.DeathMatch && b.gameObject.activeInHierarchy);
+        Assert.True(button.GetComponent<tk2dUIItem>().Click());
+    }
+
+    /// <summary>Matchmaking's downloads, then the server finds no room, creates one and puts the player in it: the level loads.</summary>
+    static void ToLevel(Run run, string map)
+    {
+        PickMap(run, map);
+        Until(run, () => Sent(run, "findgame") != null);
+        run.Player.Services.Game.Push("findGameResponse", "{\"success\":[\"bool\",false]}");
+        run.WaitFor(() => Sent(run, "creategame") != null);
+        run.Player.Services.Game.JoinRoom("game1");
+        run.Player.Services.Game.Push("joinedtogame", "{\"success\":[\"bool\",true]}");
+        run.WaitFor(() => Engine.SceneName.StartsWith("Game"));
+    }
+
+    /// <summary>In the level, the server answers the client's userloadgame: the battle starts.</summary>
+    static void ToBattle(Run run, string map)
+    {
+        ToLevel(run, map);
+        run.WaitFor(() => Sent(run, "userloadgame") != null);
+        run.Do("push user_team {\"playername\":[\"utf\",\"" + Me + "\"],\"team\":[\"int\",0]}");
+        run.Do("push userLoadGameResponse {\"playername\":[\"utf\",\"" + Me + "\"],\"spawnid\":[\"int\",5],\"adddata\":[\"obj\",{\"seekpower\":[\"double\",10.0]}]}");
+    }
+
+    static void AddPlayer(Run run, string name, string nick)
+    {
+        run.Do("push addstatisticplayer {\"name\":[\"utf\",\"" + name + "\"],\"nick\":[\"utf\",\"" + nick + "\"],\"flag\":[\"int\",3],\"kills\":[\"int\",0],\"deaths\":[\"int\",0],\"rankpointscurrent\":[\"int\",0],\"rp\":[\"long\",900],\"weapontype\":[\"int\",7],\"helmettype\":[\"int\",0],\"weaponnamemod\":[\"utf\",\"\"],\"helmetnamemod\":[\"utf\",\"\"],\"team\":[\"int\",0],\"user_id\":[\"int\",77]}");
+    }
+
+    [Fact]
+    public void MapSelectStartsTheChosenMapAndTakesItsStamina()
+    {
+        using var run = Start();
+        run.Do("click BattleButton");
+        run.Player.Wait(1);
+        var screen = run.Show();
+        foreach (var map in new[] { "Desert", "Village", "Factory", "Harbor" }) Assert.Contains("nameMesh  \"" + map + "\"", screen);
+        // the team page's maps stay locked without a squad: no play button to press there
+        Assert.All(Object.FindObjectsOfType<LoadGameButton>().Where(b => b.type == SniperArena.BattleMode.TeamVsTeam), b => Assert.False(b.gameObject.activeInHierarchy));
+
+        var village = Object.FindObjectsOfType<LoadGameButton>().First(b => b.map == "Map02" && b.type == SniperArena.BattleMode.DeathMatch).GetComponent<tk2dUIItem>();
+        village.Click();
+        village.Click(); // a second tap while the battle loads costs nothing more
+        run.WaitFor(() => Engine.SceneName == "Matchmaking");
+        Assert.Equal("Map02", SniperArena.gametoload);
+        Assert.Equal((int)SniperArena.BattleMode.DeathMatch, SniperArena.battle_mode);
+        Assert.Equal(5, (int)Stamina.Value);
+    }
+
+    [Fact]
+    public void MatchmakingDownloadsTheBattleThenFindsOrCreatesAGameAndLoadsItsLevel()
+    {
+        using var run = Start();
+        PickMap(run, "Map03");
+        Until(run, () => Sent(run, "findgame") != null);
+        Assert.Equal("findgame {\"map\":[\"int\",2],\"battle_mode\":[\"int\",0],\"a\":[\"utf\",\"d41d8cd98f00b204e9800998ecf8427e\"]}", Sent(run, "findgame").ToString());
+        Assert.NotNull(EnemyCharacter.enemy.standPrefab);
+        Assert.NotNull(EnemyCharacter.enemy.lyingPrefab);
+        Assert.Contains(Weapons.GetActiveWeapon().bundleOptions.gameModel, g => g.tag == "WeaponSkeleton");
+
+        run.Do("push findGameResponse {\"success\":[\"bool\",false]}");
+        run.WaitFor(() => Sent(run, "creategame") != null);
+        Assert.Equal(2, Sent(run, "creategame").Params.GetInt("map"));
+        run.Do("push joinedtogame {\"success\":[\"bool\",false]}"); // not joined: the code looks for a game again
+        Assert.Equal(2, run.Player.Services.Game.Sent.Count(r => r.Cmd == "findgame"));
+        Assert.Equal("Matchmaking", Engine.SceneName);
+
+        run.Player.Services.Game.JoinRoom("game1");
+        run.Do("push joinedtogame {\"success\":[\"bool\",true]}");
+        run.WaitFor(() => Engine.SceneName == "Game3");
+        run.WaitFor(() => Sent(run, "userloadgame") != null);
+        Assert.Equal("game1", Sent(run, "userloadgame").Room);
+    }
+
+    [Fact]
+    public void AimingAtAnEnemyAndShootingNamesItAndThePartHitAndAMissNamesNoOne()
+    {
+        using var run = Start();
+        ToBattle(run, "Map01");
+        AddPlayer(run, "bot1", "Viper");
+        AddPlayer(run, "bot2", "Ghost");
+        run.Do("push onmapplayers {\"players\":[\"arr\",[{\"name\":\"bot1\",\"spawnid\":1,\"camouflage\":[\"double\",0.0],\"lookAt\":\"\",\"health\":[\"double\",100.0]},{\"name\":\"bot2\",\"spawnid\":2,\"camouflage\":[\"double\",0.0],\"lookAt\":\"\",\"health\":[\"double\",100.0]}]]}");
+        run.Player.Wait(1);
+        var enemies = Object.FindObjectsOfType<GameEnemy>();
+        Assert.Equal(new[] { "bot1", "bot2" }, enemies.Select(e => e.nameEnemy).OrderBy(n => n));
+        Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "Enemy_Stand(Clone)"));
+
+        // bot1 stands straight ahead: scope in, shoot; the bullet flies, then the hit is checked
+        run.Do("click scopeButton");
+        run.Player.Wait(2);
+        run.Do("click shootButton");
+        run.Do("click shootButton"); // the bolt is still cycling: no second shot
+        run.Player.Wait(1);
+        Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "playerfire");
+        Assert.Equal("bot1 EnemyHead", Sent(run, "playerfire").Params.GetUtfString("playertarget") + " " + Sent(run, "playerfire").Params.GetUtfString("playerpart"));
+        Assert.Equal("bot1", Sent(run, "checkhit").Params.GetUtfString("playertarget"));
+        Assert.InRange(Sent(run, "checkhit").Params.GetDouble("bulletmovingtime"), 60, 90); // 58 m at 775 m/s
+
+        // bot2 is 22 degrees to the right: look there and a little lower, at its body
+        run.Player.Wait(1);
+        run.Do("drag 150 -4");
+        run.Do("click shootButton");
+        run.Player.Wait(1);
+        Assert.Equal("bot2 EnemyBody", Sent(run, "playerfire").Params.GetUtfString("playertarget") + " " + Sent(run, "playerfire").Params.GetUtfString("playerpart"));
+        Assert.Equal("bot2", Sent(run, "checkhit").Params.GetUtfString("playertarget"));
+
+        // further right there is no one: the shot names no one and no hit is checked
+        run.Player.Wait(1);
+        run.Do("drag 150 0");
+        run.Do("click shootButton");
+        run.Player.Wait(1);
+        Assert.Equal(3, run.Player.Services.Game.Sent.Count(r => r.Cmd == "playerfire"));
+        Assert.Equal("", Sent(run, "playerfire").Params.GetUtfString("playertarget"));
+        Assert.Equal(2, run.Player.Services.Game.Sent.Count(r => r.Cmd == "checkhit"));
+    }
+}
