@@ -112,6 +112,7 @@ public class Player
             case "show": return Show();
             case "sent": return Sent();
             case "push": Services.Game.Push(arg, rest); Thread.Sleep(50); return Settle(); // the message crosses the socket
+            case "join": Services.Game.JoinRoom(arg); Thread.Sleep(50); return Settle(); // the server puts the client in this game room
             case "server":
                 if (arg == "off") { Services.Game.Stop(); Services.Game = null; }
                 else if (arg == "on" && Services.Game == null) { Services.StartGame(); sentShown = 0; }
@@ -119,7 +120,7 @@ public class Player
                 return "";
             case "pause": Engine.Pause(arg != "off"); return Settle(); // the app to the background ("pause"), or back ("pause off")
             case "quit": Quit = true; return "";
-            default: return "unknown command: " + words[0] + " (wait, click, type, key, drag, show, sent, push, server, pause, quit)";
+            default: return "unknown command: " + words[0] + " (wait, click, type, key, drag, show, sent, push, join, server, pause, quit)";
         }
     }
 

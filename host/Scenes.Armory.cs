@@ -95,6 +95,7 @@ public static partial class Scenes
             buttons.requiredTuning = CustomiseButton<TButton>(buttons, "requiredTuning", MenuStateButton.ButtonType.requiredTuning);
             camo.buttons = buttons;
             foreach (var rotate in go.GetComponentsInChildren<Menu3DElementInputRotate>(true)) rotate.gameObject.AddComponent<tk2dUIItem>(); // the model turns under a finger
+            foreach (var helmets in go.GetComponentsInChildren<HelmetController>(true)) helmets.HelmetStorage = new GameObject[Helmets.helmets.Count + 1]; // a slot a helmet model
             if (camo is MenuWeaponCamouflages weapon) // the weapon's model is loaded under the screen's model
             {
                 UnityEngine.Object.DestroyImmediate(weapon.menuWeaponLoaded.gameObject);
@@ -110,7 +111,7 @@ public static partial class Scenes
         var b = go.AddComponent<T>();
         b.buttonType = type;
         Fill(b, new List<Component>(), 1);
-        b.button.name = name + "Btn"; // the button to tap, hidden while the purchase waits for its answer
+        b.button.name = name + "Button"; // the button to tap, hidden while the purchase waits for its answer
         b.button.gameObject.AddComponent<BoxCollider>();
         b.costText = new[] { Child(go.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
         b.textWait.gameObject.AddComponent<LocalizationTextMesh>();

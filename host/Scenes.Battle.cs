@@ -22,7 +22,39 @@ public static partial class Scenes
             menu.allElements = new[] { "ModeFFA", "ModeTeam", "ModeOpenTeam" }.Select(m => go.transform.Find(m).gameObject).ToList();
             menu.switchSpeed = 3;
         } })).Concat(Mode("ModeFFA", SniperArena.BattleMode.DeathMatch)).Concat(Mode("ModeTeam", SniperArena.BattleMode.TeamVsTeam))
-     .Concat(Mode("ModeOpenTeam", SniperArena.BattleMode.OpenTeamVsOpenTeam));
+     .Concat(Mode("ModeOpenTeam", SniperArena.BattleMode.OpenTeamVsOpenTeam))
+     .Concat(Screen("BattleResultsMenu", false, new Entry("BattleResults", typeof(MenuBattleResults), typeof(Animator)) { setup = go =>
+        {
+            // each count of the results in its own text, counted up by the screen's clip
+            var results = go.GetComponent<MenuBattleResults>();
+            foreach (var f in typeof(MenuBattleResults).GetFields().Where(f => f.FieldType == typeof(MenuBattleResults.NumberAnimater)))
+            {
+                var n = (MenuBattleResults.NumberAnimater)f.GetValue(results);
+                n.animator = Child(go.transform, f.Name, typeof(tk2dTextMesh), typeof(GUINumberAnimator)).GetComponent<GUINumberAnimator>();
+                n.particle = n.animator.gameObject.AddComponent<ParticleSystem>();
+            }
+            FillNested(go);
+            go.AddComponent<BattleResultsClip>();
+        } }).Select(e => { if (e.name == "BattleResultsMenu") e.components = new[] { typeof(MenuElements), typeof(ForceMenuNavigator) }; return e; })) // opened by itself after a battle
+     .Concat(new[] { new Entry("BackButton", typeof(tk2dUIItem), typeof(MenuBackButton), typeof(BoxCollider)) { parent = "TopPanel" } });
+
+    /// <summary>The battle results screen's Animator clip: counts each value up over two seconds, then raises the clip's end event.</summary>
+    public class BattleResultsClip : MonoBehaviour
+    {
+        float t;
+        bool counted;
+
+        void Update()
+        {
+            var r = GetComponent<MenuBattleResults>();
+            if (r.state != MenuBattleResults.States.animation) return;
+            if (counted) { r.OnAnimationEnd(new AnimationEvent()); return; }
+            t = Mathf.Min(1, t + Time.deltaTime / 2);
+            r.dollarsOffset = r.cryOffset = r.rankpointsOffset = r.rankpointsBottomOffset = r.xpOffset = r.staminaOffset = t;
+            r.shootsOffset = r.killsOffset = r.accuaryOffset = r.headshotsOffset = r.deathsOffset = t;
+            counted = t >= 1; // the screen shows the full values for a frame before the clip ends
+        }
+    }
 
     // a battle mode's page of the carousel: its scroll of maps, made by the code from the one map element it holds
     static Entry[] Mode(string name, SniperArena.BattleMode type) => new[]
@@ -79,10 +111,25 @@ public static partial class Scenes
         new Entry("Game", typeof(Game), typeof(GameTimer), typeof(GameEvents)), // updates before the gun is ready: Game inits while it loads
         new Entry("HUD", typeof(HudBridge), typeof(tk2dSlicedSprite)) { setup = go => go.GetComponent<HudBridge>().hitMarker.AddComponent<Animator>() },
         new Entry("Scope", typeof(GameScope)) { parent = "HUD" },
-        new Entry("ActionButtons", typeof(GameActionButtons)) { parent = "HUD", setup = go => go.GetComponent<GameActionButtons>().hideButton.gameObject.AddComponent<SpecialButton>() },
-        new Entry("Statistic", typeof(GameStatisticBattle)) { parent = "HUD" },
+        new Entry("ActionButtons", typeof(GameActionButtons)) { parent = "HUD", setup = go =>
+        {
+            var hide = go.GetComponent<GameActionButtons>().hideButton.gameObject; // the special device (IR vision) button: its charge mask and counter
+            Child(hide.transform, "counterText", typeof(tk2dTextMesh));
+            var special = hide.AddComponent<SpecialButton>();
+            Fill(special, new List<Component>(), 1);
+            special.maskmaxvalue = 100;
+        } },
+        new Entry("Statistic", typeof(GameStatisticBattle)) { parent = "HUD", setup = go =>
+        {
+            // the scoreboard, the end table's replay block and the respawn block: hidden until shown
+            var bs = go.GetComponent<GameStatisticBattle>();
+            foreach (var o in new[] { bs.statisticMeshes, bs.replayMeshes, bs.respawnblock }) o.SetActive(false);
+            foreach (var b in new[] { bs.replayButton, bs.forcerespawnbutton }) b.gameObject.AddComponent<BoxCollider>();
+            foreach (var o in new Component[] { bs.replayRotate, bs.energyMeshes.transform }) Fill(o.gameObject.AddComponent<SpritesAlphaControl>(), new List<Component>(), 1);
+            bs.votetimer = ServerData.VOTE_TIME;
+        } },
         new Entry("BattleLog", typeof(GameBattleLog)) { parent = "HUD" },
-        new Entry("Chat", typeof(Chat)) { parent = "HUD" },
+        new Entry("Chat", typeof(Chat)) { parent = "HUD", setup = go => go.GetComponent<Chat>().controls.chatwords.SetActive(false) }, // the quick chat's words: shown by its button
         new Entry("BlackScreen", typeof(BlackScreen)) { parent = "HUD" },
         new Entry("SerialMessages", typeof(SerialMessages)) { parent = "HUD" },
         new Entry("DirectionMarker", typeof(HitDirectionMarker)) { parent = "HUD" },
@@ -97,9 +144,13 @@ public static partial class Scenes
             look.limitAngles.max = new Vector3(80, 30, 10);
             var scope = go.GetComponent<GameScopeControl>();
             scope.mainCamera.transform.localPosition = Vector3.zero;
+            scope.mainCamera.gameObject.AddComponent<FlareLayer>();
             var finder = go.GetComponent<GameEnemyFinder>();
             finder.mainCamera = scope.mainCamera;
             if (finder.lookAtEnemy != null) UnityEngine.Object.DestroyImmediate(finder.lookAtEnemy.gameObject); // looks at no one yet
+            var noise = go.GetComponent<GameSpecialDevice>().noiseEffect; // the IR vision's screen effect sits under the GUI camera, off until switched on
+            noise.transform.SetParent(Engine.Roots.First(r => r.name == "tk2dCamera" && Engine.InScene(r)).transform, false);
+            noise.gameObject.SetActive(false);
             Bullet(go.GetComponent<GameShoot>().bulletPrefab);
         } },
         new Entry("Weapon", typeof(WeaponAnimationControl), typeof(Storage)) { parent = "Player", setup = go =>
@@ -125,7 +176,14 @@ public static partial class Scenes
         entries[0].setup = go =>
         {
             var prefab = Resources.PrefabBuilder;
-            Resources.PrefabBuilder = (type, name) => { var o = prefab(type, name); FillNested(o as GameObject ?? ((Component)o).gameObject); return o; };
+            Resources.PrefabBuilder = (type, name) =>
+            {
+                var o = prefab(type, name);
+                var g = o as GameObject ?? ((Component)o).gameObject;
+                FillNested(g);
+                if (g.GetComponent<BS_Row>() is BS_Row row) row.acceptIcon.SetActive(false); // a scoreboard row's replay vote mark: shown when its player votes
+                return o;
+            };
             first(go);
         };
         return entries;
@@ -168,5 +226,10 @@ public static partial class Scenes
         ["BS_Row_Right"] = new[] { typeof(BS_Row) },
         ["BS_HeaderSingle"] = new[] { typeof(BS_HeaderSingle) },
         ["BS_HeaderTeam_2"] = new[] { typeof(BS_HeaderTeam) },
+        ["wordobj"] = new[] { typeof(ChatWord), typeof(tk2dUIItem) },
+        ["messageobj"] = new[] { typeof(ChatMessage) },
+        ["killElementPrefab"] = new[] { typeof(GameBattleLogKillElement) },
+        ["bonusElementPrefab"] = new[] { typeof(GamebattleLogBonusElement) },
+        ["questElementPrefab"] = new[] { typeof(tk2dTextMesh) },
     };
 }

@@ -105,7 +105,7 @@ namespace UnityEngine
         /// <summary>A blank asset: a GameObject (with the component asked for) kept out of the scene, or an empty object of the type.</summary>
         internal static Object Blank(Type type, string name)
         {
-            if (PrefabBuilder != null && (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))) return PrefabBuilder(type, name);
+            if (PrefabBuilder != null && (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) || type == typeof(Object))) return PrefabBuilder(type == typeof(Object) ? typeof(GameObject) : type, name);
             if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) || type == typeof(Object))
             {
                 var go = new GameObject(name, false) { active = false };

@@ -89,6 +89,9 @@ namespace UnityEngine
         public static Color ambientGroundColor { get; set; } = new Color(0.047f, 0.043f, 0.035f);
     }
 
+    /// <summary>A camera's lens flare layer (found by name), on or off.</summary>
+    public class FlareLayer : Behaviour { }
+
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60;

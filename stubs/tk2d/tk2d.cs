@@ -158,7 +158,7 @@ public class tk2dUIItem : MonoBehaviour
     public bool Click()
     {
         var ui = tk2dUIManager.Instance;
-        if (!isActiveAndEnabled || !ui.InputEnabled) return false;
+        if (!isActiveAndEnabled || !ui.InputEnabled || GetComponent<Collider>() is Collider c && !c.enabled) return false; // a switched-off collider takes no touch
         try { ui.Press(this); SimulateClick(); }
         catch (Exception e) { Debug.LogException(e); }
         finally { ui.Press(null); }

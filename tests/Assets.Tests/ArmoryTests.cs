@@ -213,4 +213,94 @@ public class ArmoryTests
         Assert.Contains("Crystals  \"30\"", run.Show());
         Assert.Contains(3, SAUser.avatars);
     }
+
+    static string Texture(string screen) // the texture the screen's 3D model wears
+    {
+        var model = UnityEngine.GameObject.Find(screen).GetComponentsInChildren<UnityEngine.Renderer>().Single(r => r.name == "body" || r.name == "shell");
+        return model.material.mainTexture?.name;
+    }
+
+    [Fact]
+    public void ChoosingAWeaponCamoRetexturesTheModelAndBuyingItSendsItsTuningAndShowsItsUsesLeft()
+    {
+        using var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click CamouflageButton");
+        run.Player.Wait(4);
+        var screen = run.Show();
+        Assert.Contains("namecamo  \"Forest for 20 battles\"", screen); // the installed camo first
+        Assert.Contains("textRequired  \"12 battles left\"", screen);
+        Assert.Equal("cam01", Texture("WeaponCamo"));
+
+        run.Do("click cam02");
+        run.Player.Wait(3);
+        screen = run.Show();
+        Assert.Contains("namecamo  \"Desert for 20 battles\"", screen);
+        Assert.Contains("cost  \"15\"", screen); // crystals
+        Assert.Equal("cam02", Texture("WeaponCamo"));
+        run.Sent();
+        run.Do("click upgradeButton");
+        run.Do("click okbutton"); // it replaces the camo still on the rifle
+        Assert.Contains(run.Sent(), s => s == "sent buytuning {\"item_type\":[\"int\",5],\"tuning_type\":[\"int\",2],\"tuning_group\":[\"int\",0]}");
+        run.Do("push tuningbuyed {\"tuning_group\":0,\"item_type\":5,\"tuning_type\":2}");
+        run.Player.Wait(1);
+        screen = run.Show();
+        Assert.Contains("Crystals  \"25\"", screen);
+        Assert.Contains("textRequired  \"20 battles left\"", screen);
+        Assert.Equal(2, Weapons.GetActiveWeapon().camo_type);
+
+        run.Do("click cam01"); // 1500 dollars, the player has 1000
+        run.Player.Wait(3);
+        run.Do("push dollarsupdate {\"dollars\":1000}");
+        run.Do("click upgradeButton");
+        run.Do("click okbutton");
+        run.Player.Wait(1);
+        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("sent buytuning"));
+        Assert.Contains("com.sniperarena.dollars_5000  SAAndroidMenuBillingGetSkuDetails ShopCashElement", run.Show());
+    }
+
+    [Fact]
+    public void HandlingHelmetCamoAndAeroEachSendTheirTuningGroupAndShowTheirUsesLeft()
+    {
+        using var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click HandlingButton");
+        run.Player.Wait(4);
+        Assert.Contains("namehandling  \"Match trigger\"", run.Show());
+        run.Sent();
+        run.Do("click upgradeButton");
+        Assert.Contains(run.Sent(), s => s == "sent buytuning {\"item_type\":[\"int\",5],\"tuning_type\":[\"int\",1],\"tuning_group\":[\"int\",1]}");
+        run.Do("push tuningbuyed {\"tuning_group\":1,\"item_type\":5,\"tuning_type\":1}");
+        run.Player.Wait(1);
+        var screen = run.Show();
+        Assert.Contains("Dollars  \"10 500\"", screen);
+        Assert.Contains("textRequired  \"20 battles left\"", screen);
+
+        run.Do("click backBtn");
+        run.Do("push helmetinstalled {\"helmettype\":1}"); // the helmet whose camo and aero are on sale
+        run.Player.Wait(2);
+        run.Do("click HelmetCamouflageButton");
+        run.Player.Wait(4);
+        Assert.Contains("namecamo  \"Woodland for 20 battles\"", run.Show());
+        Assert.Equal("cam01", Texture("HelmetCamo"));
+        run.Do("click upgradeButton");
+        Assert.Contains(run.Sent(), s => s == "sent buytuning {\"item_type\":[\"int\",1],\"tuning_type\":[\"int\",1],\"tuning_group\":[\"int\",2]}");
+        run.Do("push tuningbuyed {\"tuning_group\":2,\"item_type\":1,\"tuning_type\":1}");
+        run.Player.Wait(1);
+        Assert.Contains("textRequired  \"20 battles left\"", run.Show());
+
+        run.Do("click backBtn");
+        run.Player.Wait(2);
+        run.Do("click AeroButton");
+        run.Player.Wait(4);
+        Assert.Contains("namecamo  \"Skull for 20 battles\"", run.Show());
+        run.Do("click upgradeButton");
+        Assert.Contains(run.Sent(), s => s == "sent buytuning {\"item_type\":[\"int\",1],\"tuning_type\":[\"int\",1],\"tuning_group\":[\"int\",3]}");
+        run.Do("push tuningbuyed {\"tuning_group\":3,\"item_type\":1,\"tuning_type\":1}");
+        run.Player.Wait(1);
+        screen = run.Show();
+        Assert.Contains("Crystals  \"30\"", screen);
+        Assert.Contains("textRequired  \"20 battles left\"", screen);
+        Assert.Equal(1, Helmets.GetActiveHelmet().aero_type);
+    }
 }

@@ -6,11 +6,7 @@ public class BattleTests
 {
     const string Me = "4691bd348d1b9f69f7c632448918e8ff"; // the stand-in device's id, the player's name in a battle
 
-    /// <summary>A start as on a fresh device: a run before this one in the process left the game's bundles marked as loaded.</summary>
-    static Run Start()
-    {
-        return new Run(beforeStart: _ => typeof(ConnectionControl).GetField("bundles_loaded", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false));
-    }
+    static Run Start() { return new Run(); }
 
     /// <summary>The last request of this command the client sent, or null.</summary>
     static GameServerStandIn.Request Sent(Run run, string cmd) { return run.Player.Services.Game.Sent.LastOrDefault(r => r.Cmd == cmd); }
@@ -54,7 +50,26 @@ public class BattleTests
 
     static void AddPlayer(Run run, string name, string nick)
     {
-        run.Do("push addstatisticplayer {\"name\":[\"utf\",\"" + name + "\"],\"nick\":[\"utf\",\"" + nick + "\"],\"flag\":[\"int\",3],\"kills\":[\"int\",0],\"deaths\":[\"int\",0],\"rankpointscurrent\":[\"int\",0],\"rp\":[\"long\",900],\"weapontype\":[\"int\",7],\"helmettype\":[\"int\",0],\"weaponnamemod\":[\"utf\",\"\"],\"helmetnamemod\":[\"utf\",\"\"],\"team\":[\"int\",0],\"user_id\":[\"int\",77]}");
+        run.Do("push addstatisticplayer {\"name\":[\"utf\",\"" + name + "\"],\"nick\":[\"utf\",\"" + nick + "\"],\"flag\":[\"int\",3],\"kills\":[\"int\",0],\"deaths\":[\"int\",0],\"rankpointscurrent\":[\"int\",0],\"rp\":[\"long\",900],\"weapontype\":[\"int\",7],\"helmettype\":[\"int\",0],\"weaponnamemod\":[\"utf\",\"\"],\"helmetnamemod\":[\"utf\",\"\"],\"team\":[\"int\",0],\"squad_name\":[\"utf\",\"\"],\"avatar_id\":[\"int\",-1],\"user_id\":[\"int\",77]}");
+    }
+
+    /// <summary>The players of a free-for-all battle: the player, then two others placed in front of the player.</summary>
+    static void Players(Run run)
+    {
+        AddPlayer(run, Me, "Hawkeye");
+        AddPlayer(run, "bot1", "Viper");
+        AddPlayer(run, "bot2", "Ghost");
+        run.Do("push onmapplayers {\"players\":[\"arr\",[{\"name\":\"bot1\",\"spawnid\":1,\"camouflage\":[\"double\",0.0],\"lookAt\":\"\",\"health\":[\"double\",100.0]},{\"name\":\"bot2\",\"spawnid\":2,\"camouflage\":[\"double\",0.0],\"lookAt\":\"\",\"health\":[\"double\",100.0]}]]}");
+    }
+
+    /// <summary>A scoreboard row on screen: "rankpoints kills deaths" of the row with this nickname.</summary>
+    static string Row(string screen, string nick)
+    {
+        var lines = screen.Split('\n').Select(l => l.Trim()).ToList();
+        var at = lines.IndexOf("nicknameMesh  \"" + nick + "\"");
+        if (at < 0) return null;
+        string Text(string mesh) => lines.Skip(at).First(l => l.StartsWith(mesh + "  ")).Substring(mesh.Length + 2).Trim('"');
+        return Text("rankpointsMesh") + " " + Text("killsMesh") + " " + Text("deathsMesh");
     }
 
     [Fact]
@@ -115,8 +130,7 @@ public class BattleTests
         Assert.Equal(new[] { "bot1", "bot2" }, enemies.Select(e => e.nameEnemy).OrderBy(n => n));
         Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "Enemy_Stand(Clone)"));
 
-        // bot1 stands straight ahead: scope in, shoot; the bullet flies, then the hit is checked
-        run.Do("click scopeButton");
+        // bot1 stands straight ahead: shoot without the scope (in the scope the view sways round the crosshair); the bullet flies, then the hit is checked
         run.Player.Wait(2);
         run.Do("click shootButton");
         run.Do("click shootButton"); // the bolt is still cycling: no second shot
@@ -142,5 +156,88 @@ public class BattleTests
         Assert.Equal(3, run.Player.Services.Game.Sent.Count(r => r.Cmd == "playerfire"));
         Assert.Equal("", Sent(run, "playerfire").Params.GetUtfString("playertarget"));
         Assert.Equal(2, run.Player.Services.Game.Sent.Count(r => r.Cmd == "checkhit"));
+    }
+
+    [Fact]
+    public void PushedDamageKillsAndStatisticsShowOnTheHealthBarKillFeedAndScoreboardWithQuickChatAndIRVision()
+    {
+        using var run = Start();
+        ToBattle(run, "Map02");
+        Players(run);
+        var health = Object.FindObjectOfType<GameHealthEnergy>();
+
+        // Ghost hits the player: the health bar falls to what the server says is left
+        run.Do("push takeDamage {\"shooter\":[\"utf\",\"bot2\"],\"target\":[\"utf\",\"" + Me + "\"],\"health\":[\"double\",55.0],\"s_h\":[\"double\",100.0]}");
+        run.Player.Wait(2);
+        Assert.InRange(health.normalbar.Value, 0.54f, 0.56f);
+
+        // the player kills Viper: the kill feed names both
+        run.Do("push kill {\"shooter\":[\"utf\",\"" + Me + "\"],\"target\":[\"utf\",\"bot1\"],\"rp\":[\"int\",12],\"shooter_kills\":[\"int\",1],\"target_deaths\":[\"int\",1]}");
+        var feed = run.Show();
+        Assert.Contains("shooterText  \"HAWKEYE\"", feed);
+        Assert.Contains("targetText  \"VIPER\"", feed);
+
+        // the statistic update: the scoreboard, opened by its button, shows it; a name not in the battle changes nothing
+        run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":12,\"kills\":1,\"deaths\":0},{\"playername\":\"bot1\",\"rankpointscurrent\":0,\"kills\":0,\"deaths\":1},{\"playername\":\"left_already\",\"rankpointscurrent\":99,\"kills\":9,\"deaths\":9}]]}");
+        Assert.Null(Row(run.Show(), "HAWKEYE")); // hidden until asked for
+        run.Do("click showButton");
+        var board = run.Show();
+        Assert.Equal("012 01 00", Row(board, "HAWKEYE"));
+        Assert.Equal("000 00 01", Row(board, "VIPER"));
+        Assert.Equal("000 00 00", Row(board, "GHOST"));
+        run.Do("click showButton");
+
+        // quick chat: Ghost's word shows in the chat log; the player picks a word from the list and it is sent
+        run.Do("push gamechat {\"id\":[\"int\",2],\"playername\":[\"utf\",\"Ghost\"]}");
+        Assert.Contains("namemesh  \"GHOST:\"", run.Show());
+        run.Do("click sh_btn");
+        Assert.Equal(6, run.Show().Split('\n').Count(l => l.Trim() == "Word  ChatWord"));
+        run.Do("click Word");
+        Assert.Equal(1, Sent(run, "gamechat").Params.GetInt("wordid"));
+
+        // IR vision: the special device's button switches it on; its effect shows and its working time is reported
+        run.Do("click hideButton");
+        run.Player.Wait(4);
+        Assert.Contains("noiseEffect  GameSpecialDeviceEffect", run.Show());
+        Assert.NotNull(Sent(run, "ir_work_time"));
+    }
+
+    [Fact]
+    public void TheRoundsEndTableTakesAReplayVoteAndTheResultsOpenInTheMenuWithThePushedValues()
+    {
+        using var run = Start();
+        ToBattle(run, "Map01");
+        Players(run);
+        run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":12,\"kills\":1,\"deaths\":0}]]}");
+
+        // the round ends: the final table with the vote timer
+        run.Do("push gameplayend {}");
+        run.Player.Wait(2);
+        run.Do("push voteTimerTick {\"timer\":[\"int\",8]}");
+        var table = run.Show();
+        Assert.Equal("012 01 00", Row(table, "HAWKEYE"));
+        Assert.Contains("votetimerMesh  \"08\"", table);
+        Assert.DoesNotContain("acceptIcon", table);
+
+        // the player votes for a replay, once: a second tap on the switched-off button costs nothing more
+        var stamina = Stamina.Value;
+        run.Do("click replayButton");
+        run.Do("click replayButton");
+        Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "voteforreplay");
+        Assert.Equal(stamina - ServerData.GetStaminaCost("Map01"), Stamina.Value);
+        run.Do("push votedforreplay {\"player\":[\"utf\",\"" + Me + "\"],\"cost\":[\"int\",1]}");
+        run.Do("push votedforreplay {\"player\":[\"utf\",\"bot2\"],\"cost\":[\"int\",1]}");
+        Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "acceptIcon"));
+
+        // no replay: the server sends the results and ends the game; the menu opens on the results screen
+        run.Do("push gamebattleresults {\"iswin\":[\"bool\",true],\"dollars\":[\"int\",350],\"crystals\":[\"int\",2],\"rankpoints\":[\"int\",12],\"experience\":[\"int\",40],\"stamina\":[\"int\",1],\"shoots\":[\"int\",3],\"kills\":[\"int\",1],\"accuary\":[\"double\",66.7],\"headshoots\":[\"int\",1],\"deaths\":[\"int\",0],\"stamina_val\":[\"double\",4.0],\"lastusingtime\":[\"int\",0],\"popups\":[\"arr\",[]],\"boosters\":[\"int[]\",[0,0,0]]}");
+        run.Do("push gameend {}");
+        run.WaitFor(() => Engine.SceneName == "Menu");
+        run.Player.Wait(3);
+        var results = run.Show();
+        foreach (var value in new[] { "dollars  \"350\"", "cry  \"2\"", "rankpoints  \"12\"", "xp  \"40\"", "shoots  \"3\"", "kills  \"1\"", "accuary  \"66\"", "headshoots  \"1\"", "deaths  \"0\"" })
+            Assert.Contains(value + " GUINumberAnimator", results);
+        Assert.DoesNotContain("MainMenuElements", results);
+        Assert.Equal(MenuBattleResults.States.idle, Object.FindObjectOfType<MenuBattleResults>().state);
     }
 }

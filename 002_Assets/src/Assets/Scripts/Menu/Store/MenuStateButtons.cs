@@ -13,7 +13,13 @@ public class MenuStateButtons : MonoBehaviour
 
 	public void ShowButton(MenuStateButton btn, string text, int cup = 0)
 	{
-		Tunings.Tuning tuning = menuCamo.GetTuning();
+		foreach (MenuStateButton b in new MenuStateButton[] { upgrade, installed, required, requiredCup, requiredMaxPart, requiredTuning })
+		{
+			if (b != null && b != btn)
+				b.gameObject.SetActive(false);
+		}
+		btn.gameObject.SetActive(true);
+		Tunings.Tuning tuning = menuCamo.GetTuning(); // the shown button filled (its badge is found while active)
 		if (btn == upgrade)
 			btn.SetCost(text == "FREE" ? 0 : tuning.price);
 		if (btn == required)
@@ -29,12 +35,6 @@ public class MenuStateButtons : MonoBehaviour
 		}
 		if (btn == requiredCup)
 			btn.SetRequiredCupIcon(cup);
-		foreach (MenuStateButton b in new MenuStateButton[] { upgrade, installed, required, requiredCup, requiredMaxPart, requiredTuning })
-		{
-			if (b != null && b != btn)
-				b.gameObject.SetActive(false);
-		}
-		btn.gameObject.SetActive(true);
 		SetButtonText(btn, text);
 	}
 
