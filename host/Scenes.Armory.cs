@@ -34,7 +34,24 @@ public static partial class Scenes
             foreach (var sku in Skus.GetSkus()) // a row a sku the login names: dollars on the cash tab, crystals on the diamonds tab
                 CashRow((sku.items.First().type == SASkuData.Type.DOLLARS ? cash : diamonds).transform, sku.sku);
         } }))
-     .Concat(CustomiseScreens);
+     .Concat(CustomiseScreens)
+     .Concat(new[] { GiftButton() });
+
+    /// <summary>The gift button of a profile (among the profile's elements): it opens TransferGiftDialog, its button sends the gift or goes to the shop.</summary>
+    static Entry GiftButton()
+    {
+        return new Entry("TransferGift", typeof(tk2dUIItem), typeof(BoxCollider), typeof(TransferGift)) { parent = "ProfileMenuElements", setup = go =>
+        {
+            var gift = go.GetComponent<TransferGift>();
+            UnityEngine.Object.DestroyImmediate(gift.prefab); // the scene's prefab, not a blank child
+            gift.prefab = Engine.Prefab("TransferGiftDialog");
+            var dialog = gift.prefab.AddComponent<TransferGiftDialog>();
+            Fill(dialog, new List<Component>(), 1);
+            dialog.button.gameObject.AddComponent<BoxCollider>();
+            Child(dialog.button.transform, "caption", typeof(LocalizationTextMesh)); // "make a gift" or "go to the shop"
+            dialog.errormesh.gameObject.AddComponent<MeshRenderer>();
+        } };
+    }
 
     /// <summary>The customisation screens (weapon camo, weapon handling, helmet camo, helmet aero), each opened by a main-menu button:
     /// a bottom scroll of the tunings (a cell a tuning type, as the scene lists them) and the screen's state buttons.</summary>

@@ -303,4 +303,54 @@ public class ArmoryTests
         Assert.Contains("textRequired  \"20 battles left\"", screen);
         Assert.Equal(1, Helmets.GetActiveHelmet().aero_type);
     }
+
+    const string Ghost = "{\"user_id\":[\"int\",200002],\"name\":[\"utf\",\"GHOST\"],\"avatar_id\":[\"int\",2],\"flag_id\":[\"int\",3],\"rp\":[\"long\",3100],"
+        + "\"squad_id\":[\"int\",0],\"battles\":[\"int\",120],\"wins\":[\"int\",64],\"kills\":[\"int\",310],\"headkills\":[\"int\",95],\"shots\":[\"int\",700],"
+        + "\"hits\":[\"int\",420],\"goose\":[\"int\",0],\"achievements\":[\"int\",4],\"rating_pos\":[\"int\",17],\"best_rating_pos\":[\"int\",5],"
+        + "\"profile_views\":[\"int\",33],\"cups\":[\"int[]\",[2,0,1,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0]],\"weapons\":[\"arr\",[]],"
+        + "\"helmets\":[\"arr\",[]],\"platoons\":[\"arr\",[]],\"squad_history\":[\"arr\",[]],\"platoon_history\":[\"arr\",[]],"
+        + "\"invited_members\":[\"arr\",[]],\"squad_invites\":[\"int[]\",[]],\"platoon_invites\":[\"int[]\",[]]}";
+    const string GiftButton = "DialogCamera/centerPosition/TransferGiftDialog(Clone)/button";
+
+    [Fact]
+    public void AGiftWithNoAllowanceGoesToTheCrystalsShopThenAnAllowanceSendsWhatWasTypedToThePlayer()
+    {
+        using var run = new Run();
+        run.Player.Wait(1);
+        run.Do("push prevweekratings {\"ratings\":[\"arr\",[{\"userdbid\":[\"long\",200002],\"nickname\":[\"utf\",\"Ghost\"],\"rpi\":[\"long\",3100],\"avatar_id\":[\"int\",2],\"flag\":[\"int\",3]}]]}");
+        run.Do("click RatingRow1"); // another player's profile
+        run.Player.Wait(2);
+        run.Do("push player_profile " + Ghost);
+        run.Do("click TransferGift");
+        run.Player.Wait(2);
+        Assert.Contains("caption  \"BTN_GO_SHOP\"", run.Show()); // the account may give nothing yet
+        run.Sent();
+        run.Do("click " + GiftButton);
+        run.Player.Wait(2);
+        Assert.Contains("com.sniperarena.crystals_100  SAAndroidMenuBillingGetSkuDetails ShopCashElement", run.Show());
+        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("sent transfer_gift"));
+
+        run.Do("click m_BackButton");
+        run.Do("click backBtn"); // back to the profile
+        run.Player.Wait(2);
+        run.Do("push gift_size_update {\"gift_dollars\":2000,\"gift_crystals\":10}");
+        run.Do("click TransferGift");
+        run.Player.Wait(2);
+        Assert.Contains("dollarsText  \"Dollars: 2000\"", run.Show());
+        run.Do("type dollarsInput 3000"); // more than may be given
+        run.Do("type crystalsInput 5");
+        run.Do("click " + GiftButton);
+        Assert.Contains("errormesh  \"GIFT_ERROR\"", run.Show());
+        run.Do("type dollarsInput 1500");
+        run.Do("click " + GiftButton);
+        Assert.Equal(new[] { "sent transfer_gift {\"to_id\":[\"int\",200002],\"dollars\":[\"int\",1500],\"crystals\":[\"int\",5],\"to_name\":[\"utf\",\"GHOST\"]}" },
+            run.Sent().Where(s => s.StartsWith("sent transfer_gift")));
+        run.Do("push dollarsupdate {\"dollars\":11000}");
+        run.Do("push crystalsupdate {\"crystals\":35}");
+        run.Player.Wait(1);
+        var screen = run.Show();
+        Assert.Contains("Dollars  \"11 000\"", screen);
+        Assert.Contains("Crystals  \"35\"", screen);
+        Assert.DoesNotContain("TransferGiftDialog", screen); // the dialog closed with the gift sent
+    }
 }
