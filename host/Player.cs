@@ -109,6 +109,7 @@ public class Player
             case "drag":
                 Drag(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
                 return Settle();
+            case "open": MenuNavigateRequest.ShowMenu(arg); return Settle(); // a menu screen by its name, as the menu's buttons open it
             case "show": return Show();
             case "sent": return Sent();
             case "push": Services.Game.Push(arg, rest); Thread.Sleep(50); return Settle(); // the message crosses the socket
@@ -120,7 +121,7 @@ public class Player
                 return "";
             case "pause": Engine.Pause(arg != "off"); return Settle(); // the app to the background ("pause"), or back ("pause off")
             case "quit": Quit = true; return "";
-            default: return "unknown command: " + words[0] + " (wait, click, type, key, drag, show, sent, push, join, server, pause, quit)";
+            default: return "unknown command: " + words[0] + " (wait, click, type, key, drag, open, show, sent, push, join, server, pause, quit)";
         }
     }
 

@@ -256,8 +256,19 @@ public static partial class Scenes
             var upgrade = go.GetComponent<MenuUpgrade>();
             upgrade.item = item;
             upgrade.partNavigator = go.transform.parent.Find(parts).GetComponent<BottomScroll>();
-            UnityEngine.Object.DestroyImmediate(upgrade.smartButtons.gameObject);
-            upgrade.smartButtons = null; // the smart kit's buttons: not on this screen
+            var smart = upgrade.smartButtons; // the smart kit's buttons, for the weapon that upgrades the installed one
+            var kit = Child(go.transform, "smartArmory");
+            kit.SetActive(false); // holds the kit's weapon for the buttons, not a screen of its own
+            smart.menuArmory = kit.AddComponent<MenuArmory>();
+            smart.menuArmory.bottomNavigator = upgrade.partNavigator;
+            StateButton(smart.upgrade, MenuArmoryButton.ButtonType.upgrade);
+            StateButton(smart.delivery, MenuArmoryButton.ButtonType.delivery);
+            StateButton(smart.install, MenuArmoryButton.ButtonType.install);
+            StateButton(smart.installed, MenuArmoryButton.ButtonType.installed);
+            StateButton(smart.required, MenuArmoryButton.ButtonType.required);
+            StateButton(smart.requiredCup, MenuArmoryButton.ButtonType.requiredCup);
+            StateButton(smart.requiredCupRank, MenuArmoryButton.ButtonType.requiredCupRank);
+            StateButton(smart.requiredMaxPart, MenuArmoryButton.ButtonType.requiredMaxPart);
             Fill(upgrade.model.gameObject.AddComponent<MenuArmoryPosCorrection>(), new List<Component>(), 1);
             Fill(upgrade.model.gameObject.AddComponent<MenuArmorySizeCorrection>(), new List<Component>(), 1);
             var loaded = upgrade.model.gameObject.AddComponent<MenuWeaponLoaded>();

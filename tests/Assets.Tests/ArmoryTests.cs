@@ -353,4 +353,37 @@ public class ArmoryTests
         Assert.Contains("Crystals  \"35\"", screen);
         Assert.DoesNotContain("TransferGiftDialog", screen); // the dialog closed with the gift sent
     }
+
+    [Fact]
+    public void TheSmartKitOfTheInstalledWeaponIsSoldOnTheUpgradeScreenAndItsAnswerInstallsIt()
+    {
+        using var run = new Run(toMenu: false);
+        var weapons = run.Player.Services.Game.Account.GetSFSObject("weapons"); // a smart M21 ("wrq": the M21's type + 1), not owned
+        var bases = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(weapons.GetUtfStringArray("jsonweaponsbase")));
+        var users = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(weapons.GetUtfStringArray("jsonweaponsuser")));
+        var smart = bases["weapons"][1].DeepClone();
+        smart["nm"] = "M21Smart"; smart["t"] = 8; smart["wrq"] = 6; smart["pO"]["c"] = 9000;
+        bases["weapons"].AsArray().Add(smart);
+        users["weapons"].AsArray().Add(users["weapons"][2].DeepClone());
+        weapons.PutUtfStringArray("jsonweaponsbase", new[] { bases.ToJsonString() });
+        weapons.PutUtfStringArray("jsonweaponsuser", new[] { users.ToJsonString() });
+        run.WaitFor(() => UnityEngine.Object.FindObjectOfType<MenuNavigator>() != null);
+        run.Player.Wait(1);
+        run.Do("click UpgradeButton");
+        run.Player.Wait(4);
+        Assert.Contains("cost  \"9 000\"", run.Show()); // the kit's price
+        run.Sent();
+        run.Do("click UpgradeMenu/Upgrade/smartButtons/upgrade");
+        run.Player.Wait(1);
+        Assert.Contains(run.Sent(), s => s == "sent buyweapon {\"weapontype\":[\"int\",8]}");
+        Assert.Contains("Dollars  \"3 500\"", run.Show());
+        users["weapons"][1]["pO"]["a"] = false;
+        users["weapons"][3]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
+        run.Do("push smart_rifle_upgrade_ok {\"jsonweaponsuser\":[\"utf[]\",[" + System.Text.Json.JsonSerializer.Serialize(users.ToJsonString()) + "]]}");
+        run.Player.Wait(1);
+        var screen = run.Show();
+        Assert.Contains("UPGRADE_KIT_INSTALLED_M21Smart", screen);
+        Assert.DoesNotContain("smartButtons", screen); // the smart M21 has no kit of its own
+        Assert.Equal(8, Weapons.GetActiveWeapon().type);
+    }
 }
