@@ -42,6 +42,7 @@ namespace GameServerStandIn
         public GameServer Start()
         {
             listener = new TcpListener(address, Port);
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true); // restarts on the same port
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             new Thread(Accept) { IsBackground = true, Name = "GameServer" }.Start();

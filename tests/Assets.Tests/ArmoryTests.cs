@@ -373,7 +373,7 @@ public class ArmoryTests
         run.Player.Wait(4);
         Assert.Contains("cost  \"9 000\"", run.Show()); // the kit's price
         run.Sent();
-        run.Do("click UpgradeMenu/Upgrade/smartButtons/upgrade");
+        run.Do("click MenuRoot/UpgradeMenu/Upgrade/smartButtons/upgrade");
         run.Player.Wait(1);
         Assert.Contains(run.Sent(), s => s == "sent buyweapon {\"weapontype\":[\"int\",8]}");
         Assert.Contains("Dollars  \"3 500\"", run.Show());

@@ -29,9 +29,9 @@ public class LaunchTests
 
         run.Do("server error 0");
         run.Do("click button");
-        run.WaitFor(() => Engine.SceneName == "Menu");
+        run.WaitFor(() => run.Show().Contains("nickMesh  \"HAWKEYE\"")); // the menu has started
+        Assert.Equal("Menu", Engine.SceneName);
         Assert.Null(Dialog());
-        Assert.Contains("nickMesh  \"HAWKEYE\"", run.Show());
     }
 
     [Theory]
