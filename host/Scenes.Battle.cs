@@ -19,7 +19,7 @@ public static partial class Scenes
         new Entry("MapSelect", typeof(MapSelectMenu)) { setup = go =>
         {
             var menu = go.GetComponent<MapSelectMenu>();
-            menu.allElements = new[] { "ModeFFA", "ModeTeam", "ModeOpenTeam" }.Select(m => go.transform.Find(m).gameObject).ToList();
+            menu.allElements = new[] { "ModeFFA", "ModeTeam", "ModeOpenTeam" }.Concat(SocialModes).Select(m => go.transform.Find(m).gameObject).ToList();
             menu.switchSpeed = 3;
         } })).Concat(Mode("ModeFFA", SniperArena.BattleMode.DeathMatch)).Concat(Mode("ModeTeam", SniperArena.BattleMode.TeamVsTeam))
      .Concat(Mode("ModeOpenTeam", SniperArena.BattleMode.OpenTeamVsOpenTeam))

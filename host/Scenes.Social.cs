@@ -167,7 +167,32 @@ public static partial class Scenes
             c.currentSection = r;
             c.textMessage.input.name = "ChatInput_" + r;
             c.chatprefab = ((Component)Prefab(typeof(ChatElement), "ChatElement")).gameObject;
-        } }));
+        } }))
+    // the map select carousel's platoon war page: a page a platoon type, its register button; its map's play button opens the pairs screen
+    .Concat(CompetitionPage("ModePlatoon", SniperArena.BattleMode.Platoon, go =>
+    {
+        var scroll = go.GetComponent<MenuMapsScroll>();
+        scroll.betButton.name = "PlatoonRegisterButton";
+        scroll.betButton.AddComponent<tk2dUIItem>();
+    }))
+    .Concat(Screen("PlatoonQualifyingRoundMenu", false, new Entry("PlatoonQualifyingRound", typeof(PlatoonQualifyingRoundMenu)) { setup = go =>
+    {
+        var m = go.GetComponent<PlatoonQualifyingRoundMenu>();
+        m.qa_text.gameObject.AddComponent<LocalizationTextMeshWithArgs>();
+        Child(m.content.transform, "PlatoonPairs", typeof(PlatoonPairsList));
+    } }));
+
+    /// <summary>The map select carousel's pages of this area (MapSelectMenu's allElements).</summary>
+    public static readonly string[] SocialModes = { "ModePlatoon" };
+
+    /// <summary>A competition's page of the map select carousel (a battle mode's page), with what the page holds beyond its maps.</summary>
+    static IEnumerable<Entry> CompetitionPage(string name, SniperArena.BattleMode type, Action<GameObject> page) => Mode(name, type).Select(e =>
+    {
+        var setup = e.setup;
+        if (e.name == name + "Maps") e.setup = go => { setup(go); page(go); };
+        if (e.name == "PlayButton") e.setup = go => go.name = name + "PlayButton"; // after its map found it
+        return e;
+    });
 
     /// <summary>The Menu's rating lists, as the scene has them: each its area and row, in the ratings screen,
     /// the league list open first (MenuRatingPersonal asks for its area when shown).</summary>
@@ -209,6 +234,8 @@ public static partial class Scenes
         ["MercHireDialog"] = new[] { typeof(MercHireDialog), typeof(MercHireDialogParts) },
         ["RatingPlayerRow"] = new[] { typeof(RatingPlayerRow) },
         ["RatingSquadRow"] = new[] { typeof(RatingSquadRow) },
+        ["Prefabs/WarNode"] = new[] { typeof(LoadGameNodeButton), typeof(tk2dUIItem) },
+        ["Prefabs/GUI/PlatoonPairRow"] = new[] { typeof(SquadPairRow) },
     };
 
     /// <summary>A squad or platoon member row's menus, closed, each with its buttons (promote, demote, dismiss, leave, accept/reject a request).</summary>

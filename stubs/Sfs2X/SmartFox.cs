@@ -208,5 +208,3 @@ namespace Sfs2X.Entities.Variables { internal class Imported { } }
 namespace Sfs2X.Entities.Invitation { internal class Imported { } }
 namespace Sfs2X.Requests.MMO { internal class Imported { } }
 namespace Sfs2X.Requests.Game { internal class Imported { } }
-namespace SmartFoxClientAPI { internal class Imported { } }
-namespace SmartFoxClientAPI.Data { internal class Imported { } }
