@@ -175,21 +175,51 @@ public static partial class Scenes
         scroll.betButton.name = "PlatoonRegisterButton";
         scroll.betButton.AddComponent<tk2dUIItem>();
     }))
+    // the territory war's page: a page a territory, its alliance register button; its map's play button opens the qualification or the nodes
+    .Concat(CompetitionPage("ModeWar", SniperArena.BattleMode.SquadWar, go =>
+    {
+        var scroll = go.GetComponent<MenuMapsScroll>();
+        scroll.betMaxButton.name = "AllianceRegisterButton";
+        scroll.betMaxButton.AddComponent<tk2dUIItem>();
+    }))
+    // the squad tournament's page: its one map, the check-in and fine buttons; its play button opens the tournament's nodes
+    .Concat(CompetitionPage("ModeTournament", SniperArena.BattleMode.SquadTournament, go =>
+    {
+        var scroll = go.GetComponent<MenuMapsScroll>();
+        scroll.maps[0].GetComponent<MenuMapElement>().tournamentMatch = true;
+        scroll.checkInButton.name = "CheckInButton";
+        scroll.checkInButton.AddComponent<tk2dUIItem>();
+        scroll.payFineButton.name = "PayFineButton";
+        scroll.payFineButton.AddComponent<tk2dUIItem>();
+    }))
+    .Concat(Screen("QualifyingRoundMenu", false, new Entry("QualifyingRound", typeof(QualifyingRoundMenu)) { setup = go =>
+    {
+        var m = go.GetComponent<QualifyingRoundMenu>();
+        m.qa_text.gameObject.AddComponent<LocalizationTextMeshWithArgs>();
+        Fill(Child(m.content.transform, "SquadPairs", typeof(PairsList)).GetComponent<PairsList>(), new List<Component>(), 1); // the pairs of the round
+    } }))
     .Concat(Screen("PlatoonQualifyingRoundMenu", false, new Entry("PlatoonQualifyingRound", typeof(PlatoonQualifyingRoundMenu)) { setup = go =>
     {
         var m = go.GetComponent<PlatoonQualifyingRoundMenu>();
         m.qa_text.gameObject.AddComponent<LocalizationTextMeshWithArgs>();
-        Child(m.content.transform, "PlatoonPairs", typeof(PlatoonPairsList));
+        Fill(Child(m.content.transform, "PlatoonPairs", typeof(PlatoonPairsList)).GetComponent<PlatoonPairsList>(), new List<Component>(), 1); // the pairs of the round
     } }));
 
     /// <summary>The map select carousel's pages of this area (MapSelectMenu's allElements).</summary>
-    public static readonly string[] SocialModes = { "ModePlatoon" };
+    public static readonly string[] SocialModes = { "ModePlatoon", "ModeWar", "ModeTournament" };
 
     /// <summary>A competition's page of the map select carousel (a battle mode's page), with what the page holds beyond its maps.</summary>
     static IEnumerable<Entry> CompetitionPage(string name, SniperArena.BattleMode type, Action<GameObject> page) => Mode(name, type).Select(e =>
     {
         var setup = e.setup;
-        if (e.name == name + "Maps") e.setup = go => { setup(go); page(go); };
+        if (e.name == name + "Maps") e.setup = go =>
+        {
+            setup(go);
+            var map = go.GetComponent<MenuMapsScroll>().maps[0].GetComponent<MenuMapElement>();
+            map.income.transform.SetParent(Child(map.transform, "incomeGroup").transform, false); // the income line, hidden while there is none
+            UnityEngine.Object.DestroyImmediate(map.nameMesh.GetComponent<LocalizationTextMesh>()); // named by the code
+            page(go);
+        };
         if (e.name == "PlayButton") e.setup = go => go.name = name + "PlayButton"; // after its map found it
         return e;
     });
@@ -234,8 +264,10 @@ public static partial class Scenes
         ["MercHireDialog"] = new[] { typeof(MercHireDialog), typeof(MercHireDialogParts) },
         ["RatingPlayerRow"] = new[] { typeof(RatingPlayerRow) },
         ["RatingSquadRow"] = new[] { typeof(RatingSquadRow) },
-        ["Prefabs/WarNode"] = new[] { typeof(LoadGameNodeButton), typeof(tk2dUIItem) },
-        ["Prefabs/GUI/PlatoonPairRow"] = new[] { typeof(SquadPairRow) },
+        ["WarNode"] = new[] { typeof(LoadGameNodeButton), typeof(tk2dUIItem), typeof(WarNodeParts) },
+        ["PlatoonPairRow"] = new[] { typeof(SquadPairRow) },
+        ["SquadPairRow"] = new[] { typeof(SquadPairRow) },
+        ["WarConnection"] = new[] { typeof(tk2dSlicedSprite) },
     };
 
     /// <summary>A squad or platoon member row's menus, closed, each with its buttons (promote, demote, dismiss, leave, accept/reject a request).</summary>
@@ -261,6 +293,12 @@ public static partial class Scenes
     public class MercHireDialogParts : MonoBehaviour
     {
         void Awake() { GetComponent<MercHireDialog>().button.name = "HireButton"; }
+    }
+
+    /// <summary>What the war node prefab holds beyond its references: its cooldown icon, hidden until a node cools down.</summary>
+    public class WarNodeParts : MonoBehaviour
+    {
+        void Awake() { GetComponent<LoadGameNodeButton>().iconCooldown.gameObject.SetActive(false); }
     }
 
     /// <summary>An object of the main menu screen: shown and hidden with it.</summary>

@@ -107,7 +107,7 @@ public class BattleTests
         run.WaitFor(() => Sent(run, "creategame") != null);
         Assert.Equal(2, Sent(run, "creategame").Params.GetInt("map"));
         run.Do("push joinedtogame {\"success\":[\"bool\",false]}"); // not joined: the code looks for a game again
-        Assert.Equal(2, run.Player.Services.Game.Sent.Count(r => r.Cmd == "findgame"));
+        run.WaitFor(() => run.Player.Services.Game.Sent.Count(r => r.Cmd == "findgame") == 2);
         Assert.Equal("Matchmaking", Engine.SceneName);
 
         run.Player.Services.Game.JoinRoom("game1");
