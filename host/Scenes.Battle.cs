@@ -119,6 +119,8 @@ public static partial class Scenes
             Fill(special, new List<Component>(), 1);
             special.maskmaxvalue = 100;
         } },
+        new Entry("Boosters") { parent = "HUD" }, // the boosters' buttons, each named for its type; with none left a tap offers one for crystals
+        Booster(SniperArena.BoosterTypes.health), Booster(SniperArena.BoosterTypes.bullet), Booster(SniperArena.BoosterTypes.location),
         new Entry("Statistic", typeof(GameStatisticBattle)) { parent = "HUD", setup = go =>
         {
             // the scoreboard, the end table's replay block and the respawn block: hidden until shown
@@ -163,6 +165,9 @@ public static partial class Scenes
         new Entry("SpawnPoints", typeof(GameSpawnPoints)) { setup = go => Bullet(go.GetComponent<GameSpawnPoints>().enemyPrefab.GetComponent<GameEnemy>().bulletPrefab) },
         SpawnPoint(1, 0, 60), SpawnPoint(2, 24, 60), SpawnPoint(3, -30, 80),
     });
+
+    static Entry Booster(SniperArena.BoosterTypes type) => new Entry(type.ToString(), typeof(tk2dUIItem), typeof(BoxCollider), typeof(GameBooster), typeof(GameBoosters))
+        { parent = "Boosters", setup = go => { go.GetComponent<GameBoosters>().type = type; go.GetComponent<GameBoosters>().confirm.SetActive(false); } };
 
     // the level's objects inside the [Serializable] classes its components and prefabs hold (scope shadows, chat controls...), as blank children
     static Entry[] Nested(Entry[] entries)

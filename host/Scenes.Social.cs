@@ -56,6 +56,8 @@ public static partial class Scenes
             s.LocalizationTerMinStatusSettings = new[] { "SQUAD_RECRUIT", "SQUAD_MEMBER", "SQUAD_OFFICER", "SQUAD_VICE_COMMANDER", "SQUAD_COMMANDER" };
             s.TerMinStatusButtons = Options(go, "TerMinStatus", 5, out s.TerMinStatusTextMeshes);
             s.errormesh.gameObject.AddComponent<MeshRenderer>();
+            s.avatarsScroll.cellPrefab = ((Component)Prefab(typeof(EmblemElement), "EmblemElement")).gameObject; // the emblem scroll's cells
+            Engine.Roots.First(r => r.name == "TopPanel").transform.Find("Nickname").GetComponent<NicknameDialogControl>().nickMesh.tag = "TopPlayerBlockNickname"; // renamed on leaving
         } },
         new Entry("Squad_battles", typeof(MenuSquadBattles)) { parent = "SquadMenuElements" },
         new Entry("Squad_diplomacy", typeof(MenuSquadDiplomacy)) { parent = "SquadMenuElements", setup = go =>
@@ -130,6 +132,7 @@ public static partial class Scenes
         } },
         new Entry("FriendInviteButton", typeof(tk2dUIItem), typeof(FriendInviteButton)) { parent = "ProfileMenuElement" },
         new Entry("FriendDeleteButton", typeof(tk2dUIItem), typeof(FriendDeleteButton)) { parent = "ProfileMenuElement" },
+        new Entry("ProfileSquadButton", typeof(tk2dUIItem), typeof(ProfileSquadNavigate)) { parent = "ProfileMenuElement" }, // the player's squad
         // mercenaries: hire the merc whose profile is shown; the running contract's block on the main menu
         new Entry("MercHireButton", typeof(tk2dUIItem), typeof(MercHireButton)) { parent = "ProfileMenuElement" },
         new Entry("MercContractInfo", typeof(MercContractInfo)) { parent = "MainMenu", setup = go =>
@@ -258,6 +261,7 @@ public static partial class Scenes
     {
         ["SquadPlayerElement"] = new[] { typeof(SquadPlayerElement) },
         ["ChatElement"] = new[] { typeof(ChatElement) },
+        ["YesNoDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts) }, // its cancel button's caption (the squad defection's wait button)
         ["SquadRequestElement"] = new[] { typeof(SquadRequestElement) },
         ["PlatoonPlayerElement"] = new[] { typeof(PlatoonPlayerElement) },
         ["PlatoonInviteShortRow"] = new[] { typeof(PlatoonInviteShortRow) },

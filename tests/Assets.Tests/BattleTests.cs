@@ -193,13 +193,53 @@ public class BattleTests
         run.Do("click sh_btn");
         Assert.Equal(6, run.Show().Split('\n').Count(l => l.Trim() == "Word  ChatWord"));
         run.Do("click Word");
+        Until(run, () => Sent(run, "gamechat") != null); // the request crosses the socket
         Assert.Equal(1, Sent(run, "gamechat").Params.GetInt("wordid"));
 
         // IR vision: the special device's button switches it on; its effect shows and its working time is reported
         run.Do("click hideButton");
         run.Player.Wait(4);
         Assert.Contains("noiseEffect  GameSpecialDeviceEffect", run.Show());
-        Assert.NotNull(Sent(run, "ir_work_time"));
+        Until(run, () => Sent(run, "ir_work_time") != null);
+    }
+
+    [Fact]
+    public void ABoosterTapAsksTheServerToUseItAndWithNoneLeftOffersToBuyOneForCrystals()
+    {
+        using var run = Start();
+        ToBattle(run, "Map01");
+        Players(run);
+        var health = Object.FindObjectOfType<GameHealthEnergy>();
+        run.Do("push takeDamage {\"shooter\":[\"utf\",\"bot2\"],\"target\":[\"utf\",\"" + Me + "\"],\"health\":[\"double\",40.0],\"s_h\":[\"double\",100.0]}");
+        run.Player.Wait(2);
+        Assert.InRange(health.normalbar.Value, 0.39f, 0.41f);
+
+        // the player has one health booster: a tap sends its use; a second tap while the server answers sends nothing more
+        run.Do("click health");
+        run.Do("click health");
+        Until(run, () => Sent(run, "use_booster") != null);
+        Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "use_booster");
+        Assert.Equal("use_booster {\"type\":[\"int\",0],\"permanent\":[\"int\",0]} room=game1", Sent(run, "use_booster").ToString());
+        // the server switches it on: none left, and the player is healed
+        run.Do("push booster_on {\"name\":[\"utf\",\"" + Me + "\"],\"type\":[\"int\",0],\"amount\":[\"int\",0]}");
+        run.Player.Wait(2);
+        Assert.True(SAUser.GetBoosterState(SniperArena.BoosterTypes.health));
+        Assert.InRange(health.normalbar.Value, 0.99f, 1f);
+        var boosters = Object.FindObjectsOfType<GameBoosters>().ToDictionary(b => b.name);
+        Assert.Equal("0", boosters["health"].GetComponent<GameBooster>().valueMesh.text);
+
+        // no bullet booster left: the tap offers one for its price in crystals instead of asking the server to use it
+        run.Do("click bullet");
+        var screen = run.Show();
+        Assert.Contains("costMesh  \"8\"", screen);
+        Assert.True(boosters["bullet"].confirm.activeSelf);
+        Assert.False(boosters["location"].confirm.activeSelf);
+        Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "use_booster");
+        Assert.True(boosters["bullet"].buybutton.Click());
+        Until(run, () => Sent(run, "buy_booster_in_battle") != null);
+        Assert.Equal("buy_booster_in_battle {\"group\":[\"int\",3],\"id\":[\"int\",4]} room=game1", Sent(run, "buy_booster_in_battle").ToString());
+        Assert.Equal(32, Money.Cry);
+        Assert.False(boosters["bullet"].confirm.activeSelf);
     }
 
     [Fact]
