@@ -304,12 +304,6 @@ public class ArmoryTests
         Assert.Equal(1, Helmets.GetActiveHelmet().aero_type);
     }
 
-    const string Ghost = "{\"user_id\":[\"int\",200002],\"name\":[\"utf\",\"GHOST\"],\"avatar_id\":[\"int\",2],\"flag_id\":[\"int\",3],\"rp\":[\"long\",3100],"
-        + "\"squad_id\":[\"int\",0],\"battles\":[\"int\",120],\"wins\":[\"int\",64],\"kills\":[\"int\",310],\"headkills\":[\"int\",95],\"shots\":[\"int\",700],"
-        + "\"hits\":[\"int\",420],\"goose\":[\"int\",0],\"achievements\":[\"int\",4],\"rating_pos\":[\"int\",17],\"best_rating_pos\":[\"int\",5],"
-        + "\"profile_views\":[\"int\",33],\"cups\":[\"int[]\",[2,0,1,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0,0]],\"weapons\":[\"arr\",[]],"
-        + "\"helmets\":[\"arr\",[]],\"platoons\":[\"arr\",[]],\"squad_history\":[\"arr\",[]],\"platoon_history\":[\"arr\",[]],"
-        + "\"invited_members\":[\"arr\",[]],\"squad_invites\":[\"int[]\",[]],\"platoon_invites\":[\"int[]\",[]]}";
     const string GiftButton = "DialogCamera/centerPosition/TransferGiftDialog(Clone)/button";
 
     [Fact]
@@ -320,7 +314,7 @@ public class ArmoryTests
         run.Do("push prevweekratings {\"ratings\":[\"arr\",[{\"userdbid\":[\"long\",200002],\"nickname\":[\"utf\",\"Ghost\"],\"rpi\":[\"long\",3100],\"avatar_id\":[\"int\",2],\"flag\":[\"int\",3]}]]}");
         run.Do("click RatingRow1"); // another player's profile
         run.Player.Wait(2);
-        run.Do("push player_profile " + Ghost);
+        run.Do("push player_profile " + MenusTests.Profile);
         run.Do("click TransferGift");
         run.Player.Wait(2);
         Assert.Contains("caption  \"BTN_GO_SHOP\"", run.Show()); // the account may give nothing yet
