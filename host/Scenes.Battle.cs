@@ -135,6 +135,8 @@ public static partial class Scenes
         new Entry("BlackScreen", typeof(BlackScreen)) { parent = "HUD" },
         new Entry("SerialMessages", typeof(SerialMessages)) { parent = "HUD" },
         new Entry("DirectionMarker", typeof(HitDirectionMarker)) { parent = "HUD" },
+        new Entry("TPARSwitch", typeof(tk2dUIItem), typeof(BoxCollider), typeof(GameTPARSwitch)) { parent = "HUD" }, // the smart rifle's auto-fire switch
+        new Entry("PumpkinBonus", typeof(MapBonusPumpkinBtn)) { parent = "HUD" }, // the player's pumpkin bonus and its time left
         new Entry("Player", typeof(GameLooking), typeof(GameScopeControl), typeof(GameShoot), typeof(GameDamage), typeof(WeaponsSetupForGame),
             typeof(GameSpecialDevice), typeof(GameEnemyFinder)) { tag = "Player", setup = go =>
         {
@@ -158,13 +160,35 @@ public static partial class Scenes
         new Entry("Weapon", typeof(WeaponAnimationControl), typeof(Storage)) { parent = "Player", setup = go =>
         {
             var rifles = go.GetComponent<Storage>().RiflesArray;
-            foreach (var name in new[] { "L42Enfield", "M21", "PSG1" })
+            foreach (var name in new[] { "L42Enfield", "M21", "PSG1", "TRAC300" })
                 rifles.Add(new Rifle { name = name, shootDelay = 1000, reloadDelay = 2500, zoomDelay = 500, ammoCount = 5 });
         } },
         new Entry("GhostSniper", typeof(GhostSniper)) { tag = "GhostSniper", setup = go => Bullet(go.GetComponent<GhostSniper>().bulletPrefab) },
         new Entry("SpawnPoints", typeof(GameSpawnPoints)) { setup = go => Bullet(go.GetComponent<GameSpawnPoints>().enemyPrefab.GetComponent<GameEnemy>().bulletPrefab) },
         SpawnPoint(1, 0, 60), SpawnPoint(2, 24, 60), SpawnPoint(3, -30, 80),
+        new Entry("BonusSpawner", typeof(MapBonusSpawner)) { setup = go => typeof(MapBonusSpawner).GetField("m_BonusPrefabs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(go.GetComponent<MapBonusSpawner>(), Enum.GetValues(typeof(MapBonus.MapBonusType)).Cast<MapBonus.MapBonusType>().Where(t => t != MapBonus.MapBonusType.Dollars02).Select(BonusPrefab).ToArray()) },
+        BonusPoint(1, -22), BonusPoint(2, -33),
+        new Entry("SantaDeer", typeof(MapSantaDeer), typeof(BoxCollider)) { setup = go => go.transform.position = Quaternion.Euler(0, -44, 0) * new Vector3(0, 1.7f, 30) }, // a decoration that falls when shot
     });
+
+    // the map bonuses' places, 30 m away at eye height, this many degrees to the right; and a bonus of each type, shot as a 1 m box
+    static Entry BonusPoint(int id, float angle) => new Entry("BonusPoint" + id, typeof(MapBonusSpawnPoint)) { parent = "BonusSpawner", setup = go =>
+    {
+        go.transform.position = Quaternion.Euler(0, angle, 0) * new Vector3(0, 1.7f, 30);
+        go.GetComponent<MapBonusSpawnPoint>().m_ID = id;
+    } };
+
+    static MapBonus BonusPrefab(MapBonus.MapBonusType type)
+    {
+        var go = Engine.Prefab("Bonus_" + type);
+        go.tag = "MapBonus";
+        go.AddComponent<BoxCollider>();
+        var bonus = go.AddComponent<MapBonus>();
+        Fill(bonus, new List<Component>(), 1);
+        bonus.BonusType = type;
+        return bonus;
+    }
 
     static Entry Booster(SniperArena.BoosterTypes type) => new Entry(type.ToString(), typeof(tk2dUIItem), typeof(BoxCollider), typeof(GameBooster), typeof(GameBoosters))
         { parent = "Boosters", setup = go => { go.GetComponent<GameBoosters>().type = type; go.GetComponent<GameBoosters>().confirm.SetActive(false); } };

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (absent): asset bundles in a plain format of their own, Hash128, TextAsset, Resources.
 // Bundle file format: UTF-8 JSON object, asset name -> {"type": "TextAsset", "text": "..."} | {"type": "GameObject"} | {"type": "AudioClip"} | {"type": "Texture2D"} | {"type": "AssetBundleManifest", "bundles": {"<bundle name>": "<32 hex digit hash>", ...}}.
 // A GameObject may describe its model: "tag", "components" (type names), "position" [x,y,z], "box" [cx,cy,cz,sx,sy,sz] (a BoxCollider),
-// "children" {"<name>": {the same}}.
+// "active" false (off until switched on), "children" {"<name>": {the same}}.
 // Text assets give their text; the others are blank placeholders (a GameObject kept out of the scene).
 using System;
 using System.Collections.Generic;
@@ -69,6 +69,7 @@ namespace UnityEngine
                     var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(c.GetString()) ?? a.GetType("UnityEngine." + c.GetString())).FirstOrDefault(t => t != null);
                     if (go.GetComponent(type) == null) go.AddComponent(type);
                 }
+            if (e.TryGetProperty("active", out var active)) go.SetActive(active.GetBoolean());
             if (e.TryGetProperty("box", out var b))
             {
                 var box = go.GetComponent<BoxCollider>() ?? go.AddComponent<BoxCollider>();

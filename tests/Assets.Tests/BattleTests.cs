@@ -243,6 +243,98 @@ public class BattleTests
     }
 
     [Fact]
+    public void MapBonusesAppearWhereTheServerPutsThemAShotOneIsCheckedAndWhoeverTakesThePumpkinWearsIt()
+    {
+        using var run = Start();
+        ToBattle(run, "Map01");
+        Players(run);
+        static string Spawn(int type, int place) => "push bonusspawn {\"bonustype\":[\"int\"," + type + "],\"spawnid\":[\"int\"," + place + "],\"reward\":[\"int\",300]}";
+        static string Taken(string shooter, int type, int place) => "push bonushit {\"shooter\":[\"utf\",\"" + shooter + "\"],\"bonustype\":[\"int\"," + type + "],\"reward\":[\"int\",300],\"spawnid\":[\"int\"," + place + "]}";
+        run.Do(Spawn(1, 1)); // dollars, 22 degrees to the left
+        run.Do(Spawn(9, 2)); // the pumpkin, further left
+        run.Do(Spawn(3, 7)); // a place this map does not have: nothing appears
+        Assert.Equal(new[] { "BonusPoint1/Bonus_Dollars01(Clone)", "BonusPoint2/Bonus_Pumpkin(Clone)" },
+            Object.FindObjectsOfType<MapBonus>().Select(b => b.transform.parent.name + "/" + b.name).OrderBy(n => n));
+
+        // the player shoots the dollars: the shot names the bonus's place, and once the bullet is there the hit is checked
+        run.Player.Wait(2);
+        run.Do("drag -150 0");
+        run.Do("click shootButton");
+        run.Player.Wait(1);
+        Assert.Equal("Bonus 1", Sent(run, "playerfire").Params.GetUtfString("playertarget") + " " + Sent(run, "playerfire").Params.GetUtfString("playerpart"));
+        Until(run, () => Sent(run, "bonuscheckhit") != null);
+        Assert.Equal("bonuscheckhit {\"spawnid\":[\"int\",1],\"shooter\":[\"utf\",\"" + Me + "\"]} room=game1", Sent(run, "bonuscheckhit").ToString());
+        Assert.Null(Sent(run, "checkhit"));
+        run.Do(Taken(Me, 1, 1));
+        var log = run.Show();
+        Assert.Contains("valueText  \"300\"", log);
+        Assert.Single(Object.FindObjectsOfType<MapBonus>());
+
+        // Ghost takes the pumpkin: it leaves its place and Ghost wears it instead of a head
+        var ghost = Object.FindObjectsOfType<GameEnemy>().First(e => e.nameEnemy == "bot2");
+        run.Do(Taken("bot2", 9, 2));
+        run.Player.Wait(1);
+        Assert.Empty(Object.FindObjectsOfType<MapBonus>());
+        Assert.False(ghost.GetComponentsInChildren<SkinnedMeshRenderer>().Single(r => r.tag == "EnemyMeshHead").enabled);
+        Assert.NotNull(ghost.GetComponentInChildren<PumpkinHead>());
+
+        // a pumpkin of the player's own: the IR vision goes off and the pumpkin's time runs on the HUD
+        run.Do("click hideButton");
+        run.Player.Wait(2);
+        run.Do(Taken(Me, 9, 2));
+        run.Player.Wait(2);
+        var hud = run.Show();
+        Assert.DoesNotContain("noiseEffect  GameSpecialDeviceEffect", hud);
+        Assert.Matches("timer  \"00:2[89]\"", hud);
+
+        // the deer further left falls when shot, and the shot names no one
+        run.Do("drag -150 0");
+        run.Do("click shootButton");
+        run.Player.Wait(2);
+        Assert.False(Engine.Roots.Single(r => r.name == "SantaDeer" && Engine.InScene(r)).activeSelf);
+        Assert.Equal("", Sent(run, "playerfire").Params.GetUtfString("playertarget"));
+    }
+
+    [Fact]
+    public void TheSmartRifleFiresByItselfAtAnEnemyLockedInTheScopeAndTheSmartHelmetSwitchesIROnAtTheStart()
+    {
+        using var run = new Run(toMenu: false);
+        var weapons = run.Player.Services.Game.Account.GetSFSObject("weapons"); // the active M21 made a smart rifle (a smart type) with its kit and auto-fire on
+        var bases = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(weapons.GetUtfStringArray("jsonweaponsbase")));
+        var users = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(weapons.GetUtfStringArray("jsonweaponsuser")));
+        bases["weapons"][1]["t"] = (int)Weapon.WeaponType.TRAC300;
+        users["weapons"][1]["p"][4]["stages"][0]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
+        users["weapons"][1]["sr"] = SmartWeapon.Settings.SW_AUTO_SHOT;
+        users["weapons"][1]["clu"] = 0; // its camo's tunings are those of the M21's type
+        weapons.PutUtfStringArray("jsonweaponsbase", new[] { bases.ToJsonString() });
+        weapons.PutUtfStringArray("jsonweaponsuser", new[] { users.ToJsonString() });
+        var helmets = run.Player.Services.Game.Account.GetSFSObject("helmets"); // the helmet's smart part, with the IR vision switched on at each start
+        var worn = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(helmets.GetUtfStringArray("jsonhelmetsuser")));
+        worn["helmets"][0]["p1"][0]["stages"][0]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
+        worn["helmets"][0]["sh"] = SmartHelmet.Settings.SH_AUTO_IR;
+        helmets.PutUtfStringArray("jsonhelmetsuser", new[] { worn.ToJsonString() });
+        run.WaitFor(() => Object.FindObjectOfType<MenuNavigator>() != null);
+        run.Player.Wait(1);
+        ToBattle(run, "Map01");
+        Players(run);
+        run.Player.Wait(2);
+        Assert.Contains("noiseEffect  GameSpecialDeviceEffect", run.Show());
+        Assert.True(SAUser.tpar_switch);
+
+        // out of the scope nothing is locked; in it, the enemy straight ahead is, and the rifle fires at it
+        Assert.Null(Sent(run, "playerfire"));
+        run.Do("click scopeButton");
+        run.WaitFor(() => Sent(run, "playerfire") != null, 5);
+        Assert.Equal("bot1", Sent(run, "playerfire").Params.GetUtfString("playertarget"));
+
+        // switched off, it waits for the trigger
+        run.Do("click TPARSwitch");
+        var shots = run.Player.Services.Game.Sent.Count(r => r.Cmd == "playerfire");
+        run.Player.Wait(5);
+        Assert.Equal(shots, run.Player.Services.Game.Sent.Count(r => r.Cmd == "playerfire"));
+    }
+
+    [Fact]
     public void TheRoundsEndTableTakesAReplayVoteAndTheResultsOpenInTheMenuWithThePushedValues()
     {
         using var run = Start();
