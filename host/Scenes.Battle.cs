@@ -169,13 +169,16 @@ public static partial class Scenes
         new Entry("BonusSpawner", typeof(MapBonusSpawner)) { setup = go => typeof(MapBonusSpawner).GetField("m_BonusPrefabs", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .SetValue(go.GetComponent<MapBonusSpawner>(), Enum.GetValues(typeof(MapBonus.MapBonusType)).Cast<MapBonus.MapBonusType>().Where(t => t != MapBonus.MapBonusType.Dollars02).Select(BonusPrefab).ToArray()) },
         BonusPoint(1, -22), BonusPoint(2, -33),
-        new Entry("SantaDeer", typeof(MapSantaDeer), typeof(BoxCollider)) { setup = go => go.transform.position = Quaternion.Euler(0, -44, 0) * new Vector3(0, 1.7f, 30) }, // a decoration that falls when shot
+        new Entry("SantaDeer", typeof(MapSantaDeer), typeof(BoxCollider)) { setup = go => go.transform.position = AtEyeHeight(-44) }, // a decoration that falls when shot
     });
 
-    // the map bonuses' places, 30 m away at eye height, this many degrees to the right; and a bonus of each type, shot as a 1 m box
+    // a place 30 m away at eye height, this many degrees to the right of where the player looks at the start
+    static Vector3 AtEyeHeight(float angle) => Quaternion.Euler(0, angle, 0) * new Vector3(0, 1.7f, 30);
+
+    // the map bonuses' places; and a bonus of each type, shot as a 1 m box
     static Entry BonusPoint(int id, float angle) => new Entry("BonusPoint" + id, typeof(MapBonusSpawnPoint)) { parent = "BonusSpawner", setup = go =>
     {
-        go.transform.position = Quaternion.Euler(0, angle, 0) * new Vector3(0, 1.7f, 30);
+        go.transform.position = AtEyeHeight(angle);
         go.GetComponent<MapBonusSpawnPoint>().m_ID = id;
     } };
 
