@@ -109,6 +109,7 @@ public class Player
             case "drag":
                 Drag(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
                 return Settle();
+            case "pinch": Pinch(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return Settle();
             case "open": MenuNavigateRequest.ShowMenu(arg); return Settle(); // a menu screen by its name, as the menu's buttons open it
             case "show": return Show();
             case "sent": return Sent();
@@ -136,6 +137,27 @@ public class Player
             var phase = i == 0 ? TouchPhase.Began : i <= steps ? TouchPhase.Moved : TouchPhase.Ended;
             var moved = phase == TouchPhase.Moved ? step : Vector2.zero;
             Input.touches = new[] { new Touch { fingerId = 0, position = start + step * Math.Min(i, steps), deltaPosition = moved, phase = phase, deltaTime = Frame } };
+            Wait(Frame);
+        }
+        Input.touches = new Touch[0];
+    }
+
+    /// <summary>Two fingers drawn apart (or together, if negative) by that many pixels over ten frames, as a player pinches to zoom.</summary>
+    void Pinch(float spread)
+    {
+        const int steps = 10;
+        var middle = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        var step = new Vector2(spread / steps / 2, 0);
+        for (int i = 0; i <= steps + 1; i++)
+        {
+            var phase = i == 0 ? TouchPhase.Began : i <= steps ? TouchPhase.Moved : TouchPhase.Ended;
+            var moved = phase == TouchPhase.Moved ? step : Vector2.zero;
+            var apart = new Vector2(Math.Max(50, 50 - spread / 2), 0) + step * Math.Min(i, steps); // the fingers end at least 100 pixels apart
+            Input.touches = new[]
+            {
+                new Touch { fingerId = 0, position = middle - apart, deltaPosition = -moved, phase = phase, deltaTime = Frame },
+                new Touch { fingerId = 1, position = middle + apart, deltaPosition = moved, phase = phase, deltaTime = Frame },
+            };
             Wait(Frame);
         }
         Input.touches = new Touch[0];

@@ -138,7 +138,7 @@ public static partial class Scenes
         new Entry("TPARSwitch", typeof(tk2dUIItem), typeof(BoxCollider), typeof(GameTPARSwitch)) { parent = "HUD" }, // the smart rifle's auto-fire switch
         new Entry("PumpkinBonus", typeof(MapBonusPumpkinBtn)) { parent = "HUD" }, // the player's pumpkin bonus and its time left
         new Entry("Player", typeof(GameLooking), typeof(GameScopeControl), typeof(GameShoot), typeof(GameDamage), typeof(WeaponsSetupForGame),
-            typeof(GameSpecialDevice), typeof(GameEnemyFinder)) { tag = "Player", setup = go =>
+            typeof(GameSpecialDevice), typeof(GameEnemyFinder), typeof(GameScopeControl.ZoomTouchControl)) { tag = "Player", setup = go =>
         {
             go.transform.position = new Vector3(0, 1.7f, 0);
             var look = go.GetComponent<GameLooking>();
@@ -151,11 +151,20 @@ public static partial class Scenes
             scope.mainCamera.gameObject.AddComponent<FlareLayer>();
             var finder = go.GetComponent<GameEnemyFinder>();
             finder.mainCamera = scope.mainCamera;
+            var damage = go.GetComponent<GameDamage>(); // the eyes and the gun camera fall when the player dies: held still until then
+            foreach (var o in new[] { damage.playerEyes, damage.gunCamera }) { o.AddComponent<Rigidbody>().isKinematic = true; o.AddComponent<BoxCollider>(); }
+            damage.playerEyes.AddComponent<Blur>().enabled = false;
             if (finder.lookAtEnemy != null) UnityEngine.Object.DestroyImmediate(finder.lookAtEnemy.gameObject); // looks at no one yet
             var noise = go.GetComponent<GameSpecialDevice>().noiseEffect; // the IR vision's screen effect sits under the GUI camera, off until switched on
             noise.transform.SetParent(Engine.Roots.First(r => r.name == "tk2dCamera" && Engine.InScene(r)).transform, false);
             noise.gameObject.SetActive(false);
             Bullet(go.GetComponent<GameShoot>().bulletPrefab);
+            // the scene holds WeaponsSetupForGame above GameShoot (AddComponent puts required ones first, a loaded scene keeps its order):
+            // the weapon's magazine size is set before the gun loads it
+            var held = (List<Component>)typeof(GameObject).GetField("components", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(go);
+            var weaponSetup = go.GetComponent<WeaponsSetupForGame>();
+            held.Remove(weaponSetup);
+            held.Insert(held.IndexOf(go.GetComponent<GameShoot>()), weaponSetup);
         } },
         new Entry("Weapon", typeof(WeaponAnimationControl), typeof(Storage)) { parent = "Player", setup = go =>
         {

@@ -118,7 +118,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void AimingAtAnEnemyAndShootingNamesItAndThePartHitAndAMissNamesNoOne()
+    public void AShotNamesTheEnemyAndPartAimedAtAndAMissNoOneAlsoAfterThePinchZoomedScopeAndARespawn()
     {
         using var run = Start();
         ToBattle(run, "Map01");
@@ -139,6 +139,21 @@ public class BattleTests
         Assert.Equal("bot1 EnemyHead", Sent(run, "playerfire").Params.GetUtfString("playertarget") + " " + Sent(run, "playerfire").Params.GetUtfString("playerpart"));
         Assert.Equal("bot1", Sent(run, "checkhit").Params.GetUtfString("playertarget"));
         Assert.InRange(Sent(run, "checkhit").Params.GetDouble("bulletmovingtime"), 60, 90); // 58 m at 775 m/s
+        Assert.Contains("bulletCountMesh  \"09\"", run.Show()); // the M21's magazine holds 10
+
+        // in the scope a pinch zooms in and back out; closed, the scope leaves the aim where it was: the same shot hits bot1 again
+        run.Do("click scopeButton");
+        run.Player.Wait(2);
+        Assert.Contains("zoomValueMesh  \"X01\"", run.Show());
+        run.Do("pinch 400");
+        Assert.Contains("zoomValueMesh  \"X03\"", run.Show());
+        run.Do("pinch -200");
+        Assert.Contains("zoomValueMesh  \"X02\"", run.Show());
+        run.Do("click scopeButton");
+        run.Player.Wait(1);
+        run.Do("click shootButton");
+        run.Player.Wait(1);
+        Assert.Equal("bot1 EnemyHead", Sent(run, "playerfire").Params.GetUtfString("playertarget") + " " + Sent(run, "playerfire").Params.GetUtfString("playerpart"));
 
         // bot2 is 22 degrees to the right: look there and a little lower, at its body
         run.Player.Wait(1);
@@ -153,9 +168,20 @@ public class BattleTests
         run.Do("drag 150 0");
         run.Do("click shootButton");
         run.Player.Wait(1);
-        Assert.Equal(3, run.Player.Services.Game.Sent.Count(r => r.Cmd == "playerfire"));
+        Assert.Equal(4, run.Player.Services.Game.Sent.Count(r => r.Cmd == "playerfire"));
         Assert.Equal("", Sent(run, "playerfire").Params.GetUtfString("playertarget"));
-        Assert.Equal(2, run.Player.Services.Game.Sent.Count(r => r.Cmd == "checkhit"));
+        Assert.Equal(3, run.Player.Services.Game.Sent.Count(r => r.Cmd == "checkhit"));
+
+        // Ghost kills the player: the respawn timer runs, then the client asks to respawn; the server's respawn puts the player back, looking ahead
+        run.Do("push kill {\"shooter\":[\"utf\",\"bot2\"],\"target\":[\"utf\",\"" + Me + "\"],\"rp\":[\"int\",12],\"shooter_kills\":[\"int\",1],\"target_deaths\":[\"int\",1]}");
+        Assert.Matches("respawnblock\\s+respawntimerMesh  \"0[1-9]\"", run.Show());
+        run.WaitFor(() => Sent(run, "checkrespawn") != null);
+        run.Do("push respawn {\"playername\":[\"utf\",\"" + Me + "\"],\"spawnid\":[\"int\",5],\"adddata\":[\"obj\",{}]}");
+        Assert.DoesNotContain("respawnblock", run.Show());
+        run.Player.Wait(2);
+        run.Do("click shootButton");
+        run.Player.Wait(1);
+        Assert.Equal("bot1", Sent(run, "playerfire").Params.GetUtfString("playertarget"));
     }
 
     [Fact]

@@ -129,7 +129,7 @@ public class GameScopeControl : MonoBehaviour
 		inScope = on;
 		scope.zoomScope.SetActive(on);
 		gunCamera.enabled = !on;
-		looking.SetNoise(on, noiseParams);
+		looking.SetNoise(on, on ? noiseParams : new GameLooking.NoiseParams()); // out of the scope, no sway: the aim is where it was
 		UpdateZoom();
 		HudBridge.instance.OnScopeSwitch(on);
 		if (OnScopeSwitch != null)
