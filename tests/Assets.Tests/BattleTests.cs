@@ -361,7 +361,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void TheRoundsEndTableTakesAReplayVoteAndTheResultsOpenInTheMenuWithThePushedValues()
+    public void TheRoundsEndTableTakesAReplayVoteOrWithTooLittleEnergyOpensTheEnergyDialogAndTheResultsOpenInTheMenu()
     {
         using var run = Start();
         ToBattle(run, "Map01");
@@ -376,6 +376,15 @@ public class BattleTests
         Assert.Equal("012 01 00", Row(table, "HAWKEYE"));
         Assert.Contains("votetimerMesh  \"08\"", table);
         Assert.DoesNotContain("acceptIcon", table);
+
+        // with too little energy the vote offers the energy dialog instead; waiting closes it
+        run.Do("push stamina {\"value\":[\"float\",0.0],\"lastusingtime\":[\"int\"," + Util.GetUTCUnixTimeSecsLikeInt() + "],\"facebooktime\":[\"int\",0]}");
+        run.Do("click replayButton");
+        Assert.Contains("donateValueText  \"5\"", run.Show());
+        Assert.Null(Sent(run, "voteforreplay"));
+        run.Do("click waitBtn");
+        run.Do("push stamina {\"value\":[\"float\",5.0],\"lastusingtime\":[\"int\"," + Util.GetUTCUnixTimeSecsLikeInt() + "],\"facebooktime\":[\"int\",0]}");
+        Assert.DoesNotContain("EnergyDialog", run.Show());
 
         // the player votes for a replay, once: a second tap on the switched-off button costs nothing more
         var stamina = Stamina.Value;
