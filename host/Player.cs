@@ -22,6 +22,7 @@ public class Player
         Services.Start();
         PlayerPrefs.Reload();
         Engine.SceneBuilder = Scenes.Build;
+        Engine.ExecutionOrder[typeof(WeaponsSetupForGame)] = -1; // the project's Script Execution Order: the weapon is set up before the gun loads it
         SceneManager.LoadScene("Setplatform");
         Engine.Step(0);
     }

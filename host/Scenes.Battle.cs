@@ -159,12 +159,6 @@ public static partial class Scenes
             noise.transform.SetParent(Engine.Roots.First(r => r.name == "tk2dCamera" && Engine.InScene(r)).transform, false);
             noise.gameObject.SetActive(false);
             Bullet(go.GetComponent<GameShoot>().bulletPrefab);
-            // the scene holds WeaponsSetupForGame above GameShoot (AddComponent puts required ones first, a loaded scene keeps its order):
-            // the weapon's magazine size is set before the gun loads it
-            var held = (List<Component>)typeof(GameObject).GetField("components", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(go);
-            var weaponSetup = go.GetComponent<WeaponsSetupForGame>();
-            held.Remove(weaponSetup);
-            held.Insert(held.IndexOf(go.GetComponent<GameShoot>()), weaponSetup);
         } },
         new Entry("Weapon", typeof(WeaponAnimationControl), typeof(Storage)) { parent = "Player", setup = go =>
         {

@@ -24,6 +24,9 @@ namespace UnityEngine
         /// <summary>Builds the named scene's objects; set by the host.</summary>
         public static Action<string> SceneBuilder = name => { };
 
+        /// <summary>The project's Script Execution Order setting: scripts listed run before (negative) or after the others; set by the host.</summary>
+        public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
         /// <summary>Ends every object and clears the loop (a new player start).</summary>
         public static void Reset()
         {
@@ -109,7 +112,8 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Behaviours()
         {
-            return Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+            return Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled)
+                .OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out var order) ? order : 0).ToList();
         }
 
         static void Each(string message)
