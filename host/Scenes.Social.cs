@@ -25,7 +25,7 @@ public static partial class Scenes
         var tabs = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.diplomacy }
             .Select(s => Child(m.tabs.transform, "Tab_" + s, typeof(tk2dUIItem), typeof(SquadMenuTab))).ToArray();
         for (int i = 0; i < tabs.Length; i++) tabs[i].GetComponent<SquadMenuTab>().section = (MenuSquad.Sections)new[] { 0, 4, 2 }[i];
-        m.buttons1 = new[] { tabs[0].GetComponent<tk2dUIItem>() };
+        m.buttons1 = new[] { tabs[0].GetComponent<tk2dUIItem>(), tabs[2].GetComponent<tk2dUIItem>() }; // another squad's: its players and its alliances
         m.buttons2 = tabs.Select(t => t.GetComponent<tk2dUIItem>()).ToArray();
         m.sections = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.battles, MenuSquad.Sections.diplomacy }
             .Select(s => new MenuSquad.Section { type = s, obj = go.transform.Find("Squad_" + s).gameObject }).ToArray();
@@ -100,7 +100,7 @@ public static partial class Scenes
             var p = go.GetComponent<MenuPlatoon>();
             p.playerPrefab = ((Component)Prefab(typeof(PlatoonPlayerElement), "PlatoonPlayerElement")).gameObject;
             MemberMenus(p.playerPrefab.GetComponent<PlatoonPlayerElement>());
-            p.platoonPrefab = ((Component)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow")).gameObject;
+            p.platoonPrefab = PlatoonInviteRow();
             p.sectionPrefab.AddComponent<tk2dTextMesh>();
             p.acceptButton.AddComponent<tk2dUIItem>(); p.acceptButton.AddComponent<PlatoonJoinButton>();
             p.createButton.AddComponent<tk2dUIItem>();
@@ -133,6 +133,18 @@ public static partial class Scenes
         new Entry("FriendInviteButton", typeof(tk2dUIItem), typeof(FriendInviteButton)) { parent = "ProfileMenuElement" },
         new Entry("FriendDeleteButton", typeof(tk2dUIItem), typeof(FriendDeleteButton)) { parent = "ProfileMenuElement" },
         new Entry("ProfileSquadButton", typeof(tk2dUIItem), typeof(ProfileSquadNavigate)) { parent = "ProfileMenuElement" }, // the player's squad
+        // the profile's invites section: the squad invite button, the squad invites the player has, a row a platoon type
+        new Entry("Profile_squadInvite") { parent = "ProfileMenuElements", setup = go =>
+        {
+            var invite = go.transform.parent.GetComponent<ProfileMenuBase>().squadInviteBtn;
+            invite.name = "SquadInviteButton";
+            invite.AddComponent<tk2dUIItem>(); invite.AddComponent<SquadInviteButton>();
+            invite.transform.SetParent(go.transform, false);
+        } },
+        new Entry("SquadInvites", typeof(SquadsInviteMenu)) { parent = "Profile_squadInvite", setup = go =>
+            go.GetComponent<SquadsInviteMenu>().squadsInvitePrefab = ((Component)Prefab(typeof(SquadInviteShortRow), "SquadInviteShortRow")).gameObject },
+        new Entry("PlatoonInvites", typeof(PlatoonInviteShortMenu)) { parent = "Profile_squadInvite", setup = go =>
+            go.GetComponent<PlatoonInviteShortMenu>().squadsInvitePrefab = PlatoonInviteRow() },
         // mercenaries: hire the merc whose profile is shown; the running contract's block on the main menu
         new Entry("MercHireButton", typeof(tk2dUIItem), typeof(MercHireButton)) { parent = "ProfileMenuElement" },
         new Entry("MercContractInfo", typeof(MercContractInfo)) { parent = "MainMenu", setup = go =>
@@ -273,6 +285,16 @@ public static partial class Scenes
         ["SquadPairRow"] = new[] { typeof(SquadPairRow) },
         ["WarConnection"] = new[] { typeof(tk2dSlicedSprite) },
     };
+
+    /// <summary>A platoon invite row, its invite button with its caption.</summary>
+    static GameObject PlatoonInviteRow()
+    {
+        var row = (PlatoonInviteShortRow)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow");
+        row.inviteButton.name = "PlatoonInviteButton";
+        row.inviteButton.AddComponent<tk2dUIItem>();
+        Child(row.inviteButton.transform, "label", typeof(tk2dTextMesh));
+        return row.gameObject;
+    }
 
     /// <summary>A squad or platoon member row's menus, closed, each with its buttons (promote, demote, dismiss, leave, accept/reject a request).</summary>
     static void MemberMenus(Component e)
