@@ -155,28 +155,27 @@ public static partial class Scenes
     })
     // the territory war's node map (MenuNavigator's back reads its first element's WarNodesMenu)
     .Concat(Screen("WarNodesMenu", false, new Entry("WarNodesMenuElements", typeof(WarNodesMenu))))
-    // the chat: a tab and a room each (region, squad, alliance), opened by the main menu's chat button
+    // the chat: a tab and a room each (region, squad, alliance; the platoons' rooms behind their own tabs), opened by the main menu's
+    // chat button; the new messages' badges on the button (squad and alliance) and on the tabs
     .Concat(new[] { new Entry("ChatButton", typeof(tk2dUIItem), typeof(MenuNavigateRequestChat)) { parent = "MainMenu", setup = go =>
     {
         var request = go.GetComponent<MenuNavigateRequestChat>();
         request.menuName = "ChatMenu";
         request.requestMenu = null; // found by its name
+        ChatCount(go.transform, ChatRoomCount.Rooms.all);
         OnMainMenu(go);
     } } })
     .Concat(Screen("ChatMenu", false, new Entry("ChatMenuElements", typeof(ChatMenuElements)) { setup = go =>
+        ChatTabs(go, ChatMenuElements.Sections.region, ChatMenuElements.Sections.squad, ChatMenuElements.Sections.alliance, ChatMenuElements.Sections.platoons) }))
+    .Concat(new[] { new Entry("Chat_platoons", typeof(ChatMenuElements)) { parent = "ChatMenuElements", setup = go =>
     {
         var c = go.GetComponent<ChatMenuElements>();
-        var rooms = new[] { ChatMenuElements.Sections.region, ChatMenuElements.Sections.squad, ChatMenuElements.Sections.alliance };
-        c.tabs.buttons = rooms.Select(r =>
-        {
-            var tab = Child(c.tabs.transform, "ChatTab_" + r, typeof(tk2dUIItem), typeof(ChatMenuTab));
-            tab.GetComponent<ChatMenuTab>().section = r;
-            return tab.GetComponent<tk2dUIItem>();
-        }).ToArray();
-        c.sections = rooms.Select(r => new ChatMenuElements.Section { type = r, obj = go.transform.Find("Chat_" + r).gameObject }).ToArray();
-    } }))
-    .Concat(new[] { ChatMenuElements.Sections.region, ChatMenuElements.Sections.squad, ChatMenuElements.Sections.alliance }.Select(r =>
-        new Entry("Chat_" + r, typeof(ChatElements)) { parent = "ChatMenuElements", setup = go =>
+        c.platoon = true;
+        c.currentSection = ChatMenuElements.Sections.platoon2x2;
+        ChatTabs(go, Enumerable.Range(0, 5).Select(i => ChatMenuElements.Sections.platoon2x2 + i).ToArray());
+    } } })
+    .Concat(Enumerable.Range(0, 8).Select(i => i < 3 ? (ChatMenuElements.Sections)i : ChatMenuElements.Sections.platoon2x2 + i - 3).Select(r =>
+        new Entry("Chat_" + r, typeof(ChatElements)) { parent = r < ChatMenuElements.Sections.platoons ? "ChatMenuElements" : "Chat_platoons", setup = go =>
         {
             var c = go.GetComponent<ChatElements>();
             c.currentSection = r;
@@ -285,6 +284,29 @@ public static partial class Scenes
         ["SquadPairRow"] = new[] { typeof(SquadPairRow) },
         ["WarConnection"] = new[] { typeof(tk2dSlicedSprite) },
     };
+
+    /// <summary>A chat screen's tabs and rooms, a tab a room (ChatMenuElements.Sections), each but the region's with its new messages' badge.</summary>
+    static void ChatTabs(GameObject go, params ChatMenuElements.Sections[] rooms)
+    {
+        var c = go.GetComponent<ChatMenuElements>();
+        c.tabs.buttons = rooms.Select(r =>
+        {
+            var tab = Child(c.tabs.transform, "ChatTab_" + r, typeof(tk2dUIItem), typeof(ChatMenuTab));
+            tab.GetComponent<ChatMenuTab>().section = r;
+            if (r != ChatMenuElements.Sections.region) ChatCount(tab.transform, (ChatRoomCount.Rooms)r); // the rooms in the same order
+            return tab.GetComponent<tk2dUIItem>();
+        }).ToArray();
+        c.sections = rooms.Select(r => new ChatMenuElements.Section { type = r, obj = go.transform.Find("Chat_" + r).gameObject }).ToArray();
+    }
+
+    /// <summary>A badge counting a room's new messages (made inside its inactive parent: it wakes knowing its room).</summary>
+    static void ChatCount(Transform parent, ChatRoomCount.Rooms room)
+    {
+        var badge = Child(parent, "ChatCount");
+        badge.AddComponent<MeshRenderer>();
+        badge.AddComponent<tk2dTextMesh>();
+        badge.AddComponent<ChatRoomCount>().roomToCount = room;
+    }
 
     /// <summary>A platoon invite row, its invite button with its caption.</summary>
     static GameObject PlatoonInviteRow()
