@@ -110,7 +110,7 @@ public static partial class Scenes
             Engine.Roots.First(r => r.name == "tk2dCamera").tag = "GuiCamera";
         } },
     })
-    // the ratings screen (its lists are the Menu's, see RatingLists), opened by the main menu's ratings button
+    // the ratings screen (its panels and lists, the Menu's among them, see RatingLists), opened by the main menu's ratings button
     .Concat(new[] { new Entry("RatingsButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "MainMenu", setup = go =>
     {
         var request = go.GetComponent<MenuNavigateRequest>();
@@ -118,7 +118,16 @@ public static partial class Scenes
         request.requestMenu = null; // found by its name
         OnMainMenu(go);
     } } })
-    .Concat(Screen("RatingsMenu", false, new Entry("Ratings")))
+    .Concat(Screen("RatingsMenu", false, new Entry("Ratings", typeof(MenuRating))))
+    // last week's best players on the main menu (the menus' preview): asked for while the preview loads
+    .Concat(new[] { new Entry("LastWeekRatingRequest", typeof(MenuMainLastWeekRating)) { parent = "LastWeekRating", setup = go =>
+    {
+        var request = go.GetComponent<MenuMainLastWeekRating>();
+        var preview = go.transform.parent.GetComponent<MenuMainRatingsFriend>().prevweekrating;
+        Drop(ref request.loadinggo); Drop(ref request.contentgo);
+        request.loadinggo = preview.loadinggo;
+        request.contentgo = preview.contentgo;
+    } } })
     // friends: search by id (in the ratings screen), add and remove on another player's profile (the menus' ProfileMenu)
     .Concat(new[]
     {
@@ -238,25 +247,92 @@ public static partial class Scenes
         return e;
     });
 
-    /// <summary>The Menu's rating lists, as the scene has them: each its area and row, in the ratings screen,
-    /// the league list open first (MenuRatingPersonal asks for its area when shown).</summary>
+    /// <summary>The ratings screen (MenuRating): a carousel of five panels (MenuRatingPersonalControl), each its lists behind its buttons, the
+    /// Menu's lists among them; the personal panel in the middle (the mercs' on its left), its league list open (a list asks for its area when shown).</summary>
     static void RatingLists(Menu menu)
     {
-        var ratings = Engine.Roots.First(r => r.name == "MenuRoot").transform.Find("RatingsMenu/Ratings");
-        void List(MenuRatingPersonal l, MenuRatingPersonal.Areas area, Type row)
+        var ratings = Engine.Roots.First(r => r.name == "MenuRoot").transform.Find("RatingsMenu/Ratings").GetComponent<MenuRating>();
+        ratings.switchSpeed = 1;
+        foreach (var (b, name) in new[] { (ratings.switchBtns.leftBtn, "LeftBtn"), (ratings.switchBtns.rightBtn, "RightBtn") })
         {
-            l.area = area;
-            l.rowPrefab = RatingRow(row);
-            l.transform.SetParent(ratings, false);
-            l.gameObject.SetActive(area == MenuRatingPersonal.Areas.league);
+            b.name = name;
+            b.gameObject.AddComponent<BoxCollider>();
+            Child(b.transform, "arrow", typeof(tk2dSprite));
         }
-        List(menu.personalLeague, MenuRatingPersonal.Areas.league, typeof(RatingPlayerRow));
-        List(menu.personalWeek, MenuRatingPersonal.Areas.week, typeof(RatingPlayerRow));
-        List(menu.personalRoyal, MenuRatingPersonal.Areas.royale, typeof(RatingPlayerRow));
-        List(menu.squadWeek, MenuRatingPersonal.Areas.squad_week, typeof(RatingSquadRow));
-        List(menu.squadRoyal, MenuRatingPersonal.Areas.squad_royale, typeof(RatingSquadRow));
-        List(menu.mercMyMercs, MenuRatingPersonal.Areas.mercs, typeof(RatingPlayerRow));
-        List(menu.mercMyContracts, MenuRatingPersonal.Areas.contracts, typeof(RatingPlayerRow));
+        MenuRatingPersonalControl Panel(string name, MenuRatingPersonal.Type type)
+        {
+            var c = Child(ratings.transform, name).AddComponent<MenuRatingPersonalControl>(); // made inside the inactive screen: wakes with its fields set
+            c.type = type;
+            c.Content = Child(c.transform, "Content");
+            c.Content.SetActive(ratings.allElements.Count == 0);
+            c.HeaderName = Child(c.transform, "HeaderName", typeof(tk2dTextMesh));
+            Child(c.transform, "PreviewFill", typeof(MeshRenderer), typeof(PreviewMenuFill));
+            ratings.allElements.Add(c.gameObject);
+            return c;
+        }
+        T Set<T>(MenuRatingPersonalControl c, string field, T value) { typeof(MenuRatingPersonalControl).GetField(field).SetValue(c, value); return value; }
+        tk2dUIItem Button(MenuRatingPersonalControl c, string field, string message = null, bool onContent = true)
+        {
+            var b = Set(c, field, Child(onContent ? c.Content.transform : c.transform, field, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>());
+            if (message != null) { b.sendMessageTarget = c.gameObject; b.SendMessageOnClickMethodName = message; } // the scene's click message
+            return b;
+        }
+        void List(MenuRatingPersonalControl c, string field, MenuRatingPersonal.Areas area, Type row, MenuRatingPersonal l = null, bool open = false, int platoonType = 0)
+        {
+            if (l == null) Fill(l = Child(c.Content.transform, field).AddComponent<MenuRatingPersonal>(), new List<Component>(), 1);
+            Set(c, field, l);
+            l.area = area;
+            l.platoonType = platoonType;
+            l.rowPrefab = RatingRow(row);
+            if (area != MenuRatingPersonal.Areas.mercs && l.rowPrefab.GetComponent<RatingPlayerRow>() is RatingPlayerRow r) Drop(ref r.prolongBtn); // the employer's mercs' rows prolong
+            l.transform.SetParent(c.Content.transform, false);
+            l.gameObject.SetActive(open);
+        }
+        var personal = Panel("Personal", MenuRatingPersonal.Type.personal);
+        List(personal, "leaguerating", MenuRatingPersonal.Areas.league, typeof(RatingPlayerRow), menu.personalLeague, true);
+        List(personal, "weekRating", MenuRatingPersonal.Areas.week, typeof(RatingPlayerRow), menu.personalWeek);
+        List(personal, "weekRoyalrating", MenuRatingPersonal.Areas.royale, typeof(RatingPlayerRow), menu.personalRoyal);
+        List(personal, "alltimerating", MenuRatingPersonal.Areas.alltime, typeof(RatingPlayerRow));
+        List(personal, "regionrating", MenuRatingPersonal.Areas.region, typeof(RatingPlayerRow));
+        foreach (var b in new[] { "leaguebtn", "weekbtn", "weekRoyalbtn", "alltimebtn", "regionbtn" }) Button(personal, b);
+        // the mercenaries: the status button, the leagues, the employer's mercs (prolonged from their rows), the merc's contracts, the fishing
+        var merc = Panel("Mercs", MenuRatingPersonal.Type.personal);
+        foreach (var b in new[] { "joinMercBtn", "mercLeagueTabsBtn" }) Child(Button(merc, b, null, false).transform, "label", typeof(tk2dTextMesh)); // their labels read while hidden
+        merc.mercLeagueTabs = Child(merc.Content.transform, "Merc_LeagueTabs");
+        var leagues = merc.mercLeagueTabs.AddComponent<MercLeagueTabs>();
+        leagues.requirements = Enumerable.Range(0, 4).Select(i => Child(leagues.transform, "requirement" + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
+        List(merc, "weekRating", MenuRatingPersonal.Areas.week, typeof(RatingPlayerRow)); // shown once the status is switched
+        List(merc, "weekRoyalrating", MenuRatingPersonal.Areas.mercs, typeof(RatingPlayerRow), menu.mercMyMercs);
+        List(merc, "alltimerating", MenuRatingPersonal.Areas.contracts, typeof(RatingPlayerRow), menu.mercMyContracts);
+        foreach (var b in new[] { "weekbtn", "MyMercsBtn", "MyContractsBtn", "FishingMercsBtn" }) Button(merc, b);
+        merc.previousLeague = Child(merc.Content.transform, "previousLeague");
+        merc.previousLeagueName = Child(merc.previousLeague.transform, "previousLeagueName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+        merc.FishingMercsContent = Child(merc.Content.transform, "MercFishing");
+        var fishing = merc.FishingMercsContent.AddComponent<MercFishingMenu>();
+        Fill(fishing, new List<Component>(), 1);
+        fishing.mercs_league = Enumerable.Range(0, 4).Select(i => Child(fishing.transform, "mercs_league" + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
+        fishing.free_mercs = Enumerable.Range(0, 4).Select(i => Child(fishing.transform, "free_mercs" + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
+        foreach (var league in new[] { fishing.league1, fishing.league2, fishing.league3, fishing.league4 }) league.gameObject.AddComponent<tk2dUIItem>();
+        var hire = fishing.hireButton;
+        hire.name = "FishingHireButton";
+        hire.gameObject.AddComponent<BoxCollider>(); hire.gameObject.AddComponent<GrayButton>(); Fill(hire.gameObject.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
+        hire.sendMessageTarget = fishing.gameObject; hire.SendMessageOnClickMethodName = "OnHire";
+        fishing.gameObject.SetActive(false);
+        var squad = Panel("SquadRatings", MenuRatingPersonal.Type.squad); // "Squad" would fill the squad rewards, which the login leaves empty
+        List(squad, "weekRating", MenuRatingPersonal.Areas.squad_week, typeof(RatingSquadRow), menu.squadWeek, true);
+        List(squad, "weekRoyalrating", MenuRatingPersonal.Areas.squad_royale, typeof(RatingSquadRow), menu.squadRoyal);
+        List(squad, "alltimerating", MenuRatingPersonal.Areas.squad_alltime, typeof(RatingSquadRow));
+        List(squad, "TournamentRating", MenuRatingPersonal.Areas.tournament, typeof(RatingSquadRow));
+        foreach (var b in new[] { "weekbtn", "weekRoyalbtn", "alltimebtn", "TournamentBtn" }) Button(squad, b);
+        var alliance = Panel("Alliances", MenuRatingPersonal.Type.squad);
+        List(alliance, "allianceContent", MenuRatingPersonal.Areas.alliance, typeof(RatingSquadRow), null, true);
+        Button(alliance, "alliancesBtn", "OnAllianceClick");
+        var platoons = Panel("Platoons", MenuRatingPersonal.Type.squad);
+        for (int n = 2; n <= 6; n++)
+        {
+            List(platoons, "platoon" + n + "x" + n + "Content", MenuRatingPersonal.Areas.platoon, typeof(RatingPlatoonRow), null, n == 2, n);
+            Button(platoons, "platoon" + n + "x" + n + "Btn", "OnPlatoon" + n + "x" + n + "Click");
+        }
     }
 
     /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites.</summary>
@@ -361,6 +437,12 @@ public static partial class Scenes
     {
         if (c != null) UnityEngine.Object.DestroyImmediate(c.gameObject);
         c = null;
+    }
+
+    static void Drop(ref GameObject go)
+    {
+        UnityEngine.Object.DestroyImmediate(go);
+        go = null;
     }
 
     /// <summary>A drop-down list's option buttons, each with its text.</summary>

@@ -165,7 +165,9 @@ public class MenuRatingPersonal : MonoBehaviour
                   Contract c = contracts[i];
                   RatingPlayerRow row = AddRow<RatingPlayerRow>(i, n);
                   row.user_id = c.employer_id;
+                  row.contract_id = c.id;
                   row.contract_merc_id = c.merc_id;
+                  row.cup_option = c.squad_cup;
                   row.is_prolong = c.IsProlonged();
                   row.points_progress = c.progress;
                   row.points_goal = c.goal;
