@@ -25,7 +25,7 @@ public static partial class Scenes
         var tabs = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.diplomacy }
             .Select(s => Child(m.tabs.transform, "Tab_" + s, typeof(tk2dUIItem), typeof(SquadMenuTab))).ToArray();
         for (int i = 0; i < tabs.Length; i++) tabs[i].GetComponent<SquadMenuTab>().section = (MenuSquad.Sections)new[] { 0, 4, 2 }[i];
-        m.buttons1 = new[] { tabs[0].GetComponent<tk2dUIItem>() };
+        m.buttons1 = new[] { tabs[0].GetComponent<tk2dUIItem>(), tabs[2].GetComponent<tk2dUIItem>() }; // another squad's: its players and its alliances
         m.buttons2 = tabs.Select(t => t.GetComponent<tk2dUIItem>()).ToArray();
         m.sections = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.battles, MenuSquad.Sections.diplomacy }
             .Select(s => new MenuSquad.Section { type = s, obj = go.transform.Find("Squad_" + s).gameObject }).ToArray();
@@ -100,7 +100,7 @@ public static partial class Scenes
             var p = go.GetComponent<MenuPlatoon>();
             p.playerPrefab = ((Component)Prefab(typeof(PlatoonPlayerElement), "PlatoonPlayerElement")).gameObject;
             MemberMenus(p.playerPrefab.GetComponent<PlatoonPlayerElement>());
-            p.platoonPrefab = ((Component)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow")).gameObject;
+            p.platoonPrefab = PlatoonInviteRow();
             p.sectionPrefab.AddComponent<tk2dTextMesh>();
             p.acceptButton.AddComponent<tk2dUIItem>(); p.acceptButton.AddComponent<PlatoonJoinButton>();
             p.createButton.AddComponent<tk2dUIItem>();
@@ -110,7 +110,7 @@ public static partial class Scenes
             Engine.Roots.First(r => r.name == "tk2dCamera").tag = "GuiCamera";
         } },
     })
-    // the ratings screen (its lists are the Menu's, see RatingLists), opened by the main menu's ratings button
+    // the ratings screen (its panels and lists, the Menu's among them, see RatingLists), opened by the main menu's ratings button
     .Concat(new[] { new Entry("RatingsButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "MainMenu", setup = go =>
     {
         var request = go.GetComponent<MenuNavigateRequest>();
@@ -118,7 +118,16 @@ public static partial class Scenes
         request.requestMenu = null; // found by its name
         OnMainMenu(go);
     } } })
-    .Concat(Screen("RatingsMenu", false, new Entry("Ratings")))
+    .Concat(Screen("RatingsMenu", false, new Entry("Ratings", typeof(MenuRating))))
+    // last week's best players on the main menu (the menus' preview): asked for while the preview loads
+    .Concat(new[] { new Entry("LastWeekRatingRequest", typeof(MenuMainLastWeekRating)) { parent = "LastWeekRating", setup = go =>
+    {
+        var request = go.GetComponent<MenuMainLastWeekRating>();
+        var preview = go.transform.parent.GetComponent<MenuMainRatingsFriend>().prevweekrating;
+        Drop(ref request.loadinggo); Drop(ref request.contentgo);
+        request.loadinggo = preview.loadinggo;
+        request.contentgo = preview.contentgo;
+    } } })
     // friends: search by id (in the ratings screen), add and remove on another player's profile (the menus' ProfileMenu)
     .Concat(new[]
     {
@@ -133,6 +142,18 @@ public static partial class Scenes
         new Entry("FriendInviteButton", typeof(tk2dUIItem), typeof(FriendInviteButton)) { parent = "ProfileMenuElement" },
         new Entry("FriendDeleteButton", typeof(tk2dUIItem), typeof(FriendDeleteButton)) { parent = "ProfileMenuElement" },
         new Entry("ProfileSquadButton", typeof(tk2dUIItem), typeof(ProfileSquadNavigate)) { parent = "ProfileMenuElement" }, // the player's squad
+        // the profile's invites section: the squad invite button, the squad invites the player has, a row a platoon type
+        new Entry("Profile_squadInvite") { parent = "ProfileMenuElements", setup = go =>
+        {
+            var invite = go.transform.parent.GetComponent<ProfileMenuBase>().squadInviteBtn;
+            invite.name = "SquadInviteButton";
+            invite.AddComponent<tk2dUIItem>(); invite.AddComponent<SquadInviteButton>();
+            invite.transform.SetParent(go.transform, false);
+        } },
+        new Entry("SquadInvites", typeof(SquadsInviteMenu)) { parent = "Profile_squadInvite", setup = go =>
+            go.GetComponent<SquadsInviteMenu>().squadsInvitePrefab = ((Component)Prefab(typeof(SquadInviteShortRow), "SquadInviteShortRow")).gameObject },
+        new Entry("PlatoonInvites", typeof(PlatoonInviteShortMenu)) { parent = "Profile_squadInvite", setup = go =>
+            go.GetComponent<PlatoonInviteShortMenu>().squadsInvitePrefab = PlatoonInviteRow() },
         // mercenaries: hire the merc whose profile is shown; the running contract's block on the main menu
         new Entry("MercHireButton", typeof(tk2dUIItem), typeof(MercHireButton)) { parent = "ProfileMenuElement" },
         new Entry("MercContractInfo", typeof(MercContractInfo)) { parent = "MainMenu", setup = go =>
@@ -143,28 +164,27 @@ public static partial class Scenes
     })
     // the territory war's node map (MenuNavigator's back reads its first element's WarNodesMenu)
     .Concat(Screen("WarNodesMenu", false, new Entry("WarNodesMenuElements", typeof(WarNodesMenu))))
-    // the chat: a tab and a room each (region, squad, alliance), opened by the main menu's chat button
+    // the chat: a tab and a room each (region, squad, alliance; the platoons' rooms behind their own tabs), opened by the main menu's
+    // chat button; the new messages' badges on the button (squad and alliance) and on the tabs
     .Concat(new[] { new Entry("ChatButton", typeof(tk2dUIItem), typeof(MenuNavigateRequestChat)) { parent = "MainMenu", setup = go =>
     {
         var request = go.GetComponent<MenuNavigateRequestChat>();
         request.menuName = "ChatMenu";
         request.requestMenu = null; // found by its name
+        ChatCount(go.transform, ChatRoomCount.Rooms.all);
         OnMainMenu(go);
     } } })
     .Concat(Screen("ChatMenu", false, new Entry("ChatMenuElements", typeof(ChatMenuElements)) { setup = go =>
+        ChatTabs(go, ChatMenuElements.Sections.region, ChatMenuElements.Sections.squad, ChatMenuElements.Sections.alliance, ChatMenuElements.Sections.platoons) }))
+    .Concat(new[] { new Entry("Chat_platoons", typeof(ChatMenuElements)) { parent = "ChatMenuElements", setup = go =>
     {
         var c = go.GetComponent<ChatMenuElements>();
-        var rooms = new[] { ChatMenuElements.Sections.region, ChatMenuElements.Sections.squad, ChatMenuElements.Sections.alliance };
-        c.tabs.buttons = rooms.Select(r =>
-        {
-            var tab = Child(c.tabs.transform, "ChatTab_" + r, typeof(tk2dUIItem), typeof(ChatMenuTab));
-            tab.GetComponent<ChatMenuTab>().section = r;
-            return tab.GetComponent<tk2dUIItem>();
-        }).ToArray();
-        c.sections = rooms.Select(r => new ChatMenuElements.Section { type = r, obj = go.transform.Find("Chat_" + r).gameObject }).ToArray();
-    } }))
-    .Concat(new[] { ChatMenuElements.Sections.region, ChatMenuElements.Sections.squad, ChatMenuElements.Sections.alliance }.Select(r =>
-        new Entry("Chat_" + r, typeof(ChatElements)) { parent = "ChatMenuElements", setup = go =>
+        c.platoon = true;
+        c.currentSection = ChatMenuElements.Sections.platoon2x2;
+        ChatTabs(go, Enumerable.Range(0, 5).Select(i => ChatMenuElements.Sections.platoon2x2 + i).ToArray());
+    } } })
+    .Concat(Enumerable.Range(0, 8).Select(i => i < 3 ? (ChatMenuElements.Sections)i : ChatMenuElements.Sections.platoon2x2 + i - 3).Select(r =>
+        new Entry("Chat_" + r, typeof(ChatElements)) { parent = r < ChatMenuElements.Sections.platoons ? "ChatMenuElements" : "Chat_platoons", setup = go =>
         {
             var c = go.GetComponent<ChatElements>();
             c.currentSection = r;
@@ -227,25 +247,92 @@ public static partial class Scenes
         return e;
     });
 
-    /// <summary>The Menu's rating lists, as the scene has them: each its area and row, in the ratings screen,
-    /// the league list open first (MenuRatingPersonal asks for its area when shown).</summary>
+    /// <summary>The ratings screen (MenuRating): a carousel of five panels (MenuRatingPersonalControl), each its lists behind its buttons, the
+    /// Menu's lists among them; the personal panel in the middle (the mercs' on its left), its league list open (a list asks for its area when shown).</summary>
     static void RatingLists(Menu menu)
     {
-        var ratings = Engine.Roots.First(r => r.name == "MenuRoot").transform.Find("RatingsMenu/Ratings");
-        void List(MenuRatingPersonal l, MenuRatingPersonal.Areas area, Type row)
+        var ratings = Engine.Roots.First(r => r.name == "MenuRoot").transform.Find("RatingsMenu/Ratings").GetComponent<MenuRating>();
+        ratings.switchSpeed = 1;
+        foreach (var (b, name) in new[] { (ratings.switchBtns.leftBtn, "LeftBtn"), (ratings.switchBtns.rightBtn, "RightBtn") })
         {
-            l.area = area;
-            l.rowPrefab = RatingRow(row);
-            l.transform.SetParent(ratings, false);
-            l.gameObject.SetActive(area == MenuRatingPersonal.Areas.league);
+            b.name = name;
+            b.gameObject.AddComponent<BoxCollider>();
+            Child(b.transform, "arrow", typeof(tk2dSprite));
         }
-        List(menu.personalLeague, MenuRatingPersonal.Areas.league, typeof(RatingPlayerRow));
-        List(menu.personalWeek, MenuRatingPersonal.Areas.week, typeof(RatingPlayerRow));
-        List(menu.personalRoyal, MenuRatingPersonal.Areas.royale, typeof(RatingPlayerRow));
-        List(menu.squadWeek, MenuRatingPersonal.Areas.squad_week, typeof(RatingSquadRow));
-        List(menu.squadRoyal, MenuRatingPersonal.Areas.squad_royale, typeof(RatingSquadRow));
-        List(menu.mercMyMercs, MenuRatingPersonal.Areas.mercs, typeof(RatingPlayerRow));
-        List(menu.mercMyContracts, MenuRatingPersonal.Areas.contracts, typeof(RatingPlayerRow));
+        MenuRatingPersonalControl Panel(string name, MenuRatingPersonal.Type type)
+        {
+            var c = Child(ratings.transform, name).AddComponent<MenuRatingPersonalControl>(); // made inside the inactive screen: wakes with its fields set
+            c.type = type;
+            c.Content = Child(c.transform, "Content");
+            c.Content.SetActive(ratings.allElements.Count == 0);
+            c.HeaderName = Child(c.transform, "HeaderName", typeof(tk2dTextMesh));
+            Child(c.transform, "PreviewFill", typeof(MeshRenderer), typeof(PreviewMenuFill));
+            ratings.allElements.Add(c.gameObject);
+            return c;
+        }
+        T Set<T>(MenuRatingPersonalControl c, string field, T value) { typeof(MenuRatingPersonalControl).GetField(field).SetValue(c, value); return value; }
+        tk2dUIItem Button(MenuRatingPersonalControl c, string field, string message = null, bool onContent = true)
+        {
+            var b = Set(c, field, Child(onContent ? c.Content.transform : c.transform, field, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>());
+            if (message != null) { b.sendMessageTarget = c.gameObject; b.SendMessageOnClickMethodName = message; } // the scene's click message
+            return b;
+        }
+        void List(MenuRatingPersonalControl c, string field, MenuRatingPersonal.Areas area, Type row, MenuRatingPersonal l = null, bool open = false, int platoonType = 0)
+        {
+            if (l == null) Fill(l = Child(c.Content.transform, field).AddComponent<MenuRatingPersonal>(), new List<Component>(), 1);
+            Set(c, field, l);
+            l.area = area;
+            l.platoonType = platoonType;
+            l.rowPrefab = RatingRow(row);
+            if (area != MenuRatingPersonal.Areas.mercs && l.rowPrefab.GetComponent<RatingPlayerRow>() is RatingPlayerRow r) Drop(ref r.prolongBtn); // the employer's mercs' rows prolong
+            l.transform.SetParent(c.Content.transform, false);
+            l.gameObject.SetActive(open);
+        }
+        var personal = Panel("Personal", MenuRatingPersonal.Type.personal);
+        List(personal, "leaguerating", MenuRatingPersonal.Areas.league, typeof(RatingPlayerRow), menu.personalLeague, true);
+        List(personal, "weekRating", MenuRatingPersonal.Areas.week, typeof(RatingPlayerRow), menu.personalWeek);
+        List(personal, "weekRoyalrating", MenuRatingPersonal.Areas.royale, typeof(RatingPlayerRow), menu.personalRoyal);
+        List(personal, "alltimerating", MenuRatingPersonal.Areas.alltime, typeof(RatingPlayerRow));
+        List(personal, "regionrating", MenuRatingPersonal.Areas.region, typeof(RatingPlayerRow));
+        foreach (var b in new[] { "leaguebtn", "weekbtn", "weekRoyalbtn", "alltimebtn", "regionbtn" }) Button(personal, b);
+        // the mercenaries: the status button, the leagues, the employer's mercs (prolonged from their rows), the merc's contracts, the fishing
+        var merc = Panel("Mercs", MenuRatingPersonal.Type.personal);
+        foreach (var b in new[] { "joinMercBtn", "mercLeagueTabsBtn" }) Child(Button(merc, b, null, false).transform, "label", typeof(tk2dTextMesh)); // their labels read while hidden
+        merc.mercLeagueTabs = Child(merc.Content.transform, "Merc_LeagueTabs");
+        var leagues = merc.mercLeagueTabs.AddComponent<MercLeagueTabs>();
+        leagues.requirements = Enumerable.Range(0, 4).Select(i => Child(leagues.transform, "requirement" + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
+        List(merc, "weekRating", MenuRatingPersonal.Areas.week, typeof(RatingPlayerRow)); // shown once the status is switched
+        List(merc, "weekRoyalrating", MenuRatingPersonal.Areas.mercs, typeof(RatingPlayerRow), menu.mercMyMercs);
+        List(merc, "alltimerating", MenuRatingPersonal.Areas.contracts, typeof(RatingPlayerRow), menu.mercMyContracts);
+        foreach (var b in new[] { "weekbtn", "MyMercsBtn", "MyContractsBtn", "FishingMercsBtn" }) Button(merc, b);
+        merc.previousLeague = Child(merc.Content.transform, "previousLeague");
+        merc.previousLeagueName = Child(merc.previousLeague.transform, "previousLeagueName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+        merc.FishingMercsContent = Child(merc.Content.transform, "MercFishing");
+        var fishing = merc.FishingMercsContent.AddComponent<MercFishingMenu>();
+        Fill(fishing, new List<Component>(), 1);
+        fishing.mercs_league = Enumerable.Range(0, 4).Select(i => Child(fishing.transform, "mercs_league" + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
+        fishing.free_mercs = Enumerable.Range(0, 4).Select(i => Child(fishing.transform, "free_mercs" + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
+        foreach (var league in new[] { fishing.league1, fishing.league2, fishing.league3, fishing.league4 }) league.gameObject.AddComponent<tk2dUIItem>();
+        var hire = fishing.hireButton;
+        hire.name = "FishingHireButton";
+        hire.gameObject.AddComponent<BoxCollider>(); hire.gameObject.AddComponent<GrayButton>(); Fill(hire.gameObject.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
+        hire.sendMessageTarget = fishing.gameObject; hire.SendMessageOnClickMethodName = "OnHire";
+        fishing.gameObject.SetActive(false);
+        var squad = Panel("SquadRatings", MenuRatingPersonal.Type.squad); // "Squad" would fill the squad rewards, which the login leaves empty
+        List(squad, "weekRating", MenuRatingPersonal.Areas.squad_week, typeof(RatingSquadRow), menu.squadWeek, true);
+        List(squad, "weekRoyalrating", MenuRatingPersonal.Areas.squad_royale, typeof(RatingSquadRow), menu.squadRoyal);
+        List(squad, "alltimerating", MenuRatingPersonal.Areas.squad_alltime, typeof(RatingSquadRow));
+        List(squad, "TournamentRating", MenuRatingPersonal.Areas.tournament, typeof(RatingSquadRow));
+        foreach (var b in new[] { "weekbtn", "weekRoyalbtn", "alltimebtn", "TournamentBtn" }) Button(squad, b);
+        var alliance = Panel("Alliances", MenuRatingPersonal.Type.squad);
+        List(alliance, "allianceContent", MenuRatingPersonal.Areas.alliance, typeof(RatingSquadRow), null, true);
+        Button(alliance, "alliancesBtn", "OnAllianceClick");
+        var platoons = Panel("Platoons", MenuRatingPersonal.Type.squad);
+        for (int n = 2; n <= 6; n++)
+        {
+            List(platoons, "platoon" + n + "x" + n + "Content", MenuRatingPersonal.Areas.platoon, typeof(RatingPlatoonRow), null, n == 2, n);
+            Button(platoons, "platoon" + n + "x" + n + "Btn", "OnPlatoon" + n + "x" + n + "Click");
+        }
     }
 
     /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites.</summary>
@@ -273,6 +360,39 @@ public static partial class Scenes
         ["SquadPairRow"] = new[] { typeof(SquadPairRow) },
         ["WarConnection"] = new[] { typeof(tk2dSlicedSprite) },
     };
+
+    /// <summary>A chat screen's tabs and rooms, a tab a room (ChatMenuElements.Sections), each but the region's with its new messages' badge.</summary>
+    static void ChatTabs(GameObject go, params ChatMenuElements.Sections[] rooms)
+    {
+        var c = go.GetComponent<ChatMenuElements>();
+        c.tabs.buttons = rooms.Select(r =>
+        {
+            var tab = Child(c.tabs.transform, "ChatTab_" + r, typeof(tk2dUIItem), typeof(ChatMenuTab));
+            tab.GetComponent<ChatMenuTab>().section = r;
+            if (r != ChatMenuElements.Sections.region) ChatCount(tab.transform, (ChatRoomCount.Rooms)r); // the rooms in the same order
+            return tab.GetComponent<tk2dUIItem>();
+        }).ToArray();
+        c.sections = rooms.Select(r => new ChatMenuElements.Section { type = r, obj = go.transform.Find("Chat_" + r).gameObject }).ToArray();
+    }
+
+    /// <summary>A badge counting a room's new messages (made inside its inactive parent: it wakes knowing its room).</summary>
+    static void ChatCount(Transform parent, ChatRoomCount.Rooms room)
+    {
+        var badge = Child(parent, "ChatCount");
+        badge.AddComponent<MeshRenderer>();
+        badge.AddComponent<tk2dTextMesh>();
+        badge.AddComponent<ChatRoomCount>().roomToCount = room;
+    }
+
+    /// <summary>A platoon invite row, its invite button with its caption.</summary>
+    static GameObject PlatoonInviteRow()
+    {
+        var row = (PlatoonInviteShortRow)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow");
+        row.inviteButton.name = "PlatoonInviteButton";
+        row.inviteButton.AddComponent<tk2dUIItem>();
+        Child(row.inviteButton.transform, "label", typeof(tk2dTextMesh));
+        return row.gameObject;
+    }
 
     /// <summary>A squad or platoon member row's menus, closed, each with its buttons (promote, demote, dismiss, leave, accept/reject a request).</summary>
     static void MemberMenus(Component e)
@@ -317,6 +437,12 @@ public static partial class Scenes
     {
         if (c != null) UnityEngine.Object.DestroyImmediate(c.gameObject);
         c = null;
+    }
+
+    static void Drop(ref GameObject go)
+    {
+        UnityEngine.Object.DestroyImmediate(go);
+        go = null;
     }
 
     /// <summary>A drop-down list's option buttons, each with its text.</summary>
