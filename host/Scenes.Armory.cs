@@ -19,18 +19,21 @@ public static partial class Scenes
         {
             var shop = go.GetComponent<MenuShopBase>();
             shop.currentSection = MenuShopBase.Sections.diamons; // the tab the shop opens on
-            shop.tabs.buttons = new[] { "CashTab", "DiamonsTab", "BoostersTab", "AvatarsTab" } // a tab a section, in the sections' order
+            shop.tabs.buttons = new[] { "CashTab", "DiamonsTab", "BoostersTab", "AvatarsTab", "EmblemsTab", "FlagsTab" } // a tab a section, in the sections' order
                 .Select(t => Child(shop.tabs.transform, t, typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>()).ToArray();
             var cash = Child(go.transform, "CashSection");
             var diamonds = Child(go.transform, "DiamonsSection");
-            var avatars = Child(go.transform, "AvatarsSection");
-            avatars.SetActive(false); // shown by its tab
-            var items = avatars.AddComponent<MenuShopBuyItems>();
-            Fill(items, new List<Component>(), 1);
-            items.group = Shop.Groups.Avatars;
-            items.scroll.contentContainer = Child(items.scroll.transform, "content");
-            shop.sections = new[] { new MenuShopBase.Section { type = MenuShopBase.Sections.cash, obj = cash }, new MenuShopBase.Section { type = MenuShopBase.Sections.diamons, obj = diamonds },
-                new MenuShopBase.Section { type = MenuShopBase.Sections.avatars, obj = avatars } };
+            shop.sections = new[] { new MenuShopBase.Section { type = MenuShopBase.Sections.cash, obj = cash }, new MenuShopBase.Section { type = MenuShopBase.Sections.diamons, obj = diamonds } }
+                .Concat(new[] { Shop.Groups.Boosters, Shop.Groups.Avatars, Shop.Groups.Emblems, Shop.Groups.Flags }.Select(group => // a section of rows for in-game money a shop group
+                {
+                    var section = Child(go.transform, group + "Section");
+                    section.SetActive(false); // shown by its tab
+                    var items = section.AddComponent<MenuShopBuyItems>();
+                    Fill(items, new List<Component>(), 1);
+                    items.group = group;
+                    items.scroll.contentContainer = Child(items.scroll.transform, "content");
+                    return new MenuShopBase.Section { type = (MenuShopBase.Sections)Enum.Parse(typeof(MenuShopBase.Sections), group.ToString().ToLower()), obj = section };
+                })).ToArray();
             foreach (var sku in Skus.GetSkus()) // a row a sku the login names: dollars on the cash tab, crystals on the diamonds tab
                 CashRow((sku.items.First().type == SASkuData.Type.DOLLARS ? cash : diamonds).transform, sku.sku);
         } }))
@@ -193,7 +196,7 @@ public static partial class Scenes
             if (item == SniperArena.Items.weapon) items.prefab.AddComponent<MenuArmoryWeaponButton>().flagId = 1; // the maker's flag
             else items.prefab.AddComponent<MenuArmoryHelmetsButton>().flagId = 1;
             scroll.useSelector = true;
-            scroll.visibleCells = item == SniperArena.Items.weapon ? 3 : 2; // the account's items, each once on screen
+            scroll.visibleCells = item == SniperArena.Items.weapon ? 4 : 3; // the account's items, each once on screen
             scroll.selector.AddComponent<tk2dUIItem>();
             scroll.selector.AddComponent<Animator>();
             scroll.selector.AddComponent<BoxCollider>();
@@ -224,6 +227,7 @@ public static partial class Scenes
             StateButton(armory.buttons.requiredCup, MenuArmoryButton.ButtonType.requiredCup);
             StateButton(armory.buttons.requiredCupRank, MenuArmoryButton.ButtonType.requiredCupRank);
             StateButton(armory.buttons.requiredMaxPart, MenuArmoryButton.ButtonType.requiredMaxPart);
+            armory.girlRequiredText.transform.SetParent(armory.girlRequired.transform, false); // the lock's text, in its box
             armory.menuHelmetLoaded.helmetcontroller.HelmetStorage = new GameObject[Helmets.helmets.Count + 1];
         } };
     }

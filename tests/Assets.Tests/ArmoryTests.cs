@@ -26,6 +26,7 @@ public class ArmoryTests
         Assert.Contains("girlRequiredText  \"PSG1 ARMORY_UNBLOCK_TEXT SERGEANT\"", screen);
         Assert.Contains("required  MenuArmoryButton", screen);
         Assert.Contains("valueText  \"70\"", screen);
+        Assert.Equal("cam00", Texture("ArmoryWeapon")); // its model wears its default camo
 
         run.Do("click L42Enfield"); // owned, delivered, not installed
         run.Player.Wait(4);
@@ -33,6 +34,8 @@ public class ArmoryTests
         Assert.Contains("description  \"L42 Enfield  Mk.1 Mod.1", screen);
         Assert.Contains("install  MenuArmoryButton", screen);
         Assert.Contains("valueText  \"55\"", screen);
+        Assert.DoesNotContain("girlRequiredText", screen); // the lock's box is gone with its text
+        Assert.Equal("cam00", Texture("ArmoryWeapon"));
     }
 
     [Fact]
@@ -48,6 +51,33 @@ public class ArmoryTests
         run.Player.Wait(1);
         Assert.Contains("installed  MenuArmoryButton", run.Show());
         Assert.Equal(4, Weapons.GetActiveWeapon().type);
+    }
+
+    [Fact]
+    public void BuyingAWeaponSendsItsTypeAndWhenItsDeliveryTimeIsUpChecksItThenInstallsIt()
+    {
+        using var run = ToWeapons();
+        run.Do("click M21Smart"); // 9000 dollars, delivered in a minute
+        run.Player.Wait(4);
+        run.Sent();
+        run.Do("click upgrade");
+        Assert.Contains(run.Sent(), s => s == "sent buyweapon {\"weapontype\":[\"int\",8]}");
+        run.Do("push weaponbuyed {\"weapontype\":8}");
+        run.Player.Wait(1);
+        var screen = run.Show();
+        Assert.Contains("delivery  MenuArmoryButton", screen);
+        Assert.Contains("Dollars  \"3 500\"", screen);
+        run.WaitFor(() => run.Player.Services.Game.Sent.Any(r => r.ToString().StartsWith("checkweapondelivery")), 70);
+        Assert.Contains(run.Sent(), s => s == "sent checkweapondelivery {\"weapontype\":[\"int\",8]}");
+        run.Do("push weapondelivered {\"weapontype\":8,\"camo_type\":0,\"camo_leftuses\":0,\"handling_type\":0,\"handling_leftuses\":0}");
+        run.Player.Wait(1);
+        Assert.Contains("install  MenuArmoryButton", run.Show());
+        run.Do("click install");
+        Assert.Contains(run.Sent(), s => s == "sent installweapon {\"weapontype\":[\"int\",8]}");
+        run.Do("push weaponinstalled {\"weapontype\":8}");
+        run.Player.Wait(1);
+        Assert.Contains("installed  MenuArmoryButton", run.Show());
+        Assert.Equal(8, Weapons.GetActiveWeapon().type);
     }
 
     static Run ToHelmet01()
@@ -167,7 +197,7 @@ public class ArmoryTests
         run.Player.Wait(3);
         Assert.Contains("description  \"UPGRADE_TRAC300_silencer_1\"", run.Show());
         run.Sent();
-        run.Do("click upgrade");
+        run.Do("click MenuRoot/UpgradeMenu/Upgrade/buttons/upgrade"); // the part's, beside the smart kit's
         run.Player.Wait(1);
         Assert.Contains(run.Sent(), s => s == "sent buyweaponpart {\"weapontype\":[\"int\",5],\"parttype\":[\"int\",2],\"partstage\":[\"int\",1]}");
         run.Do("push weaponpartbuyed {\"weapontype\":5,\"weaponparttype\":2,\"weaponpartstage\":1}");
@@ -194,7 +224,7 @@ public class ArmoryTests
     }
 
     [Fact]
-    public void BuyingAnAvatarPaysSendsItsGroupAndIdAndTheAnswerGivesIt()
+    public void BuyingAnAvatarBoosterEmblemAndFlagPaysSendsTheirGroupAndIdAndTheAnswerGivesThem()
     {
         using var run = new Run();
         run.Player.Wait(1);
@@ -212,6 +242,20 @@ public class ArmoryTests
         run.Player.Wait(1);
         Assert.Contains("Crystals  \"30\"", run.Show());
         Assert.Contains(3, SAUser.avatars);
+
+        foreach (var (tab, group, id) in new[] { ("BoostersTab", 3, 3), ("EmblemsTab", 1, 6), ("FlagsTab", 2, 7) }) // each tab's first row
+        {
+            run.Do("click " + tab);
+            run.Player.Wait(2);
+            run.Do("click buyButton");
+            Assert.Contains(run.Sent(), s => s == "sent buy_shop_item {\"group\":[\"int\"," + group + "],\"id\":[\"int\"," + id + "]}");
+            run.Do("push shop_buy_ok {\"group\":" + group + ",\"id\":" + id + "}");
+        }
+        run.Player.Wait(1);
+        screen = run.Show();
+        Assert.Contains("Crystals  \"20\"", screen); // a booster and a flag for 5 each
+        Assert.Contains("Dollars  \"9 500\"", screen); // an emblem for 3000
+        Assert.Contains(5, SAUser.flags);
     }
 
     static string Texture(string screen) // the texture the screen's 3D model wears
@@ -351,26 +395,17 @@ public class ArmoryTests
     [Fact]
     public void TheSmartKitOfTheInstalledWeaponIsSoldOnTheUpgradeScreenAndItsAnswerInstallsIt()
     {
-        using var run = new Run(toMenu: false);
-        var weapons = run.Player.Services.Game.Account.GetSFSObject("weapons"); // a smart M21 ("wrq": the M21's type + 1), not owned
-        var bases = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(weapons.GetUtfStringArray("jsonweaponsbase")));
-        var users = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(weapons.GetUtfStringArray("jsonweaponsuser")));
-        var smart = bases["weapons"][1].DeepClone();
-        smart["nm"] = "M21Smart"; smart["t"] = 8; smart["wrq"] = 6; smart["pO"]["c"] = 9000;
-        bases["weapons"].AsArray().Add(smart);
-        users["weapons"].AsArray().Add(users["weapons"][2].DeepClone());
-        weapons.PutUtfStringArray("jsonweaponsbase", new[] { bases.ToJsonString() });
-        weapons.PutUtfStringArray("jsonweaponsuser", new[] { users.ToJsonString() });
-        run.WaitFor(() => UnityEngine.Object.FindObjectOfType<MenuNavigator>() != null);
+        using var run = new Run();
         run.Player.Wait(1);
         run.Do("click UpgradeButton");
         run.Player.Wait(4);
-        Assert.Contains("cost  \"9 000\"", run.Show()); // the kit's price
+        Assert.Contains("cost  \"9 000\"", run.Show()); // the account's smart M21 ("wrq": the M21's type + 1), not owned: the kit's price
         run.Sent();
         run.Do("click MenuRoot/UpgradeMenu/Upgrade/smartButtons/upgrade");
         run.Player.Wait(1);
         Assert.Contains(run.Sent(), s => s == "sent buyweapon {\"weapontype\":[\"int\",8]}");
         Assert.Contains("Dollars  \"3 500\"", run.Show());
+        var users = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(run.Player.Services.Game.Account.GetSFSObject("weapons").GetUtfStringArray("jsonweaponsuser")));
         users["weapons"][1]["pO"]["a"] = false;
         users["weapons"][3]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
         run.Do("push smart_rifle_upgrade_ok {\"jsonweaponsuser\":[\"utf[]\",[" + System.Text.Json.JsonSerializer.Serialize(users.ToJsonString()) + "]]}");
