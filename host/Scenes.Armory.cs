@@ -12,6 +12,7 @@ public static partial class Scenes
         ArmoryMenuButton("HelmetsButton", "ArmoryHelmetsMenu"),
         ArmoryMenuButton("ShopButton", "ShopBaseMenu"),
         ArmoryMenuButton("UpgradeButton", "UpgradeMenu"),
+        Preview(),
     }.Concat(Preview3d(Screen("ArmoryWeaponMenu", false, Bottom("WeaponsScroll", SniperArena.Items.weapon), Armory("ArmoryWeapon", SniperArena.Items.weapon, "WeaponsScroll"))))
      .Concat(Preview3d(Screen("ArmoryHelmetsMenu", false, Bottom("HelmetsScroll", SniperArena.Items.helmet), Armory("ArmoryHelmets", SniperArena.Items.helmet, "HelmetsScroll"))))
      .Concat(Preview3d(Screen("UpgradeMenu", false, Parts("PartsScroll"), Upgrade("Upgrade", SniperArena.Items.weapon, "PartsScroll"))))
@@ -54,6 +55,39 @@ public static partial class Scenes
             Child(dialog.button.transform, "caption", typeof(LocalizationTextMesh)); // "make a gift" or "go to the shop"
             dialog.errormesh.gameObject.AddComponent<MeshRenderer>();
         } };
+    }
+
+    /// <summary>The main menu's preview of the installed helmet, weapon and drone (PreviewMenuElements), a block each; its switch buttons
+    /// bring the block beside into focus, and MenuPrevewSwitchControl tells the menus which item that is.</summary>
+    static Entry Preview()
+    {
+        return new Entry("Preview", typeof(PreviewMenuElements), typeof(MenuPrevewSwitchControl)) { parent = "MainMenuElements", setup = go =>
+        {
+            var preview = go.GetComponent<PreviewMenuElements>();
+            foreach (var links in new Component[] { preview.pmhl, preview.pmwl, preview.pmdl }) UnityEngine.Object.DestroyImmediate(links.gameObject); // the blocks' own
+            preview.pmhl = PreviewBlock<PreviewMenuHelmetLinks>(preview.helmet, SniperArena.Items.helmet);
+            preview.pmwl = PreviewBlock<PreviewMenuWeaponLinks>(preview.weapon, SniperArena.Items.weapon);
+            preview.pmdl = PreviewBlock<PreviewMenuDroneLinks>(preview.drone, SniperArena.Items.drone);
+            preview.control3Dobjects = go.AddComponent<MenuPreview3dObjects>(); // its model, scaled as the menus switch
+            preview.control3Dobjects.elements = new[] { new MenuPreview3dObjects.PreviewElement3D() };
+            var drones = Child(go.transform, "DronesScroll");
+            drones.SetActive(false); // the drones' scroll, shown with the drone
+            preview.bottomNavigator = drones.AddComponent<BottomScroll>();
+            Child(preview.switchBtns.transform, "LeftBtn", typeof(tk2dUIItem), typeof(BoxCollider));
+            Child(preview.switchBtns.transform, "RightBtn", typeof(tk2dUIItem), typeof(BoxCollider));
+        } };
+    }
+
+    /// <summary>A preview block: its item, header, fill, what it shows in focus, and its links to its model.</summary>
+    static T PreviewBlock<T>(GameObject block, SniperArena.Items item) where T : Component
+    {
+        block.AddComponent<ItemTypes>().item = item;
+        Child(block.transform, "header", typeof(tk2dTextMesh), typeof(PreviewMenuHeader));
+        Child(block.transform, "background", typeof(MeshRenderer), typeof(PreviewMenuFill));
+        Fill(Child(block.transform, "fullscreen", typeof(PreviewMenuFullscreen)).GetComponent<PreviewMenuFullscreen>(), new List<Component>(), 1);
+        var links = block.AddComponent<T>();
+        Fill(links, new List<Component>(), 0);
+        return links;
     }
 
     /// <summary>The customisation screens (weapon camo, weapon handling, helmet camo, helmet aero), each opened by a main-menu button:

@@ -323,6 +323,8 @@ public class ArmoryTests
         run.Do("click backBtn");
         run.Do("push helmetinstalled {\"helmettype\":1}"); // the helmet whose camo and aero are on sale
         run.Player.Wait(2);
+        run.Do("click LeftBtn"); // the main menu's preview turns to the helmet: the menus are the helmet's now
+        run.Player.Wait(2);
         run.Do("click HelmetCamouflageButton");
         run.Player.Wait(4);
         Assert.Contains("namecamo  \"Woodland for 20 battles\"", run.Show());

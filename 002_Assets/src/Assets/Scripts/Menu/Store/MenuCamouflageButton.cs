@@ -319,7 +319,7 @@ public class MenuCamouflageButton : MenuStateButton
 			{
 				SocketServerLink.GetServer().OnTuningBuyed += OnWeaponHandleBuyed;
 			}
-			else if(menuCamBtns.menuCamo.item == SniperArena.Items.helmet) // the screen's item (nothing sets SniperArena.currentItem)
+			else if(SniperArena.currentItem == SniperArena.Items.helmet)
 			{
 				SocketServerLink.GetServer().OnTuningBuyed += OnHelmetHandleBuyed; 
 			}
@@ -338,7 +338,7 @@ public class MenuCamouflageButton : MenuStateButton
 			{
 				SocketServerLink.GetServer().OnTuningBuyed -= OnWeaponHandleBuyed;
 			}
-			else if(menuCamBtns.menuCamo.item == SniperArena.Items.helmet) // the screen's item (nothing sets SniperArena.currentItem)
+			else if(SniperArena.currentItem == SniperArena.Items.helmet)
 			{
 				SocketServerLink.GetServer().OnTuningBuyed -= OnHelmetHandleBuyed; 
 			}
