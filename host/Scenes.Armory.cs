@@ -12,6 +12,7 @@ public static partial class Scenes
         ArmoryMenuButton("HelmetsButton", "ArmoryHelmetsMenu"),
         ArmoryMenuButton("ShopButton", "ShopBaseMenu"),
         ArmoryMenuButton("UpgradeButton", "UpgradeMenu"),
+        Preview(),
     }.Concat(Preview3d(Screen("ArmoryWeaponMenu", false, Bottom("WeaponsScroll", SniperArena.Items.weapon), Armory("ArmoryWeapon", SniperArena.Items.weapon, "WeaponsScroll"))))
      .Concat(Preview3d(Screen("ArmoryHelmetsMenu", false, Bottom("HelmetsScroll", SniperArena.Items.helmet), Armory("ArmoryHelmets", SniperArena.Items.helmet, "HelmetsScroll"))))
      .Concat(Preview3d(Screen("UpgradeMenu", false, Parts("PartsScroll"), Upgrade("Upgrade", SniperArena.Items.weapon, "PartsScroll"))))
@@ -19,18 +20,21 @@ public static partial class Scenes
         {
             var shop = go.GetComponent<MenuShopBase>();
             shop.currentSection = MenuShopBase.Sections.diamons; // the tab the shop opens on
-            shop.tabs.buttons = new[] { "CashTab", "DiamonsTab", "BoostersTab", "AvatarsTab" } // a tab a section, in the sections' order
+            shop.tabs.buttons = new[] { "CashTab", "DiamonsTab", "BoostersTab", "AvatarsTab", "EmblemsTab", "FlagsTab" } // a tab a section, in the sections' order
                 .Select(t => Child(shop.tabs.transform, t, typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>()).ToArray();
             var cash = Child(go.transform, "CashSection");
             var diamonds = Child(go.transform, "DiamonsSection");
-            var avatars = Child(go.transform, "AvatarsSection");
-            avatars.SetActive(false); // shown by its tab
-            var items = avatars.AddComponent<MenuShopBuyItems>();
-            Fill(items, new List<Component>(), 1);
-            items.group = Shop.Groups.Avatars;
-            items.scroll.contentContainer = Child(items.scroll.transform, "content");
-            shop.sections = new[] { new MenuShopBase.Section { type = MenuShopBase.Sections.cash, obj = cash }, new MenuShopBase.Section { type = MenuShopBase.Sections.diamons, obj = diamonds },
-                new MenuShopBase.Section { type = MenuShopBase.Sections.avatars, obj = avatars } };
+            shop.sections = new[] { new MenuShopBase.Section { type = MenuShopBase.Sections.cash, obj = cash }, new MenuShopBase.Section { type = MenuShopBase.Sections.diamons, obj = diamonds } }
+                .Concat(new[] { Shop.Groups.Boosters, Shop.Groups.Avatars, Shop.Groups.Emblems, Shop.Groups.Flags }.Select(group => // a section of rows for in-game money a shop group
+                {
+                    var section = Child(go.transform, group + "Section");
+                    section.SetActive(false); // shown by its tab
+                    var items = section.AddComponent<MenuShopBuyItems>();
+                    Fill(items, new List<Component>(), 1);
+                    items.group = group;
+                    items.scroll.contentContainer = Child(items.scroll.transform, "content");
+                    return new MenuShopBase.Section { type = (MenuShopBase.Sections)Enum.Parse(typeof(MenuShopBase.Sections), group.ToString().ToLower()), obj = section };
+                })).ToArray();
             foreach (var sku in Skus.GetSkus()) // a row a sku the login names: dollars on the cash tab, crystals on the diamonds tab
                 CashRow((sku.items.First().type == SASkuData.Type.DOLLARS ? cash : diamonds).transform, sku.sku);
         } }))
@@ -51,6 +55,39 @@ public static partial class Scenes
             Child(dialog.button.transform, "caption", typeof(LocalizationTextMesh)); // "make a gift" or "go to the shop"
             dialog.errormesh.gameObject.AddComponent<MeshRenderer>();
         } };
+    }
+
+    /// <summary>The main menu's preview of the installed helmet, weapon and drone (PreviewMenuElements), a block each; its switch buttons
+    /// bring the block beside into focus, and MenuPrevewSwitchControl tells the menus which item that is.</summary>
+    static Entry Preview()
+    {
+        return new Entry("Preview", typeof(PreviewMenuElements), typeof(MenuPrevewSwitchControl)) { parent = "MainMenuElements", setup = go =>
+        {
+            var preview = go.GetComponent<PreviewMenuElements>();
+            foreach (var links in new Component[] { preview.pmhl, preview.pmwl, preview.pmdl }) UnityEngine.Object.DestroyImmediate(links.gameObject); // the blocks' own
+            preview.pmhl = PreviewBlock<PreviewMenuHelmetLinks>(preview.helmet, SniperArena.Items.helmet);
+            preview.pmwl = PreviewBlock<PreviewMenuWeaponLinks>(preview.weapon, SniperArena.Items.weapon);
+            preview.pmdl = PreviewBlock<PreviewMenuDroneLinks>(preview.drone, SniperArena.Items.drone);
+            preview.control3Dobjects = go.AddComponent<MenuPreview3dObjects>(); // its model, scaled as the menus switch
+            preview.control3Dobjects.elements = new[] { new MenuPreview3dObjects.PreviewElement3D() };
+            var drones = Child(go.transform, "DronesScroll");
+            drones.SetActive(false); // the drones' scroll, shown with the drone
+            preview.bottomNavigator = drones.AddComponent<BottomScroll>();
+            Child(preview.switchBtns.transform, "LeftBtn", typeof(tk2dUIItem), typeof(BoxCollider));
+            Child(preview.switchBtns.transform, "RightBtn", typeof(tk2dUIItem), typeof(BoxCollider));
+        } };
+    }
+
+    /// <summary>A preview block: its item, header, fill, what it shows in focus, and its links to its model.</summary>
+    static T PreviewBlock<T>(GameObject block, SniperArena.Items item) where T : Component
+    {
+        block.AddComponent<ItemTypes>().item = item;
+        Child(block.transform, "header", typeof(tk2dTextMesh), typeof(PreviewMenuHeader));
+        Child(block.transform, "background", typeof(MeshRenderer), typeof(PreviewMenuFill));
+        Fill(Child(block.transform, "fullscreen", typeof(PreviewMenuFullscreen)).GetComponent<PreviewMenuFullscreen>(), new List<Component>(), 1);
+        var links = block.AddComponent<T>();
+        Fill(links, new List<Component>(), 0);
+        return links;
     }
 
     /// <summary>The customisation screens (weapon camo, weapon handling, helmet camo, helmet aero), each opened by a main-menu button:
@@ -193,7 +230,7 @@ public static partial class Scenes
             if (item == SniperArena.Items.weapon) items.prefab.AddComponent<MenuArmoryWeaponButton>().flagId = 1; // the maker's flag
             else items.prefab.AddComponent<MenuArmoryHelmetsButton>().flagId = 1;
             scroll.useSelector = true;
-            scroll.visibleCells = item == SniperArena.Items.weapon ? 3 : 2; // the account's items, each once on screen
+            scroll.visibleCells = item == SniperArena.Items.weapon ? 4 : 3; // the account's items, each once on screen
             scroll.selector.AddComponent<tk2dUIItem>();
             scroll.selector.AddComponent<Animator>();
             scroll.selector.AddComponent<BoxCollider>();
@@ -224,6 +261,7 @@ public static partial class Scenes
             StateButton(armory.buttons.requiredCup, MenuArmoryButton.ButtonType.requiredCup);
             StateButton(armory.buttons.requiredCupRank, MenuArmoryButton.ButtonType.requiredCupRank);
             StateButton(armory.buttons.requiredMaxPart, MenuArmoryButton.ButtonType.requiredMaxPart);
+            armory.girlRequiredText.transform.SetParent(armory.girlRequired.transform, false); // the lock's text, in its box
             armory.menuHelmetLoaded.helmetcontroller.HelmetStorage = new GameObject[Helmets.helmets.Count + 1];
         } };
     }
