@@ -26,7 +26,7 @@ public class Player
         Engine.Step(0);
     }
 
-    public void Stop() { Engine.Reset(); Services.Stop(); }
+    public void Stop() { PlayerPrefs.Save(); Engine.Reset(); Services.Stop(); } // Unity writes the preferences as the player quits
 
     /// <summary>The game's static state as a new process has it (a start after a stop in one process).</summary>
     static void FreshStatics()

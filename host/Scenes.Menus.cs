@@ -21,9 +21,10 @@ public static partial class Scenes
     .Concat(Screen("RanksMenu", false, new Entry("Ranks", typeof(MenuRanks)) { setup = go =>
     {
         var ranks = go.GetComponent<MenuRanks>();
-        ranks.rankItemsInfo = Enumerable.Range(0, 3).Select(i => new RankItem()).ToArray(); // three rows of three titles
+        ranks.rankItemsInfo = Title.titles.Select(t => new RankItem { columns = 1 }).ToArray(); // a row a title of the server's list
         var row = ranks.rankrowprefab.GetComponent<RankItemRow>();
         row.rankIcons = Enumerable.Range(0, 3).Select(i => Child(row.transform, "icon" + i, typeof(tk2dSprite)).GetComponent<tk2dSprite>()).ToArray();
+        foreach (var icon in row.rankIcons) icon.GetComponent<Renderer>().enabled = false; // shown as the row is given its title
     } }))
     .Concat(Screen("OptionsMenu", false,
         new Entry("Options", typeof(OptionsMenu)) { setup = go =>
@@ -151,6 +152,7 @@ public static partial class Scenes
         ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog) },
         ["messageDialogPrefab"] = new[] { typeof(MessageDialog) },
         ["rankrowprefab"] = new[] { typeof(RankItemRow) },
+        ["ChatRegionElement"] = new[] { typeof(ChatRegionElement), typeof(tk2dTextMesh) },
         ["achivementrowprefab"] = new[] { typeof(AchivementItemRow) },
         ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts) },
         ["tutorialDialogPrefab"] = new[] { typeof(TutorialDialog) },

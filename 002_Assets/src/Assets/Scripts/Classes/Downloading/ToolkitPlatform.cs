@@ -9,6 +9,7 @@ public class ToolkitPlatform : MonoBehaviour
 
 	void Awake () 
 	{
+		Sounds.SetupFromPrefsVolume();
 		if (tk2dCamera.Instance.TargetResolution.y < 768)
 			platforms = PlatformList.x2;
 		else
