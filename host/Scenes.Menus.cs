@@ -81,6 +81,8 @@ public static partial class Scenes
         } }), typeof(MenuPreview3dObjects)))
     .Concat(new[]
     {
+        new Entry("Profile_rifles", typeof(ProfileEquipmentsMenu)) { parent = "ProfileMenuElements", inactive = true, setup = go => MenusEquipment(go, ProfileEquipmentsMenu.Equipment.Weapon) },
+        new Entry("Profile_helmets", typeof(ProfileEquipmentsMenu)) { parent = "ProfileMenuElements", inactive = true, setup = go => MenusEquipment(go, ProfileEquipmentsMenu.Equipment.Helmet) },
         new Entry("Profile_statistics", typeof(ProfileStatisticMenu)) { parent = "ProfileMenuElements", setup = go =>
         {
             var stats = go.GetComponent<ProfileStatisticMenu>();
@@ -110,6 +112,22 @@ public static partial class Scenes
         .Concat(new[] { AchivementsMenuBase.Sections.achivements, AchivementsMenuBase.Sections.vip }.Select(k =>
             new Entry("Achivements_" + k, typeof(MenuAchivements)) { parent = "AchivementsMenuElements", inactive = k != AchivementsMenuBase.Sections.achivements, setup = go =>
                 go.GetComponent<MenuAchivements>().currentSection = k }));
+
+    /// <summary>A profile's rifles or helmets tab: the item shown on the profile's preview, the owned list's rows.</summary>
+    static void MenusEquipment(GameObject go, ProfileEquipmentsMenu.Equipment kind)
+    {
+        var menu = go.GetComponent<ProfileEquipmentsMenu>();
+        menu.activeEquipment = kind;
+        menu.control3Dobjects = go.transform.parent.parent.GetComponent<MenuPreview3dObjects>(); // the profile screen's
+        if (menu.control3Dobjects.elements.Length == 0) menu.control3Dobjects.elements = new[] { new MenuPreview3dObjects.PreviewElement3D(), new MenuPreview3dObjects.PreviewElement3D() };
+        menu.control3Dobjects.elements[(int)kind].obj = kind == ProfileEquipmentsMenu.Equipment.Weapon ? menu.menuWeaponLoaded.transform : menu.menuHelmetLoaded.transform; // the models, scaled with the screen
+        menu.button.name = kind == ProfileEquipmentsMenu.Equipment.Weapon ? "OwnedRifles" : "OwnedHelmets"; // the equipped item or the owned list
+        UnityEngine.Object.DestroyImmediate(menu.textprefab); // the scene's prefab, not a blank child
+        menu.textprefab = Engine.Prefab("ProfileEquipmentRow");
+        menu.textprefab.AddComponent<tk2dUIItem>();
+        Fill(menu.textprefab.AddComponent<ProfileEquipmentElement>(), new List<Component>(), 1);
+        menu.menuHelmetLoaded.helmetcontroller.HelmetStorage = new GameObject[Helmets.helmets.Count + 1];
+    }
 
     /// <summary>A child made inside its (inactive) parent, so that it wakes with the scene once its fields are set.</summary>
     static GameObject MenusChild(Transform parent, string name, params Type[] components)
