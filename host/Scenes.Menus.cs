@@ -14,7 +14,6 @@ public static partial class Scenes
         MenusButton("AchievementsBtn", "AchivementsMenu"),
         MenusButton("RanksBtn", "RanksMenu"),
         MenusButton("OptionsBtn", "OptionsMenu"),
-        new Entry("TutorialControllermenu", typeof(TutorialControllermenu)), // leads a new player's first steps (tutorial stages 202-404)
         new Entry("WhatsNew", typeof(WhatsNew)),                             // the patch notes after a version change
         new Entry("GameAgreement", typeof(GameAgreement)),                   // the agreement until accepted
     }
@@ -112,6 +111,28 @@ public static partial class Scenes
         .Concat(new[] { AchivementsMenuBase.Sections.achivements, AchivementsMenuBase.Sections.vip }.Select(k =>
             new Entry("Achivements_" + k, typeof(MenuAchivements)) { parent = "AchivementsMenuElements", inactive = k != AchivementsMenuBase.Sections.achivements, setup = go =>
                 go.GetComponent<MenuAchivements>().currentSection = k }));
+
+    // leads a new player's first steps (tutorial stages 202-404): the buttons it presses and watches are those of the screens
+    // made before it (the main menu's, the armory's, the upgrade screen's, the results table's); its pointers are hidden until shown
+    static IEnumerable<Entry> MenusTutorial => new[]
+    {
+        new Entry("TutorialControllermenu", typeof(TutorialControllermenu)) { setup = go =>
+        {
+            var tutorial = go.GetComponent<TutorialControllermenu>();
+            var screens = Engine.Roots.First(r => r.name == "MenuRoot").transform;
+            T Find<T>(string name) where T : Component => screens.GetComponentsInChildren<T>(true).First(c => c.name == name);
+            tutorial.weaponMenu = Find<tk2dUIItem>("ArmoryButton");
+            tutorial.weaponEquip = Find<MenuArmory>("ArmoryWeapon").buttons.install.button;
+            tutorial.resaultTableButton = Find<MenuBattleResults>("BattleResults").menuButton;
+            tutorial.upgradeBtn = Find<tk2dUIItem>("UpgradeButton");
+            var upgrade = Find<MenuUpgrade>("Upgrade");
+            tutorial.crystalBtn = upgrade.buttons.delivery.gameObject;   // shown once a part is bought: hurry it for crystals
+            tutorial.installedBtn = upgrade.buttons.installed.gameObject; // shown once the part is installed
+            tutorial.selector = upgrade.partNavigator.selector;
+            tutorial.updateCurentButton = upgrade.buttons.upgrade.gameObject;
+            foreach (var pointer in new[] { tutorial.arrow, tutorial.arrow2, tutorial.arrow3, tutorial.tutor402Enable }) pointer.SetActive(false);
+        } },
+    };
 
     /// <summary>A profile's rifles or helmets tab: the item shown on the profile's preview, the owned list's rows.</summary>
     static void MenusEquipment(GameObject go, ProfileEquipmentsMenu.Equipment kind)

@@ -61,7 +61,7 @@ public static partial class Scenes
             new Entry("MenuNavigator", typeof(MenuNavigator)) { parent = "MenuRoot", setup = go =>
                 go.GetComponent<MenuNavigator>().history = new List<MenuElements> { go.transform.parent.Find("MainMenu").GetComponent<MenuElements>() } },
         }.Concat(Screen("MainMenu", true, new Entry("MainMenuElements", typeof(MainMenuElements))))
-         .Concat(MenuScreens).Concat(ArmoryScreens).Concat(SocialScreens).Concat(BattleMenuScreens).Concat(OptionsScreens).ToArray(),
+         .Concat(MenuScreens).Concat(ArmoryScreens).Concat(SocialScreens).Concat(BattleMenuScreens).Concat(OptionsScreens).Concat(MenusTutorial).ToArray(),
     }.Concat(BattleScenes).ToDictionary(p => p.Key, p => p.Value);
 
     public static GameObject Child(Transform parent, string name, params Type[] components)
