@@ -170,6 +170,7 @@ public static partial class Scenes
             .SetValue(go.GetComponent<MapBonusSpawner>(), Enum.GetValues(typeof(MapBonus.MapBonusType)).Cast<MapBonus.MapBonusType>().Where(t => t != MapBonus.MapBonusType.Dollars02).Select(BonusPrefab).ToArray()) },
         BonusPoint(1, -22), BonusPoint(2, -33),
         new Entry("SantaDeer", typeof(MapSantaDeer), typeof(BoxCollider)) { setup = go => go.transform.position = AtEyeHeight(-44) }, // a decoration that falls when shot
+        MenusBattleTutorial(), // the first battle's tutorial (Scenes.Menus.cs)
     });
 
     // a place 30 m away at eye height, this many degrees to the right of where the player looks at the start

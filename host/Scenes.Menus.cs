@@ -134,6 +134,22 @@ public static partial class Scenes
         } },
     };
 
+    /// <summary>The battle's tutorial (stages 101-201), in each level: it watches the player's camera, scope and shots, and the HUD's special
+    /// button; it hides the end table's replay and respawn blocks. Its stages hold no HUD parts of their own to show or hide.</summary>
+    static Entry MenusBattleTutorial() => new Entry("TutorialController", typeof(TutorialController)) { setup = go =>
+    {
+        var tutorial = go.GetComponent<TutorialController>();
+        var hud = Engine.Roots.First(r => r.name == "HUD" && Engine.InScene(r));
+        tutorial.mainCamera = tutorial.gameScopeControl.mainCamera;
+        tutorial.specialButton = hud.GetComponentInChildren<GameActionButtons>(true).hideButton;
+        var table = hud.GetComponentInChildren<GameStatisticBattle>(true);
+        tutorial.ReplayMeshes = table.replayMeshes;
+        tutorial.RespawnMeshes = table.respawnblock;
+        foreach (var blank in new[] { tutorial.target, tutorial.lookAtEnemy.gameObject, tutorial.enemyState.gameObject }) UnityEngine.Object.DestroyImmediate(blank); // looks at no one yet
+        tutorial.target = null; tutorial.lookAtEnemy = null; tutorial.enemyState = null;
+        tutorial.stage = Enumerable.Range(0, 9).Select(i => new TutorialController.Stage { go = new GameObject[0], show = new GameObject[0] }).ToArray();
+    } };
+
     /// <summary>A profile's rifles or helmets tab: the item shown on the profile's preview, the owned list's rows.</summary>
     static void MenusEquipment(GameObject go, ProfileEquipmentsMenu.Equipment kind)
     {
@@ -196,6 +212,7 @@ public static partial class Scenes
         ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts) },
         ["tutorialDialogPrefab"] = new[] { typeof(TutorialDialog) },
         ["tutorialDialog2Prefab"] = new[] { typeof(TutorialDialog2) },
+        ["tutorialDialog3Prefab"] = new[] { typeof(TutorialDialog2) },
         ["WhatsNewDialog"] = new[] { typeof(MessageGirl02Dialog), typeof(WhatsNewDialogParts) },
         ["AgreementDialog"] = new[] { typeof(MessageGirl02Dialog) },
         ["DailyRewardDialog"] = new[] { typeof(DailyRewardDialog), typeof(DailyRewardDialogParts) },
