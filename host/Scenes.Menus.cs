@@ -14,16 +14,16 @@ public static partial class Scenes
         MenusButton("AchievementsBtn", "AchivementsMenu"),
         MenusButton("RanksBtn", "RanksMenu"),
         MenusButton("OptionsBtn", "OptionsMenu"),
-        new Entry("TutorialControllermenu", typeof(TutorialControllermenu)), // leads a new player's first steps (tutorial stages 202-404)
         new Entry("WhatsNew", typeof(WhatsNew)),                             // the patch notes after a version change
         new Entry("GameAgreement", typeof(GameAgreement)),                   // the agreement until accepted
     }
     .Concat(Screen("RanksMenu", false, new Entry("Ranks", typeof(MenuRanks)) { setup = go =>
     {
         var ranks = go.GetComponent<MenuRanks>();
-        ranks.rankItemsInfo = Enumerable.Range(0, 3).Select(i => new RankItem()).ToArray(); // three rows of three titles
+        ranks.rankItemsInfo = Title.titles.Select(t => new RankItem { columns = 1 }).ToArray(); // a row a title of the server's list
         var row = ranks.rankrowprefab.GetComponent<RankItemRow>();
         row.rankIcons = Enumerable.Range(0, 3).Select(i => Child(row.transform, "icon" + i, typeof(tk2dSprite)).GetComponent<tk2dSprite>()).ToArray();
+        foreach (var icon in row.rankIcons) icon.GetComponent<Renderer>().enabled = false; // shown as the row is given its title
     } }))
     .Concat(Screen("OptionsMenu", false,
         new Entry("Options", typeof(OptionsMenu)) { setup = go =>
@@ -80,6 +80,8 @@ public static partial class Scenes
         } }), typeof(MenuPreview3dObjects)))
     .Concat(new[]
     {
+        new Entry("Profile_rifles", typeof(ProfileEquipmentsMenu)) { parent = "ProfileMenuElements", inactive = true, setup = go => MenusEquipment(go, ProfileEquipmentsMenu.Equipment.Weapon) },
+        new Entry("Profile_helmets", typeof(ProfileEquipmentsMenu)) { parent = "ProfileMenuElements", inactive = true, setup = go => MenusEquipment(go, ProfileEquipmentsMenu.Equipment.Helmet) },
         new Entry("Profile_statistics", typeof(ProfileStatisticMenu)) { parent = "ProfileMenuElements", setup = go =>
         {
             var stats = go.GetComponent<ProfileStatisticMenu>();
@@ -109,6 +111,61 @@ public static partial class Scenes
         .Concat(new[] { AchivementsMenuBase.Sections.achivements, AchivementsMenuBase.Sections.vip }.Select(k =>
             new Entry("Achivements_" + k, typeof(MenuAchivements)) { parent = "AchivementsMenuElements", inactive = k != AchivementsMenuBase.Sections.achivements, setup = go =>
                 go.GetComponent<MenuAchivements>().currentSection = k }));
+
+    // leads a new player's first steps (tutorial stages 202-404): the buttons it presses and watches are those of the screens
+    // made before it (the main menu's, the armory's, the upgrade screen's, the results table's); its pointers are hidden until shown
+    static IEnumerable<Entry> MenusTutorial => new[]
+    {
+        new Entry("TutorialControllermenu", typeof(TutorialControllermenu)) { setup = go =>
+        {
+            var tutorial = go.GetComponent<TutorialControllermenu>();
+            var screens = Engine.Roots.First(r => r.name == "MenuRoot").transform;
+            T Find<T>(string name) where T : Component => screens.GetComponentsInChildren<T>(true).First(c => c.name == name);
+            tutorial.weaponMenu = Find<tk2dUIItem>("ArmoryButton");
+            tutorial.weaponEquip = Find<MenuArmory>("ArmoryWeapon").buttons.install.button;
+            tutorial.resaultTableButton = Find<MenuBattleResults>("BattleResults").menuButton;
+            tutorial.upgradeBtn = Find<tk2dUIItem>("UpgradeButton");
+            var upgrade = Find<MenuUpgrade>("Upgrade");
+            tutorial.crystalBtn = upgrade.buttons.delivery.gameObject;   // shown once a part is bought: hurry it for crystals
+            tutorial.installedBtn = upgrade.buttons.installed.gameObject; // shown once the part is installed
+            tutorial.selector = upgrade.partNavigator.selector;
+            tutorial.updateCurentButton = upgrade.buttons.upgrade.gameObject;
+            foreach (var pointer in new[] { tutorial.arrow, tutorial.arrow2, tutorial.arrow3, tutorial.tutor402Enable }) pointer.SetActive(false);
+        } },
+    };
+
+    /// <summary>The battle's tutorial (stages 101-201), in each level: it watches the player's camera, scope and shots, and the HUD's special
+    /// button; it hides the end table's replay and respawn blocks. Its stages hold no HUD parts of their own to show or hide.</summary>
+    static Entry MenusBattleTutorial() => new Entry("TutorialController", typeof(TutorialController)) { setup = go =>
+    {
+        var tutorial = go.GetComponent<TutorialController>();
+        var hud = Engine.Roots.First(r => r.name == "HUD" && Engine.InScene(r));
+        tutorial.mainCamera = tutorial.gameScopeControl.mainCamera;
+        tutorial.gameScopeControl.gameObject.AddComponent<GameScopeControl.ZoomTouchControl>(); // the scope's two-finger zoom, switched by the settings
+        tutorial.specialButton = hud.GetComponentInChildren<GameActionButtons>(true).hideButton;
+        var table = hud.GetComponentInChildren<GameStatisticBattle>(true);
+        tutorial.ReplayMeshes = table.replayMeshes;
+        tutorial.RespawnMeshes = table.respawnblock;
+        foreach (var blank in new[] { tutorial.target, tutorial.lookAtEnemy.gameObject, tutorial.enemyState.gameObject }) UnityEngine.Object.DestroyImmediate(blank); // looks at no one yet
+        tutorial.target = null; tutorial.lookAtEnemy = null; tutorial.enemyState = null;
+        tutorial.stage = Enumerable.Range(0, 9).Select(i => new TutorialController.Stage { go = new GameObject[0], show = new GameObject[0] }).ToArray();
+    } };
+
+    /// <summary>A profile's rifles or helmets tab: the item shown on the profile's preview, the owned list's rows.</summary>
+    static void MenusEquipment(GameObject go, ProfileEquipmentsMenu.Equipment kind)
+    {
+        var menu = go.GetComponent<ProfileEquipmentsMenu>();
+        menu.activeEquipment = kind;
+        menu.control3Dobjects = go.transform.parent.parent.GetComponent<MenuPreview3dObjects>(); // the profile screen's
+        if (menu.control3Dobjects.elements.Length == 0) menu.control3Dobjects.elements = new[] { new MenuPreview3dObjects.PreviewElement3D(), new MenuPreview3dObjects.PreviewElement3D() };
+        menu.control3Dobjects.elements[(int)kind].obj = kind == ProfileEquipmentsMenu.Equipment.Weapon ? menu.menuWeaponLoaded.transform : menu.menuHelmetLoaded.transform; // the models, scaled with the screen
+        menu.button.name = kind == ProfileEquipmentsMenu.Equipment.Weapon ? "OwnedRifles" : "OwnedHelmets"; // the equipped item or the owned list
+        UnityEngine.Object.DestroyImmediate(menu.textprefab); // the scene's prefab, not a blank child
+        menu.textprefab = Engine.Prefab("ProfileEquipmentRow");
+        menu.textprefab.AddComponent<tk2dUIItem>();
+        Fill(menu.textprefab.AddComponent<ProfileEquipmentElement>(), new List<Component>(), 1);
+        menu.menuHelmetLoaded.helmetcontroller.HelmetStorage = new GameObject[Helmets.helmets.Count + 1];
+    }
 
     /// <summary>A child made inside its (inactive) parent, so that it wakes with the scene once its fields are set.</summary>
     static GameObject MenusChild(Transform parent, string name, params Type[] components)
@@ -151,10 +208,12 @@ public static partial class Scenes
         ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog) },
         ["messageDialogPrefab"] = new[] { typeof(MessageDialog) },
         ["rankrowprefab"] = new[] { typeof(RankItemRow) },
+        ["ChatRegionElement"] = new[] { typeof(ChatRegionElement), typeof(tk2dTextMesh) },
         ["achivementrowprefab"] = new[] { typeof(AchivementItemRow) },
         ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts) },
         ["tutorialDialogPrefab"] = new[] { typeof(TutorialDialog) },
         ["tutorialDialog2Prefab"] = new[] { typeof(TutorialDialog2) },
+        ["tutorialDialog3Prefab"] = new[] { typeof(TutorialDialog2) },
         ["WhatsNewDialog"] = new[] { typeof(MessageGirl02Dialog), typeof(WhatsNewDialogParts) },
         ["AgreementDialog"] = new[] { typeof(MessageGirl02Dialog) },
         ["DailyRewardDialog"] = new[] { typeof(DailyRewardDialog), typeof(DailyRewardDialogParts) },
