@@ -141,7 +141,6 @@ public static partial class Scenes
         var tutorial = go.GetComponent<TutorialController>();
         var hud = Engine.Roots.First(r => r.name == "HUD" && Engine.InScene(r));
         tutorial.mainCamera = tutorial.gameScopeControl.mainCamera;
-        tutorial.gameScopeControl.gameObject.AddComponent<GameScopeControl.ZoomTouchControl>(); // the scope's two-finger zoom, switched by the settings
         tutorial.specialButton = hud.GetComponentInChildren<GameActionButtons>(true).hideButton;
         var table = hud.GetComponentInChildren<GameStatisticBattle>(true);
         tutorial.ReplayMeshes = table.replayMeshes;
