@@ -112,8 +112,8 @@ public class Player
             case "open": MenuNavigateRequest.ShowMenu(arg); return Settle(); // a menu screen by its name, as the menu's buttons open it
             case "show": return Show();
             case "sent": return Sent();
-            case "push": Services.Game.Push(arg, rest); Thread.Sleep(50); return Settle(); // the message crosses the socket
-            case "join": Services.Game.JoinRoom(arg); Thread.Sleep(50); return Settle(); // the server puts the client in this game room
+            case "push": Services.Game.Push(arg, rest); return Settle(); // returns once the client has taken the message in
+            case "join": Services.Game.JoinRoom(arg); return Settle(); // the server puts the client in this game room
             case "server":
                 if (arg == "off") { Services.Game.Stop(); Services.Game = null; }
                 else if (arg == "on" && Services.Game == null) { Services.StartGame(); sentShown = 0; }
@@ -147,7 +147,6 @@ public class Player
     /// <summary>What the client sent to the game server and posted to the web server since the last call.</summary>
     public string Sent()
     {
-        Thread.Sleep(30); // what was just sent crosses the socket
         var sb = new StringBuilder();
         var sent = Services.Game?.Sent ?? new GameServerStandIn.Request[0];
         for (; sentShown < sent.Length; sentShown++) sb.Append("sent ").Append(sent[sentShown]).Append('\n');

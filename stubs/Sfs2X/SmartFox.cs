@@ -1,7 +1,9 @@
 // Stand-in for the SmartFox 2X client API (vendor library, absent): the client over a plain TCP line protocol, events, requests, entities.
 // Wire: one JSON object a line. Client -> server {"r":"login|logout|join|ext", "user","pass","zone","cmd","room", "params": typed SFSObject};
 // server -> client {"e": an SFSEvent name, then the event's Params: "data"/"params" typed SFSObject, "room" {id,name,isGame},
-// "user"/"sender" {id,name}, "errorCode" short, other values as they are}.
+// "user"/"sender" {id,name}, "errorCode" short, other values as they are}. Each side acknowledges what it took in: the server
+// answers each request with {"ack":true} once it has recorded it, the client each server message with {"r":"ack"} once it has
+// queued it; a send returns on that acknowledgement (or after 5 s, or when the connection ends).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -27,6 +29,7 @@ namespace Sfs2X
         TcpClient tcp;
         StreamWriter w;
         volatile bool conn, manual;
+        int sent, acked; // requests written on this connection, and those the server has acknowledged
 
         public SmartFox() { }
         public SmartFox(bool debug) { Debug = debug; }
@@ -55,7 +58,7 @@ namespace Sfs2X
                 try
                 {
                     c.Connect(host, port);
-                    lock (wl) { tcp = c; w = new StreamWriter(c.GetStream(), new UTF8Encoding(false)) { AutoFlush = true }; }
+                    lock (wl) { tcp = c; w = new StreamWriter(c.GetStream(), new UTF8Encoding(false)) { AutoFlush = true }; sent = acked = 0; }
                     conn = true;
                     Raise(SFSEvent.CONNECTION, "success", true);
                 }
@@ -68,6 +71,7 @@ namespace Sfs2X
                 }
                 catch (Exception) { }
                 conn = false;
+                lock (wl) Monitor.PulseAll(wl);
                 c.Close();
                 Raise(SFSEvent.CONNECTION_LOST, "reason", manual ? "manual" : "unknown");
             }) { IsBackground = true, Name = "Sfs2X" }.Start();
@@ -84,12 +88,17 @@ namespace Sfs2X
         {
             if (!conn) return;
             string line = request.ToMessage().ToJsonString(SFSObject.Opt);
-            lock (wl) try { w.WriteLine(line); } catch (Exception) { }
+            lock (wl)
+            {
+                try { w.WriteLine(line); } catch (Exception) { return; }
+                for (int n = ++sent; acked < n && conn && Monitor.Wait(wl, 5000);) { }
+            }
         }
 
         void OnLine(string line)
         {
             var m = JsonNode.Parse(line).AsObject();
+            if (m.ContainsKey("ack")) { lock (wl) { acked++; Monitor.PulseAll(wl); } return; }
             var p = new Hashtable();
             foreach (var kv in m)
                 if (kv.Key != "e")
@@ -102,6 +111,7 @@ namespace Sfs2X
                         _ => SFSObject.Dec(kv.Value)
                     };
             q.Enqueue(new SFSEvent((string)m["e"], p));
+            lock (wl) try { w.WriteLine("{\"r\":\"ack\"}"); } catch (Exception) { }
         }
 
         public void ProcessEvents()
