@@ -1,9 +1,12 @@
 // Stand-in for OpenIAB (OnePF billing, vendor library, absent): answers unpaid. Init succeeds, the inventory comes back
-// empty, every purchase fails (purchaseFailedEvent). Only a test may call OpenIAB.StandInPayNext to let the next one succeed.
+// empty, every purchase fails (purchaseFailedEvent). Each init (a start's) begins unpaid with an empty inventory. Only a test
+// may call OpenIAB.StandInPayNext (internal, seen by the tests' assembly) to let the next one succeed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Assets.Tests")]
 
 namespace OnePF
 {
@@ -72,11 +75,11 @@ namespace OnePF
     public static class OpenIAB
     {
         static Purchase paidNext;
-        static readonly Inventory inventory = new();
+        static Inventory inventory = new();
 
         // Test hook, never called by the program: the next purchaseProduct succeeds with this purchase (its Sku defaults to
         // the one asked); details, if given, join the inventory that queryInventory hands out (the game prices from it).
-        public static void StandInPayNext(Purchase purchase, SkuDetails details = null)
+        internal static void StandInPayNext(Purchase purchase, SkuDetails details = null)
         {
             paidNext = purchase;
             if (details != null) inventory.AddSkuDetails(details);
@@ -84,7 +87,12 @@ namespace OnePF
 
         public static void mapSku(string sku, string storeName, string storeSku) { }
         public static void enableDebugLogging(bool enabled) { }
-        public static void init(Options options) => OpenIABEventManager.Supported();
+        public static void init(Options options)
+        {
+            paidNext = null;
+            inventory = new();
+            OpenIABEventManager.Supported();
+        }
         public static void queryInventory() => OpenIABEventManager.Queried(inventory);
         public static void queryInventory(string[] skus) => queryInventory();
         public static void consumeProduct(Purchase purchase) => OpenIABEventManager.Consumed(purchase);

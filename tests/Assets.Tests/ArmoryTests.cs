@@ -110,6 +110,8 @@ public class ArmoryTests
     [Fact]
     public void BuyingCrystalsWithRealMoneyIsRefusedByTheStoreAndNothingIsCredited()
     {
+        OnePF.OpenIAB.StandInPayNext(new OnePF.Purchase { OrderId = "GPA.1", OriginalJson = "{}", Signature = "c2ln" }, // an earlier start's:
+            new OnePF.SkuDetails { Sku = "com.sniperarena.dollars_5000", PriceValue = "0.99", CurrencyCode = "USD" });   // this one begins unpaid
         using var run = new Run();
         run.Player.Wait(1);
         run.Do("click ShopButton");
@@ -121,7 +123,7 @@ public class ArmoryTests
         run.Sent();
         run.Do("click buybutton");
         run.Player.Wait(2);
-        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("posted /androidbilling") || s.StartsWith("sent checkandroidpurchase"));
+        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("posted") || s.StartsWith("sent checkandroidpurchase"));
         var screen = run.Show();
         Assert.Contains("Dollars  \"12 500\"", screen);
         Assert.DoesNotContain("SpinerDialog", screen); // the wait is over, the shop stays
