@@ -73,16 +73,23 @@ public class Player
         }
     }
 
-    public static GameObject Find(string name)
+    public static GameObject Find(string name) { return GameObject.Find(name) ?? Find(name, 1); }
+
+    /// <summary>The n-th active object of that name, counted as `show` lists them.</summary>
+    static GameObject Find(string name, int n)
     {
-        return GameObject.Find(name) ?? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>())
-            .Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>())
+            .Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).ElementAtOrDefault(n - 1);
     }
 
-    /// <summary>The active object showing this text (a list's cells share a name, not their labels).</summary>
-    static GameObject Labelled(string text)
+    /// <summary>The row showing this text (its n-th showing): the label or the nearest object around it that holds a
+    /// tk2dUIItem (a list's cells share a name, not their labels); the label itself if none does.</summary>
+    static GameObject Labelled(string text, int n = 1)
     {
-        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dTextMesh>()).FirstOrDefault(t => t.text == text)?.gameObject;
+        var label = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dTextMesh>()).Where(t => t.text == text).ElementAtOrDefault(n - 1)?.transform;
+        for (var t = label; t != null; t = t.parent)
+            if (t.GetComponentInChildren<tk2dUIItem>() != null) return t.gameObject;
+        return label?.gameObject;
     }
 
     public string Command(string line)
@@ -98,8 +105,9 @@ public class Player
                 Input.Press(key, true); Wait(Frame); Input.Press(key, false); Wait(Frame);
                 return "";
             case "click":
-                var target = Find(line.Trim().Substring(6)) ?? Labelled(line.Trim().Substring(6));
-                var item = target?.GetComponent<tk2dUIItem>();
+                string what = line.Trim().Substring(6), first = what.Substring(0, Math.Max(what.LastIndexOf(' '), 0)); // "<object> <n>": the n-th
+                var target = Find(what) ?? Labelled(what) ?? (int.TryParse(what.Substring(first.Length), out var n) && first != "" ? Find(first, n) ?? Labelled(first, n) : null);
+                var item = target?.GetComponentInChildren<tk2dUIItem>(); // on it, or the button of the row it is
                 var button = target?.GetComponentInChildren<Button>(); // the game's own raycast button: a tap raises its OnPressed
                 if (item == null && button != null) { button.OnPressed?.Invoke(); return Settle(); }
                 return item != null && item.Click() ? Settle() : "nothing to click there";

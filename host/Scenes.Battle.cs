@@ -75,6 +75,7 @@ public static partial class Scenes
             var e = go.GetComponent<MenuMapElement>();
             e.nameMesh.gameObject.AddComponent<LocalizationTextMesh>();
             e.mapDifficulty.gameObject.AddComponent<LocalizationTextMesh>();
+            UnityEngine.Object.DestroyImmediate(e.playButton.gameObject); // the scene's play button, not a blank child
             e.playButton = go.transform.Find("PlayButton").GetComponent<tk2dUIItem>();
             e.playButton.GetComponent<LoadGameButton>().type = type;
         } },

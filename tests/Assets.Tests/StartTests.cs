@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,5 +30,25 @@ public class StartTests
         Assert.Contains("cell7", screen);
         Assert.Contains("cell8  (off)", screen);
         Assert.Contains(run.Sent(), s => s.StartsWith("sent check_rewards"));
+    }
+
+    [Fact]
+    public void ClickReachesEachRowOfAListByItsPlaceOrByTheTextItShows()
+    {
+        using var run = new Run();
+        run.Do("click ShopButton");
+        run.Do("click AvatarsTab");
+        run.Player.Wait(1);
+        run.Sent();
+        run.Do("click shopprefab(Clone) 2");
+        run.Do("click 2 500"); // the second row's price: its row's buy button
+        Assert.Equal(2, run.Sent().Count(s => s == "sent buy_shop_item {\"group\":[\"int\",0],\"id\":[\"int\",2]}"));
+        Assert.Equal("nothing to click there", run.Do("click shopprefab(Clone) 3"));
+
+        run.Do("click backBtn");
+        run.Do("click BattleButton");
+        run.Do("click Village"); // the second card's name: its play button
+        run.WaitFor(() => Engine.SceneName == "Matchmaking");
+        Assert.Equal("Map03", SniperArena.gametoload);
     }
 }
