@@ -361,7 +361,9 @@ public class BattleTests
         run.Do("push votedforreplay {\"player\":[\"utf\",\"bot2\"],\"cost\":[\"int\",1]}");
         Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "acceptIcon"));
 
-        // no replay: the server sends the results and ends the game; the menu opens on the results screen
+        // the round is played again and ends; then the server sends the results and ends the game; the menu opens on the results screen
+        run.Do("push restartgame {}");
+        run.Do("push gameplayend {}");
         run.Do("push gamebattleresults {\"iswin\":[\"bool\",true],\"dollars\":[\"int\",350],\"crystals\":[\"int\",2],\"rankpoints\":[\"int\",12],\"experience\":[\"int\",40],\"stamina\":[\"int\",1],\"shoots\":[\"int\",3],\"kills\":[\"int\",1],\"accuary\":[\"double\",66.7],\"headshoots\":[\"int\",1],\"deaths\":[\"int\",0],\"stamina_val\":[\"double\",4.0],\"lastusingtime\":[\"int\",0],\"popups\":[\"arr\",[]],\"boosters\":[\"int[]\",[0,0,0]]}");
         run.Do("push gameend {}");
         run.WaitFor(() => Engine.SceneName == "Menu");
@@ -371,5 +373,6 @@ public class BattleTests
             Assert.Contains(value + " GUINumberAnimator", results);
         Assert.DoesNotContain("MainMenuElements", results);
         Assert.Equal(MenuBattleResults.States.idle, Object.FindObjectOfType<MenuBattleResults>().state);
+        Assert.Null(Object.FindObjectOfType<GameScopeControl>()); // the battle's player ended with its scene
     }
 }
