@@ -112,7 +112,6 @@ public static partial class Scenes
             buttons.requiredTuning = CustomiseButton<TButton>(buttons, "requiredTuning", MenuStateButton.ButtonType.requiredTuning);
             camo.buttons = buttons;
             foreach (var rotate in go.GetComponentsInChildren<Menu3DElementInputRotate>(true)) rotate.gameObject.AddComponent<tk2dUIItem>(); // the model turns under a finger
-            foreach (var helmets in go.GetComponentsInChildren<HelmetController>(true)) helmets.HelmetStorage = new GameObject[Helmets.helmets.Count + 1]; // a slot a helmet model
             if (camo is MenuWeaponCamouflages weapon) // the weapon's model is loaded under the screen's model
             {
                 UnityEngine.Object.DestroyImmediate(weapon.menuWeaponLoaded.gameObject);
@@ -224,7 +223,6 @@ public static partial class Scenes
             StateButton(armory.buttons.requiredCup, MenuArmoryButton.ButtonType.requiredCup);
             StateButton(armory.buttons.requiredCupRank, MenuArmoryButton.ButtonType.requiredCupRank);
             StateButton(armory.buttons.requiredMaxPart, MenuArmoryButton.ButtonType.requiredMaxPart);
-            armory.menuHelmetLoaded.helmetcontroller.HelmetStorage = new GameObject[Helmets.helmets.Count + 1];
         } };
     }
 

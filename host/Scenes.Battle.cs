@@ -129,7 +129,6 @@ public static partial class Scenes
             foreach (var o in new[] { bs.statisticMeshes, bs.replayMeshes, bs.respawnblock }) o.SetActive(false);
             foreach (var b in new[] { bs.replayButton, bs.forcerespawnbutton }) b.gameObject.AddComponent<BoxCollider>();
             foreach (var o in new Component[] { bs.replayRotate, bs.energyMeshes.transform }) Fill(o.gameObject.AddComponent<SpritesAlphaControl>(), new List<Component>(), 1);
-            bs.votetimer = ServerData.VOTE_TIME;
         } },
         new Entry("BattleLog", typeof(GameBattleLog)) { parent = "HUD" },
         new Entry("Chat", typeof(Chat)) { parent = "HUD", setup = go => go.GetComponent<Chat>().controls.chatwords.SetActive(false) }, // the quick chat's words: shown by its button

@@ -11,7 +11,10 @@ public class HelmetController : MonoBehaviour
     public Action OnHelmetSwitched;
     private bool loading;
 
-    void Awake()
+    void Awake() { Fit(); }
+
+    // A slot a helmet type, past those the scene gave (a screen's OnEnable may switch before this Awake runs).
+    void Fit()
     {
         int size = HelmetStorage == null ? 0 : HelmetStorage.Length;
         foreach (Helmet h in Helmets.helmets)
@@ -21,6 +24,7 @@ public class HelmetController : MonoBehaviour
 
     public void SwitchHelmet(int type, int level, int aero, int camo)
     {
+        Fit();
         StopAllCoroutines();
         StartCoroutine(Switch(type, level, aero, camo));
     }
