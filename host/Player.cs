@@ -83,12 +83,12 @@ public class Player
     }
 
     /// <summary>The row showing this text (its n-th showing): the label or the nearest object around it that holds a
-    /// tk2dUIItem (a list's cells share a name, not their labels); the label itself if none does.</summary>
+    /// button (a list's cells share a name, not their labels); the label itself if none does.</summary>
     static GameObject Labelled(string text, int n = 1)
     {
         var label = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dTextMesh>()).Where(t => t.text == text).ElementAtOrDefault(n - 1)?.transform;
         for (var t = label; t != null; t = t.parent)
-            if (t.GetComponentInChildren<tk2dUIItem>() != null) return t.gameObject;
+            if (t.GetComponentInChildren<tk2dUIItem>() != null || t.GetComponentInChildren<Button>() != null) return t.gameObject;
         return label?.gameObject;
     }
 
