@@ -23,7 +23,7 @@ public class ArmoryTests
         run.Do("click PSG1"); // 3000 rank points needed, the player has 1850
         run.Player.Wait(4);
         screen = run.Show();
-        Assert.Contains("girlRequiredText  \"PSG1 ARMORY_UNBLOCK_TEXT SERGEANT\"", screen);
+        Assert.Contains("girlRequiredText  \"PSG1 is unlocked at the rank SERGEANT\"", screen);
         Assert.Contains("required  MenuArmoryButton", screen);
         Assert.Contains("valueText  \"70\"", screen);
 
@@ -75,7 +75,7 @@ public class ArmoryTests
         run.Player.Wait(1);
         var screen = run.Show();
         Assert.Contains("delivery  MenuArmoryButton", screen);
-        Assert.Contains("59 ^CbbbbbbffTIME_MIN", screen); // the hour's delivery counting down
+        Assert.Contains("59 ^Cbbbbbbffmin", screen); // the hour's delivery counting down
 
         run.Do("click delivery"); // hurry it for crystals
         run.Player.Wait(1);
@@ -177,7 +177,7 @@ public class ArmoryTests
         screen = run.Show();
         Assert.Contains("Dollars  \"12 100\"", screen);
         Assert.Contains("delivery  MenuUpgradeButton", screen);
-        Assert.Contains("14 ^CbbbbbbffTIME_MIN", screen); // the quarter hour's delivery
+        Assert.Contains("14 ^Cbbbbbbffmin", screen); // the quarter hour's delivery
 
         run.Do("click delivery");
         run.Player.Wait(1);
