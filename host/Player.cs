@@ -74,16 +74,23 @@ public class Player
         }
     }
 
-    public static GameObject Find(string name)
+    public static GameObject Find(string name) { return GameObject.Find(name) ?? Find(name, 1); }
+
+    /// <summary>The n-th active object of that name, counted as `show` lists them.</summary>
+    static GameObject Find(string name, int n)
     {
-        return GameObject.Find(name) ?? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>())
-            .Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<Transform>())
+            .Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).ElementAtOrDefault(n - 1);
     }
 
-    /// <summary>The active object showing this text (a list's cells share a name, not their labels).</summary>
-    static GameObject Labelled(string text)
+    /// <summary>The row showing this text (its n-th showing): the label or the nearest object around it that holds a
+    /// button (a list's cells share a name, not their labels); the label itself if none does.</summary>
+    static GameObject Labelled(string text, int n = 1)
     {
-        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dTextMesh>()).FirstOrDefault(t => t.text == text)?.gameObject;
+        var label = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<tk2dTextMesh>()).Where(t => t.text == text).ElementAtOrDefault(n - 1)?.transform;
+        for (var t = label; t != null; t = t.parent)
+            if (t.GetComponentInChildren<tk2dUIItem>() != null || t.GetComponentInChildren<Button>() != null) return t.gameObject;
+        return label?.gameObject;
     }
 
     public string Command(string line)
@@ -99,8 +106,9 @@ public class Player
                 Input.Press(key, true); Wait(Frame); Input.Press(key, false); Wait(Frame);
                 return "";
             case "click":
-                var target = Find(line.Trim().Substring(6)) ?? Labelled(line.Trim().Substring(6));
-                var item = target?.GetComponent<tk2dUIItem>();
+                string what = line.Trim().Substring(6), first = what.Substring(0, Math.Max(what.LastIndexOf(' '), 0)); // "<object> <n>": the n-th
+                var target = Find(what) ?? Labelled(what) ?? (int.TryParse(what.Substring(first.Length), out var n) && first != "" ? Find(first, n) ?? Labelled(first, n) : null);
+                var item = target?.GetComponentInChildren<tk2dUIItem>(); // on it, or the button of the row it is
                 var button = target?.GetComponentInChildren<Button>(); // the game's own raycast button: a tap raises its OnPressed
                 if (item == null && button != null) { button.OnPressed?.Invoke(); return Settle(); }
                 return item != null && item.Click() ? Settle() : "nothing to click there";
@@ -114,8 +122,8 @@ public class Player
             case "open": MenuNavigateRequest.ShowMenu(arg); return Settle(); // a menu screen by its name, as the menu's buttons open it
             case "show": return Show();
             case "sent": return Sent();
-            case "push": Services.Game.Push(arg, rest); Thread.Sleep(50); return Settle(); // the message crosses the socket
-            case "join": Services.Game.JoinRoom(arg); Thread.Sleep(50); return Settle(); // the server puts the client in this game room
+            case "push": Services.Game.Push(arg, rest); return Settle(); // returns once the client has taken the message in
+            case "join": Services.Game.JoinRoom(arg); return Settle(); // the server puts the client in this game room
             case "server":
                 if (arg == "off") { Services.Game.Stop(); Services.Game = null; }
                 else if (arg == "on" && Services.Game == null) { Services.StartGame(); sentShown = 0; }
@@ -170,7 +178,6 @@ public class Player
     /// <summary>What the client sent to the game server and posted to the web server since the last call.</summary>
     public string Sent()
     {
-        Thread.Sleep(30); // what was just sent crosses the socket
         var sb = new StringBuilder();
         var sent = Services.Game?.Sent ?? new GameServerStandIn.Request[0];
         for (; sentShown < sent.Length; sentShown++) sb.Append("sent ").Append(sent[sentShown]).Append('\n');

@@ -149,7 +149,6 @@ public static partial class Scenes
             buttons.requiredTuning = CustomiseButton<TButton>(buttons, "requiredTuning", MenuStateButton.ButtonType.requiredTuning);
             camo.buttons = buttons;
             foreach (var rotate in go.GetComponentsInChildren<Menu3DElementInputRotate>(true)) rotate.gameObject.AddComponent<tk2dUIItem>(); // the model turns under a finger
-            foreach (var helmets in go.GetComponentsInChildren<HelmetController>(true)) helmets.HelmetStorage = new GameObject[Helmets.helmets.Count + 1]; // a slot a helmet model
             if (camo is MenuWeaponCamouflages weapon) // the weapon's model is loaded under the screen's model
             {
                 UnityEngine.Object.DestroyImmediate(weapon.menuWeaponLoaded.gameObject);
@@ -262,7 +261,6 @@ public static partial class Scenes
             StateButton(armory.buttons.requiredCupRank, MenuArmoryButton.ButtonType.requiredCupRank);
             StateButton(armory.buttons.requiredMaxPart, MenuArmoryButton.ButtonType.requiredMaxPart);
             armory.girlRequiredText.transform.SetParent(armory.girlRequired.transform, false); // the lock's text, in its box
-            armory.menuHelmetLoaded.helmetcontroller.HelmetStorage = new GameObject[Helmets.helmets.Count + 1];
         } };
     }
 

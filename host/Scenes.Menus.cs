@@ -163,7 +163,6 @@ public static partial class Scenes
         menu.textprefab = Engine.Prefab("ProfileEquipmentRow");
         menu.textprefab.AddComponent<tk2dUIItem>();
         Fill(menu.textprefab.AddComponent<ProfileEquipmentElement>(), new List<Component>(), 1);
-        menu.menuHelmetLoaded.helmetcontroller.HelmetStorage = new GameObject[Helmets.helmets.Count + 1];
     }
 
     /// <summary>A child made inside its (inactive) parent, so that it wakes with the scene once its fields are set.</summary>

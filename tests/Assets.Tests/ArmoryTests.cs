@@ -23,7 +23,7 @@ public class ArmoryTests
         run.Do("click PSG1"); // 3000 rank points needed, the player has 1850
         run.Player.Wait(4);
         screen = run.Show();
-        Assert.Contains("girlRequiredText  \"PSG1 ARMORY_UNBLOCK_TEXT SERGEANT\"", screen);
+        Assert.Contains("girlRequiredText  \"PSG1 is unlocked at the rank SERGEANT\"", screen);
         Assert.Contains("required  MenuArmoryButton", screen);
         Assert.Contains("valueText  \"70\"", screen);
         Assert.Equal("cam00", Texture("ArmoryWeapon")); // its model wears its default camo
@@ -105,7 +105,7 @@ public class ArmoryTests
         run.Player.Wait(1);
         var screen = run.Show();
         Assert.Contains("delivery  MenuArmoryButton", screen);
-        Assert.Contains("59 ^CbbbbbbffTIME_MIN", screen); // the hour's delivery counting down
+        Assert.Contains("59 ^Cbbbbbbffmin", screen); // the hour's delivery counting down
 
         run.Do("click delivery"); // hurry it for crystals
         run.Player.Wait(1);
@@ -140,6 +140,8 @@ public class ArmoryTests
     [Fact]
     public void BuyingCrystalsWithRealMoneyIsRefusedByTheStoreAndNothingIsCredited()
     {
+        OnePF.OpenIAB.StandInPayNext(new OnePF.Purchase { OrderId = "GPA.1", OriginalJson = "{}", Signature = "c2ln" }, // an earlier start's:
+            new OnePF.SkuDetails { Sku = "com.sniperarena.dollars_5000", PriceValue = "0.99", CurrencyCode = "USD" });   // this one begins unpaid
         using var run = new Run();
         run.Player.Wait(1);
         run.Do("click ShopButton");
@@ -151,7 +153,7 @@ public class ArmoryTests
         run.Sent();
         run.Do("click buybutton");
         run.Player.Wait(2);
-        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("posted /androidbilling") || s.StartsWith("sent checkandroidpurchase"));
+        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("posted") || s.StartsWith("sent checkandroidpurchase"));
         var screen = run.Show();
         Assert.Contains("Dollars  \"12 500\"", screen);
         Assert.DoesNotContain("SpinerDialog", screen); // the wait is over, the shop stays
@@ -205,7 +207,7 @@ public class ArmoryTests
         screen = run.Show();
         Assert.Contains("Dollars  \"12 100\"", screen);
         Assert.Contains("delivery  MenuUpgradeButton", screen);
-        Assert.Contains("14 ^CbbbbbbffTIME_MIN", screen); // the quarter hour's delivery
+        Assert.Contains("14 ^Cbbbbbbffmin", screen); // the quarter hour's delivery
 
         run.Do("click delivery");
         run.Player.Wait(1);
