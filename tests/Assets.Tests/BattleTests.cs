@@ -11,13 +11,6 @@ public class BattleTests
     /// <summary>The last request of this command the client sent, or null.</summary>
     static GameServerStandIn.Request Sent(Run run, string cmd) { return run.Player.Services.Game.Sent.LastOrDefault(r => r.Cmd == cmd); }
 
-    /// <summary>Runs frames until the condition holds, for up to 30 s of real time (the downloads are real HTTP).</summary>
-    static void Until(Run run, System.Func<bool> condition)
-    {
-        for (var end = System.DateTime.UtcNow.AddSeconds(30); !condition() && System.DateTime.UtcNow < end;) run.Player.Wait(0.25f);
-        Assert.True(condition(), "timed out; on screen:\n" + run.Show());
-    }
-
     /// <summary>From the main menu through the map select screen: the play button of the map's card in the free-for-all page.</summary>
     static void PickMap(Run run, string map)
     {
@@ -31,7 +24,7 @@ public class BattleTests
     static void ToLevel(Run run, string map)
     {
         PickMap(run, map);
-        Until(run, () => Sent(run, "findgame") != null);
+        run.WaitFor(() => Sent(run, "findgame") != null, 30);
         run.Player.Services.Game.Push("findGameResponse", "{\"success\":[\"bool\",false]}");
         run.WaitFor(() => Sent(run, "creategame") != null);
         run.Player.Services.Game.JoinRoom("game1");
@@ -97,7 +90,7 @@ public class BattleTests
     {
         using var run = Start();
         PickMap(run, "Map03");
-        Until(run, () => Sent(run, "findgame") != null);
+        run.WaitFor(() => Sent(run, "findgame") != null, 30);
         Assert.Equal("findgame {\"map\":[\"int\",2],\"battle_mode\":[\"int\",0],\"a\":[\"utf\",\"d41d8cd98f00b204e9800998ecf8427e\"]}", Sent(run, "findgame").ToString());
         Assert.NotNull(EnemyCharacter.enemy.standPrefab);
         Assert.NotNull(EnemyCharacter.enemy.lyingPrefab);
@@ -219,14 +212,14 @@ public class BattleTests
         run.Do("click sh_btn");
         Assert.Equal(6, run.Show().Split('\n').Count(l => l.Trim() == "Word  ChatWord"));
         run.Do("click Word");
-        Until(run, () => Sent(run, "gamechat") != null); // the request crosses the socket
+        run.WaitFor(() => Sent(run, "gamechat") != null, 30); // the request crosses the socket
         Assert.Equal(1, Sent(run, "gamechat").Params.GetInt("wordid"));
 
         // IR vision: the special device's button switches it on; its effect shows and its working time is reported
         run.Do("click hideButton");
         run.Player.Wait(4);
         Assert.Contains("noiseEffect  GameSpecialDeviceEffect", run.Show());
-        Until(run, () => Sent(run, "ir_work_time") != null);
+        run.WaitFor(() => Sent(run, "ir_work_time") != null, 30);
     }
 
     [Fact]
@@ -243,7 +236,7 @@ public class BattleTests
         // the player has one health booster: a tap sends its use; a second tap while the server answers sends nothing more
         run.Do("click health");
         run.Do("click health");
-        Until(run, () => Sent(run, "use_booster") != null);
+        run.WaitFor(() => Sent(run, "use_booster") != null, 30);
         Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "use_booster");
         Assert.Equal("use_booster {\"type\":[\"int\",0],\"permanent\":[\"int\",0]} room=game1", Sent(run, "use_booster").ToString());
         // the server switches it on: none left, and the player is healed
@@ -262,7 +255,7 @@ public class BattleTests
         Assert.False(boosters["location"].confirm.activeSelf);
         Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "use_booster");
         Assert.True(boosters["bullet"].buybutton.Click());
-        Until(run, () => Sent(run, "buy_booster_in_battle") != null);
+        run.WaitFor(() => Sent(run, "buy_booster_in_battle") != null, 30);
         Assert.Equal("buy_booster_in_battle {\"group\":[\"int\",3],\"id\":[\"int\",4]} room=game1", Sent(run, "buy_booster_in_battle").ToString());
         Assert.Equal(32, Money.Cry);
         Assert.False(boosters["bullet"].confirm.activeSelf);
@@ -288,7 +281,7 @@ public class BattleTests
         run.Do("click shootButton");
         run.Player.Wait(1);
         Assert.Equal("Bonus 1", Sent(run, "playerfire").Params.GetUtfString("playertarget") + " " + Sent(run, "playerfire").Params.GetUtfString("playerpart"));
-        Until(run, () => Sent(run, "bonuscheckhit") != null);
+        run.WaitFor(() => Sent(run, "bonuscheckhit") != null, 30);
         Assert.Equal("bonuscheckhit {\"spawnid\":[\"int\",1],\"shooter\":[\"utf\",\"" + Me + "\"]} room=game1", Sent(run, "bonuscheckhit").ToString());
         Assert.Null(Sent(run, "checkhit"));
         run.Do(Taken(Me, 1, 1));
@@ -311,7 +304,7 @@ public class BattleTests
         run.Player.Wait(2);
         var hud = run.Show();
         Assert.DoesNotContain("noiseEffect  GameSpecialDeviceEffect", hud);
-        Assert.Matches("timer  \"00:2[89]\"", hud);
+        Assert.Matches("timer  \"00:2[78]\"", hud); // 30 s less the 2 or 3 whole seconds begun since the hit
 
         // the deer further left falls when shot, and the shot names no one
         run.Do("drag -150 0");

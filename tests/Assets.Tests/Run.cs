@@ -20,10 +20,11 @@ public sealed class Run : IDisposable
         catch { Player.Stop(); throw; }
     }
 
-    /// <summary>Runs frames until the condition holds (at most a minute of game time).</summary>
+    /// <summary>Runs frames until the condition holds (at most a minute of game time and of real time: downloads take real time).</summary>
     public void WaitFor(Func<bool> condition, float seconds = 60)
     {
-        for (float t = 0; t < seconds && !condition(); t += 0.25f) Player.Wait(0.25f);
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        for (float t = 0; (t < seconds || DateTime.UtcNow < end) && !condition(); t += 0.25f) Player.Wait(0.25f);
         Assert.True(condition(), "timed out; on screen:\n" + Player.Show());
     }
 
