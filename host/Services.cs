@@ -75,6 +75,7 @@ public class Services
         }
         else if (File.Exists(path)) body = Encoding.UTF8.GetBytes(File.ReadAllText(path).Replace("{web}", Web).Replace("{address}", settings.address));
         else { context.Response.StatusCode = 404; body = new byte[0]; }
+        context.Response.KeepAlive = false; // a start after a stop reaches the new server, not a kept connection to the last one
         context.Response.OutputStream.Write(body, 0, body.Length);
         context.Response.Close();
     }
