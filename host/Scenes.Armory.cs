@@ -11,11 +11,12 @@ public static partial class Scenes
         ArmoryMenuButton("ArmoryButton", "ArmoryWeaponMenu"),
         ArmoryMenuButton("HelmetsButton", "ArmoryHelmetsMenu"),
         ArmoryMenuButton("ShopButton", "ShopBaseMenu"),
-        ArmoryMenuButton("UpgradeButton", "UpgradeMenu"),
+        UpgradeMenuButton(),
         Preview(),
     }.Concat(Preview3d(Screen("ArmoryWeaponMenu", false, Bottom("WeaponsScroll", SniperArena.Items.weapon), Armory("ArmoryWeapon", SniperArena.Items.weapon, "WeaponsScroll"))))
      .Concat(Preview3d(Screen("ArmoryHelmetsMenu", false, Bottom("HelmetsScroll", SniperArena.Items.helmet), Armory("ArmoryHelmets", SniperArena.Items.helmet, "HelmetsScroll"))))
-     .Concat(Preview3d(Screen("UpgradeMenu", false, Parts("PartsScroll"), Upgrade("Upgrade", SniperArena.Items.weapon, "PartsScroll"))))
+     .Concat(Preview3d(Screen("UpgradeMenu", false, Parts("PartsScroll", SniperArena.Items.weapon), Upgrade("Upgrade", SniperArena.Items.weapon, "PartsScroll"))))
+     .Concat(Preview3d(Screen("UpgradeHelmetsMenu", false, Parts("HelmetPartsScroll", SniperArena.Items.helmet), Upgrade("UpgradeHelmet", SniperArena.Items.helmet, "HelmetPartsScroll"))))
      .Concat(Screen("ShopBaseMenu", false, new Entry("ShopBaseMenuElements", typeof(MenuShopBase)) { setup = go =>
         {
             var shop = go.GetComponent<MenuShopBase>();
@@ -207,6 +208,17 @@ public static partial class Scenes
         } };
     }
 
+    /// <summary>The main menu's upgrade button: it opens the upgrade screen of the item the preview shows (MenuNavigateRequestWithItem).</summary>
+    static Entry UpgradeMenuButton()
+    {
+        return new Entry("UpgradeButton", typeof(tk2dUIItem), typeof(BoxCollider), typeof(MenuNavigateRequestWithItem)) { parent = "MainMenuElements", setup = go =>
+        {
+            var request = go.GetComponent<MenuNavigateRequestWithItem>();
+            request.requests = new[] { (SniperArena.Items.weapon, "UpgradeMenu"), (SniperArena.Items.helmet, "UpgradeHelmetsMenu") }.Select(r =>
+                new MenuNavigateRequestWithItem.ItemCondition { item = r.Item1, menu = request.navigator.transform.parent.Find(r.Item2).GetComponent<MenuElements>() }).ToArray();
+        } };
+    }
+
     /// <summary>The screens whose 3D models the navigator scales (MenuPreview3dObjects on the screen).</summary>
     static IEnumerable<Entry> Preview3d(IEnumerable<Entry> screen)
     {
@@ -264,17 +276,18 @@ public static partial class Scenes
         } };
     }
 
-    /// <summary>The upgrade screen's bottom scroll: a cell a weapon part (the scene's buttons, tagged as the scroll finds them).</summary>
-    static Entry Parts(string name)
+    /// <summary>An upgrade screen's bottom scroll: a cell a weapon or helmet part (the scene's buttons, tagged as the scroll finds them).</summary>
+    static Entry Parts(string name, SniperArena.Items item)
     {
         return new Entry(name, typeof(BottomScroll)) { setup = go =>
         {
             var scroll = go.GetComponent<BottomScroll>();
-            foreach (WeaponPart.WeaponPartType part in Enum.GetValues(typeof(WeaponPart.WeaponPartType)))
+            foreach (Enum part in Enum.GetValues(item == SniperArena.Items.weapon ? typeof(WeaponPart.WeaponPartType) : typeof(HelmetPart.HelmetPartType)))
             {
                 var cell = Child(go.transform, part.ToString(), ArmoryPrefabs["BottomItem"]);
                 cell.tag = "BottomBtn";
-                cell.AddComponent<MenuUpdWeaponButton>().weaponPart = part;
+                if (part is WeaponPart.WeaponPartType weaponPart) cell.AddComponent<MenuUpdWeaponButton>().weaponPart = weaponPart;
+                else cell.AddComponent<MenuUpdHelmetButton>().helmetPart = (HelmetPart.HelmetPartType)part;
             }
             scroll.useSelector = true;
             scroll.visibleCells = 3;
@@ -284,7 +297,7 @@ public static partial class Scenes
         } };
     }
 
-    /// <summary>MenuUpgrade for the installed weapon: its part's stage arrows and state buttons.</summary>
+    /// <summary>MenuUpgrade for the installed weapon or helmet: its part's stage arrows and state buttons.</summary>
     static Entry Upgrade(string name, SniperArena.Items item, string parts)
     {
         return new Entry(name, typeof(MenuUpgrade)) { setup = go =>
@@ -292,9 +305,9 @@ public static partial class Scenes
             var upgrade = go.GetComponent<MenuUpgrade>();
             upgrade.item = item;
             upgrade.partNavigator = go.transform.parent.Find(parts).GetComponent<BottomScroll>();
-            var smart = upgrade.smartButtons; // the smart kit's buttons, for the weapon that upgrades the installed one
+            var smart = upgrade.smartButtons; // the smart kit's buttons, for the item that upgrades the installed one
             var kit = Child(go.transform, "smartArmory");
-            kit.SetActive(false); // holds the kit's weapon for the buttons, not a screen of its own
+            kit.SetActive(false); // holds the kit's weapon or helmet for the buttons, not a screen of its own
             smart.menuArmory = kit.AddComponent<MenuArmory>();
             smart.menuArmory.bottomNavigator = upgrade.partNavigator;
             StateButton(smart.upgrade, MenuArmoryButton.ButtonType.upgrade);
@@ -305,11 +318,14 @@ public static partial class Scenes
             StateButton(smart.requiredCup, MenuArmoryButton.ButtonType.requiredCup);
             StateButton(smart.requiredCupRank, MenuArmoryButton.ButtonType.requiredCupRank);
             StateButton(smart.requiredMaxPart, MenuArmoryButton.ButtonType.requiredMaxPart);
-            Fill(upgrade.model.gameObject.AddComponent<MenuArmoryPosCorrection>(), new List<Component>(), 1);
-            Fill(upgrade.model.gameObject.AddComponent<MenuArmorySizeCorrection>(), new List<Component>(), 1);
-            var loaded = upgrade.model.gameObject.AddComponent<MenuWeaponLoaded>();
-            Fill(loaded, new List<Component>(), 1);
-            upgrade.weaponsLoaded = loaded;
+            if (item == SniperArena.Items.weapon)
+            {
+                Fill(upgrade.model.gameObject.AddComponent<MenuArmoryPosCorrection>(), new List<Component>(), 1);
+                Fill(upgrade.model.gameObject.AddComponent<MenuArmorySizeCorrection>(), new List<Component>(), 1);
+                var loaded = upgrade.model.gameObject.AddComponent<MenuWeaponLoaded>();
+                Fill(loaded, new List<Component>(), 1);
+                upgrade.weaponsLoaded = loaded;
+            }
             upgrade.stages.leftBtn.gameObject.AddComponent<BoxCollider>();
             upgrade.stages.rightBtn.gameObject.AddComponent<BoxCollider>();
             upgrade.stages.leftBtn.name = "StageLeft";

@@ -418,5 +418,24 @@ public class ArmoryTests
         Assert.Contains("UPGRADE_KIT_INSTALLED_M21Smart", screen);
         Assert.DoesNotContain("smartButtons", screen); // the smart M21 has no kit of its own
         Assert.Equal(8, Weapons.GetActiveWeapon().type);
+
+        run.Do("push helmetinstalled {\"helmettype\":1}"); // the helmet the account's smart Helmet_02 upgrades ("hrq": its type + 1)
+        run.Do("push dollarsupdate {\"dollars\":10500}");
+        run.Do("click backBtn");
+        run.Do("click LeftBtn"); // the preview turns to the helmet: the upgrade button opens the helmet's screen
+        run.Player.Wait(2);
+        run.Do("click UpgradeButton");
+        run.Player.Wait(4);
+        Assert.Contains("cost  \"7 000\"", run.Show());
+        run.Do("click MenuRoot/UpgradeHelmetsMenu/UpgradeHelmet/smartButtons/upgrade");
+        run.Player.Wait(1);
+        Assert.Contains(run.Sent(), s => s == "sent buyhelmet {\"helmettype\":[\"int\",2]}");
+        users = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(run.Player.Services.Game.Account.GetSFSObject("helmets").GetUtfStringArray("jsonhelmetsuser")));
+        users["helmets"][0]["pO"]["a"] = false;
+        users["helmets"][2]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
+        run.Do("push smart_helmet_upgrade_ok {\"jsonhelmetsuser\":[\"utf[]\",[" + System.Text.Json.JsonSerializer.Serialize(users.ToJsonString()) + "]]}");
+        run.Player.Wait(1);
+        Assert.Contains("UPGRADE_KIT_INSTALLED_Helmet_02", run.Show());
+        Assert.Equal(2, Helmets.GetActiveHelmet().type);
     }
 }
