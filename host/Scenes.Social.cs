@@ -318,7 +318,9 @@ public static partial class Scenes
         hire.gameObject.AddComponent<BoxCollider>(); hire.gameObject.AddComponent<GrayButton>(); Fill(hire.gameObject.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
         hire.sendMessageTarget = fishing.gameObject; hire.SendMessageOnClickMethodName = "OnHire";
         fishing.gameObject.SetActive(false);
-        var squad = Panel("SquadRatings", MenuRatingPersonal.Type.squad); // "Squad" would fill the squad rewards, which the login leaves empty
+        var squad = Panel("Squad", MenuRatingPersonal.Type.squad);
+        foreach (var f in new[] { "ratingPosition", "ratingReward", "ratingPositionRoyal", "ratingRewardRoyal", "ratingPositionTournament", "ratingRewardTournament" })
+            Set(squad, f, Enumerable.Range(0, 3).Select(i => Child(squad.Content.transform, f + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray()); // the places' rewards
         List(squad, "weekRating", MenuRatingPersonal.Areas.squad_week, typeof(RatingSquadRow), menu.squadWeek, true);
         List(squad, "weekRoyalrating", MenuRatingPersonal.Areas.squad_royale, typeof(RatingSquadRow), menu.squadRoyal);
         List(squad, "alltimerating", MenuRatingPersonal.Areas.squad_alltime, typeof(RatingSquadRow));
