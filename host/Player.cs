@@ -119,6 +119,7 @@ public class Player
                 Drag(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
                 return Settle();
             case "pinch": Pinch(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return Settle();
+            case "wheel": tk2dUIManager.Instance.SimulateScrollWheel(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return Settle(); // the mouse wheel turned by that much
             case "open": MenuNavigateRequest.ShowMenu(arg); return Settle(); // a menu screen by its name, as the menu's buttons open it
             case "show": return Show();
             case "sent": return Sent();

@@ -218,6 +218,7 @@ public static partial class Scenes
                 var g = o as GameObject ?? ((Component)o).gameObject;
                 FillNested(g);
                 if (g.GetComponent<BS_Row>() is BS_Row row) row.acceptIcon.SetActive(false); // a scoreboard row's replay vote mark: shown when its player votes
+                if (g.GetComponent<GameScope>() is GameScope scope) scope.zoomScope.SetActive(false); // the scope's zoomed view: shown when the scope opens
                 return o;
             };
             first(go);
