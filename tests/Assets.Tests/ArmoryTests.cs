@@ -192,12 +192,12 @@ public class ArmoryTests
         run.Do("click barrel"); // stage 1 installed: stage 2 is for sale
         run.Player.Wait(3);
         var screen = run.Show();
-        Assert.Contains("description  \"UPGRADE_TRAC300_barrel_2\"", screen);
+        Assert.Contains("description  \"TRAC300 barrel, stage 2\"", screen);
         Assert.Contains("upgrade  MenuUpgradeButton", screen);
 
         run.Do("click silencer"); // nothing bought yet: stage 1, 400 dollars
         run.Player.Wait(3);
-        Assert.Contains("description  \"UPGRADE_TRAC300_silencer_1\"", run.Show());
+        Assert.Contains("description  \"TRAC300 silencer, stage 1\"", run.Show());
         run.Sent();
         run.Do("click MenuRoot/UpgradeMenu/Upgrade/buttons/upgrade"); // the part's, beside the smart kit's
         run.Player.Wait(1);
@@ -222,7 +222,7 @@ public class ArmoryTests
         screen = run.Show();
         Assert.Contains("Crystals  \"38\"", screen);
         Assert.Contains("valueText  \"1.27\"", screen); // the silencer's speed added
-        Assert.Contains("description  \"UPGRADE_TRAC300_silencer_2\"", screen); // on to the next stage for sale
+        Assert.Contains("description  \"TRAC300 silencer, stage 2\"", screen); // on to the next stage for sale
     }
 
     [Fact]
@@ -365,7 +365,7 @@ public class ArmoryTests
         run.Do("push player_profile " + MenusTests.Profile);
         run.Do("click TransferGift");
         run.Player.Wait(2);
-        Assert.Contains("caption  \"BTN_GO_SHOP\"", run.Show()); // the account may give nothing yet
+        Assert.Contains("caption  \"To the shop\"", run.Show()); // the account may give nothing yet
         run.Sent();
         run.Do("click " + GiftButton);
         run.Player.Wait(2);
@@ -382,7 +382,7 @@ public class ArmoryTests
         run.Do("type dollarsInput 3000"); // more than may be given
         run.Do("type crystalsInput 5");
         run.Do("click " + GiftButton);
-        Assert.Contains("errormesh  \"GIFT_ERROR\"", run.Show());
+        Assert.Contains("errormesh  \"The gift could not be sent.\"", run.Show());
         run.Do("type dollarsInput 1500");
         run.Do("click " + GiftButton);
         Assert.Equal(new[] { "sent transfer_gift {\"to_id\":[\"int\",200002],\"dollars\":[\"int\",1500],\"crystals\":[\"int\",5],\"to_name\":[\"utf\",\"GHOST\"]}" },
@@ -415,7 +415,7 @@ public class ArmoryTests
         run.Do("push smart_rifle_upgrade_ok {\"jsonweaponsuser\":[\"utf[]\",[" + System.Text.Json.JsonSerializer.Serialize(users.ToJsonString()) + "]]}");
         run.Player.Wait(1);
         var screen = run.Show();
-        Assert.Contains("UPGRADE_KIT_INSTALLED_M21Smart", screen);
+        Assert.Contains("The smart kit is installed on your M21.", screen);
         Assert.DoesNotContain("smartButtons", screen); // the smart M21 has no kit of its own
         Assert.Equal(8, Weapons.GetActiveWeapon().type);
 
@@ -435,7 +435,7 @@ public class ArmoryTests
         users["helmets"][2]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
         run.Do("push smart_helmet_upgrade_ok {\"jsonhelmetsuser\":[\"utf[]\",[" + System.Text.Json.JsonSerializer.Serialize(users.ToJsonString()) + "]]}");
         run.Player.Wait(1);
-        Assert.Contains("UPGRADE_KIT_INSTALLED_Helmet_02", run.Show());
+        Assert.Contains("The smart kit is installed on your helmet.", run.Show());
         Assert.Equal(2, Helmets.GetActiveHelmet().type);
     }
 }
