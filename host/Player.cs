@@ -132,7 +132,7 @@ public class Player
                 return "";
             case "pause": Engine.Pause(arg != "off"); return Settle(); // the app to the background ("pause"), or back ("pause off")
             case "quit": Quit = true; return "";
-            default: return "unknown command: " + words[0] + " (wait, click, type, key, drag, open, show, sent, push, join, server, pause, quit)";
+            default: return "unknown command: " + words[0] + " (wait, click, type, key, drag, pinch, wheel, open, show, sent, push, join, server, pause, quit)";
         }
     }
 
