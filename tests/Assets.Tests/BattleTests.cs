@@ -211,6 +211,8 @@ public class BattleTests
         Assert.Contains("namemesh  \"GHOST:\"", run.Show());
         run.Do("click sh_btn");
         Assert.Equal(6, run.Show().Split('\n').Count(l => l.Trim() == "Word  ChatWord"));
+        Assert.Contains("mesh  \"HELLO!\"", run.Show()); // the words, translated at login from the list loaded at the start
+        Assert.DoesNotContain("GAMECHAT_", run.Show());
         run.Do("click Word");
         run.WaitFor(() => Sent(run, "gamechat") != null, 30); // the request crosses the socket
         Assert.Equal(1, Sent(run, "gamechat").Params.GetInt("wordid"));

@@ -4,8 +4,13 @@ using Xunit;
 
 public class LaunchTests
 {
-    // A word as the code shows it: in the language loaded so far (before any login in the process, the word itself).
-    static string Word(string index) { return Localization.GetTranslationForWordIndex(index); }
+    // A word as the code shows it, in the current language: the game's word list is loaded at the start, before login.
+    static string Word(string index)
+    {
+        var word = Localization.GetTranslationForWordIndex(index);
+        Assert.NotEqual(index, word);
+        return word;
+    }
     static WarningDialog Dialog() { return DialogCamera.Instance?.centerPosition.GetComponentInChildren<WarningDialog>(); }
 
     [Fact]
@@ -46,6 +51,19 @@ public class LaunchTests
         var screen = run.Show();
         Assert.Contains("header  \"" + Word(header) + "\"", screen);
         Assert.Contains("buttonLabel  \"" + Word(button) + "\"", screen);
+    }
+
+    [Fact]
+    public void BeforeLoginTheWarningIsInTheLanguageSavedLastTime()
+    {
+        using var run = new Run(toMenu: false, beforeStart: p =>
+        {
+            PlayerPrefs.Reload();
+            PlayerPrefs.SetString("language_str", "ru");
+            PlayerPrefs.Save();
+        });
+        run.Do("server off");
+        run.WaitFor(() => run.Show().Contains("header  \"Проблема соединения\""));
     }
 
     [Fact]

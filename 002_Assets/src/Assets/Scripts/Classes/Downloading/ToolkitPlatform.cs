@@ -10,6 +10,8 @@ public class ToolkitPlatform : MonoBehaviour
 	void Awake () 
 	{
 		Sounds.SetupFromPrefsVolume();
+		Localization.SetCurrentLanguage(PlayerPrefs.GetString("language_str", NativePlugin.GetLanguage()));
+		SniperArena.LoadLocalizations();
 		if (tk2dCamera.Instance.TargetResolution.y < 768)
 			platforms = PlatformList.x2;
 		else
