@@ -110,7 +110,12 @@ public static partial class Scenes
         } })
         .Concat(new[] { AchivementsMenuBase.Sections.achivements, AchivementsMenuBase.Sections.vip }.Select(k =>
             new Entry("Achivements_" + k, typeof(MenuAchivements)) { parent = "AchivementsMenuElements", inactive = k != AchivementsMenuBase.Sections.achivements, setup = go =>
-                go.GetComponent<MenuAchivements>().currentSection = k }));
+            {
+                var menu = go.GetComponent<MenuAchivements>();
+                menu.currentSection = k;
+                UnityEngine.Object.DestroyImmediate(menu.achivementsTabs); // the screen's section tabs, hidden for another player's
+                menu.achivementsTabs = go.transform.parent.GetComponent<AchivementsMenuBase>().tabs.gameObject;
+            } }));
 
     // leads a new player's first steps (tutorial stages 202-404): the buttons it presses and watches are those of the screens
     // made before it (the main menu's, the armory's, the upgrade screen's, the results table's); its pointers are hidden until shown
@@ -159,6 +164,10 @@ public static partial class Scenes
         if (menu.control3Dobjects.elements.Length == 0) menu.control3Dobjects.elements = new[] { new MenuPreview3dObjects.PreviewElement3D(), new MenuPreview3dObjects.PreviewElement3D() };
         menu.control3Dobjects.elements[(int)kind].obj = kind == ProfileEquipmentsMenu.Equipment.Weapon ? menu.menuWeaponLoaded.transform : menu.menuHelmetLoaded.transform; // the models, scaled with the screen
         menu.button.name = kind == ProfileEquipmentsMenu.Equipment.Weapon ? "OwnedRifles" : "OwnedHelmets"; // the equipped item or the owned list
+        foreach (var t in new[] { menu.elementName.transform, menu.elementStats.transform, menu.modelblock.transform }) t.SetParent(menu.equipGO.transform, false);
+        foreach (var t in new[] { menu.menuWeaponLoaded.transform, menu.menuHelmetLoaded.transform }) t.SetParent(menu.modelblock.transform, false); // the models
+        foreach (var t in new[] { menu.scroll.transform, menu.contentgo.transform, menu.loadinggo.transform, menu.ownedText.transform }) t.SetParent(menu.ownedGO.transform, false);
+        menu.ownedGO.SetActive(false);
         UnityEngine.Object.DestroyImmediate(menu.textprefab); // the scene's prefab, not a blank child
         menu.textprefab = Engine.Prefab("ProfileEquipmentRow");
         menu.textprefab.AddComponent<tk2dUIItem>();

@@ -100,7 +100,9 @@ public static partial class Scenes
             var p = go.GetComponent<MenuPlatoon>();
             p.playerPrefab = ((Component)Prefab(typeof(PlatoonPlayerElement), "PlatoonPlayerElement")).gameObject;
             MemberMenus(p.playerPrefab.GetComponent<PlatoonPlayerElement>());
-            p.platoonPrefab = PlatoonInviteRow();
+            var invite = (PlatoonInviteShortRow)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow"); // an invite to the player: no invite button
+            Drop(ref invite.inviteButton);
+            p.platoonPrefab = invite.gameObject;
             p.sectionPrefab.AddComponent<tk2dTextMesh>();
             p.acceptButton.AddComponent<tk2dUIItem>(); p.acceptButton.AddComponent<PlatoonJoinButton>();
             p.createButton.AddComponent<tk2dUIItem>();

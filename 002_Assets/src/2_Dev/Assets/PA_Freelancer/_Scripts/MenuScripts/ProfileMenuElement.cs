@@ -10,12 +10,17 @@ public class ProfileMenuElement : MonoBehaviour
 	public tk2dSprite flagIcon;
 	public tk2dSprite rankIcon;
 	public new tk2dTextMesh name;
+	public FriendInviteButton friendInvite;
+	public FriendDeleteButton friendDelete;
+	public ProfileMenuBase profileMenu; // the sections, and the squad invite button
 
 	void OnEnable()
 	{
 		MenuElements menu = GetComponentInParent<MenuElements>();
 		player = menu.args.ContainsKey("user_id") ? Convert.ToInt64(menu.args["user_id"]) : SAUser.USER_DB_ID;
 		SocketServerLink.Instance.OnPlayerProfileReceived += OnPlayerProfileReceived;
+		SocketServer.Instance.OnFriendAddOk += Init;
+		SocketServer.Instance.OnFriendRemoveOk += Init;
 		if (PlayerProfile.Instance.user_id != player)
 			SocketServerLink.Instance.GetPlayerProfile((int)player);
 		Init();
@@ -24,20 +29,27 @@ public class ProfileMenuElement : MonoBehaviour
 	void OnDisable()
 	{
 		SocketServerLink.Instance.OnPlayerProfileReceived -= OnPlayerProfileReceived;
+		SocketServer.Instance.OnFriendAddOk -= Init;
+		SocketServer.Instance.OnFriendRemoveOk -= Init;
 	}
 
 	// The profile came: the header and the open section show it.
 	void OnPlayerProfileReceived()
 	{
 		Init();
-		ProfileMenuBase profileMenu = FindObjectOfType<ProfileMenuBase>();
 		profileMenu.HideAllSections();
 		profileMenu.ShowCurrentSection();
 	}
 
-	// Shows the player's own values, or another player's once get_player_profile has answered.
+	// Shows the player's own values, or another player's once get_player_profile has answered, with the buttons
+	// that profile offers: add or remove a friend, invite into the player's squad.
 	public void Init()
 	{
+		bool other = player != SAUser.USER_DB_ID && PlayerProfile.Instance.user_id == player;
+		bool friend = Array.IndexOf(SAUser.friends, (int)player) >= 0;
+		friendInvite.gameObject.SetActive(other && !friend);
+		friendDelete.gameObject.SetActive(other && friend);
+		profileMenu.squadInviteBtn.SetActive(other && SAUser.squad_id != 0 && PlayerProfile.Instance.squad_id != SAUser.squad_id);
 		if (player == SAUser.USER_DB_ID)
 			Show(SAUser.avatar_id, SAUser.goose, SAUser.flag_id, Rankpoints.Value, SAUser.GetFullName());
 		else if (PlayerProfile.Instance.user_id == player)
