@@ -74,7 +74,7 @@ public class Player
         }
     }
 
-    public static GameObject Find(string name) { return GameObject.Find(name) ?? Find(name, 1); }
+    public static GameObject Find(string name) { return Find(name, 1) ?? GameObject.Find(name); } // as `show` lists them; a path as GameObject.Find reads it
 
     /// <summary>The n-th active object of that name, counted as `show` lists them.</summary>
     static GameObject Find(string name, int n)

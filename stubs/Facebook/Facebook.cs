@@ -1,5 +1,5 @@
 // Stand-in for the Facebook Unity SDK (vendor library, absent): init succeeds but sign-in never does (login answers
-// cancelled, IsLoggedIn stays false, Graph calls and shares answer an error); no account is made up. Calls go to FB.Calls.
+// cancelled, IsLoggedIn stays false, Graph calls and shares answer an error); no account is made up. Calls go to FB.Calls and the output.
 using System;
 using System.Collections.Generic;
 
@@ -27,39 +27,40 @@ namespace Facebook.Unity
     public static class FB
     {
         public static readonly List<string> Calls = new();
+        static void Record(string call) { Calls.Add(call); UnityEngine.Debug.Log("[facebook] " + call); }
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => false;
         static FBResult NotSignedIn => new() { Error = "not signed in (Facebook stand-in)" };
 
         public static void Init(Action onInitComplete = null, Action<bool> onHideUnity = null)
         {
-            Calls.Add("Init");
+            Record("Init");
             IsInitialized = true;
             onInitComplete?.Invoke();
         }
-        public static void ActivateApp() => Calls.Add("ActivateApp");
-        public static void LogOut() => Calls.Add("LogOut");
+        public static void ActivateApp() => Record("ActivateApp");
+        public static void LogOut() => Record("LogOut");
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, Action<ILoginResult> callback = null)
         {
-            Calls.Add("LogInWithReadPermissions");
+            Record("LogInWithReadPermissions");
             callback?.Invoke(new FBResult { RawResult = "{\"cancelled\":true}" });
         }
         public static void API(string query, HttpMethod method, Action<IGraphResult> callback = null)
         {
-            Calls.Add("API " + query);
+            Record("API " + query);
             callback?.Invoke(NotSignedIn);
         }
         public static void FeedShare(string toId = "", Uri link = null, string linkName = "", string linkCaption = "",
             string linkDescription = "", Uri picture = null, string mediaSource = "", Action<IShareResult> callback = null)
         {
-            Calls.Add("FeedShare " + link);
+            Record("FeedShare " + link);
             callback?.Invoke(NotSignedIn);
         }
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
-            => Calls.Add("LogAppEvent " + logEvent);
+            => Record("LogAppEvent " + logEvent);
         public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
-            => Calls.Add("LogPurchase " + logPurchase + " " + currency);
+            => Record("LogPurchase " + logPurchase + " " + currency);
     }
 }
 

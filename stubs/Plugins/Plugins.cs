@@ -1,9 +1,11 @@
 // Stand-ins for the native plug-ins the game calls but nothing declares (GameKit/Game Center, Flurry, Chartboost,
-// OneSignal, GA, UniAndroidPermission): each does nothing but record its calls in its Calls list.
+// OneSignal, GA, UniAndroidPermission): each does nothing but record its calls: GameKit and UniAndroidPermission in
+// their Calls lists, the analytics by printing a line a call.
 // GameKit is started but signs nobody in; permissions are granted, as on a device where the player allowed them.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
+using UnityEngine;
 
 public static class GameKitPlugin
 {
@@ -20,28 +22,25 @@ public static class GameKitPlugin
 public class FlurryPlugin
 {
     public static FlurryPlugin Instance { get; } = new();
-    public static readonly List<string> Calls = new();
-    public void Init() => Calls.Add("Init");
+    public void Init() => Debug.Log("[flurry] Init");
 }
 
 public class ChartBoostPlugin
 {
     public static ChartBoostPlugin Instance { get; } = new();
-    public static readonly List<string> Calls = new();
-    public void Init() => Calls.Add("Init");
+    public void Init() => Debug.Log("[chartboost] Init");
 }
 
 public class OneSignalPlugin
 {
     public static OneSignalPlugin Current { get; } = new();
-    public static readonly List<string> Calls = new();
-    public void OnLoginSuccess(ISFSObject data) => Calls.Add("OnLoginSuccess");
+    public void OnLoginSuccess(ISFSObject data) => Debug.Log("[onesignal] OnLoginSuccess");
 }
 
 public static class GA
 {
-    public static readonly List<string> Calls = new();
-    public static void LogScreen(string screen) => Calls.Add("LogScreen " + screen);
+    static string last; // the menu's preview logs its screen every frame: a line when the screen changes
+    public static void LogScreen(string screen) { if (screen != last) Debug.Log("[ga] LogScreen " + (last = screen)); }
 }
 
 public enum AndroidPermission { GET_ACCOUNTS }

@@ -1,4 +1,4 @@
-// Stand-in for the TUNE attribution SDK (vendor library, absent): measures nothing; each call is recorded in Tune.Calls.
+// Stand-in for the TUNE attribution SDK (vendor library, absent): measures nothing; each call is recorded in Tune.Calls and printed.
 using System.Collections.Generic;
 
 namespace TuneSDK
@@ -22,10 +22,11 @@ namespace TuneSDK
     public static class Tune
     {
         public static readonly List<string> Calls = new();
-        public static void Init(string advertiserId, string conversionKey) => Calls.Add("Init " + advertiserId);
-        public static void SetPackageName(string packageName) => Calls.Add("SetPackageName " + packageName);
-        public static void MeasureSession() => Calls.Add("MeasureSession");
-        public static void SetUserId(string userId) => Calls.Add("SetUserId " + userId);
-        public static void MeasureEvent(TuneEvent e) => Calls.Add("MeasureEvent " + e.name + " " + e.revenue + " " + e.currencyCode);
+        static void Record(string call) { Calls.Add(call); UnityEngine.Debug.Log("[tune] " + call); }
+        public static void Init(string advertiserId, string conversionKey) => Record("Init " + advertiserId);
+        public static void SetPackageName(string packageName) => Record("SetPackageName " + packageName);
+        public static void MeasureSession() => Record("MeasureSession");
+        public static void SetUserId(string userId) => Record("SetUserId " + userId);
+        public static void MeasureEvent(TuneEvent e) => Record("MeasureEvent " + e.name + " " + e.revenue + " " + e.currencyCode);
     }
 }

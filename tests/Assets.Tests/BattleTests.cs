@@ -41,9 +41,9 @@ public class BattleTests
         run.Do("push userLoadGameResponse {\"playername\":[\"utf\",\"" + Me + "\"],\"spawnid\":[\"int\",5],\"adddata\":[\"obj\",{\"seekpower\":[\"double\",10.0]}]}");
     }
 
-    static void AddPlayer(Run run, string name, string nick)
+    static void AddPlayer(Run run, string name, string nick, int flag = 3)
     {
-        run.Do("push addstatisticplayer {\"name\":[\"utf\",\"" + name + "\"],\"nick\":[\"utf\",\"" + nick + "\"],\"flag\":[\"int\",3],\"kills\":[\"int\",0],\"deaths\":[\"int\",0],\"rankpointscurrent\":[\"int\",0],\"rp\":[\"long\",900],\"weapontype\":[\"int\",7],\"helmettype\":[\"int\",0],\"weaponnamemod\":[\"utf\",\"\"],\"helmetnamemod\":[\"utf\",\"\"],\"team\":[\"int\",0],\"squad_name\":[\"utf\",\"\"],\"avatar_id\":[\"int\",-1],\"user_id\":[\"int\",77]}");
+        run.Do("push addstatisticplayer {\"name\":[\"utf\",\"" + name + "\"],\"nick\":[\"utf\",\"" + nick + "\"],\"flag\":[\"int\"," + flag + "],\"kills\":[\"int\",0],\"deaths\":[\"int\",0],\"rankpointscurrent\":[\"int\",0],\"rp\":[\"long\",900],\"weapontype\":[\"int\",7],\"helmettype\":[\"int\",0],\"weaponnamemod\":[\"utf\",\"\"],\"helmetnamemod\":[\"utf\",\"\"],\"team\":[\"int\",0],\"squad_name\":[\"utf\",\"\"],\"avatar_id\":[\"int\",-1],\"user_id\":[\"int\",77]}");
     }
 
     /// <summary>The players of a free-for-all battle: the player, then two others placed in front of the player.</summary>
@@ -51,7 +51,7 @@ public class BattleTests
     {
         AddPlayer(run, Me, "Hawkeye");
         AddPlayer(run, "bot1", "Viper");
-        AddPlayer(run, "bot2", "Ghost");
+        AddPlayer(run, "bot2", "Ghost", 5); // a flag of the shop's
         run.Do("push onmapplayers {\"players\":[\"arr\",[{\"name\":\"bot1\",\"spawnid\":1,\"camouflage\":[\"double\",0.0],\"lookAt\":\"\",\"health\":[\"double\",100.0]},{\"name\":\"bot2\",\"spawnid\":2,\"camouflage\":[\"double\",0.0],\"lookAt\":\"\",\"health\":[\"double\",100.0]}]]}");
     }
 
@@ -204,6 +204,7 @@ public class BattleTests
         Assert.Equal("012 01 00", Row(board, "HAWKEYE"));
         Assert.Equal("000 00 01", Row(board, "VIPER"));
         Assert.Equal("000 00 00", Row(board, "GHOST"));
+        Assert.Equal("france", Object.FindObjectsOfType<BS_Row>().First(r => r.nicknameMesh.text == "GHOST").flagSprite.CurrentSprite.name);
         run.Do("click showButton");
 
         // quick chat: Ghost's word shows in the chat log; the player picks a word from the list and it is sent

@@ -66,6 +66,7 @@ public class LaunchTests
     public void ALostConnectionIsToldInThePlayersLanguageAndTheButtonReconnects()
     {
         using var run = new Run();
+        run.Player.Wait(10); // the menu's own check of the connection is past
         run.Do("server off");
         run.WaitFor(() => Dialog() != null);
         Assert.Contains("header  \"Connection lost\"", run.Show());

@@ -60,18 +60,23 @@ public class ServicesTests
     [Fact]
     public void AnalyticsAreToldOfTheLaunchTheLoginAndTheScreensOpened()
     {
-        int tune = Tune.Calls.Count, tapjoy = Tapjoy.Calls.Count, flurry = FlurryPlugin.Calls.Count,
-            chartboost = ChartBoostPlugin.Calls.Count, onesignal = OneSignalPlugin.Calls.Count, ga = GA.Calls.Count;
-        using var run = new Run();
-        Assert.Equal(new[] { "Init YOUR_TUNE_ADVERTISER_ID", "SetPackageName com.dortarex.sniperarena", "MeasureSession" }, Since(Tune.Calls, tune));
-        Assert.Equal(new[] { "Connect YOUR_TAPJOY_ANDROID_SDK_KEY" }, Since(Tapjoy.Calls, tapjoy));
-        Assert.Equal(new[] { "Init" }, Since(FlurryPlugin.Calls, flurry));
-        Assert.Equal(new[] { "Init" }, Since(ChartBoostPlugin.Calls, chartboost));
-        Assert.Equal(new[] { "OnLoginSuccess" }, Since(OneSignalPlugin.Calls, onesignal));
+        int tapjoy = Tapjoy.Calls.Count;
+        var printed = new List<string>();
+        var print = Debug.Output;
+        Debug.Output = line => { lock (printed) printed.Add(line); print(line); }; // what the program prints, as a person reads it
+        try
+        {
+            using var run = new Run();
+            foreach (var call in new[] { "[facebook] Init", "[facebook] ActivateApp", "[chartboost] Init", "[flurry] Init", "[tune] Init YOUR_TUNE_ADVERTISER_ID",
+                "[tune] SetPackageName com.dortarex.sniperarena", "[tune] MeasureSession", "[onesignal] OnLoginSuccess" })
+                Assert.Single(Since(printed, 0), call);
+            Assert.Equal(new[] { "Connect YOUR_TAPJOY_ANDROID_SDK_KEY" }, Since(Tapjoy.Calls, tapjoy));
 
-        run.Do("click OptionsBtn");
-        run.Player.Wait(1);
-        Assert.Contains("LogScreen Options", Since(GA.Calls, ga));
+            run.Do("click OptionsBtn");
+            run.Player.Wait(1);
+            Assert.Contains("[ga] LogScreen Options", Since(printed, 0));
+        }
+        finally { Debug.Output = print; }
     }
 
     [Theory]
