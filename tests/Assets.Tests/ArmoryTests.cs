@@ -223,6 +223,11 @@ public class ArmoryTests
         Assert.Contains("Crystals  \"38\"", screen);
         Assert.Contains("valueText  \"1.27\"", screen); // the silencer's speed added
         Assert.Contains("description  \"TRAC300 silencer, stage 2\"", screen); // on to the next stage for sale
+        run.Do("click magazine");
+        run.Player.Wait(3);
+        run.Do("click bipod");
+        run.Player.Wait(3);
+        Assert.Contains("description  \"TRAC300 bipod, stage 1\"", run.Show());
     }
 
     [Fact]
