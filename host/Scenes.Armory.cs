@@ -91,14 +91,14 @@ public static partial class Scenes
         return links;
     }
 
-    /// <summary>The customisation screens (weapon camo, weapon handling, helmet camo, helmet aero), each opened by a main-menu button:
-    /// a bottom scroll of the tunings (a cell a tuning type, as the scene lists them) and the screen's state buttons.</summary>
+    /// <summary>The customisation screens (weapon camo, weapon handling, helmet camo, helmet aero), each opened by a main-menu button
+    /// while the preview shows its item: a bottom scroll of the tunings (a cell a tuning type, as the scene lists them) and the screen's state buttons.</summary>
     static IEnumerable<Entry> CustomiseScreens => new[]
     {
-        ArmoryMenuButton("CamouflageButton", "CamouflagesWeaponMenu"),
-        ArmoryMenuButton("HandlingButton", "HandlingWeaponMenu"),
-        ArmoryMenuButton("HelmetCamouflageButton", "CamouflagesHelmetMenu"),
-        ArmoryMenuButton("AeroButton", "AeroHelmetMenu"),
+        ItemMenuButton("CamouflageButton", (SniperArena.Items.weapon, "CamouflagesWeaponMenu")),
+        ItemMenuButton("HandlingButton", (SniperArena.Items.weapon, "HandlingWeaponMenu")),
+        ItemMenuButton("HelmetCamouflageButton", (SniperArena.Items.helmet, "CamouflagesHelmetMenu")),
+        ItemMenuButton("AeroButton", (SniperArena.Items.helmet, "AeroHelmetMenu")),
     }.Concat(Preview3d(Screen("CamouflagesWeaponMenu", false, TuningScroll("WeaponCamoScroll", "cam01", "cam02"),
         Customise<MenuCamouflageButtons, MenuCamouflageButton>("WeaponCamo", typeof(MenuWeaponCamouflages), SniperArena.Items.weapon, "WeaponCamoScroll"))))
      .Concat(Screen("HandlingWeaponMenu", false, TuningScroll("HandlingScroll", "handle01", "EmptyBtn"),
@@ -211,10 +211,16 @@ public static partial class Scenes
     /// <summary>The main menu's upgrade button: it opens the upgrade screen of the item the preview shows (MenuNavigateRequestWithItem).</summary>
     static Entry UpgradeMenuButton()
     {
-        return new Entry("UpgradeButton", typeof(tk2dUIItem), typeof(BoxCollider), typeof(MenuNavigateRequestWithItem)) { parent = "MainMenuElements", setup = go =>
+        return ItemMenuButton("UpgradeButton", (SniperArena.Items.weapon, "UpgradeMenu"), (SniperArena.Items.helmet, "UpgradeHelmetsMenu"));
+    }
+
+    /// <summary>A main-menu button that opens the screen of the item the preview shows, for the items it serves (MenuNavigateRequestWithItem).</summary>
+    static Entry ItemMenuButton(string name, params (SniperArena.Items, string)[] requests)
+    {
+        return new Entry(name, typeof(tk2dUIItem), typeof(BoxCollider), typeof(MenuNavigateRequestWithItem)) { parent = "MainMenuElements", setup = go =>
         {
             var request = go.GetComponent<MenuNavigateRequestWithItem>();
-            request.requests = new[] { (SniperArena.Items.weapon, "UpgradeMenu"), (SniperArena.Items.helmet, "UpgradeHelmetsMenu") }.Select(r =>
+            request.requests = requests.Select(r =>
                 new MenuNavigateRequestWithItem.ItemCondition { item = r.Item1, menu = request.navigator.transform.parent.Find(r.Item2).GetComponent<MenuElements>() }).ToArray();
         } };
     }
@@ -353,6 +359,7 @@ public static partial class Scenes
         b.button = b.gameObject.AddComponent<tk2dUIItem>();
         b.gameObject.AddComponent<BoxCollider>();
         b.costText = new[] { Child(b.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
+        foreach (var icon in new[] { b.camoIcon, b.handlingAeroIcon }) icon.gameObject.AddComponent<MeshRenderer>(); // the gift's tuning pictures, from the file server
         b.gameObject.SetActive(false);
     }
 }

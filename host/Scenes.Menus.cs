@@ -216,7 +216,14 @@ public static partial class Scenes
         ["AgreementDialog"] = new[] { typeof(MessageGirl02Dialog) },
         ["DailyRewardDialog"] = new[] { typeof(DailyRewardDialog), typeof(DailyRewardDialogParts) },
         ["RewardBlock"] = new[] { typeof(DailyRewardsBlock), typeof(RewardBlockParts) },
+        ["HelpDialog"] = new[] { typeof(HelpDialogParts), typeof(HelpDialog) },
     };
+
+    /// <summary>What the help dialog holds beyond its references: its details link is a button (woken before the dialog, which listens to it).</summary>
+    public class HelpDialogParts : MonoBehaviour
+    {
+        void Awake() { GetComponent<HelpDialog>().details.AddComponent<tk2dUIItem>(); }
+    }
 
     /// <summary>What the shame cup's dialog holds beyond its references: the wait button's localised caption.</summary>
     public class UnGooseDialogParts : MonoBehaviour

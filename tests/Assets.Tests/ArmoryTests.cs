@@ -28,6 +28,17 @@ public class ArmoryTests
         Assert.Contains("valueText  \"70\"", screen);
         Assert.Equal("cam00", Texture("ArmoryWeapon")); // its model wears its default camo
 
+        run.Do("click required"); // the lock's help: the rank needed, and a link to the ranks
+        run.Player.Wait(1);
+        Assert.Contains("HelpDialog(Clone)  HelpDialog", run.Show());
+        run.Do("click details");
+        run.Player.Wait(1);
+        screen = run.Show();
+        Assert.DoesNotContain("HelpDialog", screen);
+        Assert.Contains("rankNameLabel  \"Sergeant\"", screen);
+        run.Do("click backBtn");
+        run.Player.Wait(2);
+
         run.Do("click L42Enfield"); // owned, delivered, not installed
         run.Player.Wait(4);
         screen = run.Show();
@@ -36,6 +47,10 @@ public class ArmoryTests
         Assert.Contains("valueText  \"55\"", screen);
         Assert.DoesNotContain("girlRequiredText", screen); // the lock's box is gone with its text
         Assert.Equal("cam00", Texture("ArmoryWeapon"));
+
+        run.Do("click M21Smart"); // for sale: its buy button shows the tunings it comes with, their pictures from the file server
+        var buy = UnityEngine.GameObject.Find("ArmoryWeapon").GetComponent<MenuArmory>().buttons.upgrade;
+        run.WaitFor(() => string.Join(" ", new[] { buy.camoIcon, buy.handlingAeroIcon }.Select(i => i.GetComponent<UnityEngine.Renderer>().material.mainTexture?.name)) == "cam_square00 handle00", 5);
     }
 
     [Fact]
@@ -237,6 +252,7 @@ public class ArmoryTests
         var screen = run.Show();
         Assert.Contains("price  \"10\"", screen); // avatar 3 for crystals
         Assert.Contains("price  \"2 500\"", screen); // avatar 4 for dollars
+        Assert.Equal("avatar_03 avatar_04", ShopPictures()); // each row shows what it sells
         run.Sent();
         run.Do("click buyButton"); // the first row
         Assert.Contains(run.Sent(), s => s == "sent buy_shop_item {\"group\":[\"int\",0],\"id\":[\"int\",1]}");
@@ -245,10 +261,11 @@ public class ArmoryTests
         Assert.Contains("Crystals  \"30\"", run.Show());
         Assert.Contains(3, SAUser.avatars);
 
-        foreach (var (tab, group, id) in new[] { ("BoostersTab", 3, 3), ("EmblemsTab", 1, 6), ("FlagsTab", 2, 7) }) // each tab's first row
+        foreach (var (tab, group, id, pictures) in new[] { ("BoostersTab", 3, 3, "booster_health booster_bullet booster_location"), ("EmblemsTab", 1, 6, "emblem_01"), ("FlagsTab", 2, 7, "france") }) // each tab's first row
         {
             run.Do("click " + tab);
             run.Player.Wait(2);
+            Assert.Equal(pictures, ShopPictures());
             run.Do("click buyButton");
             Assert.Contains(run.Sent(), s => s == "sent buy_shop_item {\"group\":[\"int\"," + group + "],\"id\":[\"int\"," + id + "]}");
             run.Do("push shop_buy_ok {\"group\":" + group + ",\"id\":" + id + "}");
@@ -259,6 +276,8 @@ public class ArmoryTests
         Assert.Contains("Dollars  \"9 500\"", screen); // an emblem for 3000
         Assert.Contains(5, SAUser.flags);
     }
+
+    static string ShopPictures() => string.Join(" ", UnityEngine.Object.FindObjectsOfType<ShopBuyElement>().Select(e => e.icon.CurrentSprite.name)); // the shown rows' pictures
 
     static string Texture(string screen) // the texture the screen's 3D model wears
     {
@@ -303,6 +322,10 @@ public class ArmoryTests
         run.Player.Wait(1);
         Assert.DoesNotContain(run.Sent(), s => s.StartsWith("sent buytuning"));
         Assert.Contains("com.sniperarena.dollars_5000  SAAndroidMenuBillingGetSkuDetails ShopCashElement", run.Show());
+        run.Do("click backBtn"); // back from the shop to the camo screen
+        run.Player.Wait(3);
+        Assert.Contains("textRequired  \"20 battles left\"", run.Show());
+        Assert.DoesNotContain(run.Sent(), s => s.StartsWith("posted /exceptions/log"));
     }
 
     [Fact]
@@ -310,6 +333,9 @@ public class ArmoryTests
     {
         using var run = new Run();
         run.Player.Wait(1);
+        run.Do("click HelmetCamouflageButton"); // the preview shows the weapon: the helmet's screens stay shut
+        run.Player.Wait(2);
+        Assert.DoesNotContain("HelmetCamo  MenuHelmetCamouflages", run.Show());
         run.Do("click HandlingButton");
         run.Player.Wait(4);
         Assert.Contains("namehandling  \"Match trigger\"", run.Show());
@@ -324,6 +350,10 @@ public class ArmoryTests
 
         run.Do("click backBtn");
         run.Do("push helmetinstalled {\"helmettype\":1}"); // the helmet whose camo and aero are on sale
+        run.Player.Wait(2);
+        run.Do("click RightBtn"); // the preview's drone, its model from the file server
+        run.WaitFor(() => run.Show().Contains("drone_01(Clone)"), 5);
+        run.Do("click LeftBtn");
         run.Player.Wait(2);
         run.Do("click LeftBtn"); // the main menu's preview turns to the helmet: the menus are the helmet's now
         run.Player.Wait(2);

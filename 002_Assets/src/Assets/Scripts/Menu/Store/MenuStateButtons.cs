@@ -40,7 +40,7 @@ public class MenuStateButtons : MonoBehaviour
 
 	public void SetButtonText(MenuStateButton btn, string text)
 	{
-		if (btn == installed)
+		if (btn == installed && btn.gameObject.activeSelf) // hidden, its badge is not found: ShowButton fills it once shown
 			btn.SetRemains(text);
 	}
 }

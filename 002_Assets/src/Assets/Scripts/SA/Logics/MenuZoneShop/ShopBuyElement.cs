@@ -15,6 +15,12 @@ public class ShopBuyElement : MonoBehaviour
 		this.item = item;
 		if (item.group == Shop.Groups.Flags && Shop.flags.ContainsKey(item.item_id))
 			icon.SetSprite(Shop.flags[item.item_id]);
+		if (item.group == Shop.Groups.Avatars && Shop.avatars.ContainsKey(item.item_id))
+			icon.SetSprite(Shop.avatars[item.item_id].name);
+		if (item.group == Shop.Groups.Emblems && Shop.emblems.ContainsKey(item.item_id))
+			icon.SetSprite(Shop.emblems[item.item_id].name);
+		if (item.group == Shop.Groups.Boosters && Shop.boosters.ContainsKey(item.item_id))
+			icon.SetSprite(Shop.boosters[item.item_id].name);
 		price.text = item.price.ToString("n", Util.GetNumberFormat());
 		dollarsIcon.SetActive(item.money_type == Money.MoneyTypes.Dollars);
 		crystalsIcon.SetActive(item.money_type == Money.MoneyTypes.Crystals);
