@@ -222,7 +222,7 @@ public static partial class Scenes
         ["tutorialDialog2Prefab"] = new[] { typeof(TutorialDialog2) },
         ["tutorialDialog3Prefab"] = new[] { typeof(TutorialDialog2) },
         ["WhatsNewDialog"] = new[] { typeof(MessageGirl02Dialog), typeof(WhatsNewDialogParts) },
-        ["AgreementDialog"] = new[] { typeof(MessageGirl02Dialog) },
+        ["AgreementDialog"] = new[] { typeof(MessageGirl02Dialog), typeof(AgreementDialogParts) },
         ["DailyRewardDialog"] = new[] { typeof(DailyRewardDialog), typeof(DailyRewardDialogParts) },
         ["RewardBlock"] = new[] { typeof(DailyRewardsBlock), typeof(RewardBlockParts) },
         ["HelpDialog"] = new[] { typeof(HelpDialogParts), typeof(HelpDialog) },
@@ -240,6 +240,17 @@ public static partial class Scenes
         void Awake()
         {
             Child(GetComponent<YesNoDialog>().cancelbutton.transform, "caption", typeof(LocalizationTextMesh));
+        }
+    }
+
+    /// <summary>What the agreement dialog holds beyond its references: its header's and message's localised texts.</summary>
+    public class AgreementDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<MessageGirl02Dialog>();
+            dialog.header.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "AGREEMENT_HEADER";
+            dialog.message.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "AGREEMENT_TEXT";
         }
     }
 

@@ -31,6 +31,7 @@ public class ArmoryTests
         run.Do("click required"); // the lock's help: the rank needed, and a link to the ranks
         run.Player.Wait(1);
         Assert.Contains("HelpDialog(Clone)  HelpDialog", run.Show());
+        Assert.Contains("rankText  \"Rank SERGEANT is needed; yours is CORPORAL.\"", run.Show());
         run.Do("click details");
         run.Player.Wait(1);
         screen = run.Show();
@@ -418,6 +419,9 @@ public class ArmoryTests
         run.Do("type crystalsInput 5");
         run.Do("click " + GiftButton);
         Assert.Contains("errormesh  \"The gift could not be sent.\"", run.Show());
+        run.Do("type dollarsInput 15OO");
+        run.Do("click " + GiftButton);
+        Assert.Contains("errormesh  \"Enter a number.\"", run.Show());
         run.Do("type dollarsInput 1500");
         run.Do("click " + GiftButton);
         Assert.Equal(new[] { "sent transfer_gift {\"to_id\":[\"int\",200002],\"dollars\":[\"int\",1500],\"crystals\":[\"int\",5],\"to_name\":[\"utf\",\"GHOST\"]}" },
