@@ -143,7 +143,7 @@ public static partial class Scenes
             && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
     }
 
-    /// <summary>Sets each empty serialized reference to the scene's object of that type, else to a blank child.</summary>
+    /// <summary>Sets each empty serialized reference to the scene's object of that type (not a label: a screen's labels are its own), else to a blank child.</summary>
     static void Fill(Component c, List<Component> inScene, int depth)
     {
         for (var t = c.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
@@ -159,7 +159,7 @@ public static partial class Scenes
                     f.SetValue(c, prefab);
                 }
                 else if (Blankable(type))
-                    f.SetValue(c, inScene.FirstOrDefault(x => type.IsInstanceOfType(x) && x != c && type.Assembly == typeof(SniperArena).Assembly) ?? Blank(type, f.Name, c.transform, inScene, depth + 1));
+                    f.SetValue(c, inScene.FirstOrDefault(x => type.IsInstanceOfType(x) && x != c && type.Assembly == typeof(SniperArena).Assembly && !x.GetComponent<tk2dTextMesh>()) ?? Blank(type, f.Name, c.transform, inScene, depth + 1));
                 else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
                     f.SetValue(c, Activator.CreateInstance(type)); // Unity's serializer creates these itself
             }
