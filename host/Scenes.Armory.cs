@@ -168,8 +168,10 @@ public static partial class Scenes
         b.button.name = name + "Button"; // the button to tap, hidden while the purchase waits for its answer
         b.button.gameObject.AddComponent<BoxCollider>();
         b.costText = new[] { Child(go.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
-        b.textWait.gameObject.AddComponent<LocalizationTextMesh>();
-        Fill(Child(go.transform, "uses", typeof(ValueBlock)).GetComponent<ValueBlock>(), new List<Component>(), 1); // the reward uses' badge
+        if (b is MenuCamouflageButton) b.textWait.gameObject.AddComponent<LocalizationTextMesh>(); // the camo's sets its word; the handling's and aero's their text
+        var uses = Child(go.transform, "uses", typeof(ValueBlock)).GetComponent<ValueBlock>(); // the reward uses' badge, its count inside
+        Fill(uses, new List<Component>(), 1);
+        uses.text.transform.SetParent(uses.block.transform, false);
         go.SetActive(false);
         return b;
     }

@@ -91,10 +91,50 @@ public static partial class Scenes
                     UnityEngine.Object.DestroyImmediate(((ProfileCup)f.GetValue(stats)).gameObject);
                     f.SetValue(stats, null);
                 }
-                else ((ProfileCup)f.GetValue(stats)).gameObject.AddComponent<tk2dUIItem>(); // each cup tells of itself when tapped
-            stats.shame_cup_btn.transform.SetParent(stats.shame_cup.transform, false);
+                else
+                {
+                    var cup = (ProfileCup)f.GetValue(stats);
+                    cup.gameObject.AddComponent<tk2dUIItem>(); // each cup tells of itself when tapped
+                    cup.text.wordIndex = ProfileStatisticMenu.CupName[int.Parse(f.Name.Substring(3))]; // its name
+                }
+            foreach (var (label, key) in new[] { (stats.battlesText, "PROFILE_BATTLES"), (stats.winsText, "PROFILE_WINS"), (stats.killsText, "PROFILE_KILLS"),
+                (stats.shotsText, "PROFILE_SHOTS"), (stats.accuracyText, "PROFILE_ACCURACY"), (stats.current_placeText, "PROFILE_CURRENT_PLACE"),
+                (stats.best_placeText, "PROFILE_BEST_PLACE"), (stats.profile_viewsText, "PROFILE_VIEWS"), (stats.shame_cupText, "PROFILE_SHAME_CUP") })
+                label.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = key; // the columns' fixed labels
+            foreach (var t in new Component[] { stats.shame_cup_btn, stats.shame_cupText, stats.shame_cup_value }) t.transform.SetParent(stats.shame_cup.transform, false); // shown with the shame cup
             stats.scroll.gameObject.AddComponent<ScrollAnimation>();
             Engine.Roots.First(r => r.name == "tk2dCamera").tag = "GuiCamera"; // the menu's GUI camera, where the statistics lay out their columns
+        } },
+        // the socials: the counts of squads, recruits and platoons; tabs for the squads (the squads the player was in, the players he
+        // recruited) and the platoons he was in, a list each
+        new Entry("Profile_socials", typeof(ProfileSocialsMenu)) { parent = "ProfileMenuElements", inactive = true, setup = go =>
+        {
+            var socials = go.GetComponent<ProfileSocialsMenu>();
+            var kinds = new[] { ProfileSocialsMenu.Sections.squad, ProfileSocialsMenu.Sections.platoon };
+            socials.tabs.buttons = kinds.Select(k => Child(socials.tabs.transform, "SocialsTab_" + k, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>()).ToArray();
+            socials.sections = kinds.Select(k => new ProfileSocialsMenu.Section { type = k, obj = go.transform.Find("Socials_" + k).gameObject }).ToArray();
+        } },
+        new Entry("SocialsStatistics", typeof(SocialsStatiscticsMenu)) { parent = "Profile_socials", setup = go =>
+        {
+            var counts = go.GetComponent<SocialsStatiscticsMenu>();
+            counts.scuadsText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "PROFILE_SQUADS";
+            counts.recruitsText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "PROFILE_RECRUITS";
+        } },
+        new Entry("Socials_squad") { parent = "Profile_socials" },
+        new Entry("SquadHistory", typeof(ProfileSocialsSquadsMenu)) { parent = "Socials_squad", setup = go =>
+        {
+            var list = go.GetComponent<ProfileSocialsSquadsMenu>();
+            list.scroll.transform.SetParent(list.contentgo.transform, false); // the rows, shown once loaded
+        } },
+        new Entry("InvitedMembers", typeof(ProfileSocialsFriendsMenu)) { parent = "Socials_squad", setup = go =>
+        {
+            var list = go.GetComponent<ProfileSocialsFriendsMenu>();
+            list.scroll.transform.SetParent(list.contentgo.transform, false);
+        } },
+        new Entry("Socials_platoon", typeof(ProfileSocialsPlatoonsMenu)) { parent = "Profile_socials", inactive = true, setup = go =>
+        {
+            var list = go.GetComponent<ProfileSocialsPlatoonsMenu>();
+            list.scroll.transform.SetParent(list.contentgo.transform, false);
         } },
     })
     .Concat(MenusAchievements);
@@ -226,20 +266,30 @@ public static partial class Scenes
         ["DailyRewardDialog"] = new[] { typeof(DailyRewardDialog), typeof(DailyRewardDialogParts) },
         ["RewardBlock"] = new[] { typeof(DailyRewardsBlock), typeof(RewardBlockParts) },
         ["HelpDialog"] = new[] { typeof(HelpDialogParts), typeof(HelpDialog) },
+        ["squadprefab"] = new[] { typeof(ProfileSocialsSquadsElement) }, // a squad's or platoon's row of the profile's socials
+        ["friendprefab"] = new[] { typeof(ProfileSocialsFriendsElement) }, // a recruit's row
     };
 
-    /// <summary>What the help dialog holds beyond its references: its details link is a button (woken before the dialog, which listens to it).</summary>
+    /// <summary>What the help dialog holds beyond its references: its details link is a button (woken before the dialog, which listens to it);
+    /// its close button hides it.</summary>
     public class HelpDialogParts : MonoBehaviour
     {
-        void Awake() { GetComponent<HelpDialog>().details.AddComponent<tk2dUIItem>(); }
+        void Awake()
+        {
+            var dialog = GetComponent<HelpDialog>();
+            dialog.details.AddComponent<tk2dUIItem>();
+            var close = MenusChild(dialog.dialog, "closeButton", typeof(tk2dUIItem)).GetComponent<tk2dUIItem>();
+            close.sendMessageTarget = gameObject; close.SendMessageOnClickMethodName = "Hide"; // the button's message, as the prefab sets it
+        }
     }
 
-    /// <summary>What the shame cup's dialog holds beyond its references: the wait button's localised caption.</summary>
+    /// <summary>What the yes/no dialogs hold beyond their references: the cancel button's localised caption (the shame cup's and the squad
+    /// defection's write their wait over it).</summary>
     public class UnGooseDialogParts : MonoBehaviour
     {
         void Awake()
         {
-            Child(GetComponent<YesNoDialog>().cancelbutton.transform, "caption", typeof(LocalizationTextMesh));
+            Child(GetComponent<YesNoDialog>().cancelbutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_CANCEL";
         }
     }
 

@@ -108,6 +108,10 @@ public static partial class Scenes
             p.createButton.AddComponent<tk2dUIItem>();
             p.createButton.name = "CreatePlatoonButton";
             p.SquadName.input.name = "PlatoonNameInput";
+            foreach (var t in new Component[] { p.PlayerCountTextMesh, p.SquadNameTextMesh, p.SquadWeeklyPointsTextMesh, p.SquadPointsTextMesh, p.minScoreCup })
+                t.transform.SetParent(p.InPlatoon.transform, false); // the platoon's, shown while in it
+            foreach (var t in new Component[] { p.createButton.transform, p.SquadName, p.errormesh }) t.transform.SetParent(p.OutPlatoon.transform, false); // creating one, while in none
+            p.createCost.transform.SetParent(p.createButton.transform, false); // the button's price and caption
             p.errormesh.gameObject.AddComponent<MeshRenderer>();
             Engine.Roots.First(r => r.name == "tk2dCamera").tag = "GuiCamera";
         } },

@@ -32,6 +32,12 @@ public class ArmoryTests
         run.Player.Wait(1);
         Assert.Contains("HelpDialog(Clone)  HelpDialog", run.Show());
         Assert.Contains("rankText  \"Rank SERGEANT is needed; yours is CORPORAL.\"", run.Show());
+        run.Do("click closeButton");
+        run.Player.Wait(1);
+        Assert.DoesNotContain("HelpDialog", run.Show());
+        Assert.Contains("girlRequiredText", run.Show()); // still in the armory
+        run.Do("click required");
+        run.Player.Wait(1);
         run.Do("click details");
         run.Player.Wait(1);
         screen = run.Show();
@@ -345,6 +351,8 @@ public class ArmoryTests
         run.Do("click HandlingButton");
         run.Player.Wait(4);
         Assert.Contains("namehandling  \"Match trigger\"", run.Show());
+        Assert.Contains("textWait  \"Buy\"", run.Show());
+        Assert.DoesNotMatch("uses  ValueBlock\n *text", run.Show()); // the hidden uses badge, its count with it
         run.Sent();
         run.Do("click upgradeButton");
         Assert.Contains(run.Sent(), s => s == "sent buytuning {\"item_type\":[\"int\",5],\"tuning_type\":[\"int\",1],\"tuning_group\":[\"int\",1]}");
@@ -378,6 +386,7 @@ public class ArmoryTests
         run.Do("click AeroButton");
         run.Player.Wait(4);
         Assert.Contains("namecamo  \"Skull for 20 battles\"", run.Show());
+        Assert.Contains("textWait  \"Buy\"", run.Show());
         run.Do("click upgradeButton");
         Assert.Contains(run.Sent(), s => s == "sent buytuning {\"item_type\":[\"int\",1],\"tuning_type\":[\"int\",1],\"tuning_group\":[\"int\",3]}");
         run.Do("push tuningbuyed {\"tuning_group\":3,\"item_type\":1,\"tuning_type\":1}");
