@@ -116,6 +116,8 @@ public class Player
                 var input = Find(arg)?.GetComponent<tk2dUITextInput>();
                 return input != null && input.SimulateTyping(rest) ? Settle() : "no text field " + arg;
             case "drag":
+                if (!float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out _)) // a slider's thumb, along its bar
+                    return Find(arg)?.GetComponent<tk2dUIScrollbar>() is tk2dUIScrollbar bar && bar.SimulateDrag(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)) ? Settle() : "no slider " + arg;
                 Drag(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture), float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
                 return Settle();
             case "pinch": Pinch(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return Settle();

@@ -115,7 +115,15 @@ public static partial class Scenes
                 menu.currentSection = k;
                 UnityEngine.Object.DestroyImmediate(menu.achivementsTabs); // the screen's section tabs, hidden for another player's
                 menu.achivementsTabs = go.transform.parent.GetComponent<AchivementsMenuBase>().tabs.gameObject;
-            } }));
+            } }))
+        // the VIP section's info button and the screen it opens
+        .Concat(new[] { new Entry("InfoVipButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "Achivements_vip", setup = go =>
+        {
+            var request = go.GetComponent<MenuNavigateRequest>();
+            request.requestMenu = null; // found by menuName under MenuRoot
+            request.menuName = "InfoVipMenu";
+        } } })
+        .Concat(Screen("InfoVipMenu", false, new Entry("InfoVip", typeof(InfoVipMenu)) { setup = MenusCreditsRow }));
 
     // leads a new player's first steps (tutorial stages 202-404): the buttons it presses and watches are those of the screens
     // made before it (the main menu's, the armory's, the upgrade screen's, the results table's); its pointers are hidden until shown
@@ -172,6 +180,13 @@ public static partial class Scenes
         menu.textprefab = Engine.Prefab("ProfileEquipmentRow");
         menu.textprefab.AddComponent<tk2dUIItem>();
         Fill(menu.textprefab.AddComponent<ProfileEquipmentElement>(), new List<Component>(), 1);
+    }
+
+    /// <summary>A list of words shown as credits are (CreditsMenu, the info screens): the first row of its scroll area, copied for each line.</summary>
+    static void MenusCreditsRow(GameObject list)
+    {
+        var area = list.GetComponentInChildren<tk2dUIScrollableArea>(true);
+        Fill(MenusChild(area.contentContainer.transform, "row", typeof(CreditsElement)).GetComponent<CreditsElement>(), new List<Component>(), 1);
     }
 
     /// <summary>A child made inside its (inactive) parent, so that it wakes with the scene once its fields are set.</summary>
@@ -303,13 +318,16 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>What the patch notes dialog holds: its list of notes (InfoMenu), one row to copy per note.</summary>
+    /// <summary>What the patch notes dialog holds: its header's localised text, its list of notes (InfoMenu) with its header, one row to copy per note.</summary>
     public class WhatsNewDialogParts : MonoBehaviour
     {
         void Awake()
         {
-            var info = MenusChild(GetComponent<MessageGirl02Dialog>().dialog, "notes", typeof(InfoMenu)).GetComponent<InfoMenu>();
+            var dialog = GetComponent<MessageGirl02Dialog>();
+            dialog.header.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "WHATS_NEW_HEADER";
+            var info = MenusChild(dialog.dialog, "notes", typeof(InfoMenu)).GetComponent<InfoMenu>();
             Fill(info, new List<Component>(), 1);
+            info.header.wordIndex = "PATCH_NOTES_HEADER";
             var row = MenusChild(info.scrollablearea.contentContainer.transform, "note", typeof(CreditsElement)).GetComponent<CreditsElement>();
             Fill(row, new List<Component>(), 1);
         }

@@ -69,6 +69,14 @@ public static partial class Scenes
             row.squadRejectButton.transform.SetParent(row.squadControlButton.transform, false);
         } },
     })
+    // the create-squad dialog's info button taps this request (found by name): the squad's info screen
+    .Concat(new[] { new Entry("SquadInfoMenuRequest", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { setup = go =>
+    {
+        var request = go.GetComponent<MenuNavigateRequest>();
+        request.requestMenu = null; // found by menuName under MenuRoot
+        request.menuName = "InfoSquadMenu";
+    } } })
+    .Concat(Screen("InfoSquadMenu", false, new Entry("InfoSquad", typeof(InfoSquadMenu)) { setup = MenusCreditsRow }))
     // the squad's join requests (its officers see them)
     .Concat(Screen("SquadRequestMenu", false, new Entry("SquadRequests", typeof(MenuSquadRequest)) { setup = go =>
         go.GetComponent<MenuSquadRequest>().playerPrefab = ((Component)Prefab(typeof(SquadRequestElement), "SquadRequestElement")).gameObject }))

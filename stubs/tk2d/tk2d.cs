@@ -196,6 +196,14 @@ public class tk2dUIScrollableArea : MonoBehaviour
 
 public class tk2dUIScrollbar : MonoBehaviour
 {
+    public float scrollBarLength;
+    /// <summary>Host: the player drags the thumb along the bar by that many pixels. False if it is not on screen.</summary>
+    public bool SimulateDrag(float pixels)
+    {
+        if (!isActiveAndEnabled || scrollBarLength <= 0) return false;
+        Value += pixels / scrollBarLength;
+        return true;
+    }
     float val;
     public float Value { get { return val; } set { value = Mathf.Clamp01(value); if (val == value) return; val = value; OnScroll?.Invoke(this); } }
     public event Action<tk2dUIScrollbar> OnScroll;

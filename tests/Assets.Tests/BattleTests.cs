@@ -114,6 +114,11 @@ public class BattleTests
     public void AShotNamesTheEnemyAndPartAimedAtAndAMissNoOneAlsoAfterThePinchZoomedScopeAndARespawn()
     {
         using var run = Start();
+        run.Do("click OptionsBtn");
+        run.Player.Wait(2);
+        Assert.Equal("", run.Do("drag SensitivityBar 100")); // the look sensitivity, from the login's 1 to 2.125: a drag turns the view 2.125 times as far
+        run.Do("click backBtn");
+        run.Player.Wait(2);
         ToBattle(run, "Map01");
         AddPlayer(run, "bot1", "Viper");
         AddPlayer(run, "bot2", "Ghost");
@@ -148,9 +153,9 @@ public class BattleTests
         run.Player.Wait(1);
         Assert.Equal("bot1 EnemyHead", Sent(run, "playerfire").Params.GetUtfString("playertarget") + " " + Sent(run, "playerfire").Params.GetUtfString("playerpart"));
 
-        // bot2 is 22 degrees to the right: look there and a little lower, at its body
+        // bot2 is 22 degrees to the right: look there and a little lower, at its body (150 and 4 pixels at the login's sensitivity)
         run.Player.Wait(1);
-        run.Do("drag 150 -4");
+        run.Do("drag 71 -2");
         run.Do("click shootButton");
         run.Player.Wait(1);
         Assert.Equal("bot2 EnemyBody", Sent(run, "playerfire").Params.GetUtfString("playertarget") + " " + Sent(run, "playerfire").Params.GetUtfString("playerpart"));
@@ -158,7 +163,7 @@ public class BattleTests
 
         // further right there is no one: the shot names no one and no hit is checked
         run.Player.Wait(1);
-        run.Do("drag 150 0");
+        run.Do("drag 71 0");
         run.Do("click shootButton");
         run.Player.Wait(1);
         Assert.Equal(4, run.Player.Services.Game.Sent.Count(r => r.Cmd == "playerfire"));
