@@ -17,6 +17,7 @@ public static partial class Scenes
      .Concat(Preview3d(Screen("ArmoryHelmetsMenu", false, Bottom("HelmetsScroll", SniperArena.Items.helmet), Armory("ArmoryHelmets", SniperArena.Items.helmet, "HelmetsScroll"))))
      .Concat(Preview3d(Screen("UpgradeMenu", false, Parts("PartsScroll", SniperArena.Items.weapon), Upgrade("Upgrade", SniperArena.Items.weapon, "PartsScroll"))))
      .Concat(Preview3d(Screen("UpgradeHelmetsMenu", false, Parts("HelmetPartsScroll", SniperArena.Items.helmet), Upgrade("UpgradeHelmet", SniperArena.Items.helmet, "HelmetPartsScroll"))))
+     .Concat(SmartHelmetPanel("UpgradeHelmet"))
      .Concat(Screen("ShopBaseMenu", false, new Entry("ShopBaseMenuElements", typeof(MenuShopBase)) { setup = go =>
         {
             var shop = go.GetComponent<MenuShopBase>();
@@ -343,6 +344,30 @@ public static partial class Scenes
             UpgradeButton(upgrade.buttons.requiredCup, MenuStateButton.ButtonType.requiredCup);
         } };
     }
+
+    /// <summary>The smart helmet's settings on the helmet upgrade screen: a button shows the panel (SmartHelmet), with its checkboxes, its default
+    /// zoom's slider (its buttons step it by a quarter) and its save button.</summary>
+    static IEnumerable<Entry> SmartHelmetPanel(string upgrade) => new[]
+    {
+        new Entry("SmartHelmetButton", typeof(tk2dUIItem), typeof(BoxCollider)) { parent = upgrade },
+        new Entry("SmartHelmet", typeof(SmartHelmet)) { parent = upgrade, inactive = true, setup = go =>
+        {
+            var panel = go.GetComponent<SmartHelmet>();
+            go.transform.parent.Find("SmartHelmetButton").GetComponent<tk2dUIItem>().OnClick += () => go.SetActive(true); // the button's event, as the scene sets it
+            foreach (var box in new[] { panel.auto_ir, panel.auto_location, panel.auto_bullet, panel.auto_adrenaline })
+            {
+                box.gameObject.AddComponent<tk2dUIItem>();
+                box.gameObject.AddComponent<BoxCollider>();
+                box.checkMark.SetActive(false);
+            }
+            panel.bar.scrollBarLength = 4;
+            panel.bar.upButton = Child(panel.bar.transform, "zoomDown", typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>();
+            panel.bar.downButton = Child(panel.bar.transform, "zoomUp", typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>();
+            var save = Child(go.transform, "save", typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>();
+            save.sendMessageTarget = go;
+            save.SendMessageOnClickMethodName = "OnSave";
+        } },
+    };
 
     static void UpgradeButton(MenuUpgradeButton b, MenuStateButton.ButtonType type)
     {

@@ -129,7 +129,10 @@ public static partial class Scenes
             foreach (var o in new[] { bs.statisticMeshes, bs.replayMeshes, bs.respawnblock }) o.SetActive(false);
             foreach (var b in new[] { bs.replayButton, bs.forcerespawnbutton }) b.gameObject.AddComponent<BoxCollider>();
             foreach (var o in new Component[] { bs.replayRotate, bs.energyMeshes.transform }) Fill(o.gameObject.AddComponent<SpritesAlphaControl>(), new List<Component>(), 1);
+            Child(bs.energyMeshes.transform, "energyCost", typeof(tk2dTextMesh), typeof(StaminaValueToTextMesh)); // the energy a replay vote takes
         } },
+        new Entry("NetworkIndicator", typeof(GameNetworkIndicator)) { parent = "HUD" }, // the bad connection icon: shown while the game timer's ticks have stopped
+        new Entry("WarNodeButton", typeof(tk2dUIItem), typeof(BoxCollider), typeof(InGameWarNodeButton)) { parent = "HUD", setup = WarNodeButton }, // relocation in war and tournament battles
         new Entry("BattleLog", typeof(GameBattleLog)) { parent = "HUD" },
         new Entry("Chat", typeof(Chat)) { parent = "HUD", setup = go => go.GetComponent<Chat>().controls.chatwords.SetActive(false) }, // the quick chat's words: shown by its button
         new Entry("BlackScreen", typeof(BlackScreen)) { parent = "HUD" },
@@ -175,6 +178,31 @@ public static partial class Scenes
         new Entry("SantaDeer", typeof(MapSantaDeer), typeof(BoxCollider)) { setup = go => go.transform.position = AtEyeHeight(-44) }, // a decoration that falls when shot
         MenusBattleTutorial(), // the first battle's tutorial (Scenes.Menus.cs)
     });
+
+    /// <summary>The relocation button (InGameWarNodeButton): its content (allowed and not allowed marks) shown when the code allows it; its tap
+    /// opens the node map (the menu prefab: a MenuElements whose hidden element is WarNodesMenu) under the top menu's back button.</summary>
+    static void WarNodeButton(GameObject go)
+    {
+        var button = go.GetComponent<InGameWarNodeButton>();
+        go.GetComponent<tk2dUIItem>().sendMessageTarget = go;
+        go.GetComponent<tk2dUIItem>().SendMessageOnClickMethodName = "OnClick";
+        foreach (var mark in new[] { button.on, button.off }) mark.transform.SetParent(button.content.transform, false);
+        button.content.SetActive(false);
+        UnityEngine.Object.DestroyImmediate(button.menu); // the scene's prefabs, not blank children
+        UnityEngine.Object.DestroyImmediate(button.top_menu);
+        button.top_menu = Engine.Prefab("WarTopMenu");
+        button.top_menu.AddComponent<tk2dSlicedSprite>();
+        Child(button.top_menu.transform, "backBtn", typeof(tk2dUIItem), typeof(BoxCollider), typeof(MenuBackButton));
+        button.menu = Engine.Prefab("WarNodesMenu");
+        var elements = button.menu.AddComponent<MenuElements>();
+        button.menu.AddComponent<MenuElementsDisable>();
+        var nodes = Child(button.menu.transform, "WarNodesMenuElements");
+        nodes.SetActive(false); // shown by MenuElementsDisable once the button has set its territory
+        var map = nodes.AddComponent<WarNodesMenu>();
+        Fill(map, new List<Component>(), 1);
+        Drop(ref map.menuStamina); // looked up in the scene
+        elements.elements = new[] { nodes.transform };
+    }
 
     // a place 30 m away at eye height, this many degrees to the right of where the player looks at the start
     static Vector3 AtEyeHeight(float angle) => Quaternion.Euler(0, angle, 0) * new Vector3(0, 1.7f, 30);

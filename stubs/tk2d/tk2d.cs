@@ -199,6 +199,14 @@ public class tk2dUIScrollbar : MonoBehaviour
     float val;
     public float Value { get { return val; } set { value = Mathf.Clamp01(value); if (val == value) return; val = value; OnScroll?.Invoke(this); } }
     public event Action<tk2dUIScrollbar> OnScroll;
+    /// <summary>Its up and down buttons: a press moves the value by buttonUpDownScrollDistance of scrollBarLength (down, or up).</summary>
+    public tk2dUIItem upButton, downButton;
+    public float buttonUpDownScrollDistance = 1, scrollBarLength;
+    void OnEnable() { if (upButton) upButton.OnDown += ScrollUp; if (downButton) downButton.OnDown += ScrollDown; }
+    void OnDisable() { if (upButton) upButton.OnDown -= ScrollUp; if (downButton) downButton.OnDown -= ScrollDown; }
+    void ScrollUp() { Step(-1); }
+    void ScrollDown() { Step(1); }
+    void Step(int dir) { if (scrollBarLength > 0) Value += buttonUpDownScrollDistance / scrollBarLength * dir; }
 }
 
 public class tk2dUIProgressBar : MonoBehaviour

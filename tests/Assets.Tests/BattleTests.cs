@@ -4,7 +4,7 @@ using Xunit;
 
 public class BattleTests
 {
-    const string Me = "4691bd348d1b9f69f7c632448918e8ff"; // the stand-in device's id, the player's name in a battle
+    internal const string Me = "4691bd348d1b9f69f7c632448918e8ff"; // the stand-in device's id, the player's name in a battle
 
     static Run Start() { return new Run(); }
 
@@ -122,6 +122,17 @@ public class BattleTests
         var enemies = Object.FindObjectsOfType<GameEnemy>();
         Assert.Equal(new[] { "bot1", "bot2" }, enemies.Select(e => e.nameEnemy).OrderBy(n => n));
         Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "Enemy_Stand(Clone)"));
+
+        // the game timer ticks: the bad connection icon shows once they stop for longer than the limit (2 s), and goes once they come again
+        static bool Icon(string screen) => screen.Split('\n').Any(l => l.Trim() == "indicator");
+        run.Do("push gameTimerTick {\"timer\":[\"int\",170]}");
+        run.Player.Wait(1);
+        Assert.False(Icon(run.Show()));
+        run.Player.Wait(2);
+        Assert.True(Icon(run.Show()));
+        run.Do("push gameTimerTick {\"timer\":[\"int\",167]}");
+        run.Player.Wait(1.5f);
+        Assert.False(Icon(run.Show()));
 
         // bot1 stands straight ahead: shoot without the scope (in the scope the view sways round the crosshair); the bullet flies, then the hit is checked
         run.Player.Wait(2);
@@ -330,13 +341,27 @@ public class BattleTests
         users["weapons"][1]["clu"] = 0; // its camo's tunings are those of the M21's type
         weapons.PutUtfStringArray("jsonweaponsbase", new[] { bases.ToJsonString() });
         weapons.PutUtfStringArray("jsonweaponsuser", new[] { users.ToJsonString() });
-        var helmets = run.Player.Services.Game.Account.GetSFSObject("helmets"); // the helmet's smart part, with the IR vision switched on at each start
-        var worn = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(helmets.GetUtfStringArray("jsonhelmetsuser")));
-        worn["helmets"][0]["p1"][0]["stages"][0]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
-        worn["helmets"][0]["sh"] = SmartHelmet.Settings.SH_AUTO_IR;
-        helmets.PutUtfStringArray("jsonhelmetsuser", new[] { worn.ToJsonString() });
         run.WaitFor(() => Object.FindObjectOfType<MenuNavigator>() != null);
         run.Player.Wait(1);
+
+        // the helmet's smart part installed: its settings on the helmet's upgrade screen switch the IR vision on at each start and set the scope's zoom
+        run.Do("push helmetpartinstalled {\"helmettype\":[\"int\",0],\"helmetparttype\":[\"int\",4],\"helmetpartstage\":[\"int\",1]}");
+        run.Do("click LeftBtn");
+        run.Player.Wait(2);
+        run.Do("click UpgradeButton");
+        run.Player.Wait(4);
+        run.Do("click SmartHelmetButton");
+        Assert.Equal("nothing to click there", run.Do("click auto_location")); // the part's second stage
+        run.Do("click auto_ir");
+        run.Do("click zoomUp");
+        run.Do("click zoomUp");
+        Assert.Contains("zoomVal  \"x3\"", run.Show());
+        run.Do("click save");
+        run.WaitFor(() => Sent(run, "smart_helmet_setup") != null, 10);
+        Assert.Equal("smart_helmet_setup {\"adrenaline\":[\"int\",0],\"scope_zoom\":[\"int\",3],\"sh_settings\":[\"int\",1]}", Sent(run, "smart_helmet_setup").ToString());
+        run.Do("click backBtn");
+        run.Player.Wait(1);
+
         ToBattle(run, "Map01");
         Players(run);
         run.Player.Wait(2);
@@ -347,6 +372,7 @@ public class BattleTests
         Assert.Null(Sent(run, "playerfire"));
         run.Do("click scopeButton");
         run.WaitFor(() => Sent(run, "playerfire") != null, 5);
+        Assert.Contains("zoomValueMesh  \"X03\"", run.Show()); // the helmet's zoom
         Assert.Equal("bot1", Sent(run, "playerfire").Params.GetUtfString("playertarget"));
 
         // switched off, it waits for the trigger
@@ -388,6 +414,7 @@ public class BattleTests
         run.Do("click replayButton");
         Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "voteforreplay");
         Assert.Equal(stamina - ServerData.GetStaminaCost("Map01"), Stamina.Value);
+        Assert.Contains("energyCost  \"3\" StaminaValueToTextMesh", run.Show()); // the energy the vote took, Map01's
         run.Do("push votedforreplay {\"player\":[\"utf\",\"" + Me + "\"],\"cost\":[\"int\",1]}");
         run.Do("push votedforreplay {\"player\":[\"utf\",\"bot2\"],\"cost\":[\"int\",1]}");
         Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "acceptIcon"));

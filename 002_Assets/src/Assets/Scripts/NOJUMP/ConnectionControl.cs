@@ -892,6 +892,8 @@ public class ConnectionControl : MonoBehaviour
 
         SAUser.ir_button = responseData.GetInt("ir_button") != 0 ? true : false;
 
+        SAUser.relocation = responseData.GetInt("relocation") != 0 ? true : false;
+
         var languages_response = responseData.GetSFSArray("languages");
         Localization.SetupLanguages(languages_response);
         var language_option = responseData.GetInt("language");
