@@ -226,7 +226,42 @@ public static partial class Scenes
         ["DailyRewardDialog"] = new[] { typeof(DailyRewardDialog), typeof(DailyRewardDialogParts) },
         ["RewardBlock"] = new[] { typeof(DailyRewardsBlock), typeof(RewardBlockParts) },
         ["HelpDialog"] = new[] { typeof(HelpDialogParts), typeof(HelpDialog) },
+        ["ChangeNicknameDialog"] = new[] { typeof(ChangeNicknameDialog), typeof(NicknameDialogParts) },
     };
+
+    /// <summary>What the name dialogs hold beyond their references: the header's and button's words (the first name's or the paid rename's),
+    /// and in the first name's dialog its flag: tapped, it opens the flag picker (ProfileOptionsMenuFlagController), a region's row opens its flags.</summary>
+    public class NicknameDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<NicknameDialog>();
+            var words = dialog is ChangeNicknameDialog ? "CHANGE_NICKNAME" : "NICKNAME";
+            dialog.header.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = words + "_HEADER";
+            dialog.buttonLabel.transform.SetParent(dialog.button.transform, false);
+            dialog.buttonLabel.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = words + "_BUTTON";
+            if (dialog is ChangeNicknameDialog) return;
+            var flag = MenusChild(dialog.dialog, "flag", typeof(tk2dSprite), typeof(tk2dUIItem), typeof(BoxCollider));
+            var picker = flag.AddComponent<ProfileOptionsMenuFlagController>();
+            picker.dialog = dialog;
+            picker.flagSprite = flag.GetComponent<tk2dSprite>();
+            flag.GetComponent<tk2dUIItem>().sendMessageTarget = flag;
+            flag.GetComponent<tk2dUIItem>().SendMessageOnClickMethodName = "openBtnClick";
+            picker.picker = MenusChild(dialog.dialog, "flagPicker");
+            picker.picker.SetActive(false);
+            picker.regionsList = MenusChild(picker.picker.transform, "regions").transform;
+            picker.flagsList = MenusChild(picker.picker.transform, "flags").transform;
+            var region = Engine.Prefab("FlagRegionElement"); // a region's row: its name and its button
+            picker.regionPrefab = region.AddComponent<FlagRegionElement>();
+            picker.regionPrefab.flagText = Child(region.transform, "flagText", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+            picker.regionPrefab.btn = Child(region.transform, "btn", typeof(Button), typeof(BoxCollider)).GetComponent<Button>();
+            var row = Engine.Prefab("FlagElement"); // a flag's row: its picture, its name and its button
+            picker.flagPrefab = row.AddComponent<FlagElement>();
+            picker.flagPrefab.flagSprite = Child(row.transform, "flagSprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+            picker.flagPrefab.flagText = Child(row.transform, "flagText", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
+            picker.flagPrefab.btn2 = Child(row.transform, "btn2", typeof(Button), typeof(BoxCollider)).GetComponent<Button>();
+        }
+    }
 
     /// <summary>What the help dialog holds beyond its references: its details link is a button (woken before the dialog, which listens to it).</summary>
     public class HelpDialogParts : MonoBehaviour

@@ -83,7 +83,7 @@ public static partial class Scenes
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>
     {
         ["warningDialogPrefab"] = new[] { typeof(WarningDialog) },
-        ["nicknamedialogprefab"] = new[] { typeof(NicknameDialog) },
+        ["nicknamedialogprefab"] = new[] { typeof(NicknameDialog), typeof(NicknameDialogParts) },
         ["LanguageElement"] = new[] { typeof(LanguageElement), typeof(tk2dTextMesh), typeof(tk2dSprite) },
     }.Concat(MenuPrefabs).Concat(ArmoryPrefabs).Concat(SocialPrefabs).Concat(BattlePrefabs).ToDictionary(p => p.Key, p => p.Value);
 
