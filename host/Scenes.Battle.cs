@@ -129,7 +129,7 @@ public static partial class Scenes
             foreach (var o in new[] { bs.statisticMeshes, bs.replayMeshes, bs.respawnblock }) o.SetActive(false);
             foreach (var b in new[] { bs.replayButton, bs.forcerespawnbutton }) b.gameObject.AddComponent<BoxCollider>();
             foreach (var o in new Component[] { bs.replayRotate, bs.energyMeshes.transform }) Fill(o.gameObject.AddComponent<SpritesAlphaControl>(), new List<Component>(), 1);
-            Child(bs.energyMeshes.transform, "energyCost", typeof(tk2dTextMesh), typeof(StaminaValueToTextMesh)); // the energy a replay vote takes
+            Child(bs.replayMeshes.transform, "replayEnergy", typeof(tk2dTextMesh), typeof(StaminaValueToTextMesh)); // the energy a replay takes, beside the vote
         } },
         new Entry("NetworkIndicator", typeof(GameNetworkIndicator)) { parent = "HUD" }, // the bad connection icon: shown while the game timer's ticks have stopped
         new Entry("WarNodeButton", typeof(tk2dUIItem), typeof(BoxCollider), typeof(InGameWarNodeButton)) { parent = "HUD", setup = WarNodeButton }, // relocation in war and tournament battles

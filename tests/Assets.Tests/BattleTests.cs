@@ -397,6 +397,7 @@ public class BattleTests
         var table = run.Show();
         Assert.Equal("012 01 00", Row(table, "HAWKEYE"));
         Assert.Contains("votetimerMesh  \"08\"", table);
+        Assert.Contains("replayEnergy  \"3\" StaminaValueToTextMesh", table); // what a replay of Map01 takes
         Assert.DoesNotContain("acceptIcon", table);
 
         // with too little energy the vote offers the energy dialog instead; waiting closes it
@@ -414,7 +415,6 @@ public class BattleTests
         run.Do("click replayButton");
         Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "voteforreplay");
         Assert.Equal(stamina - ServerData.GetStaminaCost("Map01"), Stamina.Value);
-        Assert.Contains("energyCost  \"3\" StaminaValueToTextMesh", run.Show()); // the energy the vote took, Map01's
         run.Do("push votedforreplay {\"player\":[\"utf\",\"" + Me + "\"],\"cost\":[\"int\",1]}");
         run.Do("push votedforreplay {\"player\":[\"utf\",\"bot2\"],\"cost\":[\"int\",1]}");
         Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "acceptIcon"));
