@@ -349,7 +349,7 @@ public static partial class Scenes
     /// zoom's slider (its buttons step it by a quarter) and its save button.</summary>
     static IEnumerable<Entry> SmartHelmetPanel(string upgrade) => new[]
     {
-        new Entry("SmartHelmetButton", typeof(tk2dUIItem), typeof(BoxCollider)) { parent = upgrade },
+        new Entry("SmartHelmetButton", typeof(tk2dUIItem), typeof(BoxCollider)) { parent = upgrade, setup = go => SmartHelmetCaption(go.transform, "SMART_HELMET_SETTINGS") },
         new Entry("SmartHelmet", typeof(SmartHelmet)) { parent = upgrade, inactive = true, setup = go =>
         {
             var panel = go.GetComponent<SmartHelmet>();
@@ -359,15 +359,21 @@ public static partial class Scenes
                 box.gameObject.AddComponent<tk2dUIItem>();
                 box.gameObject.AddComponent<BoxCollider>();
                 box.checkMark.SetActive(false);
+                SmartHelmetCaption(box.transform, "SMART_HELMET_" + box.name.ToUpper());
             }
             panel.bar.scrollBarLength = 4;
             panel.bar.upButton = Child(panel.bar.transform, "zoomDown", typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>();
             panel.bar.downButton = Child(panel.bar.transform, "zoomUp", typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>();
+            SmartHelmetCaption(panel.bar.transform, "SMART_HELMET_ZOOM");
             var save = Child(go.transform, "save", typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>();
             save.sendMessageTarget = go;
             save.SendMessageOnClickMethodName = "OnSave";
+            SmartHelmetCaption(save.transform, "SAVE_BTN");
         } },
     };
+
+    static void SmartHelmetCaption(Transform parent, string word) =>
+        Child(parent, "caption", typeof(tk2dTextMesh), typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
 
     static void UpgradeButton(MenuUpgradeButton b, MenuStateButton.ButtonType type)
     {
