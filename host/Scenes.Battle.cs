@@ -16,13 +16,59 @@ public static partial class Scenes
             request.menuName = "MapSelectMenu";
         } },
     }.Concat(Screen("MapSelectMenu", false,
-        new Entry("MapSelect", typeof(MapSelectMenu)) { setup = go =>
+        new Entry("MapSelect", typeof(MapSelectMenu), typeof(MapSelectMenuBottom)) { setup = go =>
         {
             var menu = go.GetComponent<MapSelectMenu>();
             menu.allElements = new[] { "ModeFFA", "ModeTeam", "ModeOpenTeam" }.Concat(SocialModes).Select(m => go.transform.Find(m).gameObject).ToList();
             menu.switchSpeed = 3;
+            // the mode arrows (named as MapSelectMenu places them), each an arrow sprite over its collider; up and down scroll the maps
+            var arrows = menu.switchBtns;
+            arrows.fadeTime = 0.5f;
+            foreach (var (b, name) in new[] { (arrows.leftBtn, "LeftBtn"), (arrows.rightBtn, "RightBtn"), (arrows.upBtn, "UpBtn"), (arrows.downBtn, "DownBtn") })
+            {
+                b.name = name;
+                b.gameObject.AddComponent<BoxCollider>();
+                Child(b.transform, "arrow", typeof(tk2dSprite));
+            }
+            // the screen's bottom: each page's MapsMenu shows its parts; the info buttons open the competitions' info screens, the chat its room
+            var bottom = go.GetComponent<MapSelectMenuBottom>();
+            foreach (var (b, name, info) in new[] { (bottom.infoWarBtn, "InfoWarButton", "InfoWarMenu"), (bottom.infoTournnamentBtn, "InfoTournamentButton", "InfoTournamentMenu"),
+                (bottom.infoPlatoonBtn, "InfoPlatoonButton", "PlatoonInfoMenu"), (bottom.chatBtn, "MapSelectChatButton", "ChatMenu") })
+            {
+                b.name = name;
+                b.AddComponent<tk2dUIItem>();
+                b.AddComponent<BoxCollider>();
+                (info == "ChatMenu" ? b.AddComponent<MenuNavigateRequestChat>() : b.AddComponent<MenuNavigateRequest>()).menuName = info;
+            }
+            Child(bottom.noTeamDeathmatch.transform, "label", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "MAP_SELECT_NO_SQUAD";
+        } },
+        // the installed tunings and their battles left, each block with its value and its icon from the file server
+        new Entry("MapSelectTunings", typeof(MenuMapSelectWeaponCamo)) { setup = go =>
+        {
+            var t = go.GetComponent<MenuMapSelectWeaponCamo>();
+            foreach (var (block, value, icon) in new (GameObject, tk2dTextMesh, RemoteSpriteRender)[] { (t.weaponCamo, t.weaponCamoValueMesh, t.weaponCamoIcon),
+                (t.weaponHandling, t.weaponHandlingValueMesh, t.weaponHandlingIcon), (t.helmetCamo, t.helmetCamoValueMesh, t.helmetCamoIcon), (t.helmetAero, t.helmetAeroValueMesh, t.helmetAeroIcon) })
+            {
+                value.transform.SetParent(block.transform, false);
+                icon.transform.SetParent(block.transform, false);
+                icon.gameObject.AddComponent<MeshRenderer>();
+            }
+        } },
+        // the boosters button: the shop on its boosters section
+        new Entry("BoostersButton", typeof(tk2dUIItem), typeof(BoxCollider), typeof(MenuNavigateRequestBoosters)) { setup = go =>
+        {
+            var request = go.GetComponent<MenuNavigateRequestBoosters>();
+            request.requestMenu = null; // found by menuName under MenuRoot
+            request.menuName = "ShopBaseMenu";
         } })).Concat(Mode("ModeFFA", SniperArena.BattleMode.DeathMatch)).Concat(Mode("ModeTeam", SniperArena.BattleMode.TeamVsTeam))
      .Concat(Mode("ModeOpenTeam", SniperArena.BattleMode.OpenTeamVsOpenTeam))
+     .Concat(InfoScreen("InfoWarMenu", typeof(InfoWarMenu))).Concat(InfoScreen("InfoTournamentMenu", typeof(InfoTournamentMenu)))
+     .Concat(InfoScreen("PlatoonInfoMenu", typeof(PlatoonInfoMenu), go =>
+        {
+            var info = go.GetComponent<PlatoonInfoMenu>();
+            info.LocalizationPrefix = "INFO_PLATOON_";
+            info.headerIndex = "INFO_PLATOON_HEADER";
+        }))
      .Concat(Screen("BattleResultsMenu", false, new Entry("BattleResults", typeof(MenuBattleResults), typeof(Animator)) { setup = go =>
         {
             // each count of the results in its own text, counted up by the screen's clip
@@ -56,12 +102,40 @@ public static partial class Scenes
         }
     }
 
-    // a battle mode's page of the carousel: its scroll of maps, made by the code from the one map element it holds
+    /// <summary>A competition's info screen: a list of its words laid out as the credits are, from one row to copy.</summary>
+    static IEnumerable<Entry> InfoScreen(string name, Type info, Action<GameObject> setup = null) => Screen(name, false,
+        new Entry(name.Replace("Menu", ""), info) { setup = go =>
+        {
+            var area = (tk2dUIScrollableArea)info.GetField("scrollablearea").GetValue(go.GetComponent(info));
+            Fill(Child(area.contentContainer.transform, "row", typeof(CreditsElement)).GetComponent<CreditsElement>(), new List<Component>(), 1);
+            setup?.Invoke(go);
+        } });
+
+    // the pages' own parts of the screen's bottom (MapsMenu): the free-for-all's and open teams' daily quests, the competitions' registrations
+    static readonly Dictionary<SniperArena.BattleMode, Action<MapsMenu>> bottomParts = new Dictionary<SniperArena.BattleMode, Action<MapsMenu>>
+    {
+        [SniperArena.BattleMode.DeathMatch] = m => m.dailyQuestsActive = true,
+        [SniperArena.BattleMode.OpenTeamVsOpenTeam] = m => m.dailyQuestsActive = true,
+        [SniperArena.BattleMode.Platoon] = m => m.platoonActive = true,
+        [SniperArena.BattleMode.SquadWar] = m => m.warBidActive = true,
+        [SniperArena.BattleMode.SquadTournament] = m => m.checkInActive = true,
+    };
+
+    // a battle mode's page of the carousel: its title, and its content (shown on the page in the middle): the scroll of maps, made by the code
+    // from the one map element it holds, and the page's MapsMenu; the first page's content is the one shown
     static Entry[] Mode(string name, SniperArena.BattleMode type) => new[]
     {
         new Entry(name, typeof(MapSelectMenuElement)) { parent = "MapSelect", setup = go =>
-            go.GetComponent<MapSelectMenuElement>().HeaderName = Child(go.transform, "HeaderName", typeof(tk2dTextMesh)) },
-        new Entry(name + "Maps", typeof(tk2dUIItem), typeof(MenuMapsScroll)) { parent = name, setup = go =>
+        {
+            var page = go.GetComponent<MapSelectMenuElement>();
+            UnityEngine.Object.DestroyImmediate(page.HeaderName);
+            page.HeaderName = Child(go.transform, "HeaderName", typeof(tk2dTextMesh), typeof(LocalizationTextMesh));
+            page.HeaderName.GetComponent<LocalizationTextMesh>().wordIndex = "MAP_SELECT_" + name.Substring(4).ToUpper();
+            UnityEngine.Object.DestroyImmediate(page.Content);
+            page.Content = go.transform.Find(name + "Content").gameObject;
+        } },
+        new Entry(name + "Content") { parent = name, inactive = name != "ModeFFA" },
+        new Entry(name + "Maps", typeof(tk2dUIItem), typeof(MenuMapsScroll)) { parent = name + "Content", setup = go =>
         {
             var scroll = go.GetComponent<MenuMapsScroll>();
             scroll.type = type;
@@ -80,6 +154,7 @@ public static partial class Scenes
             e.playButton.GetComponent<LoadGameButton>().type = type;
         } },
         new Entry("PlayButton", typeof(tk2dUIItem), typeof(LoadGameButton)) { parent = name + "Map" },
+        new Entry(name + "MapsMenu", typeof(MapsMenu)) { parent = name + "Maps", setup = go => { if (bottomParts.TryGetValue(type, out var parts)) parts(go.GetComponent<MapsMenu>()); } },
     };
 
     static Dictionary<string, Entry[]> BattleScenes => new Dictionary<string, Entry[]>

@@ -267,7 +267,8 @@ public static partial class Scenes
             c.type = type;
             c.Content = Child(c.transform, "Content");
             c.Content.SetActive(ratings.allElements.Count == 0);
-            c.HeaderName = Child(c.transform, "HeaderName", typeof(tk2dTextMesh));
+            c.HeaderName = Child(c.transform, "HeaderName", typeof(tk2dTextMesh), typeof(LocalizationTextMesh));
+            c.HeaderName.GetComponent<LocalizationTextMesh>().wordIndex = "RATINGS_" + name.ToUpper();
             Child(c.transform, "PreviewFill", typeof(MeshRenderer), typeof(PreviewMenuFill));
             ratings.allElements.Add(c.gameObject);
             return c;
@@ -296,7 +297,15 @@ public static partial class Scenes
         List(personal, "weekRoyalrating", MenuRatingPersonal.Areas.royale, typeof(RatingPlayerRow), menu.personalRoyal);
         List(personal, "alltimerating", MenuRatingPersonal.Areas.alltime, typeof(RatingPlayerRow));
         List(personal, "regionrating", MenuRatingPersonal.Areas.region, typeof(RatingPlayerRow));
-        foreach (var b in new[] { "leaguebtn", "weekbtn", "weekRoyalbtn", "alltimebtn", "regionbtn" }) Button(personal, b);
+        List(personal, "flagrating", MenuRatingPersonal.Areas.cups, typeof(RatingCupRow)); // the flags' cups
+        var cups = personal.flagrating.rowPrefab.GetComponent<RatingCupRow>();
+        cups.fill.SetActive(false); // the player's own flag's highlight
+        foreach (var (cup, icon, value) in new[] { (cups.cup1, cups.cup1Icon, cups.cup1Value), (cups.cup2, cups.cup2Icon, cups.cup2Value) })
+        {
+            icon.transform.SetParent(cup.transform, false); // each cup's icon and count shown with it
+            value.transform.SetParent(cup.transform, false);
+        }
+        foreach (var b in new[] { "leaguebtn", "weekbtn", "weekRoyalbtn", "alltimebtn", "regionbtn", "flagbtn" }) Button(personal, b);
         // the mercenaries: the status button, the leagues, the employer's mercs (prolonged from their rows), the merc's contracts, the fishing
         var merc = Panel("Mercs", MenuRatingPersonal.Type.personal);
         foreach (var b in new[] { "joinMercBtn", "mercLeagueTabsBtn" }) Child(Button(merc, b, null, false).transform, "label", typeof(tk2dTextMesh)); // their labels read while hidden
@@ -359,6 +368,7 @@ public static partial class Scenes
         ["MercHireDialog"] = new[] { typeof(MercHireDialog), typeof(MercHireDialogParts) },
         ["RatingPlayerRow"] = new[] { typeof(RatingPlayerRow) },
         ["RatingSquadRow"] = new[] { typeof(RatingSquadRow) },
+        ["RatingCupRow"] = new[] { typeof(RatingCupRow) },
         ["WarNode"] = new[] { typeof(LoadGameNodeButton), typeof(tk2dUIItem), typeof(WarNodeParts) },
         ["PlatoonPairRow"] = new[] { typeof(SquadPairRow) },
         ["SquadPairRow"] = new[] { typeof(SquadPairRow) },

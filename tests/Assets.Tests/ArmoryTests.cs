@@ -281,6 +281,14 @@ public class ArmoryTests
         Assert.Contains("Crystals  \"20\"", screen); // a booster and a flag for 5 each
         Assert.Contains("Dollars  \"9 500\"", screen); // an emblem for 3000
         Assert.Contains(5, SAUser.flags);
+
+        run.Do("click backBtn");
+        run.Player.Wait(1);
+        run.Do("click BattleButton");
+        run.Player.Wait(1);
+        run.Do("click BoostersButton"); // the map select screen's boosters button: the shop on its boosters
+        run.Player.Wait(2);
+        Assert.Equal("booster_health booster_bullet booster_location", ShopPictures());
     }
 
     static string ShopPictures() => string.Join(" ", UnityEngine.Object.FindObjectsOfType<ShopBuyElement>().Select(e => e.icon.CurrentSprite.name)); // the shown rows' pictures
@@ -386,6 +394,14 @@ public class ArmoryTests
         Assert.Contains("Crystals  \"30\"", screen);
         Assert.Contains("textRequired  \"20 battles left\"", screen);
         Assert.Equal(1, Helmets.GetActiveHelmet().aero_type);
+
+        run.Do("click backBtn");
+        run.Player.Wait(2);
+        run.Do("click BattleButton"); // the map select screen lists the installed tunings, each with its battles left and its icon
+        run.WaitFor(() => UnityEngine.Object.FindObjectsOfType<RemoteSpriteRender>().Count(r => r.GetComponent<UnityEngine.Renderer>().material.mainTexture != null) == 4, 10);
+        screen = run.Show();
+        foreach (var (tuning, left) in new[] { ("weaponCamo", 12), ("weaponHandling", 20), ("helmetCamo", 20), ("helmetAero", 20) }) Assert.Contains(tuning + "ValueMesh  \"" + left + "\"", screen);
+        Assert.Equal("aero01 cam_square01 cam_square01 handle01", string.Join(" ", UnityEngine.Object.FindObjectsOfType<RemoteSpriteRender>().Select(r => r.GetComponent<UnityEngine.Renderer>().material.mainTexture.name).OrderBy(n => n)));
     }
 
     const string GiftButton = "DialogCamera/centerPosition/TransferGiftDialog(Clone)/button";

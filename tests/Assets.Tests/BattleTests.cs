@@ -73,8 +73,17 @@ public class BattleTests
         run.Player.Wait(1);
         var screen = run.Show();
         foreach (var map in new[] { "Desert", "Village", "Factory", "Harbor" }) Assert.Contains("nameMesh  \"" + map + "\"", screen);
+        Assert.Contains("HeaderName  \"Free for all\"", screen);
+        Assert.Contains("weaponCamoValueMesh  \"12\"", screen); // the installed camo's battles left
+        run.Do("click RightBtn"); // the team page
+        run.Player.Wait(2);
+        Assert.Contains("label  \"Join a squad to fight squad battles\"", run.Show());
         // the team page's maps stay locked without a squad: no play button to press there
+        Assert.Contains(Object.FindObjectsOfType<MenuMapsScroll>(), m => m.type == SniperArena.BattleMode.TeamVsTeam); // its maps shown
         Assert.All(Object.FindObjectsOfType<LoadGameButton>().Where(b => b.type == SniperArena.BattleMode.TeamVsTeam), b => Assert.False(b.gameObject.activeInHierarchy));
+        run.Do("click LeftBtn"); // back to the free-for-all page
+        run.Player.Wait(2);
+        Assert.DoesNotContain("Join a squad", run.Show());
 
         var village = Object.FindObjectsOfType<LoadGameButton>().First(b => b.map == "Map02" && b.type == SniperArena.BattleMode.DeathMatch).GetComponent<tk2dUIItem>();
         village.Click();

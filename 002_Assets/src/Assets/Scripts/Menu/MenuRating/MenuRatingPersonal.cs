@@ -4,11 +4,11 @@ using System.Collections.ObjectModel;
 using Sfs2X.Entities.Data;
 
 // One list of the ratings menu: shown empty, it asks the server for its area, and fills the scroll with a row
-// (rowPrefab: RatingPlayerRow, RatingSquadRow or RatingPlatoonRow) for each entry of the answer.
+// (rowPrefab: RatingPlayerRow, RatingSquadRow, RatingPlatoonRow or RatingCupRow) for each entry of the answer.
 public class MenuRatingPersonal : MonoBehaviour
 {
       public enum Type { personal, squad }
-      public enum Areas { week, royale, alltime, league, region, squad_week, squad_royale, squad_alltime, tournament, alliance, platoon, mercs, contracts }
+      public enum Areas { week, royale, alltime, league, region, squad_week, squad_royale, squad_alltime, tournament, alliance, platoon, mercs, contracts, cups }
 
       public static bool setSquad = false;
       public Areas area;
@@ -47,6 +47,7 @@ public class MenuRatingPersonal : MonoBehaviour
                   case Areas.platoon: s.PlatoonGetRating(platoonType); break;
                   case Areas.mercs: s.MercGetMercs(); break;
                   case Areas.contracts: s.MercGetContracts(); break;
+                  case Areas.cups: s.CupGetRatings(); break;
             }
       }
 
@@ -68,6 +69,7 @@ public class MenuRatingPersonal : MonoBehaviour
                   case Areas.platoon: if (on) s.OnPlatoonRatings += OnPlatoons; else s.OnPlatoonRatings -= OnPlatoons; break;
                   case Areas.mercs: Hook(ref s.OnGetMyMercs, on); break;
                   case Areas.contracts: Hook(ref s.OnGetMercsContracts, on); break;
+                  case Areas.cups: if (on) s.OnGetCupRatings += OnCups; else s.OnGetCupRatings -= OnCups; break;
             }
       }
 
@@ -153,6 +155,27 @@ public class MenuRatingPersonal : MonoBehaviour
                   row.wins.text = p.wins.ToString();
                   row.members.text = p.members.Length.ToString();
                   row.rank.text = p.rankpoints.ToString();
+                  row.Setup();
+            }
+      }
+
+      void OnCups(List<CupRating> flags)
+      {
+            Reset();
+            for (int i = 0, n = flags.Count; i < n; i++)
+            {
+                  CupRating f = flags[i];
+                  RatingCupRow row = AddRow<RatingCupRow>(i, n);
+                  row.ismyself = f.flag_id == SAUser.flag_id;
+                  row.isFirstPlace = i == 0;
+                  row.posemesh.text = (i + 1).ToString();
+                  row.flagicon.SetSprite(ServerData.flagInfo[f.flag_id].name);
+                  row.flagname.text = Localization.GetTranslationForWordIndex(ServerData.flagInfo[f.flag_id].name);
+                  row.rankpoints.text = f.rankpoints.ToString();
+                  row.cup1.SetActive(f.cup1 > 0);
+                  row.cup1Value.text = f.cup1.ToString();
+                  row.cup2.SetActive(f.cup2 > 0);
+                  row.cup2Value.text = f.cup2.ToString();
                   row.Setup();
             }
       }
