@@ -251,8 +251,11 @@ public class ArmoryTests
     {
         using var run = new Run();
         run.Player.Wait(1);
-        run.Do("click ShopButton");
+        run.Do("click BattleButton");
         run.Player.Wait(1);
+        run.Do("click BoostersButton"); // the map select screen's boosters button: the shop on its boosters
+        run.Player.Wait(2);
+        Assert.Equal("booster_health booster_bullet booster_location", ShopPictures());
         run.Do("click AvatarsTab");
         run.Player.Wait(2);
         var screen = run.Show();
@@ -282,13 +285,6 @@ public class ArmoryTests
         Assert.Contains("Dollars  \"9 500\"", screen); // an emblem for 3000
         Assert.Contains(5, SAUser.flags);
 
-        run.Do("click backBtn");
-        run.Player.Wait(1);
-        run.Do("click BattleButton");
-        run.Player.Wait(1);
-        run.Do("click BoostersButton"); // the map select screen's boosters button: the shop on its boosters
-        run.Player.Wait(2);
-        Assert.Equal("booster_health booster_bullet booster_location", ShopPictures());
     }
 
     static string ShopPictures() => string.Join(" ", UnityEngine.Object.FindObjectsOfType<ShopBuyElement>().Select(e => e.icon.CurrentSprite.name)); // the shown rows' pictures
