@@ -9,6 +9,7 @@ public static partial class Scenes
     static IEnumerable<Entry> ArmoryScreens => new[]
     {
         ArmoryMenuButton("ArmoryButton", "ArmoryWeaponMenu"),
+        new Entry("DeliveryLabel", typeof(DeliveryArmoryLabel)) { parent = "ArmoryButton" }, // its badge: an upgrade delivered to an item not in use
         ArmoryMenuButton("HelmetsButton", "ArmoryHelmetsMenu"),
         ArmoryMenuButton("ShopButton", "ShopBaseMenu"),
         UpgradeMenuButton(),
@@ -92,13 +93,14 @@ public static partial class Scenes
     }
 
     /// <summary>The customisation screens (weapon camo, weapon handling, helmet camo, helmet aero), each opened by a main-menu button
-    /// while the preview shows its item: a bottom scroll of the tunings (a cell a tuning type, as the scene lists them) and the screen's state buttons.</summary>
+    /// while the preview shows its item (the helmet's locked while the basic helmet is on): a bottom scroll of the tunings (a cell a
+    /// tuning type, as the scene lists them) and the screen's state buttons.</summary>
     static IEnumerable<Entry> CustomiseScreens => new[]
     {
         ItemMenuButton("CamouflageButton", (SniperArena.Items.weapon, "CamouflagesWeaponMenu")),
         ItemMenuButton("HandlingButton", (SniperArena.Items.weapon, "HandlingWeaponMenu")),
-        ItemMenuButton("HelmetCamouflageButton", (SniperArena.Items.helmet, "CamouflagesHelmetMenu")),
-        ItemMenuButton("AeroButton", (SniperArena.Items.helmet, "AeroHelmetMenu")),
+        ItemMenuButton("HelmetCamouflageButton", (SniperArena.Items.helmet, "CamouflagesHelmetMenu"), typeof(LockBtnForHelmetNone)),
+        ItemMenuButton("AeroButton", (SniperArena.Items.helmet, "AeroHelmetMenu"), typeof(LockBtnForHelmetNone)),
     }.Concat(Preview3d(Screen("CamouflagesWeaponMenu", false, TuningScroll("WeaponCamoScroll", "cam01", "cam02"),
         Customise<MenuCamouflageButtons, MenuCamouflageButton>("WeaponCamo", typeof(MenuWeaponCamouflages), SniperArena.Items.weapon, "WeaponCamoScroll"))))
      .Concat(Screen("HandlingWeaponMenu", false, TuningScroll("HandlingScroll", "handle01", "EmptyBtn"),
@@ -195,7 +197,22 @@ public static partial class Scenes
         ["BottomItem"] = new[] { typeof(tk2dUIItem), typeof(BoxCollider), typeof(BottomTap) },
         ["shopprefab"] = new[] { typeof(ShopBuyElement) },
         ["paintStatPrefab"] = new[] { typeof(MenuPaintStat) },
+        ["lockBtn"] = new[] { typeof(MenuBottomLockBtn), typeof(LockBtnParts) },
     };
+
+    /// <summary>What the lock over a main-menu button holds beyond its references: its fill, sized as the button's, and the greyed and
+    /// normal colours of the button's icon and label (the button's own, handed over by LockBtnForHelmetNone).</summary>
+    public class LockBtnParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var lockBtn = GetComponent<MenuBottomLockBtn>();
+            Drop(ref lockBtn.icon); Drop(ref lockBtn.text);
+            lockBtn.iconColor = lockBtn.textColor = new Color(0.5f, 0.5f, 0.5f, 1);
+            lockBtn.normaliconColor = lockBtn.normaltextColor = Color.white;
+            MenusChild(transform, "Fill", typeof(tk2dSlicedSprite), typeof(GUISlicedSpriteCopyDimension));
+        }
+    }
 
     /// <summary>A main-menu button that opens a screen, as the menu's buttons do.</summary>
     static Entry ArmoryMenuButton(string name, string menu)
@@ -215,6 +232,13 @@ public static partial class Scenes
     }
 
     /// <summary>A main-menu button that opens the screen of the item the preview shows, for the items it serves (MenuNavigateRequestWithItem).</summary>
+    static Entry ItemMenuButton(string name, (SniperArena.Items, string) request, Type more)
+    {
+        var entry = ItemMenuButton(name, request);
+        entry.components = entry.components.Append(more).ToArray();
+        return entry;
+    }
+
     static Entry ItemMenuButton(string name, params (SniperArena.Items, string)[] requests)
     {
         return new Entry(name, typeof(tk2dUIItem), typeof(BoxCollider), typeof(MenuNavigateRequestWithItem)) { parent = "MainMenuElements", setup = go =>
@@ -246,6 +270,11 @@ public static partial class Scenes
             foreach (var t in ArmoryPrefabs["BottomItem"]) items.prefab.AddComponent(t);
             if (item == SniperArena.Items.weapon) items.prefab.AddComponent<MenuArmoryWeaponButton>().flagId = 1; // the maker's flag
             else items.prefab.AddComponent<MenuArmoryHelmetsButton>().flagId = 1;
+            var badge = Engine.Prefab("DeliveryLabel"); // an upgrade delivered to this item, not in use
+            badge.transform.SetParent(items.prefab.transform, false);
+            var label = Engine.Prefab("label");
+            label.transform.SetParent(badge.transform, false);
+            badge.AddComponent<DeliveryInArmoryLabel>().label = label;
             scroll.useSelector = true;
             scroll.visibleCells = item == SniperArena.Items.weapon ? 4 : 3; // the account's items, each once on screen
             scroll.selector.AddComponent<tk2dUIItem>();

@@ -11,11 +11,22 @@ public static partial class Scenes
     {
         new Entry("DeliveryNotificator", typeof(DeliveryNotificator)), // the scene's own: it has started before MainMenuElements checks deliveries
         MenusButton("ProfileBtn", "ProfileMenu"),
-        MenusButton("AchievementsBtn", "AchivementsMenu"),
+        MenusButton("AchievementsBtn", "AchivementsMenu", typeof(AchievementLabel)), // its badge: an achievement's reward waits
         MenusButton("RanksBtn", "RanksMenu"),
         MenusButton("OptionsBtn", "OptionsMenu"),
         new Entry("WhatsNew", typeof(WhatsNew)),                             // the patch notes after a version change
         new Entry("GameAgreement", typeof(GameAgreement)),                   // the agreement until accepted
+        // on the main menu: the question to go and get an achievement's reward; the daily rewards' button, or in its place, while the
+        // login's info messages run, the campaign button that shows them
+        new Entry("AchievementDialogChecker", typeof(AchievementDialogChecker)) { parent = "MainMenu", setup = MenusOnMainMenu },
+        new Entry("DailyRewardsBtn", typeof(tk2dUIItem), typeof(DailyRewardsBtn)) { parent = "MainMenu", setup = MenusOnMainMenu },
+        new Entry("CampaignButton", typeof(tk2dUIItem), typeof(MenuCampaignButton)) { parent = "MainMenu", setup = go =>
+        {
+            MenusOnMainMenu(go);
+            var campaign = go.GetComponent<MenuCampaignButton>();
+            UnityEngine.Object.DestroyImmediate(campaign.dailyRewardsBtn); // the scene's button, not a blank child
+            campaign.dailyRewardsBtn = go.transform.parent.Find("DailyRewardsBtn").gameObject;
+        } },
     }
     .Concat(Screen("RanksMenu", false, new Entry("Ranks", typeof(MenuRanks)) { setup = go =>
     {
@@ -34,35 +45,21 @@ public static partial class Scenes
             options.currentServer.gameObject.AddComponent<LocalizationTextMesh>();
         } },
         new Entry("ResetProgress", typeof(tk2dUIItem), typeof(ResetProgressButton))))
-    // last week's best players on the main menu: a row opens that player's profile
+    // last week's best on the main menu, a view at a time (MenuMainRatings turns them every five seconds): players among friends,
+    // squads, players of the chat region, mercenaries; a player's row opens the profile, a squad's the squad
     .Concat(new[]
     {
-        new Entry("LastWeekRatings", typeof(AlphaSaver)) { parent = "MainMenu", setup = MenusOnMainMenu },
-        new Entry("LastWeekRating", typeof(MenuMainRatingsFriend)) { parent = "LastWeekRatings", setup = go =>
+        new Entry("LastWeekRatings", typeof(AlphaSaver), typeof(MenuMainRatings)) { parent = "MainMenu", setup = go =>
         {
-            var ratings = go.GetComponent<MenuMainRatingsFriend>();
-            var rating = ratings.prevweekrating;
-            rating.loadinggo = Child(go.transform, "loading");
-            rating.contentgo = Child(go.transform, "content");
-            rating.spiner = rating.loadinggo.transform;
-            rating.rating = Enumerable.Range(0, 3).Select(i =>
-            {
-                var row = MenusChild(rating.contentgo.transform, "RatingRow" + (i + 1), typeof(tk2dUIItem), typeof(ProfileMenuInitialization));
-                var open = row.GetComponent<ProfileMenuInitialization>();
-                open.button = row.GetComponent<tk2dUIItem>();
-                open.menumainratings = ratings;
-                open.menumainratingsElement = i;
-                return new MenuMainRatingsBase.MenuMainRatingPosition
-                {
-                    rowgo = row,
-                    nickname = Child(row.transform, "nickname", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>(),
-                    title = Child(row.transform, "title", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>(),
-                    rankicon = Child(row.transform, "rankicon", typeof(tk2dSprite)).GetComponent<tk2dSprite>(),
-                    avataricon = Child(row.transform, "avataricon", typeof(tk2dSprite)).GetComponent<tk2dSprite>(),
-                    flagicon = Child(row.transform, "flagicon", typeof(tk2dSprite)).GetComponent<tk2dSprite>(),
-                };
-            }).ToList();
+            MenusOnMainMenu(go);
+            go.GetComponent<AlphaSaver>().defaultAlpha = 1; // the rows keep their colours once filled
+            go.GetComponent<MenuMainRatings>().ratingViews = new[] { "LastWeekRating", "LastWeekSquadRating", "LastWeekRegionRating", "LastWeekMercRating" }
+                .Select(v => go.transform.Find(v).gameObject).ToArray();
         } },
+        new Entry("LastWeekRating", typeof(MenuMainRatingsFriend)) { parent = "LastWeekRatings", setup = go => MenusLastWeek(go.GetComponent<MenuMainRatingsFriend>(), 3) },
+        new Entry("LastWeekSquadRating", typeof(MenuMainRatingsSquad)) { parent = "LastWeekRatings", inactive = true, setup = MenusLastWeekSquads },
+        new Entry("LastWeekRegionRating", typeof(MenuMainRatingsRegion)) { parent = "LastWeekRatings", inactive = true, setup = go => MenusLastWeek(go.GetComponent<MenuMainRatingsRegion>(), 3) },
+        new Entry("LastWeekMercRating", typeof(MenuMainRatingsMerc)) { parent = "LastWeekRatings", inactive = true, setup = go => MenusLastWeek(go.GetComponent<MenuMainRatingsMerc>(), 5) }, // the mercs' top five
     })
     // the profile: header, tabs and their sections (ProfileMenuBase.Sections order)
     .Concat(MenusWith(Screen("ProfileMenu", false,
@@ -174,6 +171,57 @@ public static partial class Scenes
         Fill(menu.textprefab.AddComponent<ProfileEquipmentElement>(), new List<Component>(), 1);
     }
 
+    /// <summary>A main-menu view of last week's players: its loading spinner, and its rows, each opening that player's profile.</summary>
+    static void MenusLastWeek(MenuMainRatingsBase ratings, int rows)
+    {
+        var rating = ratings.prevweekrating;
+        rating.loadinggo = Child(ratings.transform, "loading");
+        rating.contentgo = Child(ratings.transform, "content");
+        rating.spiner = rating.loadinggo.transform;
+        rating.rating = Enumerable.Range(0, rows).Select(i =>
+        {
+            var row = MenusChild(rating.contentgo.transform, "RatingRow" + (i + 1), typeof(tk2dUIItem), typeof(ProfileMenuInitialization));
+            var open = row.GetComponent<ProfileMenuInitialization>();
+            open.button = row.GetComponent<tk2dUIItem>();
+            open.menumainratings = ratings;
+            open.menumainratingsElement = i;
+            return new MenuMainRatingsBase.MenuMainRatingPosition
+            {
+                rowgo = row,
+                nickname = Child(row.transform, "nickname", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>(),
+                title = Child(row.transform, "title", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>(),
+                rankicon = Child(row.transform, "rankicon", typeof(tk2dSprite)).GetComponent<tk2dSprite>(),
+                avataricon = Child(row.transform, "avataricon", typeof(tk2dSprite)).GetComponent<tk2dSprite>(),
+                flagicon = Child(row.transform, "flagicon", typeof(tk2dSprite)).GetComponent<tk2dSprite>(),
+            };
+        }).ToList();
+    }
+
+    /// <summary>The main-menu view of last week's squads: its rows show a squad's name and emblem, and open that squad.</summary>
+    static void MenusLastWeekSquads(GameObject go)
+    {
+        var ratings = go.GetComponent<MenuMainRatingsSquad>();
+        var rating = ratings.prevweekrating;
+        rating.loadinggo = Child(go.transform, "loading");
+        rating.contentgo = Child(go.transform, "content");
+        rating.spiner = rating.loadinggo.transform;
+        rating.rating = Enumerable.Range(0, 3).Select(i =>
+        {
+            var row = MenusChild(rating.contentgo.transform, "SquadRow" + (i + 1), typeof(tk2dUIItem), typeof(SquadMenuInitialization), typeof(MenuNavigateRequest));
+            var open = row.GetComponent<SquadMenuInitialization>();
+            open.button = row.GetComponent<tk2dUIItem>();
+            open.menumainratings = ratings;
+            open.menumainratingsElement = i;
+            row.GetComponent<MenuNavigateRequest>().menuName = "SquadMenu"; // after the squad is chosen
+            return new MenuMainRatingsSquad.MenuMainRatingPosition
+            {
+                rowgo = row,
+                nickname = Child(row.transform, "squadName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>(),
+                flagicon = Child(row.transform, "emblem", typeof(tk2dSprite)).GetComponent<tk2dSprite>(),
+            };
+        }).ToList();
+    }
+
     /// <summary>A child made inside its (inactive) parent, so that it wakes with the scene once its fields are set.</summary>
     static GameObject MenusChild(Transform parent, string name, params Type[] components)
     {
@@ -198,9 +246,9 @@ public static partial class Scenes
         main.elements = main.elements.Concat(new[] { go.transform }).ToArray();
     }
 
-    static Entry MenusButton(string name, string menu)
+    static Entry MenusButton(string name, string menu, params Type[] more)
     {
-        return new Entry(name, typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "TopPanel", setup = go =>
+        return new Entry(name, new[] { typeof(tk2dUIItem), typeof(MenuNavigateRequest) }.Concat(more).ToArray()) { parent = "TopPanel", setup = go =>
         {
             var request = go.GetComponent<MenuNavigateRequest>();
             request.requestMenu = null; // found by menuName under MenuRoot
@@ -243,6 +291,15 @@ public static partial class Scenes
         }
     }
 
+    /// <summary>What the yes/no dialog holds beyond its references: the ok button's localised caption.</summary>
+    public class YesNoDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            Child(GetComponent<YesNoDialog>().okbutton.transform, "caption", typeof(LocalizationTextMesh));
+        }
+    }
+
     /// <summary>What the agreement dialog holds beyond its references: its header's and message's localised texts.</summary>
     public class AgreementDialogParts : MonoBehaviour
     {
@@ -254,13 +311,14 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>What the daily reward dialog holds beyond its references: the get buttons' collider, grey state and glow, the
+    /// <summary>What the daily reward dialog holds beyond its references: its header, the get buttons' collider, grey state and glow, the
     /// titles' counters, and the list of all days behind the "all" button.</summary>
     public class DailyRewardDialogParts : MonoBehaviour
     {
         void Awake()
         {
             var dialog = GetComponent<DailyRewardDialog>();
+            MenusChild(dialog.dialog, "header", typeof(tk2dTextMesh), typeof(DailyRewardsTitle)).GetComponent<DailyRewardsTitle>().wordIndex = "DAILY_REWARDS_HEADER";
             foreach (var (item, type) in new[] { (dialog.loginReward, DailyReward.EventType.Login), (dialog.playReward, DailyReward.EventType.Play), (dialog.winReward, DailyReward.EventType.Win) })
             {
                 item.eventType = type;

@@ -14,7 +14,7 @@ public static partial class Scenes
             var b = go.GetComponent<SquadMenuInitialization>();
             b.button = go.GetComponent<tk2dUIItem>();
             b.MySquadInitialization = true;
-            Drop(ref b.menumainratings);
+            b.menumainratings = null; // not a row of the squads' preview
             OnMainMenu(go);
         } },
     }
@@ -121,15 +121,17 @@ public static partial class Scenes
         OnMainMenu(go);
     } } })
     .Concat(Screen("RatingsMenu", false, new Entry("Ratings", typeof(MenuRating))))
-    // last week's best players on the main menu (the menus' preview): asked for while the preview loads
-    .Concat(new[] { new Entry("LastWeekRatingRequest", typeof(MenuMainLastWeekRating)) { parent = "LastWeekRating", setup = go =>
-    {
-        var request = go.GetComponent<MenuMainLastWeekRating>();
-        var preview = go.transform.parent.GetComponent<MenuMainRatingsFriend>().prevweekrating;
-        Drop(ref request.loadinggo); Drop(ref request.contentgo);
-        request.loadinggo = preview.loadinggo;
-        request.contentgo = preview.contentgo;
-    } } })
+    // last week's best on the main menu (the menus' previews): each view asks for its list while it loads
+    .Concat(new[] { ("LastWeekRating", MenuMainLastWeekRating.RatingType.personal), ("LastWeekSquadRating", MenuMainLastWeekRating.RatingType.squad),
+        ("LastWeekRegionRating", MenuMainLastWeekRating.RatingType.region), ("LastWeekMercRating", MenuMainLastWeekRating.RatingType.merc) }.Select(v =>
+        new Entry(v.Item1 + "Request", typeof(MenuMainLastWeekRating)) { parent = v.Item1, setup = go =>
+        {
+            var request = go.GetComponent<MenuMainLastWeekRating>();
+            request.ratingType = v.Item2;
+            Drop(ref request.loadinggo); Drop(ref request.contentgo);
+            request.loadinggo = go.transform.parent.Find("loading").gameObject; // the view's
+            request.contentgo = go.transform.parent.Find("content").gameObject;
+        } }))
     // friends: search by id (in the ratings screen), add and remove on another player's profile (the menus' ProfileMenu)
     .Concat(new[]
     {
@@ -156,8 +158,10 @@ public static partial class Scenes
             go.GetComponent<SquadsInviteMenu>().squadsInvitePrefab = ((Component)Prefab(typeof(SquadInviteShortRow), "SquadInviteShortRow")).gameObject },
         new Entry("PlatoonInvites", typeof(PlatoonInviteShortMenu)) { parent = "Profile_squadInvite", setup = go =>
             go.GetComponent<PlatoonInviteShortMenu>().squadsInvitePrefab = PlatoonInviteRow() },
-        // mercenaries: hire the merc whose profile is shown; the running contract's block on the main menu
+        // mercenaries: hire the merc whose profile is shown; what the mercs brought while their employer was away; the running contract's
+        // block on the main menu
         new Entry("MercHireButton", typeof(tk2dUIItem), typeof(MercHireButton)) { parent = "ProfileMenuElement" },
+        new Entry("MercEmployerRewardOfflineChecker", typeof(MercEmployerRewardOfflineChecker)),
         new Entry("MercContractInfo", typeof(MercContractInfo)) { parent = "MainMenu", setup = go =>
         {
             go.GetComponent<MercContractInfo>().block.SetActive(false);
@@ -352,7 +356,7 @@ public static partial class Scenes
     {
         ["SquadPlayerElement"] = new[] { typeof(SquadPlayerElement) },
         ["ChatElement"] = new[] { typeof(ChatElement) },
-        ["YesNoDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts) }, // its cancel button's caption (the squad defection's wait button)
+        ["YesNoDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts), typeof(YesNoDialogParts) }, // its buttons' captions (the squad defection's wait button, the achievement's go)
         ["SquadRequestElement"] = new[] { typeof(SquadRequestElement) },
         ["PlatoonPlayerElement"] = new[] { typeof(PlatoonPlayerElement) },
         ["PlatoonInviteShortRow"] = new[] { typeof(PlatoonInviteShortRow) },

@@ -14,6 +14,9 @@ public sealed class Run : IDisposable
     public Run(bool toMenu = true, Action<Player> beforeStart = null)
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "sa-test-" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.Reload();
+        PlayerPrefs.SetString(PlayerPrefsKeys.SHOWN_MESSAGES, "1"); // a device that has seen the login's info message (MenuCampaignButton)
+        PlayerPrefs.Save();
         beforeStart?.Invoke(Player);
         Player.Start();
         try { if (toMenu) { WaitFor(() => Engine.SceneName == "Menu"); Player.Wait(0.5f); } } // the menu's Start has run
