@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class ArmoryTests
@@ -57,7 +58,19 @@ public class ArmoryTests
     [Fact]
     public void InstallingAWeaponSendsItsTypeAndTheAnswerShowsItInstalled()
     {
-        using var run = ToWeapons();
+        using var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click UpgradeButton"); // the installed M21's silencer, bought and delivered, waits to be installed
+        run.Player.Wait(4);
+        run.Do("click silencer");
+        run.Player.Wait(3);
+        run.Do("click MenuRoot/UpgradeMenu/Upgrade/buttons/upgrade");
+        run.Do("push weaponpartbuyed {\"weapontype\":5,\"weaponparttype\":2,\"weaponpartstage\":1}");
+        run.Do("push weaponpartdelivered {\"weapontype\":5,\"weaponparttype\":2,\"weaponpartstage\":1}");
+        run.Do("click backBtn");
+        run.Do("click ArmoryButton");
+        run.Player.Wait(5);
+        Assert.DoesNotMatch("DeliveryLabel  DeliveryInArmoryLabel\n *label\n", run.Show()); // no badge for the weapon in use
         run.Do("click L42Enfield");
         run.Player.Wait(4);
         run.Sent();
@@ -65,8 +78,13 @@ public class ArmoryTests
         Assert.Contains(run.Sent(), s => s == "sent installweapon {\"weapontype\":[\"int\",4]}");
         run.Do("push weaponinstalled {\"weapontype\":4}");
         run.Player.Wait(1);
-        Assert.Contains("installed  MenuArmoryButton", run.Show());
+        var screen = run.Show();
+        Assert.Contains("installed  MenuArmoryButton", screen);
         Assert.Equal(4, Weapons.GetActiveWeapon().type);
+        Assert.Equal(new[] { "M21", "M21", "M21" }, // the M21's cells (each weapon's thrice in the scroll): its silencer waits
+            Regex.Matches(screen, "(\\w+)  MenuArmoryWeaponButton\n *DeliveryLabel  DeliveryInArmoryLabel\n *label\n").Select(m => m.Groups[1].Value));
+        run.Do("click backBtn");
+        Assert.Matches("ArmoryButton  MenuNavigateRequest\n *DeliveryLabel  DeliveryArmoryLabel\n *label\n", run.Show()); // and the armory's button
     }
 
     [Fact]
@@ -355,14 +373,17 @@ public class ArmoryTests
         Assert.Contains("textRequired  \"20 battles left\"", screen);
 
         run.Do("click backBtn");
-        run.Do("push helmetinstalled {\"helmettype\":1}"); // the helmet whose camo and aero are on sale
-        run.Player.Wait(2);
         run.Do("click RightBtn"); // the preview's drone, its model from the file server
         run.WaitFor(() => run.Show().Contains("drone_01(Clone)"), 5);
         run.Do("click LeftBtn");
         run.Player.Wait(2);
         run.Do("click LeftBtn"); // the main menu's preview turns to the helmet: the menus are the helmet's now
         run.Player.Wait(2);
+        Assert.Equal(2, Regex.Matches(run.Show(), "lockBtn\\(Clone\\)  MenuBottomLockBtn").Count); // the basic helmet's camo and aero: locked
+        Assert.Equal("nothing to click there", run.Do("click HelmetCamouflageButton"));
+        run.Do("push helmetinstalled {\"helmettype\":1}"); // the helmet whose camo and aero are on sale
+        run.Player.Wait(2);
+        Assert.DoesNotContain("lockBtn(Clone)", run.Show());
         run.Do("click HelmetCamouflageButton");
         run.Player.Wait(4);
         Assert.Contains("namecamo  \"Woodland for 20 battles\"", run.Show());
