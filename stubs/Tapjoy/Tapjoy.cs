@@ -1,4 +1,4 @@
-// Stand-in for the Tapjoy SDK (vendor library, absent): connects to nothing; each call is recorded in Tapjoy.Calls.
+// Stand-in for the Tapjoy SDK (vendor library, absent): connects to nothing; each call is recorded in Tapjoy.Calls and printed.
 using System.Collections.Generic;
 
 namespace TapjoyUnity
@@ -6,7 +6,8 @@ namespace TapjoyUnity
     public static class Tapjoy
     {
         public static readonly List<string> Calls = new();
-        public static void Connect(string sdkKey) => Calls.Add("Connect " + sdkKey);
+        static void Record(string call) { Calls.Add(call); UnityEngine.Debug.Log("[tapjoy] " + call); }
+        public static void Connect(string sdkKey) => Record("Connect " + sdkKey);
     }
 }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Web;
 using Facebook.Unity;
-using TapjoyUnity;
 using TuneSDK;
 using UnityEngine;
 using Xunit;
@@ -60,7 +59,6 @@ public class ServicesTests
     [Fact]
     public void AnalyticsAreToldOfTheLaunchTheLoginAndTheScreensOpened()
     {
-        int tapjoy = Tapjoy.Calls.Count;
         var printed = new List<string>();
         var print = Debug.Output;
         Debug.Output = line => { lock (printed) printed.Add(line); print(line); }; // what the program prints, as a person reads it
@@ -68,9 +66,8 @@ public class ServicesTests
         {
             using var run = new Run();
             foreach (var call in new[] { "[facebook] Init", "[facebook] ActivateApp", "[chartboost] Init", "[flurry] Init", "[tune] Init YOUR_TUNE_ADVERTISER_ID",
-                "[tune] SetPackageName com.dortarex.sniperarena", "[tune] MeasureSession", "[onesignal] OnLoginSuccess" })
+                "[tune] SetPackageName com.dortarex.sniperarena", "[tune] MeasureSession", "[onesignal] OnLoginSuccess", "[tapjoy] Connect YOUR_TAPJOY_ANDROID_SDK_KEY" })
                 Assert.Single(Since(printed, 0), call);
-            Assert.Equal(new[] { "Connect YOUR_TAPJOY_ANDROID_SDK_KEY" }, Since(Tapjoy.Calls, tapjoy));
 
             run.Do("click OptionsBtn");
             run.Player.Wait(1);
@@ -132,24 +129,24 @@ public class ServicesTests
     [Fact]
     public void TheReadmeExampleRunsOnTheAdSdkLibrary()
     {
-        Assert.False(ReadmeExample.Program.Run()); // the copy of the Java API has empty bodies: no test mode
+        var printed = new System.IO.StringWriter();
+        var output = Console.Out;
+        Console.SetOut(printed);
+        try { ReadmeExample.Program.Run(); }
+        finally { Console.SetOut(output); }
+        Assert.Equal("test mode: False" + Environment.NewLine, printed.ToString()); // the copy of the Java API has empty bodies: no test mode
     }
 }
 
+// The README's example: its top-level statements are Program.Run (a test project has its own Main), its class follows.
 namespace ReadmeExample
 {
+    using System;
     using adsystem.impl;
-
-    class AdListener : ICommunicator
-    {
-        public void OnCommunicatorResponseReceived() { }
-        public void OnCommunicatorResponseReceiveFailed() { }
-        public void OnCommunicatorDeviceIdLoaded() { }
-    }
 
     static class Program
     {
-        public static bool Run()
+        public static void Run()
         {
             AdSystem.CreateAdSystemInstance(-1);
             var config = new Parameters();
@@ -159,8 +156,15 @@ namespace ReadmeExample
             var communicator = new Communicator(new AdListener(), config);
             communicator.Start();
             bool testMode = communicator.IsTestMode();
+            Console.WriteLine("test mode: " + testMode);
             communicator.Release();
-            return testMode;
         }
+    }
+
+    class AdListener : ICommunicator
+    {
+        public void OnCommunicatorResponseReceived() { }
+        public void OnCommunicatorResponseReceiveFailed() { }
+        public void OnCommunicatorDeviceIdLoaded() { }
     }
 }
