@@ -27,7 +27,7 @@ public class Player
         Engine.Step(0);
     }
 
-    public void Stop() { PlayerPrefs.Save(); Engine.Reset(); Services.Stop(); } // Unity writes the preferences as the player quits
+    public void Stop() { Engine.Quit(); PlayerPrefs.Save(); Engine.Reset(); Services.Stop(); } // Unity tells every object, then writes the preferences, as the player quits
 
     /// <summary>The game's static state as a new process has it (a start after a stop in one process).</summary>
     static void FreshStatics()

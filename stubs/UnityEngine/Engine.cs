@@ -127,6 +127,12 @@ namespace UnityEngine
             foreach (var b in Behaviours()) if (Live(b)) Call(b, "OnApplicationPause", pause);
         }
 
+        /// <summary>The player ends: OnApplicationQuit to every behaviour, as Unity sends it before it quits.</summary>
+        public static void Quit()
+        {
+            foreach (var b in Behaviours()) if (Live(b)) Call(b, "OnApplicationQuit");
+        }
+
         /// <summary>Runs one frame of dt seconds of game time.</summary>
         public static void Step(float dt)
         {
