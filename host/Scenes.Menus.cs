@@ -254,7 +254,7 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>What the daily reward dialog holds beyond its references: the get buttons' collider, grey state and glow, the
+    /// <summary>What the daily reward dialog holds beyond its references: the get buttons' collider, sprite, grey state and glow, the
     /// titles' counters, and the list of all days behind the "all" button.</summary>
     public class DailyRewardDialogParts : MonoBehaviour
     {
@@ -266,7 +266,7 @@ public static partial class Scenes
                 item.eventType = type;
                 var get = item.getButton.gameObject;
                 get.name = "get" + type;
-                get.AddComponent<BoxCollider>(); get.AddComponent<GrayButton>();
+                get.AddComponent<BoxCollider>(); get.AddComponent<tk2dSlicedSprite>(); get.AddComponent<GrayButton>();
                 Fill(get.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
                 item.title.gameObject.AddComponent<LocalizationTextMeshWithArgs>().wordIndex = "DAILY_REWARD_" + type.ToString().ToUpper();
             }

@@ -317,7 +317,7 @@ public static partial class Scenes
         foreach (var league in new[] { fishing.league1, fishing.league2, fishing.league3, fishing.league4 }) league.gameObject.AddComponent<tk2dUIItem>();
         var hire = fishing.hireButton;
         hire.name = "FishingHireButton";
-        hire.gameObject.AddComponent<BoxCollider>(); hire.gameObject.AddComponent<GrayButton>(); Fill(hire.gameObject.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
+        hire.gameObject.AddComponent<BoxCollider>(); hire.gameObject.AddComponent<tk2dSlicedSprite>(); hire.gameObject.AddComponent<GrayButton>(); Fill(hire.gameObject.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
         hire.sendMessageTarget = fishing.gameObject; hire.SendMessageOnClickMethodName = "OnHire";
         fishing.gameObject.SetActive(false);
         var squad = Panel("Squad", MenuRatingPersonal.Type.squad);

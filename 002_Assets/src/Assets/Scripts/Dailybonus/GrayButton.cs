@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// Tints the button's sprites grey while grayed.
+// Tints the button's sprites grey while it can't be pressed. Its callers set grayed = enabled
+// (DailyRewardItem.setEnabled, MercFishingMenu.setEnabled): true is the pressable, bright button.
 public class GrayButton : MonoBehaviour
 {
 	public Color grayColor = Color.gray;
@@ -13,7 +14,7 @@ public class GrayButton : MonoBehaviour
 		{
 			isGrayed = value;
 			foreach (tk2dBaseSprite sprite in GetComponentsInChildren<tk2dBaseSprite>())
-				sprite.color = value ? grayColor : Color.white;
+				sprite.color = value ? Color.white : grayColor;
 		}
 	}
 }
