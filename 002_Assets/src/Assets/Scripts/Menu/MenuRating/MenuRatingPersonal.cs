@@ -163,8 +163,9 @@ public class MenuRatingPersonal : MonoBehaviour
             for (int i = 0, n = contracts.Count; i < n; i++)
             {
                   Contract c = contracts[i];
+                  bool merc = area == Areas.mercs; // the employer's mercs: each row is the hired mercenary; the mercenary's contracts: the employer
                   RatingPlayerRow row = AddRow<RatingPlayerRow>(i, n);
-                  row.user_id = c.employer_id;
+                  row.user_id = merc ? c.merc_id : c.employer_id;
                   row.contract_id = c.id;
                   row.contract_merc_id = c.merc_id;
                   row.cup_option = c.squad_cup;
@@ -172,10 +173,10 @@ public class MenuRatingPersonal : MonoBehaviour
                   row.points_progress = c.progress;
                   row.points_goal = c.goal;
                   row.posemesh.text = (i + 1).ToString();
-                  row.nickname.text = row.swap_name = c.employer_name.ToUpper();
+                  row.nickname.text = row.swap_name = (merc ? c.merc_name : c.employer_name).ToUpper();
                   row.rankpoints.text = c.progress + "/" + c.goal;
-                  row.rankicon.SetSprite(Title.GetImageName(c.employer_rankpoints));
-                  row.avatar.spriteId = row.avatar.GetSpriteIdByName(c.employer_goose > 0 ? "Goose" : Shop.avatars[c.employer_avatar_id].name);
+                  row.rankicon.SetSprite(Title.GetImageName(merc ? c.merc_rankpoints : c.employer_rankpoints));
+                  row.avatar.spriteId = row.avatar.GetSpriteIdByName((merc ? c.merc_goose : c.employer_goose) > 0 ? "Goose" : Shop.avatars[merc ? c.merc_avatar_id : c.employer_avatar_id].name);
                   row.Setup();
             }
       }
