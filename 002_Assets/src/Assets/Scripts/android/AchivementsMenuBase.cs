@@ -20,10 +20,13 @@ public class AchivementsMenuBase : MonoBehaviour
 	public Section[] sections;
 	public Sections currentSection;
 
+	// The section wakes with the screen, while the navigator's history still ends with the screen it was opened from:
+	// MenuAchivements reads from there whose achievements it lists.
 	void OnEnable()
 	{
 		currentSection = AchivementsTab.tabWhenAchivementsOpen;
 		tabs.SetTabPermament((int)currentSection);
+		ShowSection();
 	}
 
 	void Start()
@@ -40,6 +43,11 @@ public class AchivementsMenuBase : MonoBehaviour
 	void OnMaskCover(int index)
 	{
 		currentSection = (Sections)index;
+		ShowSection();
+	}
+
+	void ShowSection()
+	{
 		foreach (Section s in sections)
 			s.obj.SetActive(s.type == currentSection);
 	}
