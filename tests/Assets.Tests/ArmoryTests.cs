@@ -52,6 +52,7 @@ public class ArmoryTests
         run.Do("click M21Smart"); // for sale: its buy button shows the tunings it comes with, their pictures from the file server
         var buy = UnityEngine.GameObject.Find("ArmoryWeapon").GetComponent<MenuArmory>().buttons.upgrade;
         run.WaitFor(() => string.Join(" ", new[] { buy.camoIcon, buy.handlingAeroIcon }.Select(i => i.GetComponent<UnityEngine.Renderer>().material.mainTexture?.name)) == "cam_square00 handle00", 5);
+        Assert.Contains("description  \"M21 Smart  Mk.1 Mod.0", run.Show()); // its name
     }
 
     [Fact]
@@ -137,6 +138,9 @@ public class ArmoryTests
         run.Player.Wait(1);
         Assert.Contains("installed  MenuArmoryButton", run.Show());
         Assert.Equal(1, Helmets.GetActiveHelmet().type);
+        run.Do("click Helmet_02");
+        run.Player.Wait(4);
+        Assert.Contains("description  \"Smart helmet  Mk.1 Mod.0", run.Show()); // its name
     }
 
     [Fact]

@@ -195,6 +195,7 @@ public class BattleTests
         var feed = run.Show();
         Assert.Contains("shooterText  \"HAWKEYE\"", feed);
         Assert.Contains("targetText  \"VIPER\"", feed);
+        Assert.Contains("\"+12 Kill\"", feed); // the scope's word for the kill's rank points
 
         // the statistic update: the scoreboard, opened by its button, shows it; a name not in the battle changes nothing
         run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":12,\"kills\":1,\"deaths\":0},{\"playername\":\"bot1\",\"rankpointscurrent\":0,\"kills\":0,\"deaths\":1},{\"playername\":\"left_already\",\"rankpointscurrent\":99,\"kills\":9,\"deaths\":9}]]}");
