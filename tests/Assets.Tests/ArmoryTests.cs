@@ -78,23 +78,23 @@ public class ArmoryTests
         run.Player.Wait(4);
         run.Sent();
         run.Do("click upgrade");
-        Assert.Contains(run.Sent(), s => s == "sent buyweapon {\"weapontype\":[\"int\",8]}");
-        run.Do("push weaponbuyed {\"weapontype\":8}");
+        Assert.Contains(run.Sent(), s => s == "sent buyweapon {\"weapontype\":[\"int\",13]}");
+        run.Do("push weaponbuyed {\"weapontype\":13}");
         run.Player.Wait(1);
         var screen = run.Show();
         Assert.Contains("delivery  MenuArmoryButton", screen);
         Assert.Contains("Dollars  \"3 500\"", screen);
         run.WaitFor(() => run.Player.Services.Game.Sent.Any(r => r.ToString().StartsWith("checkweapondelivery")), 70);
-        Assert.Contains(run.Sent(), s => s == "sent checkweapondelivery {\"weapontype\":[\"int\",8]}");
-        run.Do("push weapondelivered {\"weapontype\":8,\"camo_type\":0,\"camo_leftuses\":0,\"handling_type\":0,\"handling_leftuses\":0}");
+        Assert.Contains(run.Sent(), s => s == "sent checkweapondelivery {\"weapontype\":[\"int\",13]}");
+        run.Do("push weapondelivered {\"weapontype\":13,\"camo_type\":0,\"camo_leftuses\":0,\"handling_type\":0,\"handling_leftuses\":0}");
         run.Player.Wait(1);
         Assert.Contains("install  MenuArmoryButton", run.Show());
         run.Do("click install");
-        Assert.Contains(run.Sent(), s => s == "sent installweapon {\"weapontype\":[\"int\",8]}");
-        run.Do("push weaponinstalled {\"weapontype\":8}");
+        Assert.Contains(run.Sent(), s => s == "sent installweapon {\"weapontype\":[\"int\",13]}");
+        run.Do("push weaponinstalled {\"weapontype\":13}");
         run.Player.Wait(1);
         Assert.Contains("installed  MenuArmoryButton", run.Show());
-        Assert.Equal(8, Weapons.GetActiveWeapon().type);
+        Assert.Equal(13, Weapons.GetActiveWeapon().type);
     }
 
     static Run ToHelmet01()
@@ -450,7 +450,7 @@ public class ArmoryTests
         run.Sent();
         run.Do("click MenuRoot/UpgradeMenu/Upgrade/smartButtons/upgrade");
         run.Player.Wait(1);
-        Assert.Contains(run.Sent(), s => s == "sent buyweapon {\"weapontype\":[\"int\",8]}");
+        Assert.Contains(run.Sent(), s => s == "sent buyweapon {\"weapontype\":[\"int\",13]}");
         Assert.Contains("Dollars  \"3 500\"", run.Show());
         var users = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(run.Player.Services.Game.Account.GetSFSObject("weapons").GetUtfStringArray("jsonweaponsuser")));
         users["weapons"][1]["pO"]["a"] = false;
@@ -460,7 +460,7 @@ public class ArmoryTests
         var screen = run.Show();
         Assert.Contains("The smart kit is installed on your M21.", screen);
         Assert.DoesNotContain("smartButtons", screen); // the smart M21 has no kit of its own
-        Assert.Equal(8, Weapons.GetActiveWeapon().type);
+        Assert.Equal(13, Weapons.GetActiveWeapon().type);
 
         run.Do("push helmetinstalled {\"helmettype\":1}"); // the helmet the account's smart Helmet_02 upgrades ("hrq": its type + 1)
         run.Do("push dollarsupdate {\"dollars\":10500}");

@@ -321,30 +321,32 @@ public class BattleTests
     [Fact]
     public void TheSmartRifleFiresByItselfAtAnEnemyLockedInTheScopeAndTheSmartHelmetSwitchesIROnAtTheStart()
     {
-        using var run = new Run(toMenu: false);
-        var weapons = run.Player.Services.Game.Account.GetSFSObject("weapons"); // the active M21 made a smart rifle (a smart type) with its kit and auto-fire on
-        var bases = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(weapons.GetUtfStringArray("jsonweaponsbase")));
-        var users = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(weapons.GetUtfStringArray("jsonweaponsuser")));
-        bases["weapons"][1]["t"] = (int)Weapon.WeaponType.TRAC300;
-        users["weapons"][1]["p"][4]["stages"][0]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
-        users["weapons"][1]["sr"] = SmartWeapon.Settings.SW_AUTO_SHOT;
-        users["weapons"][1]["clu"] = 0; // its camo's tunings are those of the M21's type
-        weapons.PutUtfStringArray("jsonweaponsbase", new[] { bases.ToJsonString() });
-        weapons.PutUtfStringArray("jsonweaponsuser", new[] { users.ToJsonString() });
-        var helmets = run.Player.Services.Game.Account.GetSFSObject("helmets"); // the helmet's smart part, with the IR vision switched on at each start
-        var worn = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(helmets.GetUtfStringArray("jsonhelmetsuser")));
+        using var run = Start();
+        run.Do("click ArmoryButton"); // the smart rifle (a smart type) bought in the armory, delivered and installed as the server answers
+        run.Player.Wait(5);
+        run.Do("click M21Smart");
+        run.Player.Wait(4);
+        run.Do("click upgrade");
+        Assert.NotNull(Sent(run, "buyweapon"));
+        run.Do("push weaponbuyed {\"weapontype\":13}");
+        run.Do("push weapondelivered {\"weapontype\":13,\"camo_type\":0,\"camo_leftuses\":0,\"handling_type\":0,\"handling_leftuses\":0}");
+        run.Do("click install");
+        run.Do("push weaponinstalled {\"weapontype\":13}");
+        var worn = System.Text.Json.Nodes.JsonNode.Parse(string.Concat(run.Player.Services.Game.Account.GetSFSObject("helmets").GetUtfStringArray("jsonhelmetsuser")));
         worn["helmets"][0]["p1"][0]["stages"][0]["pO"] = System.Text.Json.Nodes.JsonNode.Parse("{\"pt\":1765000000,\"a\":true,\"o\":true,\"d\":true}");
-        worn["helmets"][0]["sh"] = SmartHelmet.Settings.SH_AUTO_IR;
-        helmets.PutUtfStringArray("jsonhelmetsuser", new[] { worn.ToJsonString() });
-        run.WaitFor(() => Object.FindObjectOfType<MenuNavigator>() != null);
-        run.Player.Wait(1);
-        ToBattle(run, "Map01");
+        worn["helmets"][0]["sh"] = SmartHelmet.Settings.SH_AUTO_IR; // the server's list of the helmets after the smart part's purchase: the IR vision switched on at each start
+        run.Do("push smart_helmet_upgrade_ok {\"jsonhelmetsuser\":[\"utf[]\",[" + System.Text.Json.JsonSerializer.Serialize(worn.ToJsonString()) + "]]}");
+        run.Do("click backBtn");
+        run.Player.Wait(2);
+        ToBattle(run, "Map01"); // with its own game bundle (gameweapons/m21smart): no fall back to the first scene
         Players(run);
         run.Player.Wait(2);
         Assert.Contains("noiseEffect  GameSpecialDeviceEffect", run.Show());
-        Assert.True(SAUser.tpar_switch);
+        Assert.Contains("TPARSwitch  GameTPARSwitch\n    onState", run.Show()); // the smart rifle's switch
 
-        // out of the scope nothing is locked; in it, the enemy straight ahead is, and the rifle fires at it
+        // switched on: out of the scope nothing is locked; in it, the enemy straight ahead is, and the rifle fires at it
+        run.Do("click TPARSwitch");
+        Assert.True(SAUser.tpar_switch);
         Assert.Null(Sent(run, "playerfire"));
         run.Do("click scopeButton");
         run.WaitFor(() => Sent(run, "playerfire") != null, 5);
