@@ -27,7 +27,7 @@ public class Player
         Engine.Step(0);
     }
 
-    public void Stop() { PlayerPrefs.Save(); Engine.Reset(); Services.Stop(); } // Unity writes the preferences as the player quits
+    public void Stop() { Engine.Quit(); PlayerPrefs.Save(); Engine.Reset(); Services.Stop(); } // Unity tells every object, then writes the preferences, as the player quits
 
     /// <summary>The game's static state as a new process has it (a start after a stop in one process).</summary>
     static void FreshStatics()
@@ -209,6 +209,7 @@ public class Player
         }
         if (t.GetComponent<Renderer>() is Renderer r && !r.enabled) parts.Add("(off)");
         if (t.GetComponent<tk2dBaseSprite>() is tk2dBaseSprite s && s.color.a == 0) parts.Add("(clear)");
+        if (t.GetComponent<tk2dBaseSprite>() is tk2dBaseSprite sprite && (sprite.color.r, sprite.color.g, sprite.color.b) != (1, 1, 1)) parts.Add("(tint " + sprite.color + ")"); // a tinted sprite (grey: a button that can't be pressed)
         sb.Append(new string(' ', depth * 2)).Append(t.name);
         if (parts.Count > 0) sb.Append("  ").Append(string.Join(" ", parts));
         sb.Append('\n');
