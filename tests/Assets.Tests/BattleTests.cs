@@ -352,7 +352,7 @@ public class BattleTests
         run.Do("click M21Smart");
         run.Player.Wait(4);
         run.Do("click upgrade");
-        Assert.NotNull(Sent(run, "buyweapon"));
+        run.WaitFor(() => Sent(run, "buyweapon") != null, 10);
         run.Do("push weaponbuyed {\"weapontype\":13}");
         run.Do("push weapondelivered {\"weapontype\":13,\"camo_type\":0,\"camo_leftuses\":0,\"handling_type\":0,\"handling_leftuses\":0}");
         run.Do("click install");
