@@ -352,7 +352,8 @@ public static partial class Scenes
         List(squad, "weekRoyalrating", MenuRatingPersonal.Areas.squad_royale, typeof(RatingSquadRow), menu.squadRoyal);
         List(squad, "alltimerating", MenuRatingPersonal.Areas.squad_alltime, typeof(RatingSquadRow));
         List(squad, "TournamentRating", MenuRatingPersonal.Areas.tournament, typeof(RatingSquadRow));
-        foreach (var b in new[] { "weekbtn", "weekRoyalbtn", "alltimebtn", "TournamentBtn" }) Button(squad, b);
+        List(squad, "flagrating", MenuRatingPersonal.Areas.squad_search, typeof(RatingSquadRow)); // find squad: the squads to join
+        foreach (var b in new[] { "weekbtn", "weekRoyalbtn", "alltimebtn", "TournamentBtn", "flagbtn" }) Button(squad, b);
         var alliance = Panel("Alliances", MenuRatingPersonal.Type.squad);
         List(alliance, "allianceContent", MenuRatingPersonal.Areas.alliance, typeof(RatingSquadRow), null, true);
         Button(alliance, "alliancesBtn", "OnAllianceClick");
@@ -362,6 +363,8 @@ public static partial class Scenes
             List(platoons, "platoon" + n + "x" + n + "Content", MenuRatingPersonal.Areas.platoon, typeof(RatingPlatoonRow), null, n == 2, n);
             Button(platoons, "platoon" + n + "x" + n + "Btn", "OnPlatoon" + n + "x" + n + "Click");
         }
+        ratings.allElements.Remove(squad.gameObject); // the ring, leftwards from the players': mercs, squads (where "find squad" stops), platoons, alliances
+        ratings.allElements.Add(squad.gameObject);
     }
 
     /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites.</summary>

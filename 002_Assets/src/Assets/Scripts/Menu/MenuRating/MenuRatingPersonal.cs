@@ -8,7 +8,7 @@ using Sfs2X.Entities.Data;
 public class MenuRatingPersonal : MonoBehaviour
 {
       public enum Type { personal, squad }
-      public enum Areas { week, royale, alltime, league, region, squad_week, squad_royale, squad_alltime, tournament, alliance, platoon, mercs, contracts, cups }
+      public enum Areas { week, royale, alltime, league, region, squad_week, squad_royale, squad_alltime, tournament, alliance, platoon, mercs, contracts, cups, squad_search }
 
       public static bool setSquad = false;
       public Areas area;
@@ -48,6 +48,7 @@ public class MenuRatingPersonal : MonoBehaviour
                   case Areas.mercs: s.MercGetMercs(); break;
                   case Areas.contracts: s.MercGetContracts(); break;
                   case Areas.cups: s.CupGetRatings(); break;
+                  case Areas.squad_search: s.SquadSearch("", true); break; // find squad: the squads the player can join
             }
       }
 
@@ -70,6 +71,7 @@ public class MenuRatingPersonal : MonoBehaviour
                   case Areas.mercs: Hook(ref s.OnGetMyMercs, on); break;
                   case Areas.contracts: Hook(ref s.OnGetMercsContracts, on); break;
                   case Areas.cups: if (on) s.OnGetCupRatings += OnCups; else s.OnGetCupRatings -= OnCups; break;
+                  case Areas.squad_search: Hook(ref s.OnSquadSearchOk, on); break;
             }
       }
 
