@@ -208,8 +208,11 @@ public class Player
             if (text != null) parts.Add("\"" + text + "\"");
         }
         if (t.GetComponent<Renderer>() is Renderer r && !r.enabled) parts.Add("(off)");
-        if (t.GetComponent<tk2dBaseSprite>() is tk2dBaseSprite s && s.color.a == 0) parts.Add("(clear)");
-        if (t.GetComponent<tk2dBaseSprite>() is tk2dBaseSprite sprite && (sprite.color.r, sprite.color.g, sprite.color.b) != (1, 1, 1)) parts.Add("(tint " + sprite.color + ")"); // a tinted sprite (grey: a button that can't be pressed)
+        if (t.GetComponent<tk2dBaseSprite>() is tk2dBaseSprite sprite)
+        {
+            if (sprite.color.a == 0) parts.Add("(clear)");
+            if ((sprite.color.r, sprite.color.g, sprite.color.b) != (1, 1, 1)) parts.Add("(tint " + sprite.color + ")"); // a tinted sprite (grey: a button that can't be pressed)
+        }
         sb.Append(new string(' ', depth * 2)).Append(t.name);
         if (parts.Count > 0) sb.Append("  ").Append(string.Join(" ", parts));
         sb.Append('\n');

@@ -104,12 +104,7 @@ public static partial class Scenes
 
     /// <summary>A competition's info screen: a list of its words laid out as the credits are, from one row to copy.</summary>
     static IEnumerable<Entry> InfoScreen(string name, Type info, Action<GameObject> setup = null) => Screen(name, false,
-        new Entry(name.Replace("Menu", ""), info) { setup = go =>
-        {
-            var area = (tk2dUIScrollableArea)info.GetField("scrollablearea").GetValue(go.GetComponent(info));
-            Fill(Child(area.contentContainer.transform, "row", typeof(CreditsElement)).GetComponent<CreditsElement>(), new List<Component>(), 1);
-            setup?.Invoke(go);
-        } });
+        new Entry(name.Replace("Menu", ""), info) { setup = go => { MenusCreditsRow(go); setup?.Invoke(go); } });
 
     // the pages' own parts of the screen's bottom (MapsMenu): the free-for-all's and open teams' daily quests, the competitions' registrations
     static readonly Dictionary<SniperArena.BattleMode, Action<MapsMenu>> bottomParts = new Dictionary<SniperArena.BattleMode, Action<MapsMenu>>

@@ -214,7 +214,7 @@ public class tk2dUIScrollbar : MonoBehaviour
     void OnDisable() { if (upButton) upButton.OnDown -= ScrollUp; if (downButton) downButton.OnDown -= ScrollDown; }
     void ScrollUp() { Step(-1); }
     void ScrollDown() { Step(1); }
-    void Step(int dir) { if (scrollBarLength > 0) Value += buttonUpDownScrollDistance / scrollBarLength * dir; }
+    void Step(int dir) { SimulateDrag(buttonUpDownScrollDistance * dir); }
 }
 
 public class tk2dUIProgressBar : MonoBehaviour
