@@ -190,6 +190,14 @@ public static partial class Scenes
         element.label.gameObject.AddComponent<LocalizationTextMesh>();
         element.buybutton.gameObject.AddComponent<BoxCollider>();
         element.stock.crown.gameObject.AddComponent<MeshRenderer>();
+        element.stock.gameObject.SetActive(false); // the stock, discount and new badges and the offer's end: shown by the sku's type, discount or end
+        element.discount.gameObject.SetActive(false);
+        element.newIcon.SetActive(false);
+        element.delivery.GetComponent<Renderer>().enabled = false;
+        Drop(ref element.discount.price); // the discount crosses out the row's own price and writes the new one beside it
+        element.discount.price = element.price;
+        element.price.icon.gameObject.AddComponent<GUITextPosCorrection>().moneyText = element.price.text; // the currency's icon keeps beside its amount
+        element.price.redLine.GetComponent<Renderer>().enabled = false;
         UnityEngine.Object.DestroyImmediate(element.spinerDialogPrefab);
         element.spinerDialogPrefab = Engine.Prefab("spinerDialogPrefab");
         Fill(element.spinerDialogPrefab.AddComponent<SpinerDialog>(), new List<Component>(), 1);

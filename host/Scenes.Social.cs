@@ -365,6 +365,8 @@ public static partial class Scenes
         }
         ratings.allElements.Remove(squad.gameObject); // the ring, leftwards from the players': mercs, squads (where "find squad" stops), platoons, alliances
         ratings.allElements.Add(squad.gameObject);
+        Set(squad, "TournamentTimer", Child(squad.TournamentBtn.transform, "TournamentTimer", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()); // the seasons' ends
+        Set(platoons, "PlatoonTimer", Child(platoons.Content.transform, "PlatoonTimer", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
     }
 
     /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites.</summary>

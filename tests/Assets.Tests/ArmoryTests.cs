@@ -190,15 +190,21 @@ public class ArmoryTests
         run.Player.Wait(1);
         run.Do("click ShopButton");
         run.Player.Wait(1);
-        Assert.Contains("com.sniperarena.crystals_100  SAAndroidMenuBillingGetSkuDetails ShopCashElement", run.Show()); // the crystals tab first
+        var screen = run.Show();
+        Assert.Contains("com.sniperarena.crystals_100  SAAndroidMenuBillingGetSkuDetails ShopCashElement", screen); // the crystals tab first
+        Assert.Matches("text  \"80\"\n *redLine\n *text\\(Clone\\)  \"100\"", screen); // its discount: the old amount crossed out, the new beside it
+        Assert.Contains("value  \"+25%\"", screen);
         run.Do("click CashTab");
         run.Player.Wait(1);
-        Assert.Contains("com.sniperarena.dollars_5000  SAAndroidMenuBillingGetSkuDetails ShopCashElement", run.Show());
+        screen = run.Show();
+        Assert.Contains("com.sniperarena.dollars_5000  SAAndroidMenuBillingGetSkuDetails ShopCashElement", screen);
+        Assert.Contains("redLine  (off)", screen); // no discount
+        Assert.DoesNotContain("ShopCashDiscount", screen);
         run.Sent();
         run.Do("click buybutton");
         run.Player.Wait(2);
         Assert.DoesNotContain(run.Sent(), s => s.StartsWith("posted") || s.StartsWith("sent checkandroidpurchase"));
-        var screen = run.Show();
+        screen = run.Show();
         Assert.Contains("Dollars  \"12 500\"", screen);
         Assert.DoesNotContain("SpinerDialog", screen); // the wait is over, the shop stays
         Assert.Contains("com.sniperarena.dollars_5000", screen);
