@@ -142,7 +142,10 @@ public static partial class Scenes
         new Entry(name + "Map", typeof(MenuMapElement)) { parent = name + "MapsParent", setup = go =>
         {
             var e = go.GetComponent<MenuMapElement>();
-            e.nameMesh.gameObject.AddComponent<LocalizationTextMesh>();
+            if (type != SniperArena.BattleMode.Platoon && type != SniperArena.BattleMode.SquadWar) // the platoons' and territories' names are written by the code
+                e.nameMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = type == SniperArena.BattleMode.SquadTournament ? "TOURNAMENT_SLIDER" : string.Empty;
+            e.staminaLabelMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MENU_STAMINA_LABEL";
+            e.levelLabelMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MAP_LEVEL_LABEL";
             e.mapDifficulty.gameObject.AddComponent<LocalizationTextMesh>();
             UnityEngine.Object.DestroyImmediate(e.playButton.gameObject); // the scene's play button, not a blank child
             e.playButton = go.transform.Find("PlayButton").GetComponent<tk2dUIItem>();
@@ -200,6 +203,8 @@ public static partial class Scenes
             foreach (var b in new[] { bs.replayButton, bs.forcerespawnbutton }) b.gameObject.AddComponent<BoxCollider>();
             foreach (var o in new Component[] { bs.replayRotate, bs.energyMeshes.transform }) Fill(o.gameObject.AddComponent<SpritesAlphaControl>(), new List<Component>(), 1);
             Child(bs.replayMeshes.transform, "replayEnergy", typeof(tk2dTextMesh), typeof(StaminaValueToTextMesh)); // the energy a replay takes, beside the vote
+            bs.replayText.transform.SetParent(bs.replayMeshes.transform, false); // the replay's caption, in the replay block (the code writes it only after a restart)
+            bs.replayText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "REPLAY_BTN";
         } },
         new Entry("NetworkIndicator", typeof(GameNetworkIndicator)) { parent = "HUD" }, // the bad connection icon: shown while the game timer's ticks have stopped
         new Entry("WarNodeButton", typeof(tk2dUIItem), typeof(BoxCollider), typeof(InGameWarNodeButton)) { parent = "HUD", setup = WarNodeButton }, // relocation in war and tournament battles
@@ -316,7 +321,19 @@ public static partial class Scenes
                 var g = o as GameObject ?? ((Component)o).gameObject;
                 FillNested(g);
                 if (g.GetComponent<BS_Row>() is BS_Row row) row.acceptIcon.SetActive(false); // a scoreboard row's replay vote mark: shown when its player votes
-                if (g.GetComponent<GameScope>() is GameScope scope) scope.zoomScope.SetActive(false); // the scope's zoomed view: shown when the scope opens
+                if (g.GetComponent<BS_HeaderSingle>() is BS_HeaderSingle header) // the free-for-all table's title; the winner's block, shown to the winner
+                {
+                    header.titleMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MAP_SELECT_FFA";
+                    header.youwinmeshes.SetActive(false);
+                }
+                if (g.GetComponent<GameScope>() is GameScope scope) // the scope's zoomed view: shown when the scope opens, with its zoom arrows, each hidden at its limit of the zoom bar's turn
+                {
+                    scope.zoomScope.SetActive(false);
+                    scope.zoomLimits.min = -45;
+                    scope.zoomLimits.max = -135;
+                    foreach (var min in new[] { true, false })
+                        Child(scope.zoomScope.transform, min ? "zoomArrowMin" : "zoomArrowMax", typeof(MeshRenderer), typeof(ZoomArrowController)).GetComponent<ZoomArrowController>().min = min;
+                }
                 return o;
             };
             first(go);

@@ -73,6 +73,7 @@ public class BattleTests
         run.Player.Wait(1);
         var screen = run.Show();
         foreach (var map in new[] { "Desert", "Village", "Factory", "Harbor" }) Assert.Contains("nameMesh  \"" + map + "\"", screen);
+        Assert.Contains("staminaLabelMesh  \"Energy\"", screen);
         Assert.Contains("HeaderName  \"Free for all\"", screen);
         Assert.Contains("weaponCamoValueMesh  \"12\"", screen); // the installed camo's battles left
         run.Do("click RightBtn"); // the team page
@@ -84,6 +85,12 @@ public class BattleTests
         run.Do("click LeftBtn"); // back to the free-for-all page
         run.Player.Wait(2);
         Assert.DoesNotContain("Join a squad", run.Show());
+        run.Do("click LeftBtn"); // the tournament's page: its card named by its word, with the level it asks
+        run.Player.Wait(2);
+        Assert.Contains("nameMesh  \"Tournament\"", run.Show());
+        Assert.Contains("levelLabelMesh  \"Level\"", run.Show());
+        run.Do("click RightBtn");
+        run.Player.Wait(2);
 
         var village = Object.FindObjectsOfType<LoadGameButton>().First(b => b.map == "Map02" && b.type == SniperArena.BattleMode.DeathMatch).GetComponent<tk2dUIItem>();
         village.Click();
@@ -163,8 +170,11 @@ public class BattleTests
         run.Do("click scopeButton");
         run.Player.Wait(2);
         Assert.Contains("zoomValueMesh  \"X01\"", run.Show());
+        Assert.Contains("zoomArrowMin  ZoomArrowController (off)\n", run.Show()); // at its lowest zoom only the arrow to zoom in shows
+        Assert.Contains("zoomArrowMax  ZoomArrowController\n", run.Show());
         run.Do("pinch 400");
         Assert.Contains("zoomValueMesh  \"X03\"", run.Show());
+        Assert.Contains("zoomArrowMin  ZoomArrowController\n", run.Show());
         run.Do("pinch -200");
         Assert.Contains("zoomValueMesh  \"X02\"", run.Show());
         run.Do("click scopeButton");
@@ -406,15 +416,18 @@ public class BattleTests
         using var run = Start();
         ToBattle(run, "Map01");
         Players(run);
-        run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":12,\"kills\":1,\"deaths\":0}]]}");
+        run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":12,\"kills\":1,\"deaths\":0},{\"playername\":\"bot2\",\"rankpointscurrent\":20,\"kills\":2,\"deaths\":0}]]}");
 
-        // the round ends: the final table with the vote timer
+        // the round ends, Ghost ahead: the final table with its title, the vote timer and the replay's caption, no winner's block
         run.Do("push gameplayend {}");
         run.Player.Wait(2);
         run.Do("push voteTimerTick {\"timer\":[\"int\",8]}");
         var table = run.Show();
         Assert.Equal("012 01 00", Row(table, "HAWKEYE"));
         Assert.Contains("votetimerMesh  \"08\"", table);
+        Assert.Contains("titleMesh  \"Free for all\"", table);
+        Assert.DoesNotContain("youwinmeshes", table);
+        Assert.Contains("replayText  \"Replay\"", table);
         Assert.Contains("replayEnergy  \"3\" StaminaValueToTextMesh", table); // what a replay of Map01 takes
         Assert.DoesNotContain("acceptIcon", table);
 
