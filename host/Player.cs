@@ -110,7 +110,7 @@ public class Player
                 var target = Find(what) ?? Labelled(what) ?? (int.TryParse(what.Substring(first.Length), out var n) && first != "" ? Find(first, n) ?? Labelled(first, n) : null);
                 var item = target?.GetComponentInChildren<tk2dUIItem>(); // on it, or the button of the row it is
                 var button = target?.GetComponentInChildren<Button>(); // the game's own raycast button: a tap raises its OnPressed
-                if (item == null && button != null) { button.OnPressed?.Invoke(); return Settle(); }
+                if (item == null && button != null) { button.GetComponentInParent<tk2dUIScrollableArea>()?.backgroundUIItem.Click(); button.OnPressed?.Invoke(); return Settle(); } // a list's row: the finger lands on the list's box too
                 return item != null && item.Click() ? Settle() : "nothing to click there";
             case "type":
                 var input = Find(arg)?.GetComponent<tk2dUITextInput>();

@@ -286,6 +286,7 @@ public static partial class Scenes
             c.HeaderName = Child(c.transform, "HeaderName", typeof(tk2dTextMesh), typeof(LocalizationTextMesh));
             c.HeaderName.GetComponent<LocalizationTextMesh>().wordIndex = "RATINGS_" + name.ToUpper();
             Child(c.transform, "PreviewFill", typeof(MeshRenderer), typeof(PreviewMenuFill));
+            c.releaseColor = Color.white; // a tab's caption while its list is not open
             ratings.allElements.Add(c.gameObject);
             return c;
         }
@@ -296,6 +297,16 @@ public static partial class Scenes
             if (message != null) { b.sendMessageTarget = c.gameObject; b.SendMessageOnClickMethodName = message; } // the scene's click message
             return b;
         }
+        void Look(tk2dUIItem b, string word, bool open = false) // a tab's look: its caption, its fill (shown while its list is not open) and backFill (while it is)
+        {
+            var look = b.gameObject.AddComponent<MenuRatingButtonLook>();
+            look.label = b.GetComponentInChildren<tk2dTextMesh>(true); // the leagues' tab's label, written by the code
+            Fill(look, new List<Component>(), 1);
+            Drop(ref look.value);
+            if (word != null) look.label.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = word;
+            look.fill.gameObject.SetActive(!open);
+            look.backFill.gameObject.SetActive(open);
+        }
         void List(MenuRatingPersonalControl c, string field, MenuRatingPersonal.Areas area, Type row, MenuRatingPersonal l = null, bool open = false, int platoonType = 0)
         {
             if (l == null) Fill(l = Child(c.Content.transform, field).AddComponent<MenuRatingPersonal>(), new List<Component>(), 1);
@@ -303,6 +314,8 @@ public static partial class Scenes
             l.area = area;
             l.platoonType = platoonType;
             l.rowPrefab = RatingRow(row);
+            l.scroll.backgroundUIItem.name = "ScrollBox"; // the list's box: a tap on a row lands on it (MenuRating's tests)
+            ratings.tests = ratings.tests.Append(l.scroll.backgroundUIItem).ToArray();
             if (area != MenuRatingPersonal.Areas.mercs && l.rowPrefab.GetComponent<RatingPlayerRow>() is RatingPlayerRow r) Drop(ref r.prolongBtn); // the employer's mercs' rows prolong
             l.transform.SetParent(c.Content.transform, false);
             l.gameObject.SetActive(open);
@@ -315,13 +328,13 @@ public static partial class Scenes
         List(personal, "regionrating", MenuRatingPersonal.Areas.region, typeof(RatingPlayerRow));
         List(personal, "flagrating", MenuRatingPersonal.Areas.cups, typeof(RatingCupRow)); // the flags' cups
         var cups = personal.flagrating.rowPrefab.GetComponent<RatingCupRow>();
-        cups.fill.SetActive(false); // the player's own flag's highlight
         foreach (var (cup, icon, value) in new[] { (cups.cup1, cups.cup1Icon, cups.cup1Value), (cups.cup2, cups.cup2Icon, cups.cup2Value) })
         {
             icon.transform.SetParent(cup.transform, false); // each cup's icon and count shown with it
             value.transform.SetParent(cup.transform, false);
         }
-        foreach (var b in new[] { "leaguebtn", "weekbtn", "weekRoyalbtn", "alltimebtn", "regionbtn", "flagbtn" }) Button(personal, b);
+        foreach (var (b, word) in new[] { ("leaguebtn", "LEAGUE"), ("weekbtn", "WEEK"), ("weekRoyalbtn", "ROYAL"), ("alltimebtn", "ALLTIME"), ("regionbtn", "REGION"), ("flagbtn", "FLAGS") })
+            Look(Button(personal, b), "RATINGS_TAB_" + word, b == "leaguebtn");
         // the mercenaries: the status button, the leagues, the employer's mercs (prolonged from their rows), the merc's contracts, the fishing
         var merc = Panel("Mercs", MenuRatingPersonal.Type.personal);
         foreach (var b in new[] { "joinMercBtn", "mercLeagueTabsBtn" }) Child(Button(merc, b, null, false).transform, "label", typeof(tk2dTextMesh)); // their labels read while hidden
@@ -331,7 +344,8 @@ public static partial class Scenes
         List(merc, "weekRating", MenuRatingPersonal.Areas.week, typeof(RatingPlayerRow)); // shown once the status is switched
         List(merc, "weekRoyalrating", MenuRatingPersonal.Areas.mercs, typeof(RatingPlayerRow), menu.mercMyMercs);
         List(merc, "alltimerating", MenuRatingPersonal.Areas.contracts, typeof(RatingPlayerRow), menu.mercMyContracts);
-        foreach (var b in new[] { "weekbtn", "MyMercsBtn", "MyContractsBtn", "FishingMercsBtn" }) Button(merc, b);
+        Look(merc.mercLeagueTabsBtn, null, true);
+        foreach (var (b, word) in new[] { ("weekbtn", "WEEK"), ("MyMercsBtn", "MY_MERCS"), ("MyContractsBtn", "MY_CONTRACTS"), ("FishingMercsBtn", "FISHING") }) Look(Button(merc, b), "RATINGS_TAB_" + word);
         merc.previousLeague = Child(merc.Content.transform, "previousLeague");
         merc.previousLeagueName = Child(merc.previousLeague.transform, "previousLeagueName", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
         merc.FishingMercsContent = Child(merc.Content.transform, "MercFishing");
@@ -339,7 +353,12 @@ public static partial class Scenes
         Fill(fishing, new List<Component>(), 1);
         fishing.mercs_league = Enumerable.Range(0, 4).Select(i => Child(fishing.transform, "mercs_league" + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
         fishing.free_mercs = Enumerable.Range(0, 4).Select(i => Child(fishing.transform, "free_mercs" + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray();
-        foreach (var league in new[] { fishing.league1, fishing.league2, fishing.league3, fishing.league4 }) league.gameObject.AddComponent<tk2dUIItem>();
+        foreach (var league in new[] { fishing.league1, fishing.league2, fishing.league3, fishing.league4 })
+        {
+            league.gameObject.AddComponent<tk2dUIItem>();
+            league.checkMark.SetActive(false); // ticked by the code, the first league still open
+        }
+        fishing.my_merc_count_args.wordIndex = "MERC_FISHING_COUNT";
         var hire = fishing.hireButton;
         hire.name = "FishingHireButton";
         hire.gameObject.AddComponent<BoxCollider>(); hire.gameObject.AddComponent<tk2dSlicedSprite>(); hire.gameObject.AddComponent<GrayButton>(); Fill(hire.gameObject.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
@@ -353,26 +372,31 @@ public static partial class Scenes
         List(squad, "alltimerating", MenuRatingPersonal.Areas.squad_alltime, typeof(RatingSquadRow));
         List(squad, "TournamentRating", MenuRatingPersonal.Areas.tournament, typeof(RatingSquadRow));
         List(squad, "flagrating", MenuRatingPersonal.Areas.squad_search, typeof(RatingSquadRow)); // find squad: the squads to join
-        foreach (var b in new[] { "weekbtn", "weekRoyalbtn", "alltimebtn", "TournamentBtn", "flagbtn" }) Button(squad, b);
+        foreach (var (b, word) in new[] { ("weekbtn", "WEEK"), ("weekRoyalbtn", "ROYAL"), ("alltimebtn", "ALLTIME"), ("TournamentBtn", "TOURNAMENT"), ("flagbtn", "FIND") })
+            Look(Button(squad, b), "RATINGS_TAB_" + word, b == "weekbtn");
         var alliance = Panel("Alliances", MenuRatingPersonal.Type.squad);
         List(alliance, "allianceContent", MenuRatingPersonal.Areas.alliance, typeof(RatingSquadRow), null, true);
-        Button(alliance, "alliancesBtn", "OnAllianceClick");
+        Look(Button(alliance, "alliancesBtn", "OnAllianceClick"), "RATINGS_ALLIANCES", true);
         var platoons = Panel("Platoons", MenuRatingPersonal.Type.squad);
         for (int n = 2; n <= 6; n++)
         {
             List(platoons, "platoon" + n + "x" + n + "Content", MenuRatingPersonal.Areas.platoon, typeof(RatingPlatoonRow), null, n == 2, n);
-            Button(platoons, "platoon" + n + "x" + n + "Btn", "OnPlatoon" + n + "x" + n + "Click");
+            Look(Button(platoons, "platoon" + n + "x" + n + "Btn", "OnPlatoon" + n + "x" + n + "Click"), "PROFILE_PLATOON_" + n + "X" + n, n == 2);
         }
         ratings.allElements.Remove(squad.gameObject); // the ring, leftwards from the players': mercs, squads (where "find squad" stops), platoons, alliances
         ratings.allElements.Add(squad.gameObject);
     }
 
-    /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites.</summary>
+    /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites, off (the row switches them on for the player's own).</summary>
     static GameObject RatingRow(Type row)
     {
         var c = (Component)Prefab(row, row.Name);
         foreach (var name in new[] { "fill", "BlackBG" })
-            if (row.GetField(name)?.GetValue(c) is GameObject g && g.GetComponent<tk2dSlicedSprite>() == null) g.AddComponent<tk2dSlicedSprite>();
+            if (row.GetField(name)?.GetValue(c) is GameObject g)
+            {
+                if (g.GetComponent<tk2dSlicedSprite>() == null) g.AddComponent<tk2dSlicedSprite>();
+                g.SetActive(false);
+            }
         return c.gameObject;
     }
 

@@ -132,6 +132,8 @@ public class MenuRatingPersonal : MonoBehaviour
                   row.squadName.text = s.name.ToUpper();
                   row.squadIcon.SetSprite(Shop.emblems[s.emblem_id].name);
                   row.wins.text = s.wins.ToString();
+                  row.members.text = s.members.Count + "/" + s.max_members;
+                  row.squadStatus.text = Localization.GetTranslationForWord(Localization.GetWord(s.GetStatusText()));
                   long score = area == Areas.tournament ? s.t_rankpoints : area == Areas.alliance ? s.a_rankpoints : area == Areas.squad_alltime ? s.rankpoints : s.week_rankpoints;
                   row.rank.text = score.ToString();
                   row.Setup();
