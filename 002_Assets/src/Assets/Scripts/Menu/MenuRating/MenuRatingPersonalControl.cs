@@ -529,6 +529,7 @@ public class MenuRatingPersonalControl : MonoBehaviour
             ButtonOff(weekbtn);
             ButtonOff(MyContractsBtn);
             ButtonOff(MyMercsBtn);
+            ButtonOff(FishingMercsBtn);
             ButtonOff(mercLeagueTabsBtn);
             ButtonOff(TournamentBtn);
             ButtonOff(alliancesBtn);
