@@ -203,7 +203,7 @@ public static partial class Scenes
             foreach (var b in new[] { bs.replayButton, bs.forcerespawnbutton }) b.gameObject.AddComponent<BoxCollider>();
             foreach (var o in new Component[] { bs.replayRotate, bs.energyMeshes.transform }) Fill(o.gameObject.AddComponent<SpritesAlphaControl>(), new List<Component>(), 1);
             Child(bs.replayMeshes.transform, "replayEnergy", typeof(tk2dTextMesh), typeof(StaminaValueToTextMesh)); // the energy a replay takes, beside the vote
-            bs.replayText.transform.SetParent(bs.replayMeshes.transform, false); // the replay's caption, in the replay block (the code writes it only after a restart)
+            foreach (var o in new Component[] { bs.replayText, bs.replayButton, bs.replayRotate }) o.transform.SetParent(bs.replayMeshes.transform, false); // the replay's caption (the code writes it only after a restart), button and circle, in the replay block
             bs.replayText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "REPLAY_BTN";
         } },
         new Entry("NetworkIndicator", typeof(GameNetworkIndicator)) { parent = "HUD" }, // the bad connection icon: shown while the game timer's ticks have stopped

@@ -416,6 +416,7 @@ public class BattleTests
         using var run = Start();
         ToBattle(run, "Map01");
         Players(run);
+        Assert.DoesNotContain("replayButton", run.Show()); // the replay block waits for the round's end
         run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":12,\"kills\":1,\"deaths\":0},{\"playername\":\"bot2\",\"rankpointscurrent\":20,\"kills\":2,\"deaths\":0}]]}");
 
         // the round ends, Ghost ahead: the final table with its title, the vote timer and the replay's caption, no winner's block
