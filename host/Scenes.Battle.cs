@@ -203,6 +203,8 @@ public static partial class Scenes
             foreach (var b in new[] { bs.replayButton, bs.forcerespawnbutton }) b.gameObject.AddComponent<BoxCollider>();
             foreach (var o in new Component[] { bs.replayRotate, bs.energyMeshes.transform }) Fill(o.gameObject.AddComponent<SpritesAlphaControl>(), new List<Component>(), 1);
             Child(bs.replayMeshes.transform, "replayEnergy", typeof(tk2dTextMesh), typeof(StaminaValueToTextMesh)); // the energy a replay takes, beside the vote
+            UnityEngine.Object.Destroy(bs.dailyQuests.gameObject); // the day's quest: Start makes it from Resources (free-for-all)
+            bs.dailyQuests = null;
             foreach (var o in new Component[] { bs.replayText, bs.replayButton, bs.replayRotate }) o.transform.SetParent(bs.replayMeshes.transform, false); // the replay's caption (the code writes it only after a restart), button and circle, in the replay block
             bs.replayText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "REPLAY_BTN";
         } },

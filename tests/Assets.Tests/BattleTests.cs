@@ -429,6 +429,7 @@ public class BattleTests
         Assert.Contains("titleMesh  \"Free for all\"", table);
         Assert.DoesNotContain("youwinmeshes", table);
         Assert.Contains("replayText  \"Replay\"", table);
+        Assert.Equal(2, table.Split("Kill 10 enemies").Length); // the day's quest, once
         Assert.Contains("replayEnergy  \"3\" StaminaValueToTextMesh", table); // what a replay of Map01 takes
         Assert.DoesNotContain("acceptIcon", table);
 
