@@ -75,7 +75,21 @@ public static partial class Scenes
             preview.control3Dobjects.elements = new[] { new MenuPreview3dObjects.PreviewElement3D() };
             var drones = Child(go.transform, "DronesScroll");
             drones.SetActive(false); // the drones' scroll, shown with the drone
-            preview.bottomNavigator = drones.AddComponent<BottomScroll>();
+            var scroll = preview.bottomNavigator = drones.AddComponent<BottomScroll>();
+            Fill(scroll, new List<Component>(), 1);
+            for (int i = 0, n = Drone.drones.Length; i < n; i++) // a cell a drone, the focused cell's previewed: a ring the scroll opens on its third cell, the previewed drone's
+            {
+                var drone = Drone.drones[(Drone.active + i - 2 + n) % n];
+                var cell = Child(drones.transform, "Drone" + drone.type, ArmoryPrefabs["BottomItem"]);
+                cell.tag = "BottomBtn";
+                cell.AddComponent<MenuDroneButton>().type = drone.type;
+            }
+            scroll.useSelector = true;
+            scroll.visibleCells = Drone.drones.Length;
+            scroll.selector.AddComponent<tk2dUIItem>();
+            scroll.selector.AddComponent<Animator>();
+            scroll.selector.AddComponent<BoxCollider>();
+            preview.drone.GetComponentInChildren<PreviewMenuFullscreen>(true).items = new[] { drones }; // shown while the drone is in focus
             Child(preview.switchBtns.transform, "LeftBtn", typeof(tk2dUIItem), typeof(BoxCollider));
             Child(preview.switchBtns.transform, "RightBtn", typeof(tk2dUIItem), typeof(BoxCollider));
         } };

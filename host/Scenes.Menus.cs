@@ -98,6 +98,7 @@ public static partial class Scenes
                 (stats.shotsText, "PROFILE_SHOTS"), (stats.accuracyText, "PROFILE_ACCURACY"), (stats.current_placeText, "PROFILE_CURRENT_PLACE"),
                 (stats.best_placeText, "PROFILE_BEST_PLACE"), (stats.profile_viewsText, "PROFILE_VIEWS"), (stats.shame_cupText, "PROFILE_SHAME_CUP") })
                 label.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = key; // the columns' fixed labels
+            stats.achievementsText.AddComponent<LocalizationTextMesh>().wordIndex = "PROFILE_ACHIEVEMENTS"; // the achievements count's label
             foreach (var t in new Component[] { stats.shame_cup_btn, stats.shame_cupText, stats.shame_cup_value }) t.transform.SetParent(stats.shame_cup.transform, false); // shown with the shame cup
             stats.scroll.gameObject.AddComponent<ScrollAnimation>();
             Engine.Roots.First(r => r.name == "tk2dCamera").tag = "GuiCamera"; // the menu's GUI camera, where the statistics lay out their columns
@@ -152,6 +153,7 @@ public static partial class Scenes
                 menu.currentSection = k;
                 UnityEngine.Object.DestroyImmediate(menu.achivementsTabs); // the screen's section tabs, hidden for another player's
                 menu.achivementsTabs = go.transform.parent.GetComponent<AchivementsMenuBase>().tabs.gameObject;
+                menu.spiner.SetParent(menu.loadinggo.transform, false); // the spinner turns while the list loads
             } }))
         // the VIP section's info button and the screen it opens
         .Concat(new[] { new Entry("InfoVipButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "Achivements_vip", setup = go =>

@@ -60,6 +60,14 @@ public class ArmoryTests
         var buy = UnityEngine.GameObject.Find("ArmoryWeapon").GetComponent<MenuArmory>().buttons.upgrade;
         run.WaitFor(() => string.Join(" ", new[] { buy.camoIcon, buy.handlingAeroIcon }.Select(i => i.GetComponent<UnityEngine.Renderer>().material.mainTexture?.name)) == "cam_square00 handle00", 5);
         Assert.Contains("description  \"M21 Smart  Mk.1 Mod.0", run.Show()); // its name
+
+        run.Do("click backBtn"); // the main menu preview's drones: a cell a drone, its model, description and cup
+        run.Do("click RightBtn");
+        run.Player.Wait(2);
+        run.Do("click Drone3");
+        run.WaitFor(() => run.Show().Contains("drone_03(Clone)"), 5);
+        Assert.Contains("desc  \"Heavy drone\"", run.Show());
+        Assert.Equal("Cup_3", UnityEngine.Object.FindObjectOfType<PreviewMenuDroneLinks>().cup.CurrentSprite.name);
     }
 
     [Fact]

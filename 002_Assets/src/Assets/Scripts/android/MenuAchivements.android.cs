@@ -177,7 +177,7 @@ public class MenuAchivements : MonoBehaviour
 			SocketServerLink.Instance.GetPlayerProfileAchievements ((int)id);
 		}
 
-		On ();	
+		if (id == SAUser.USER_DB_ID) On ();
 
 		Invoke ("FixCollider", 1);
 	}

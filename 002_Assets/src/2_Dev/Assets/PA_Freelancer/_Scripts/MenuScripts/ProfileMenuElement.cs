@@ -54,6 +54,12 @@ public class ProfileMenuElement : MonoBehaviour
 			Show(SAUser.avatar_id, SAUser.goose, SAUser.flag_id, Rankpoints.Value, SAUser.GetFullName());
 		else if (PlayerProfile.Instance.user_id == player)
 			Show(PlayerProfile.Instance.avatar_id, PlayerProfile.Instance.goose, PlayerProfile.Instance.flag_id, PlayerProfile.Instance.rankpoints, PlayerProfile.Instance.name);
+		ProfileStatisticMenu statistics = profileMenu.GetComponentInChildren<ProfileStatisticMenu>(); // the open statistics redrawn: the shame cup goes with its removal
+		if (statistics != null)
+		{
+			statistics.gameObject.SetActive(false);
+			statistics.gameObject.SetActive(true);
+		}
 	}
 
 	void Show(int avatar, int goose, int flag, long rankpoints, string nickname)
