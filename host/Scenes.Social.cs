@@ -176,7 +176,9 @@ public static partial class Scenes
         new Entry("MercEmployerRewardOfflineChecker", typeof(MercEmployerRewardOfflineChecker)),
         new Entry("MercContractInfo", typeof(MercContractInfo)) { parent = "MainMenu", setup = go =>
         {
-            go.GetComponent<MercContractInfo>().block.SetActive(false);
+            var info = go.GetComponent<MercContractInfo>();
+            foreach (Transform part in info.transform.Cast<Transform>().Where(t => t.gameObject != info.block).ToList()) part.SetParent(info.block.transform, false); // the contract's parts, in its block
+            info.block.SetActive(false);
             OnMainMenu(go);
         } },
     })
@@ -312,6 +314,7 @@ public static partial class Scenes
             Set(c, field, l);
             l.area = area;
             l.platoonType = platoonType;
+            Drop(ref l.rowPrefab); // the list's blank: its row is a prefab, out of the scene
             l.rowPrefab = RatingRow(row);
             l.scroll.backgroundUIItem.name = "ScrollBox"; // the list's box: a tap on a row lands on it (MenuRating's tests)
             ratings.tests = ratings.tests.Append(l.scroll.backgroundUIItem).ToArray();
@@ -356,12 +359,16 @@ public static partial class Scenes
         {
             league.gameObject.AddComponent<tk2dUIItem>();
             league.checkMark.SetActive(false); // ticked by the code, the first league still open
+            Caption(league.transform, "MERC_LEAGUE_" + league.name.Substring(6)); // named by the mercs' tag (Util.GetFullName: the first league M4)
         }
         fishing.my_merc_count_args.wordIndex = "MERC_FISHING_COUNT";
+        fishing.title_diff_text.text = "0"; // the bar's start (its value 0): the code writes it as the bar moves
+        Caption(fishing.cupOptionTrigger.transform, "MERC_CUP_OPTION");
         var hire = fishing.hireButton;
         hire.name = "FishingHireButton";
         hire.gameObject.AddComponent<BoxCollider>(); hire.gameObject.AddComponent<tk2dSlicedSprite>(); hire.gameObject.AddComponent<GrayButton>(); Fill(hire.gameObject.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
         hire.sendMessageTarget = fishing.gameObject; hire.SendMessageOnClickMethodName = "OnHire";
+        Caption(hire.transform, "MERC_HIRE_BUTTON");
         fishing.gameObject.SetActive(false);
         var squad = Panel("Squad", MenuRatingPersonal.Type.squad);
         foreach (var f in new[] { "ratingPosition", "ratingReward", "ratingPositionRoyal", "ratingRewardRoyal", "ratingPositionTournament", "ratingRewardTournament" })
@@ -386,9 +393,13 @@ public static partial class Scenes
         ratings.allElements.Add(squad.gameObject);
         Set(squad, "TournamentTimer", Child(squad.TournamentBtn.transform, "TournamentTimer", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()); // the seasons' ends
         Set(platoons, "PlatoonTimer", Child(platoons.Content.transform, "PlatoonTimer", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>());
+        foreach (var (c, b, field) in new[] { (personal, personal.leaguebtn, "leaguetimer"), (personal, personal.weekbtn, "weektimer"), (personal, personal.weekRoyalbtn, "weekRoyaltimer"),
+            (merc, merc.weekbtn, "weektimer"), (squad, squad.weekbtn, "weektimer"), (squad, squad.weekRoyalbtn, "weekRoyaltimer"), (alliance, alliance.alliancesBtn, "alliacetimer") })
+            Set(c, field, Child(b.transform, field, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()); // the week's end, on its tab
     }
 
-    /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites, off (the row switches them on for the player's own).</summary>
+    /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites, off (the row switches them on for the player's own); its
+    /// button's press highlight and the points icon off (shown while pressed).</summary>
     static GameObject RatingRow(Type row)
     {
         var c = (Component)Prefab(row, row.Name);
@@ -398,8 +409,14 @@ public static partial class Scenes
                 if (g.GetComponent<tk2dSlicedSprite>() == null) g.AddComponent<tk2dSlicedSprite>();
                 g.SetActive(false);
             }
+        foreach (var b in c.GetComponentsInChildren<Button>(true)) b.Highlight.SetActive(false);
+        if (c is RatingPlayerRow player) player.pointsIсon.gameObject.SetActive(false); // shown while the contract's progress is held
         return c.gameObject;
     }
+
+    /// <summary>A button's or a checkbox's caption, a label no game line writes: its word.</summary>
+    static void Caption(Transform parent, string word) =>
+        Child(parent, "caption", typeof(tk2dTextMesh), typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
 
     static Dictionary<string, Type[]> SocialPrefabs => new Dictionary<string, Type[]>
     {
@@ -471,10 +488,15 @@ public static partial class Scenes
         foreach (var m in menus.Append("Highlight")) Menu(m).SetActive(false);
     }
 
-    /// <summary>What the merc hire dialog holds beyond its references: its hire button's own name.</summary>
+    /// <summary>What the merc hire dialog holds beyond its references: its hire button's own name, the cup option's caption.</summary>
     public class MercHireDialogParts : MonoBehaviour
     {
-        void Awake() { GetComponent<MercHireDialog>().button.name = "HireButton"; }
+        void Awake()
+        {
+            var dialog = GetComponent<MercHireDialog>();
+            dialog.button.name = "HireButton";
+            Caption(dialog.cupOptionTrigger.transform, "MERC_CUP_OPTION");
+        }
     }
 
     /// <summary>What the war node prefab holds beyond its references: its cooldown icon, hidden until a node cools down.</summary>
