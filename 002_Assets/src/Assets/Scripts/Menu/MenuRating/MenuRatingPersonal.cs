@@ -156,7 +156,6 @@ public class MenuRatingPersonal : MonoBehaviour
                   row.isFirstPlace = i == 0;
                   row.posemesh.text = (i + 1).ToString();
                   row.Name.text = p.name.ToUpper();
-                  row.Status.text = Localization.GetTranslationForWord(Localization.GetWord(new[] { "STATUS_MODERATED", "STATUS_OPEN", "STATUS_CLOSED", "STATUS_DISMISSED" }[p.status])); // Squad.STATUS_*
                   row.wins.text = p.wins.ToString();
                   row.members.text = p.members.Length.ToString();
                   row.rank.text = p.rankpoints.ToString();
