@@ -85,7 +85,7 @@ public static partial class Scenes
     static T PreviewBlock<T>(GameObject block, SniperArena.Items item) where T : Component
     {
         block.AddComponent<ItemTypes>().item = item;
-        Child(block.transform, "header", typeof(tk2dTextMesh), typeof(PreviewMenuHeader));
+        Child(block.transform, "header", typeof(tk2dTextMesh), typeof(PreviewMenuHeader), typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = item.ToString().ToUpper() + "_HEADER";
         Child(block.transform, "background", typeof(MeshRenderer), typeof(PreviewMenuFill));
         Fill(Child(block.transform, "fullscreen", typeof(PreviewMenuFullscreen)).GetComponent<PreviewMenuFullscreen>(), new List<Component>(), 1);
         var links = block.AddComponent<T>();

@@ -366,6 +366,6 @@ public static partial class Scenes
         ["killElementPrefab"] = new[] { typeof(GameBattleLogKillElement) },
         ["bonusElementPrefab"] = new[] { typeof(GamebattleLogBonusElement) },
         ["questElementPrefab"] = new[] { typeof(tk2dTextMesh) },
-        ["energyDialogPrefab"] = new[] { typeof(EnergyDialog) }, // the end table's: a replay vote with too little energy
+        ["energyDialogPrefab"] = new[] { typeof(EnergyDialog), typeof(EnergyDialogParts) }, // the end table's: a replay vote with too little energy
     };
 }

@@ -10,6 +10,8 @@ public static partial class Scenes
     static IEnumerable<Entry> MenuScreens => new[]
     {
         new Entry("DeliveryNotificator", typeof(DeliveryNotificator)), // the scene's own: it has started before MainMenuElements checks deliveries
+        new Entry("MenuSoundsDownload", typeof(MenuSoundsDownload)) { setup = go => // plays the menu music (its sounds' bundle, if not yet loaded)
+            go.GetComponent<MenuSoundsDownload>().soundsLoading.contenttype = LoadingBundle.ContentTypes.AC },
         MenusButton("ProfileBtn", "ProfileMenu"),
         MenusButton("AchievementsBtn", "AchivementsMenu", typeof(AchievementLabel)), // its badge: an achievement's reward waits
         MenusButton("RanksBtn", "RanksMenu"),
@@ -116,6 +118,7 @@ public static partial class Scenes
             var counts = go.GetComponent<SocialsStatiscticsMenu>();
             counts.scuadsText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "PROFILE_SQUADS";
             counts.recruitsText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "PROFILE_RECRUITS";
+            Child(go.transform, "platoonsText", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "PROFILE_PLATOONS"; // the platoons count's caption
         } },
         new Entry("Socials_squad") { parent = "Profile_socials" },
         new Entry("SquadHistory", typeof(ProfileSocialsSquadsMenu)) { parent = "Socials_squad", setup = go =>
@@ -314,13 +317,15 @@ public static partial class Scenes
     static Dictionary<string, Type[]> MenuPrefabs => new Dictionary<string, Type[]>
     {
         ["bonusDialogPrefab"] = new[] { typeof(BonusDialog) },
-        ["energydialogPrefab"] = new[] { typeof(EnergyDialog) },
-        ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog) },
+        ["energydialogPrefab"] = new[] { typeof(EnergyDialog), typeof(EnergyDialogParts) },
+        ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog), typeof(ConfirmDialogParts) },
+        ["MessageGirl02Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) },
+        ["MessageGirl06Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) }, // the login's info messages
         ["messageDialogPrefab"] = new[] { typeof(MessageDialog) },
         ["rankrowprefab"] = new[] { typeof(RankItemRow) },
         ["ChatRegionElement"] = new[] { typeof(ChatRegionElement), typeof(tk2dTextMesh) },
         ["achivementrowprefab"] = new[] { typeof(AchivementItemRow) },
-        ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts) },
+        ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts), typeof(YesNoDialogParts) },
         ["tutorialDialogPrefab"] = new[] { typeof(TutorialDialog) },
         ["tutorialDialog2Prefab"] = new[] { typeof(TutorialDialog2) },
         ["tutorialDialog3Prefab"] = new[] { typeof(TutorialDialog2) },
@@ -396,7 +401,41 @@ public static partial class Scenes
     {
         void Awake()
         {
-            Child(GetComponent<YesNoDialog>().okbutton.transform, "caption", typeof(LocalizationTextMesh));
+            Child(GetComponent<YesNoDialog>().okbutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_OK";
+        }
+    }
+
+    /// <summary>What the message dialogs hold beyond their references: the ok button's localised caption.</summary>
+    public class MessageDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            Child(GetComponent<MessageDialog>().okbutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_OK";
+        }
+    }
+
+    /// <summary>What the confirm dialog holds beyond its references: its yes and no buttons' localised captions.</summary>
+    public class ConfirmDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<ConfirmDialog>();
+            Child(dialog.yesbutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_YES";
+            Child(dialog.nobutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_NO";
+        }
+    }
+
+    /// <summary>What the energy dialog holds beyond its references: its header, its message and its buttons' localised captions (the code
+    /// writes only the donation's price).</summary>
+    public class EnergyDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<EnergyDialog>();
+            MenusChild(dialog.dialog, "header", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "ENERGY_DIALOG_HEADER";
+            MenusChild(dialog.dialog, "message", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "ENERGY_DIALOG_MESSAGE";
+            foreach (var (button, word) in new[] { (dialog.waitBtn, "BTN_WAIT"), (dialog.donateBtn, "ENERGY_DONATE_BTN"), (dialog.facebookBtn, "ENERGY_FACEBOOK_BTN") })
+                Child(button.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
         }
     }
 
@@ -433,6 +472,7 @@ public static partial class Scenes
             dialog.prefab = Engine.Prefab("DailyRewardsList");
             var list = dialog.prefab.AddComponent<DailyRewardsController>();
             Fill(list, new List<Component>(), 1);
+            list.completeColor = new Color(0.4f, 0.75f, 0.3f); // the days taken: a green highlight
             DestroyImmediate(list.rowprefab);
             list.rowprefab = Engine.Prefab("DailyRewardsRow");
             var row = list.rowprefab.AddComponent<DailyRewardsRow>();

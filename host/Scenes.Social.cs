@@ -381,6 +381,7 @@ public static partial class Scenes
         ["SquadPlayerElement"] = new[] { typeof(SquadPlayerElement) },
         ["ChatElement"] = new[] { typeof(ChatElement) },
         ["YesNoDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts), typeof(YesNoDialogParts) }, // its buttons' captions (the squad defection's wait button, the achievement's go)
+        ["MenuCreateSquad"] = new[] { typeof(MenuCreateSquad), typeof(CreateSquadDialogParts) },
         ["SquadRequestElement"] = new[] { typeof(SquadRequestElement) },
         ["PlatoonPlayerElement"] = new[] { typeof(PlatoonPlayerElement) },
         ["PlatoonInviteShortRow"] = new[] { typeof(PlatoonInviteShortRow) },
@@ -444,6 +445,17 @@ public static partial class Scenes
         var menus = new[] { "MenuLeave", "MenuPromoteDemote", "MenuPromoteDismiss", "MenuDemote", "MenuNew" };
         e.GetType().GetField("MenuCloseButtons").SetValue(e, menus.Select(m => Button(m, "CloseButton")).ToArray());
         foreach (var m in menus.Append("Highlight")) Menu(m).SetActive(false);
+    }
+
+    /// <summary>What the create-squad dialog holds beyond its references: its create, find and info buttons' localised captions.</summary>
+    public class CreateSquadDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<MenuCreateSquad>();
+            foreach (var (button, word) in new[] { (dialog.CreateSquadButton, "CREATE"), (dialog.FindSquadButton, "FIND_SQUAD_BTN"), (dialog.infoSquadButton, "INFO_BTN") })
+                Child(button.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
+        }
     }
 
     /// <summary>What the merc hire dialog holds beyond its references: its hire button's own name.</summary>

@@ -123,5 +123,6 @@ public class LaunchTests
         run.Player.Wait(0.5f);
         Assert.Equal("ru", Localization.GetCurrentLanguage());
         Assert.Contains("titleMesh  \"МЛАДШИЙ СЕРЖАНТ\"", run.Show());
+        Assert.Contains("header  \"Дрон\" PreviewMenuHeader", run.Show());
     }
 }

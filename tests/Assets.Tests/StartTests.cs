@@ -29,6 +29,9 @@ public class StartTests
         Assert.Contains("Crystals  \"40\"", screen);
         Assert.Contains("cell7", screen);
         Assert.Contains("cell8  (off)", screen);
+        Assert.Contains("header  \"Weapon\" PreviewMenuHeader", screen); // the preview blocks' headers
+        Assert.Contains("header  \"Helmet\" PreviewMenuHeader", screen);
+        Assert.Contains("header  \"Drone\" PreviewMenuHeader", screen);
         Assert.Contains(run.Sent(), s => s.StartsWith("sent check_rewards"));
     }
 
