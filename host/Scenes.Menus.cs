@@ -28,6 +28,7 @@ public static partial class Scenes
             var campaign = go.GetComponent<MenuCampaignButton>();
             UnityEngine.Object.DestroyImmediate(campaign.dailyRewardsBtn); // the scene's button, not a blank child
             campaign.dailyRewardsBtn = go.transform.parent.Find("DailyRewardsBtn").gameObject;
+            campaign.value.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "CAMPAIGN_BUTTON";
         } },
     }
     .Concat(Screen("RanksMenu", false, new Entry("Ranks", typeof(MenuRanks)) { setup = go =>
@@ -45,8 +46,11 @@ public static partial class Scenes
             var change = (tk2dUIItem)typeof(OptionsMenu).GetField("m_ChangeNameButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(options);
             change.sendMessageTarget = go; change.SendMessageOnClickMethodName = "OpenEnterNickDialog"; // the button's message, as the scene sets it
             options.currentServer.gameObject.AddComponent<LocalizationTextMesh>();
+            foreach (var (button, word) in new[] { (options.musicbutton, "OPTIONS_MUSIC"), (options.soundsbutton, "OPTIONS_SOUNDS"), (options.creditsbutton, "OPTIONS_CREDITS"),
+                (options.infobutton, "OPTIONS_WHATS_NEW"), (options.reportbutton, "OPTIONS_SUPPORT"), (options.restorebutton, "OPTIONS_RESTORE"), (options.fbbutton, "OPTIONS_FACEBOOK"), (change, "OPTIONS_CHANGE_NAME") })
+                MenusCaption(button, word);
         } },
-        new Entry("ResetProgress", typeof(tk2dUIItem), typeof(ResetProgressButton))))
+        new Entry("ResetProgress", typeof(tk2dUIItem), typeof(ResetProgressButton)) { setup = go => MenusCaption(go.transform, "OPTIONS_RESET") }))
     // last week's best on the main menu, a view at a time (MenuMainRatings turns them every five seconds): players among friends,
     // squads, players of the chat region, mercenaries; a player's row opens the profile, a squad's the squad
     .Concat(new[]
@@ -100,6 +104,7 @@ public static partial class Scenes
                 (stats.shotsText, "PROFILE_SHOTS"), (stats.accuracyText, "PROFILE_ACCURACY"), (stats.current_placeText, "PROFILE_CURRENT_PLACE"),
                 (stats.best_placeText, "PROFILE_BEST_PLACE"), (stats.profile_viewsText, "PROFILE_VIEWS"), (stats.shame_cupText, "PROFILE_SHAME_CUP") })
                 label.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = key; // the columns' fixed labels
+            stats.achievementsText.AddComponent<LocalizationTextMesh>().wordIndex = "PROFILE_ACHIEVEMENTS";
             foreach (var t in new Component[] { stats.shame_cup_btn, stats.shame_cupText, stats.shame_cup_value }) t.transform.SetParent(stats.shame_cup.transform, false); // shown with the shame cup
             stats.scroll.gameObject.AddComponent<ScrollAnimation>();
             Engine.Roots.First(r => r.name == "tk2dCamera").tag = "GuiCamera"; // the menu's GUI camera, where the statistics lay out their columns
@@ -289,6 +294,12 @@ public static partial class Scenes
         return go;
     }
 
+    /// <summary>A button's localised caption, as its prefab or scene holds it.</summary>
+    static void MenusCaption(Component button, string word)
+    {
+        Child(button.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
+    }
+
     /// <summary>The screen's root with more components (the first entry of Screen).</summary>
     static IEnumerable<Entry> MenusWith(IEnumerable<Entry> screen, params Type[] more)
     {
@@ -316,7 +327,7 @@ public static partial class Scenes
 
     static Dictionary<string, Type[]> MenuPrefabs => new Dictionary<string, Type[]>
     {
-        ["bonusDialogPrefab"] = new[] { typeof(BonusDialog) },
+        ["bonusDialogPrefab"] = new[] { typeof(BonusDialog), typeof(BonusDialogParts) },
         ["energydialogPrefab"] = new[] { typeof(EnergyDialog), typeof(EnergyDialogParts) },
         ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog), typeof(ConfirmDialogParts) },
         ["MessageGirl02Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) },
@@ -401,7 +412,24 @@ public static partial class Scenes
     {
         void Awake()
         {
-            Child(GetComponent<YesNoDialog>().okbutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_OK";
+            MenusCaption(GetComponent<YesNoDialog>().okbutton, "BTN_OK");
+        }
+    }
+
+    /// <summary>What the bonus dialog holds beyond its references: each reward's icon and texts inside its block (shown with it), the flag's
+    /// block switched off (the code only ever shows it).</summary>
+    public class BonusDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var d = GetComponent<BonusDialog>();
+            foreach (var (block, parts) in new (GameObject, Component[])[] { (d.smart, new Component[] { d.smartIcon, d.smartText }), (d.hw, new Component[] { d.hwIcon, d.hwText }),
+                (d.tuning, new Component[] { d.tuningIcon, d.tuningText, d.tuningValue, d.tuningMask.transform }), (d.avatar, new Component[] { d.avatarIcon, d.avatarText }),
+                (d.flag, new Component[] { d.flagIcon, d.flagText }), (d.dollars, new Component[] { d.dollarsValue }), (d.crystals, new Component[] { d.crystalsValue }),
+                (d.rankPoints, new Component[] { d.rankPointsValue }), (d.experience, new Component[] { d.experienceValue }),
+                (d.Boosters, new Component[] { d.BoosterBullet, d.BoosterHealth, d.BoosterLocation }), (d.cup, new Component[] { d.cupIcon, d.cupText, d.cupValue }) })
+                foreach (var p in parts) p.transform.SetParent(block.transform, false);
+            d.flag.SetActive(false);
         }
     }
 
@@ -410,7 +438,7 @@ public static partial class Scenes
     {
         void Awake()
         {
-            Child(GetComponent<MessageDialog>().okbutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_OK";
+            MenusCaption(GetComponent<MessageDialog>().okbutton, "BTN_OK");
         }
     }
 
@@ -420,8 +448,8 @@ public static partial class Scenes
         void Awake()
         {
             var dialog = GetComponent<ConfirmDialog>();
-            Child(dialog.yesbutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_YES";
-            Child(dialog.nobutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_NO";
+            MenusCaption(dialog.yesbutton, "BTN_YES");
+            MenusCaption(dialog.nobutton, "BTN_NO");
         }
     }
 
@@ -434,8 +462,9 @@ public static partial class Scenes
             var dialog = GetComponent<EnergyDialog>();
             MenusChild(dialog.dialog, "header", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "ENERGY_DIALOG_HEADER";
             MenusChild(dialog.dialog, "message", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "ENERGY_DIALOG_MESSAGE";
-            foreach (var (button, word) in new[] { (dialog.waitBtn, "BTN_WAIT"), (dialog.donateBtn, "ENERGY_DONATE_BTN"), (dialog.facebookBtn, "ENERGY_FACEBOOK_BTN") })
-                Child(button.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
+            MenusCaption(dialog.waitBtn, "BTN_WAIT");
+            MenusCaption(dialog.donateBtn, "ENERGY_DONATE_BTN");
+            MenusCaption(dialog.facebookBtn, "ENERGY_FACEBOOK_BTN");
         }
     }
 
@@ -464,10 +493,14 @@ public static partial class Scenes
                 var get = item.getButton.gameObject;
                 get.name = "get" + type;
                 get.AddComponent<BoxCollider>(); get.AddComponent<tk2dSlicedSprite>(); get.AddComponent<GrayButton>();
+                MenusCaption(get.transform, "GET_BTN");
                 Fill(get.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
                 item.title.gameObject.AddComponent<LocalizationTextMeshWithArgs>().wordIndex = "DAILY_REWARD_" + type.ToString().ToUpper();
             }
             dialog.allButton.name = "allRewards";
+            MenusCaption(dialog.allButton, "DAILY_REWARDS_ALL");
+            MenusCaption(dialog.backButton, "BTN_BACK");
+            dialog.bottomText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "DAILY_REWARDS_ALL_TAKEN";
             DestroyImmediate(dialog.prefab); // the list of all days is a prefab of its own
             dialog.prefab = Engine.Prefab("DailyRewardsList");
             var list = dialog.prefab.AddComponent<DailyRewardsController>();

@@ -453,8 +453,9 @@ public static partial class Scenes
         void Awake()
         {
             var dialog = GetComponent<MenuCreateSquad>();
-            foreach (var (button, word) in new[] { (dialog.CreateSquadButton, "CREATE"), (dialog.FindSquadButton, "FIND_SQUAD_BTN"), (dialog.infoSquadButton, "INFO_BTN") })
-                Child(button.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
+            MenusCaption(dialog.CreateSquadButton, "CREATE");
+            MenusCaption(dialog.FindSquadButton, "FIND_SQUAD_BTN");
+            MenusCaption(dialog.infoSquadButton, "INFO_BTN");
         }
     }
 
