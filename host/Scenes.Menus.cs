@@ -332,7 +332,7 @@ public static partial class Scenes
         ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog), typeof(ConfirmDialogParts) },
         ["MessageGirl02Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) },
         ["MessageGirl06Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) }, // the login's info messages
-        ["messageDialogPrefab"] = new[] { typeof(MessageDialog) },
+        ["messageDialogPrefab"] = new[] { typeof(MessageDialog), typeof(MessageDialogParts) },
         ["rankrowprefab"] = new[] { typeof(RankItemRow) },
         ["ChatRegionElement"] = new[] { typeof(ChatRegionElement), typeof(tk2dTextMesh) },
         ["achivementrowprefab"] = new[] { typeof(AchivementItemRow) },
