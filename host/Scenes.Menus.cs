@@ -10,6 +10,8 @@ public static partial class Scenes
     static IEnumerable<Entry> MenuScreens => new[]
     {
         new Entry("DeliveryNotificator", typeof(DeliveryNotificator)), // the scene's own: it has started before MainMenuElements checks deliveries
+        new Entry("MenuSoundsDownload", typeof(MenuSoundsDownload)) { setup = go => // plays the menu music (its sounds' bundle, if not yet loaded)
+            go.GetComponent<MenuSoundsDownload>().soundsLoading.contenttype = LoadingBundle.ContentTypes.AC },
         MenusButton("ProfileBtn", "ProfileMenu"),
         MenusButton("AchievementsBtn", "AchivementsMenu", typeof(AchievementLabel)), // its badge: an achievement's reward waits
         MenusButton("RanksBtn", "RanksMenu"),
@@ -26,6 +28,7 @@ public static partial class Scenes
             var campaign = go.GetComponent<MenuCampaignButton>();
             UnityEngine.Object.DestroyImmediate(campaign.dailyRewardsBtn); // the scene's button, not a blank child
             campaign.dailyRewardsBtn = go.transform.parent.Find("DailyRewardsBtn").gameObject;
+            campaign.value.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "CAMPAIGN_BUTTON";
         } },
     }
     .Concat(Screen("RanksMenu", false, new Entry("Ranks", typeof(MenuRanks)) { setup = go =>
@@ -43,8 +46,11 @@ public static partial class Scenes
             var change = (tk2dUIItem)typeof(OptionsMenu).GetField("m_ChangeNameButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(options);
             change.sendMessageTarget = go; change.SendMessageOnClickMethodName = "OpenEnterNickDialog"; // the button's message, as the scene sets it
             options.currentServer.gameObject.AddComponent<LocalizationTextMesh>();
+            foreach (var (button, word) in new[] { (options.musicbutton, "OPTIONS_MUSIC"), (options.soundsbutton, "OPTIONS_SOUNDS"), (options.creditsbutton, "OPTIONS_CREDITS"),
+                (options.infobutton, "OPTIONS_WHATS_NEW"), (options.reportbutton, "OPTIONS_SUPPORT"), (options.restorebutton, "OPTIONS_RESTORE"), (options.fbbutton, "OPTIONS_FACEBOOK"), (change, "OPTIONS_CHANGE_NAME") })
+                Caption(button, word);
         } },
-        new Entry("ResetProgress", typeof(tk2dUIItem), typeof(ResetProgressButton))))
+        new Entry("ResetProgress", typeof(tk2dUIItem), typeof(ResetProgressButton)) { setup = go => Caption(go.transform, "OPTIONS_RESET") }))
     // last week's best on the main menu, a view at a time (MenuMainRatings turns them every five seconds): players among friends,
     // squads, players of the chat region, mercenaries; a player's row opens the profile, a squad's the squad
     .Concat(new[]
@@ -117,6 +123,7 @@ public static partial class Scenes
             var counts = go.GetComponent<SocialsStatiscticsMenu>();
             counts.scuadsText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "PROFILE_SQUADS";
             counts.recruitsText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "PROFILE_RECRUITS";
+            Child(go.transform, "platoonsText", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "PROFILE_PLATOONS"; // the platoons count's caption
         } },
         new Entry("Socials_squad") { parent = "Profile_socials" },
         new Entry("SquadHistory", typeof(ProfileSocialsSquadsMenu)) { parent = "Socials_squad", setup = go =>
@@ -288,6 +295,7 @@ public static partial class Scenes
         return go;
     }
 
+    /// <summary>A button's localised caption, as its prefab or scene holds it.</summary>
     /// <summary>The screen's root with more components (the first entry of Screen).</summary>
     static IEnumerable<Entry> MenusWith(IEnumerable<Entry> screen, params Type[] more)
     {
@@ -315,14 +323,16 @@ public static partial class Scenes
 
     static Dictionary<string, Type[]> MenuPrefabs => new Dictionary<string, Type[]>
     {
-        ["bonusDialogPrefab"] = new[] { typeof(BonusDialog) },
-        ["energydialogPrefab"] = new[] { typeof(EnergyDialog) },
-        ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog) },
-        ["messageDialogPrefab"] = new[] { typeof(MessageDialog) },
+        ["bonusDialogPrefab"] = new[] { typeof(BonusDialog), typeof(BonusDialogParts) },
+        ["energydialogPrefab"] = new[] { typeof(EnergyDialog), typeof(EnergyDialogParts) },
+        ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog), typeof(ConfirmDialogParts) },
+        ["MessageGirl02Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) },
+        ["MessageGirl06Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) }, // the login's info messages
+        ["messageDialogPrefab"] = new[] { typeof(MessageDialog), typeof(MessageDialogParts) },
         ["rankrowprefab"] = new[] { typeof(RankItemRow) },
         ["ChatRegionElement"] = new[] { typeof(ChatRegionElement), typeof(tk2dTextMesh) },
         ["achivementrowprefab"] = new[] { typeof(AchivementItemRow) },
-        ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts) },
+        ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts), typeof(YesNoDialogParts) },
         ["tutorialDialogPrefab"] = new[] { typeof(TutorialDialog) },
         ["tutorialDialog2Prefab"] = new[] { typeof(TutorialDialog2) },
         ["tutorialDialog3Prefab"] = new[] { typeof(TutorialDialog2) },
@@ -398,7 +408,59 @@ public static partial class Scenes
     {
         void Awake()
         {
-            Child(GetComponent<YesNoDialog>().okbutton.transform, "caption", typeof(LocalizationTextMesh));
+            Caption(GetComponent<YesNoDialog>().okbutton, "BTN_OK");
+        }
+    }
+
+    /// <summary>What the bonus dialog holds beyond its references: each reward's icon and texts inside its block (shown with it), the flag's
+    /// block switched off (the code only ever shows it).</summary>
+    public class BonusDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var d = GetComponent<BonusDialog>();
+            foreach (var (block, parts) in new (GameObject, Component[])[] { (d.smart, new Component[] { d.smartIcon, d.smartText }), (d.hw, new Component[] { d.hwIcon, d.hwText }),
+                (d.tuning, new Component[] { d.tuningIcon, d.tuningText, d.tuningValue, d.tuningMask.transform }), (d.avatar, new Component[] { d.avatarIcon, d.avatarText }),
+                (d.flag, new Component[] { d.flagIcon, d.flagText }), (d.dollars, new Component[] { d.dollarsValue }), (d.crystals, new Component[] { d.crystalsValue }),
+                (d.rankPoints, new Component[] { d.rankPointsValue }), (d.experience, new Component[] { d.experienceValue }),
+                (d.Boosters, new Component[] { d.BoosterBullet, d.BoosterHealth, d.BoosterLocation }), (d.cup, new Component[] { d.cupIcon, d.cupText, d.cupValue }) })
+                foreach (var p in parts) p.transform.SetParent(block.transform, false);
+            d.flag.SetActive(false);
+        }
+    }
+
+    /// <summary>What the message dialogs hold beyond their references: the ok button's localised caption.</summary>
+    public class MessageDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            Caption(GetComponent<MessageDialog>().okbutton, "BTN_OK");
+        }
+    }
+
+    /// <summary>What the confirm dialog holds beyond its references: its yes and no buttons' localised captions.</summary>
+    public class ConfirmDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<ConfirmDialog>();
+            Caption(dialog.yesbutton, "BTN_YES");
+            Caption(dialog.nobutton, "BTN_NO");
+        }
+    }
+
+    /// <summary>What the energy dialog holds beyond its references: its header, its message and its buttons' localised captions (the code
+    /// writes only the donation's price).</summary>
+    public class EnergyDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<EnergyDialog>();
+            MenusChild(dialog.dialog, "header", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "ENERGY_DIALOG_HEADER";
+            MenusChild(dialog.dialog, "message", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "ENERGY_DIALOG_MESSAGE";
+            Caption(dialog.waitBtn, "BTN_WAIT");
+            Caption(dialog.donateBtn, "ENERGY_DONATE_BTN");
+            Caption(dialog.facebookBtn, "ENERGY_FACEBOOK_BTN");
         }
     }
 
@@ -427,14 +489,19 @@ public static partial class Scenes
                 var get = item.getButton.gameObject;
                 get.name = "get" + type;
                 get.AddComponent<BoxCollider>(); get.AddComponent<tk2dSlicedSprite>(); get.AddComponent<GrayButton>();
+                Caption(get.transform, "GET_BTN");
                 Fill(get.AddComponent<MenuButtonGlowAnimate>(), new List<Component>(), 1);
                 item.title.gameObject.AddComponent<LocalizationTextMeshWithArgs>().wordIndex = "DAILY_REWARD_" + type.ToString().ToUpper();
             }
             dialog.allButton.name = "allRewards";
+            Caption(dialog.allButton, "DAILY_REWARDS_ALL");
+            Caption(dialog.backButton, "BTN_BACK");
+            dialog.bottomText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "DAILY_REWARDS_ALL_TAKEN";
             DestroyImmediate(dialog.prefab); // the list of all days is a prefab of its own
             dialog.prefab = Engine.Prefab("DailyRewardsList");
             var list = dialog.prefab.AddComponent<DailyRewardsController>();
             Fill(list, new List<Component>(), 1);
+            list.completeColor = new Color(0.4f, 0.75f, 0.3f); // the days taken: a green highlight
             DestroyImmediate(list.rowprefab);
             list.rowprefab = Engine.Prefab("DailyRewardsRow");
             var row = list.rowprefab.AddComponent<DailyRewardsRow>();

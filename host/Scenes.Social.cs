@@ -415,14 +415,12 @@ public static partial class Scenes
     }
 
     /// <summary>A button's or a checkbox's caption, a label no game line writes: its word.</summary>
-    static void Caption(Transform parent, string word) =>
-        Child(parent, "caption", typeof(tk2dTextMesh), typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
-
     static Dictionary<string, Type[]> SocialPrefabs => new Dictionary<string, Type[]>
     {
         ["SquadPlayerElement"] = new[] { typeof(SquadPlayerElement) },
         ["ChatElement"] = new[] { typeof(ChatElement) },
         ["YesNoDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts), typeof(YesNoDialogParts) }, // its buttons' captions (the squad defection's wait button, the achievement's go)
+        ["MenuCreateSquad"] = new[] { typeof(MenuCreateSquad), typeof(CreateSquadDialogParts) },
         ["SquadRequestElement"] = new[] { typeof(SquadRequestElement) },
         ["PlatoonPlayerElement"] = new[] { typeof(PlatoonPlayerElement) },
         ["PlatoonInviteShortRow"] = new[] { typeof(PlatoonInviteShortRow) },
@@ -486,6 +484,18 @@ public static partial class Scenes
         var menus = new[] { "MenuLeave", "MenuPromoteDemote", "MenuPromoteDismiss", "MenuDemote", "MenuNew" };
         e.GetType().GetField("MenuCloseButtons").SetValue(e, menus.Select(m => Button(m, "CloseButton")).ToArray());
         foreach (var m in menus.Append("Highlight")) Menu(m).SetActive(false);
+    }
+
+    /// <summary>What the create-squad dialog holds beyond its references: its create, find and info buttons' localised captions.</summary>
+    public class CreateSquadDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<MenuCreateSquad>();
+            Caption(dialog.CreateSquadButton, "CREATE");
+            Caption(dialog.FindSquadButton, "FIND_SQUAD_BTN");
+            Caption(dialog.infoSquadButton, "INFO_BTN");
+        }
     }
 
     /// <summary>What the merc hire dialog holds beyond its references: its hire button's own name, the cup option's caption.</summary>

@@ -71,6 +71,10 @@ public static partial class Scenes
         return go;
     }
 
+    /// <summary>A button's (or box's) fixed caption: its word, localised.</summary>
+    static void Caption(Component parent, string word) =>
+        Child(parent.transform, "caption", typeof(tk2dTextMesh), typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
+
     /// <summary>A menu screen under MenuRoot, as MenuNavigator finds it, with its elements (active only on the current screen).</summary>
     public static IEnumerable<Entry> Screen(string name, bool current, params Entry[] elements)
     {
