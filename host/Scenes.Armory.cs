@@ -114,8 +114,8 @@ public static partial class Scenes
     {
         ItemMenuButton("CamouflageButton", (SniperArena.Items.weapon, "CamouflagesWeaponMenu")),
         ItemMenuButton("HandlingButton", (SniperArena.Items.weapon, "HandlingWeaponMenu")),
-        ItemMenuButton("HelmetCamouflageButton", (SniperArena.Items.helmet, "CamouflagesHelmetMenu"), typeof(LockBtnForHelmetNone)),
-        ItemMenuButton("AeroButton", (SniperArena.Items.helmet, "AeroHelmetMenu"), typeof(LockBtnForHelmetNone)),
+        ItemMenuButton("HelmetCamouflageButton", (SniperArena.Items.helmet, "CamouflagesHelmetMenu"), "MENU_HELMET_CAMO_BUTTON"),
+        ItemMenuButton("AeroButton", (SniperArena.Items.helmet, "AeroHelmetMenu"), "MENU_HELMET_AERO_BUTTON"),
     }.Concat(Preview3d(Screen("CamouflagesWeaponMenu", false, TuningScroll("WeaponCamoScroll", "cam01", "cam02"),
         Customise<MenuCamouflageButtons, MenuCamouflageButton>("WeaponCamo", typeof(MenuWeaponCamouflages), SniperArena.Items.weapon, "WeaponCamoScroll"))))
      .Concat(Screen("HandlingWeaponMenu", false, TuningScroll("HandlingScroll", "handle01", "EmptyBtn"),
@@ -186,6 +186,9 @@ public static partial class Scenes
         b.button.gameObject.AddComponent<BoxCollider>();
         b.costText = new[] { Child(go.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
         if (b is MenuCamouflageButton) b.textWait.gameObject.AddComponent<LocalizationTextMesh>(); // the camo's sets its word; the handling's and aero's their text
+        b.textRequiredMaxPart.gameObject.SetActive(false); // shown by its state
+        if (type == MenuStateButton.ButtonType.requiredTuning) b.textRequiredTuning.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "REQUIRED_TUNING"; // beside the required tuning's icon
+        else Drop(ref b.textRequiredTuning);
         var uses = Child(go.transform, "uses", typeof(ValueBlock)).GetComponent<ValueBlock>(); // the reward uses' badge, its count inside
         Fill(uses, new List<Component>(), 1);
         uses.text.transform.SetParent(uses.block.transform, false);
@@ -212,6 +215,8 @@ public static partial class Scenes
         element.discount.price = element.price;
         element.price.icon.gameObject.AddComponent<GUITextPosCorrection>().moneyText = element.price.text; // the currency's icon keeps beside its amount
         element.price.redLine.GetComponent<Renderer>().enabled = false;
+        var info = element.infoBtn.AddComponent<tk2dUIItem>(); // the offer's info, shown if it has words
+        info.sendMessageTarget = row; info.SendMessageOnClickMethodName = "OnInfoBtn";
         UnityEngine.Object.DestroyImmediate(element.spinerDialogPrefab);
         element.spinerDialogPrefab = Engine.Prefab("spinerDialogPrefab");
         Fill(element.spinerDialogPrefab.AddComponent<SpinerDialog>(), new List<Component>(), 1);
@@ -223,7 +228,20 @@ public static partial class Scenes
         ["shopprefab"] = new[] { typeof(ShopBuyElement) },
         ["paintStatPrefab"] = new[] { typeof(MenuPaintStat) },
         ["lockBtn"] = new[] { typeof(MenuBottomLockBtn), typeof(LockBtnParts) },
+        ["MessageGirl07Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(ShopInfoDialogParts), typeof(MessageDialogParts) },
     };
+
+    /// <summary>What a cash offer's info dialog holds: the list of the offer's lines (InfoMenu, no header of its own: the dialog's names the offer), one row to copy per line.</summary>
+    public class ShopInfoDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var info = MenusChild(GetComponent<MessageGirl02Dialog>().dialog, "lines", typeof(InfoMenu)).GetComponent<InfoMenu>();
+            Fill(info, new List<Component>(), 1);
+            Drop(ref info.header);
+            Fill(MenusChild(info.scrollablearea.contentContainer.transform, "line", typeof(CreditsElement)).GetComponent<CreditsElement>(), new List<Component>(), 1);
+        }
+    }
 
     /// <summary>What the lock over a main-menu button holds beyond its references: its fill, sized as the button's, and the greyed and
     /// normal colours of the button's icon and label (the button's own, handed over by LockBtnForHelmetNone).</summary>
@@ -257,10 +275,12 @@ public static partial class Scenes
     }
 
     /// <summary>A main-menu button that opens the screen of the item the preview shows, for the items it serves (MenuNavigateRequestWithItem).</summary>
-    static Entry ItemMenuButton(string name, (SniperArena.Items, string) request, Type more)
+    static Entry ItemMenuButton(string name, (SniperArena.Items, string) request, string word)
     {
         var entry = ItemMenuButton(name, request);
-        entry.components = entry.components.Append(more).ToArray();
+        entry.components = entry.components.Append(typeof(LockBtnForHelmetNone)).ToArray();
+        var setup = entry.setup;
+        entry.setup = go => { setup(go); go.GetComponent<LockBtnForHelmetNone>().label.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = word; }; // locked with the basic helmet; its label's word (the lock only greys it)
         return entry;
     }
 

@@ -46,6 +46,8 @@ public static partial class Scenes
             var change = (tk2dUIItem)typeof(OptionsMenu).GetField("m_ChangeNameButton", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(options);
             change.sendMessageTarget = go; change.SendMessageOnClickMethodName = "OpenEnterNickDialog"; // the button's message, as the scene sets it
             options.currentServer.gameObject.AddComponent<LocalizationTextMesh>();
+            UnityEngine.Object.DestroyImmediate(options.resetbutton.gameObject); // the screen's reset button is ResetProgress, with its caption
+            options.resetbutton = go.transform.parent.Find("ResetProgress").GetComponent<tk2dUIItem>();
             foreach (var (button, word) in new[] { (options.musicbutton, "OPTIONS_MUSIC"), (options.soundsbutton, "OPTIONS_SOUNDS"), (options.creditsbutton, "OPTIONS_CREDITS"),
                 (options.infobutton, "OPTIONS_WHATS_NEW"), (options.reportbutton, "OPTIONS_SUPPORT"), (options.restorebutton, "OPTIONS_RESTORE"), (options.fbbutton, "OPTIONS_FACEBOOK"), (change, "OPTIONS_CHANGE_NAME") })
                 Caption(button, word);
@@ -336,8 +338,8 @@ public static partial class Scenes
         ["tutorialDialogPrefab"] = new[] { typeof(TutorialDialog) },
         ["tutorialDialog2Prefab"] = new[] { typeof(TutorialDialog2) },
         ["tutorialDialog3Prefab"] = new[] { typeof(TutorialDialog2) },
-        ["WhatsNewDialog"] = new[] { typeof(MessageGirl02Dialog), typeof(WhatsNewDialogParts) },
-        ["AgreementDialog"] = new[] { typeof(MessageGirl02Dialog), typeof(AgreementDialogParts) },
+        ["WhatsNewDialog"] = new[] { typeof(MessageGirl02Dialog), typeof(WhatsNewDialogParts), typeof(MessageDialogParts) },
+        ["AgreementDialog"] = new[] { typeof(MessageGirl02Dialog), typeof(AgreementDialogParts), typeof(MessageDialogParts) },
         ["DailyRewardDialog"] = new[] { typeof(DailyRewardDialog), typeof(DailyRewardDialogParts) },
         ["RewardBlock"] = new[] { typeof(DailyRewardsBlock), typeof(RewardBlockParts) },
         ["HelpDialog"] = new[] { typeof(HelpDialogParts), typeof(HelpDialog) },
@@ -511,7 +513,7 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>A reward block's icon blocks (money, crystals, boosters, tunings), as its prefab holds them.</summary>
+    /// <summary>A reward block's icon blocks (money, crystals, boosters, tunings), each count inside its block (shown with it), as its prefab holds them.</summary>
     public class RewardBlockParts : MonoBehaviour
     {
         void Awake() { Make(GetComponent<DailyRewardsBlock>()); }
@@ -526,17 +528,20 @@ public static partial class Scenes
                 icons.texts = new tk2dTextMesh[0];
             }
             Fill(block.tuning.gameObject.AddComponent<DailyRewardsTuningBlock>(), new List<Component>(), 1);
+            foreach (var (count, t) in new[] { (block.money_count, block.money), (block.crystal_count, block.crystal), (block.boost_count, block.boost) }) count.transform.SetParent(t, false);
+            Drop(ref block.tuning_count); // no code writes it: the tuning block shows its own
             return block;
         }
     }
 
-    /// <summary>What the patch notes dialog holds: its header's localised text, its list of notes (InfoMenu) with its header, one row to copy per note.</summary>
+    /// <summary>What the patch notes dialog holds: its header's and message's localised texts, its list of notes (InfoMenu) with its header, one row to copy per note.</summary>
     public class WhatsNewDialogParts : MonoBehaviour
     {
         void Awake()
         {
             var dialog = GetComponent<MessageGirl02Dialog>();
             dialog.header.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "WHATS_NEW_HEADER";
+            dialog.message.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "WHATS_NEW_MESSAGE";
             var info = MenusChild(dialog.dialog, "notes", typeof(InfoMenu)).GetComponent<InfoMenu>();
             Fill(info, new List<Component>(), 1);
             info.header.wordIndex = "PATCH_NOTES_HEADER";

@@ -202,6 +202,9 @@ public class ArmoryTests
         Assert.Contains("com.sniperarena.crystals_100  SAAndroidMenuBillingGetSkuDetails ShopCashElement", screen); // the crystals tab first
         Assert.Matches("text  \"80\"\n *redLine\n *text\\(Clone\\)  \"100\"", screen); // its discount: the old amount crossed out, the new beside it
         Assert.Contains("value  \"+25%\"", screen);
+        run.Do("click infoBtn"); // the offer's info
+        Assert.Matches("MessageGirl07Dialog\\(Clone\\)  MessageGirl02Dialog\n *header  \"100 crystals\"(.|\n)*okbutton\n *caption  \"OK\"(.|\n)*peoplename  \"Crystals refill energy and hurry deliveries.\"", run.Show());
+        run.Do("click okbutton");
         run.Do("click CashTab");
         run.Player.Wait(1);
         screen = run.Show();
@@ -410,6 +413,7 @@ public class ArmoryTests
         run.Do("click LeftBtn"); // the main menu's preview turns to the helmet: the menus are the helmet's now
         run.Player.Wait(2);
         Assert.Equal(2, Regex.Matches(run.Show(), "lockBtn\\(Clone\\)  MenuBottomLockBtn").Count); // the basic helmet's camo and aero: locked
+        Assert.Matches("label  \"Camouflage\"(.|\n)*label  \"Paint\"", run.Show());
         Assert.Equal("nothing to click there", run.Do("click HelmetCamouflageButton"));
         run.Do("push helmetinstalled {\"helmettype\":1}"); // the helmet whose camo and aero are on sale
         run.Player.Wait(2);
@@ -417,6 +421,7 @@ public class ArmoryTests
         run.Do("click HelmetCamouflageButton");
         run.Player.Wait(4);
         Assert.Contains("namecamo  \"Woodland for 20 battles\"", run.Show());
+        Assert.DoesNotMatch("textRequired(MaxPart|Tuning)", run.Show()); // the max part's text only in its state, the tuning's caption only on its button
         Assert.Equal("cam01", Texture("HelmetCamo"));
         run.Do("click upgradeButton");
         Assert.Contains(run.Sent(), s => s == "sent buytuning {\"item_type\":[\"int\",1],\"tuning_type\":[\"int\",1],\"tuning_group\":[\"int\",2]}");
