@@ -297,7 +297,6 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>A button's localised caption, as its prefab or scene holds it.</summary>
     /// <summary>The screen's root with more components (the first entry of Screen).</summary>
     static IEnumerable<Entry> MenusWith(IEnumerable<Entry> screen, params Type[] more)
     {
