@@ -25,6 +25,7 @@ public static partial class Scenes
         var tabs = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.diplomacy }
             .Select(s => Child(m.tabs.transform, "Tab_" + s, typeof(tk2dUIItem), typeof(SquadMenuTab))).ToArray();
         for (int i = 0; i < tabs.Length; i++) tabs[i].GetComponent<SquadMenuTab>().section = (MenuSquad.Sections)new[] { 0, 4, 2 }[i];
+        foreach (var tab in tabs) Caption(tab.transform, "SQUAD_TAB_" + tab.name.Substring(4).ToUpper());
         m.buttons1 = new[] { tabs[0].GetComponent<tk2dUIItem>(), tabs[2].GetComponent<tk2dUIItem>() }; // another squad's: its players and its alliances
         m.buttons2 = tabs.Select(t => t.GetComponent<tk2dUIItem>()).ToArray();
         m.sections = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.battles, MenuSquad.Sections.diplomacy }
@@ -40,11 +41,16 @@ public static partial class Scenes
             join.AddComponent<tk2dUIItem>(); join.AddComponent<SquadJoinButton>();
             join.name = "SquadJoinButton";
             Child(join.transform, "label", typeof(tk2dTextMesh));
+            Drop(ref p.squadJoinText); // the join button's label (Awake finds it)
+            foreach (var part in new[] { "m_squadJoinButtonBack", "squadJoinButtonGlow" }) go.transform.Find(part).SetParent(join.transform, false); // its back and glow
+            Caption(p.buySlotsButton, "SQUAD_SLOTS_BUY");
+            p.SquadEmblem.gameObject.SetActive(false); p.seperatorPrefab.SetActive(false); // shown by the code (the separator's copy) with the squad's data
             MemberMenus(p.playerPrefab.GetComponent<SquadPlayerElement>());
             var requests = go.transform.parent.GetComponent<MenuSquad>().squadRequestBtn; // the requests screen's button
             requests.name = "SquadRequestsButton";
             requests.AddComponent<tk2dUIItem>();
             requests.AddComponent<MenuNavigateRequest>().menuName = "SquadRequestMenu";
+            Caption(requests.transform, "SQUAD_REQUESTS_BTN");
         } },
         new Entry("Squad_settings", typeof(MenuSquadSettings)) { parent = "SquadMenuElements", setup = go =>
         {
@@ -52,12 +58,20 @@ public static partial class Scenes
             s.SquadName.input.name = "SquadNameInput";
             s.squadDescription.input.name = "SquadDescriptionInput";
             s.LocalizationMembershipSettings = new[] { "STATUS_MODERATED", "STATUS_OPEN", "STATUS_CLOSED" };
-            s.MembershipButtons = Options(go, "Membership", 3, out s.MembershipTextMeshes);
+            s.MembershipButtons = Options(s.MembershipSelectGO, "Membership", 3, out s.MembershipTextMeshes); // the drop-down lists, closed
             s.LocalizationTerMinStatusSettings = new[] { "SQUAD_RECRUIT", "SQUAD_MEMBER", "SQUAD_OFFICER", "SQUAD_VICE_COMMANDER", "SQUAD_COMMANDER" };
-            s.TerMinStatusButtons = Options(go, "TerMinStatus", 5, out s.TerMinStatusTextMeshes);
+            s.TerMinStatusButtons = Options(s.TerMinStatusSelectGO, "TerMinStatus", 5, out s.TerMinStatusTextMeshes);
+            s.MembershipSelectGO.SetActive(false); s.TerMinStatusSelectGO.SetActive(false);
+            s.statusDescription.gameObject.SetActive(false); s.SquadEmblem.gameObject.SetActive(false); // shown by the code (a choice made, the squad's data)
+            s.PayAndSaveTextMesh.transform.SetParent(s.PayAndSaveButton.transform, false); // the button's price and caption
+            s.PayAndSaveLabel.transform.SetParent(s.PayAndSaveButton.transform, false);
+            foreach (var (b, word) in new[] { (s.SaveButton.transform, "SAVE_BTN"), (s.InactiveSaveButton.transform, "SAVE_BTN"), (s.LeaveSquadButton.transform, "LEAVE_SQUAD"), (s.BuyEmblems.transform, "BUY_EMBLEMS_BTN") })
+                Caption(b, word);
             s.errormesh.gameObject.AddComponent<MeshRenderer>();
             s.avatarsScroll.cellPrefab = ((Component)Prefab(typeof(EmblemElement), "EmblemElement")).gameObject; // the emblem scroll's cells
-            Engine.Roots.First(r => r.name == "TopPanel").transform.Find("Nickname").GetComponent<NicknameDialogControl>().nickMesh.tag = "TopPlayerBlockNickname"; // renamed on leaving
+            Drop(ref s.nickMesh); // the top panel's name, renamed on leaving
+            s.nickMesh = Engine.Roots.First(r => r.name == "TopPanel").transform.Find("Nickname").GetComponent<NicknameDialogControl>().nickMesh;
+            s.nickMesh.tag = "TopPlayerBlockNickname";
         } },
         new Entry("Squad_battles", typeof(MenuSquadBattles)) { parent = "SquadMenuElements" },
         new Entry("Squad_diplomacy", typeof(MenuSquadDiplomacy)) { parent = "SquadMenuElements", setup = go =>
@@ -67,6 +81,11 @@ public static partial class Scenes
             var row = d.playerPrefab.GetComponent<SquadDiplomacyElement>(); // accept and reject sit on the row's control
             row.squadInviteButton.transform.SetParent(row.squadControlButton.transform, false);
             row.squadRejectButton.transform.SetParent(row.squadControlButton.transform, false);
+            Caption(row.squadInviteButton, "ACCEPT_BTN");
+            Caption(row.squadRejectButton, "REJECT_BTN");
+            d.allianceDismissText.transform.SetParent(d.allianceDismissButton.transform, false); // the button's caption, written by the code
+            Caption(d.allianceInviteButton, "ALLIANCE_INVITE_BTN");
+            d.seperatorPrefab.SetActive(false); // its copy shown by the code
         } },
     })
     // the create-squad dialog's info button taps this request (found by name): the squad's info screen
@@ -79,7 +98,14 @@ public static partial class Scenes
     .Concat(Screen("InfoSquadMenu", false, new Entry("InfoSquad", typeof(InfoSquadMenu)) { setup = MenusCreditsRow }))
     // the squad's join requests (its officers see them)
     .Concat(Screen("SquadRequestMenu", false, new Entry("SquadRequests", typeof(MenuSquadRequest)) { setup = go =>
-        go.GetComponent<MenuSquadRequest>().playerPrefab = ((Component)Prefab(typeof(SquadRequestElement), "SquadRequestElement")).gameObject }))
+    {
+        var r = go.GetComponent<MenuSquadRequest>();
+        r.playerPrefab = ((Component)Prefab(typeof(SquadRequestElement), "SquadRequestElement")).gameObject;
+        Caption(r.playerPrefab.GetComponent<SquadRequestElement>().squadInviteButton, "ACCEPT_BTN");
+        Caption(r.playerPrefab.GetComponent<SquadRequestElement>().squadRejectButton, "REJECT_BTN");
+        Caption(r.NoInviteText.transform, "SQUAD_NO_REQUESTS");
+        r.SquadEmblem.gameObject.SetActive(false); r.seperatorPrefab.SetActive(false); // shown by the code (the separator's copy) with the requests
+    } }))
     // the platoons: a tab a platoon type, one platoon view for them all, opened by the main menu's platoons button
     .Concat(new[] { new Entry("PlatoonsButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "MainMenu", setup = go =>
     {
@@ -96,6 +122,7 @@ public static partial class Scenes
         {
             var tab = Child(m.tabs.transform, "Tab_" + MenuPlatoons.SectionToType(t) + "x" + MenuPlatoons.SectionToType(t), typeof(tk2dUIItem), typeof(PlatoonMenuTab));
             tab.GetComponent<PlatoonMenuTab>().section = t;
+            Caption(tab.transform, "PROFILE_PLATOON_" + MenuPlatoons.SectionToType(t) + "X" + MenuPlatoons.SectionToType(t));
             return tab.GetComponent<tk2dUIItem>();
         }).ToArray();
         m.buttons1 = m.buttons2;
@@ -111,8 +138,11 @@ public static partial class Scenes
             var invite = (PlatoonInviteShortRow)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow"); // an invite to the player: no invite button
             Drop(ref invite.inviteButton);
             p.platoonPrefab = invite.gameObject;
-            p.sectionPrefab.AddComponent<tk2dTextMesh>();
+            Drop(ref p.sectionPrefab); // the invites' section header: a prefab, out of the scene
+            p.sectionPrefab = ((Component)Prefab(typeof(tk2dTextMesh), "sectionPrefab")).gameObject;
             p.acceptButton.AddComponent<tk2dUIItem>(); p.acceptButton.AddComponent<PlatoonJoinButton>();
+            Caption(p.acceptButton.transform, "ACCEPT_BTN");
+            p.seperatorPrefab.SetActive(false); // its copy shown by the code
             p.createButton.AddComponent<tk2dUIItem>();
             p.createButton.name = "CreatePlatoonButton";
             p.SquadName.input.name = "PlatoonNameInput";
@@ -153,11 +183,13 @@ public static partial class Scenes
             search.prefab = ((Component)Prefab(typeof(FriendsSearchDialog), "FriendsSearchDialog")).gameObject;
             var dialog = search.prefab.GetComponent<FriendsSearchDialog>();
             dialog.button.name = "SearchButton";
+            Caption(dialog.button, "FRIEND_SEARCH_BTN");
+            Caption(search, "FRIENDS_SEARCH_BTN");
             dialog.errormesh.gameObject.AddComponent<MeshRenderer>();
         } },
-        new Entry("FriendInviteButton", typeof(tk2dUIItem), typeof(FriendInviteButton)) { parent = "ProfileMenuElement" },
-        new Entry("FriendDeleteButton", typeof(tk2dUIItem), typeof(FriendDeleteButton)) { parent = "ProfileMenuElement" },
-        new Entry("ProfileSquadButton", typeof(tk2dUIItem), typeof(ProfileSquadNavigate)) { parent = "ProfileMenuElement" }, // the player's squad
+        new Entry("FriendInviteButton", typeof(tk2dUIItem), typeof(FriendInviteButton)) { parent = "ProfileMenuElement", setup = go => Caption(go.transform, "FRIEND_ADD_BTN") },
+        new Entry("FriendDeleteButton", typeof(tk2dUIItem), typeof(FriendDeleteButton)) { parent = "ProfileMenuElement", setup = go => Caption(go.transform, "FRIEND_REMOVE_BTN") },
+        new Entry("ProfileSquadButton", typeof(tk2dUIItem), typeof(ProfileSquadNavigate)) { parent = "ProfileMenuElement", setup = go => Caption(go.transform, "MENU_MAIN_SQUAD") }, // the player's squad
         // the profile's invites section: the squad invite button, the squad invites the player has, a row a platoon type
         new Entry("Profile_squadInvite") { parent = "ProfileMenuElements", setup = go =>
         {
@@ -165,6 +197,7 @@ public static partial class Scenes
             invite.name = "SquadInviteButton";
             invite.AddComponent<tk2dUIItem>(); invite.AddComponent<SquadInviteButton>();
             invite.transform.SetParent(go.transform, false);
+            Caption(invite.transform, "SQUAD_INVITE_BTN");
         } },
         new Entry("SquadInvites", typeof(SquadsInviteMenu)) { parent = "Profile_squadInvite", setup = go =>
             go.GetComponent<SquadsInviteMenu>().squadsInvitePrefab = ((Component)Prefab(typeof(SquadInviteShortRow), "SquadInviteShortRow")).gameObject },
@@ -210,6 +243,8 @@ public static partial class Scenes
             c.currentSection = r;
             c.textMessage.input.name = "ChatInput_" + r;
             c.chatprefab = ((Component)Prefab(typeof(ChatElement), "ChatElement")).gameObject;
+            c.cost_message.transform.SetParent(c.sendCashButton.transform, false); // the paid send's price, on its button
+            foreach (var (b, word) in new[] { (c.sendButton, "SEND_BTN"), (c.sendCashButton, "SEND_BTN"), (c.unbanButton, "UNBAN_BTN") }) Caption(b, word);
         } }))
     // the map select carousel's platoon war page: a page a platoon type, its register button; its map's play button opens the pairs screen
     .Concat(CompetitionPage("ModePlatoon", SniperArena.BattleMode.Platoon, go =>
@@ -443,6 +478,7 @@ public static partial class Scenes
             var tab = Child(c.tabs.transform, "ChatTab_" + r, typeof(tk2dUIItem), typeof(ChatMenuTab));
             tab.GetComponent<ChatMenuTab>().section = r;
             if (r != ChatMenuElements.Sections.region) ChatCount(tab.transform, (ChatRoomCount.Rooms)r); // the rooms in the same order
+            Caption(tab.transform, r < ChatMenuElements.Sections.platoon2x2 ? "CHAT_TAB_" + r.ToString().ToUpper() : "PROFILE_PLATOON_" + r.ToString().Substring(7).ToUpper());
             return tab.GetComponent<tk2dUIItem>();
         }).ToArray();
         c.sections = rooms.Select(r => new ChatMenuElements.Section { type = r, obj = go.transform.Find("Chat_" + r).gameObject }).ToArray();
@@ -483,7 +519,9 @@ public static partial class Scenes
         e.GetType().GetField("DemoteButton").SetValue(e, new[] { Button("MenuPromoteDemote", "DemoteButton"), Button("MenuDemote", "DemoteButton") });
         var menus = new[] { "MenuLeave", "MenuPromoteDemote", "MenuPromoteDismiss", "MenuDemote", "MenuNew" };
         e.GetType().GetField("MenuCloseButtons").SetValue(e, menus.Select(m => Button(m, "CloseButton")).ToArray());
-        foreach (var m in menus.Append("Highlight")) Menu(m).SetActive(false);
+        foreach (var m in menus.Append("Highlight").Append("LoadingGO")) Menu(m).SetActive(false); // LoadingGO: shown by the code while a change is sent
+        foreach (var (b, word) in new[] { ("LeaveSquadButton", "LEAVE_SQUAD"), ("DismissButton", "DISMISS_MEMBER"), ("InviteButton", "ACCEPT_BTN"), ("RejectButton", "REJECT_BTN") }) Caption((Component)F(b), word);
+        foreach (var (b, word) in new[] { ("PromoteButtons", "PROMOTE_BTN"), ("DemoteButton", "DEMOTE_BTN") }) foreach (var item in (tk2dUIItem[])F(b)) Caption(item, word);
     }
 
     /// <summary>What the create-squad dialog holds beyond its references: its create, find and info buttons' localised captions.</summary>
