@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
@@ -81,6 +82,9 @@ public static partial class Scenes
             }
             FillNested(go);
             go.AddComponent<BattleResultsClip>();
+            foreach (var o in new[] { results.blitzkriegOnState, results.coldbloodOnState, results.bestOnState }) o.gameObject.SetActive(false); // the round's awards: shown when earned
+            Caption(results.menuButton, "BATTLE_MENU_BTN");
+            Caption(results.facebookButton, "FACEBOOK_SHARE");
         } }).Select(e => { if (e.name == "BattleResultsMenu") e.components = new[] { typeof(MenuElements), typeof(ForceMenuNavigator) }; return e; })) // opened by itself after a battle
      .Concat(new[] { new Entry("BackButton", typeof(tk2dUIItem), typeof(MenuBackButton), typeof(BoxCollider)) { parent = "TopPanel" } });
 
@@ -116,6 +120,17 @@ public static partial class Scenes
         [SniperArena.BattleMode.SquadTournament] = m => m.checkInActive = true,
     };
 
+    // the parts of the map scroll that each page's mode uses (the daily quest, the competitions' registrations)
+    static readonly Dictionary<SniperArena.BattleMode, string[]> pageParts = new Dictionary<SniperArena.BattleMode, string[]>
+    {
+        [SniperArena.BattleMode.DeathMatch] = new[] { "dailyQuests" },
+        [SniperArena.BattleMode.OpenTeamVsOpenTeam] = new[] { "dailyQuests" },
+        [SniperArena.BattleMode.TeamVsTeam] = new string[0],
+        [SniperArena.BattleMode.Platoon] = new[] { "attack_hold", "bid_squad", "betButton", "warBet", "bidPlayerText", "bidPlayerValue" },
+        [SniperArena.BattleMode.SquadWar] = new[] { "attack_hold", "bid_squad", "betMaxButton", "warBet", "warMaxBet", "bidPlayerText", "bidPlayerValue" },
+        [SniperArena.BattleMode.SquadTournament] = new[] { "checkInButton", "checkInMessage", "checkInMatchTime", "signUpText", "signUpPlayer", "payFineButton" },
+    };
+
     // a battle mode's page of the carousel: its title, and its content (shown on the page in the middle): the scroll of maps, made by the code
     // from the one map element it holds, and the page's MapsMenu; the first page's content is the one shown
     static Entry[] Mode(string name, SniperArena.BattleMode type) => new[]
@@ -137,6 +152,9 @@ public static partial class Scenes
             scroll.mapsParent = go.transform.Find(name + "MapsParent");
             scroll.firstmapname = name + "Map";
             scroll.maps = new List<Transform> { scroll.mapsParent.Find(scroll.firstmapname) };
+            foreach (var f in typeof(MenuMapsScroll).GetFields().Where(f => f.DeclaringType == typeof(MenuMapsScroll) && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(tk2dTextMesh) || f.FieldType == typeof(DailyQuests))
+                && !pageParts[type].Contains(f.Name)).ToList()) // the other pages' parts: not on this page
+                UnityEngine.Object.DestroyImmediate((UnityEngine.Object)(f.GetValue(scroll) is Component c ? c.gameObject : f.GetValue(scroll)));
         } },
         new Entry(name + "MapsParent") { parent = name + "Maps" },
         new Entry(name + "Map", typeof(MenuMapElement)) { parent = name + "MapsParent", setup = go =>
@@ -147,6 +165,12 @@ public static partial class Scenes
             e.staminaLabelMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MENU_STAMINA_LABEL";
             e.levelLabelMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MAP_LEVEL_LABEL";
             e.mapDifficulty.gameObject.AddComponent<LocalizationTextMesh>();
+            foreach (var part in new[] { "special_offer", "owner_bonus" }) // a territory's offer and its owners' bonus, each with its text: shown by the territory's tick
+            {
+                var block = (GameObject)typeof(MenuMapElement).GetField(part, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e);
+                ((Component)typeof(MenuMapElement).GetField(part + "Text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e)).transform.SetParent(block.transform, false);
+                block.SetActive(false);
+            }
             UnityEngine.Object.DestroyImmediate(e.playButton.gameObject); // the scene's play button, not a blank child
             e.playButton = go.transform.Find("PlayButton").GetComponent<tk2dUIItem>();
             e.playButton.GetComponent<LoadGameButton>().type = type;
@@ -207,6 +231,15 @@ public static partial class Scenes
             bs.dailyQuests = null;
             foreach (var o in new Component[] { bs.replayText, bs.replayButton, bs.replayRotate }) o.transform.SetParent(bs.replayMeshes.transform, false); // the replay's caption (the code writes it only after a restart), button and circle, in the replay block
             bs.replayText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "REPLAY_BTN";
+            foreach (var o in new Component[] { bs.votetimerMesh, bs.menuButton, bs.facebookButton, bs.energyMeshes.transform }) o.transform.SetParent(bs.replayMeshes.transform, false); // the vote's timer, the way to the menu, the post and the vote's energy: the end table's
+            bs.energyMeshes.SetActive(false); // shown by the player's own vote
+            foreach (var o in new Component[] { bs.respawntimerMesh, bs.forcerespawnbutton, bs.forcerespawnbuttonUnactive }) o.transform.SetParent(bs.respawnblock.transform, false); // the respawn's timer and its paid respawn, each with its price
+            bs.respawnCostMesh.transform.SetParent(bs.forcerespawnbutton.transform, false);
+            bs.respawnUnactiveCostMesh.transform.SetParent(bs.forcerespawnbuttonUnactive.transform, false);
+            bs.statisticmask.gameObject.SetActive(false); // the end table's mask: shown as the table opens
+            Caption(bs.menuButton, "BATTLE_MENU_BTN");
+            Caption(bs.facebookButton, "FACEBOOK_SHARE");
+            foreach (var b in new[] { bs.forcerespawnbutton, bs.forcerespawnbuttonUnactive }) Caption(b, "RESPAWN_NOW_BTN");
         } },
         new Entry("NetworkIndicator", typeof(GameNetworkIndicator)) { parent = "HUD" }, // the bad connection icon: shown while the game timer's ticks have stopped
         new Entry("WarNodeButton", typeof(tk2dUIItem), typeof(BoxCollider), typeof(InGameWarNodeButton)) { parent = "HUD", setup = WarNodeButton }, // relocation in war and tournament battles
@@ -303,7 +336,17 @@ public static partial class Scenes
     }
 
     static Entry Booster(SniperArena.BoosterTypes type) => new Entry(type.ToString(), typeof(tk2dUIItem), typeof(BoxCollider), typeof(GameBooster), typeof(GameBoosters))
-        { parent = "Boosters", setup = go => { go.GetComponent<GameBoosters>().type = type; go.GetComponent<GameBoosters>().confirm.SetActive(false); } };
+        { parent = "Boosters", setup = go =>
+        {
+            var boosters = go.GetComponent<GameBoosters>();
+            var booster = go.GetComponent<GameBooster>();
+            boosters.type = type;
+            boosters.confirm.SetActive(false);
+            booster.costMesh.transform.SetParent(boosters.buybutton.transform, false); // the offer to buy one: its button with its price
+            boosters.buybutton.transform.SetParent(boosters.confirm.transform, false);
+            booster.timeValueMesh.transform.SetParent(booster.timeState.transform, false); // the location booster's time left, shown while it works
+            booster.timeState.SetActive(false);
+        } };
 
     // the level's objects inside the [Serializable] classes its components and prefabs hold (scope shadows, chat controls...), as blank children
     static Entry[] Nested(Entry[] entries)

@@ -217,6 +217,7 @@ public static partial class Scenes
         var scroll = go.GetComponent<MenuMapsScroll>();
         scroll.betButton.name = "PlatoonRegisterButton";
         scroll.betButton.AddComponent<tk2dUIItem>();
+        Caption(scroll.betButton.transform, "REGISTER_BTN");
     }))
     // the territory war's page: a page a territory, its alliance register button; its map's play button opens the qualification or the nodes
     .Concat(CompetitionPage("ModeWar", SniperArena.BattleMode.SquadWar, go =>
@@ -224,6 +225,7 @@ public static partial class Scenes
         var scroll = go.GetComponent<MenuMapsScroll>();
         scroll.betMaxButton.name = "AllianceRegisterButton";
         scroll.betMaxButton.AddComponent<tk2dUIItem>();
+        Caption(scroll.betMaxButton.transform, "REGISTER_BTN");
     }))
     // the squad tournament's page: its one map, the check-in and fine buttons; its play button opens the tournament's nodes
     .Concat(CompetitionPage("ModeTournament", SniperArena.BattleMode.SquadTournament, go =>
@@ -234,17 +236,23 @@ public static partial class Scenes
         scroll.checkInButton.AddComponent<tk2dUIItem>();
         scroll.payFineButton.name = "PayFineButton";
         scroll.payFineButton.AddComponent<tk2dUIItem>();
+        Caption(scroll.checkInButton.transform, "CHECK_IN_BTN");
+        Caption(scroll.payFineButton.transform, "PAY_FINE_BTN");
     }))
     .Concat(Screen("QualifyingRoundMenu", false, new Entry("QualifyingRound", typeof(QualifyingRoundMenu)) { setup = go =>
     {
         var m = go.GetComponent<QualifyingRoundMenu>();
         m.qa_text.gameObject.AddComponent<LocalizationTextMeshWithArgs>();
+        foreach (var o in new Component[] { m.teamBlue, m.teamRed, m.scoreBlue, m.scoreRed, m.blueButton, m.redButton, m.blueIcon, m.redIcon })
+            o.transform.SetParent(m.PlayerModeView, false); // the player's own pair: shown while he has one
         Fill(Child(m.content.transform, "SquadPairs", typeof(PairsList)).GetComponent<PairsList>(), new List<Component>(), 1); // the pairs of the round
     } }))
     .Concat(Screen("PlatoonQualifyingRoundMenu", false, new Entry("PlatoonQualifyingRound", typeof(PlatoonQualifyingRoundMenu)) { setup = go =>
     {
         var m = go.GetComponent<PlatoonQualifyingRoundMenu>();
         m.qa_text.gameObject.AddComponent<LocalizationTextMeshWithArgs>();
+        foreach (var o in new Component[] { m.teamBlue, m.teamRed, m.scoreBlue, m.scoreRed, m.blueButton, m.redButton, m.blueIcon, m.redIcon })
+            o.transform.SetParent(m.PlayerModeView, false); // the player's own pair: shown while he has one
         Fill(Child(m.content.transform, "PlatoonPairs", typeof(PlatoonPairsList)).GetComponent<PlatoonPairsList>(), new List<Component>(), 1); // the pairs of the round
     } }));
 

@@ -76,6 +76,8 @@ public class BattleTests
         Assert.Contains("staminaLabelMesh  \"Energy\"", screen);
         Assert.Contains("HeaderName  \"Free for all\"", screen);
         Assert.Contains("weaponCamoValueMesh  \"12\"", screen); // the installed camo's battles left
+        Assert.DoesNotContain("attack_hold", screen); // the competitions' parts stay on their pages
+        Assert.DoesNotContain("special_offer", screen); // a territory's offer, shown by its card only
         run.Do("click RightBtn"); // the team page
         run.Player.Wait(2);
         Assert.Contains("label  \"Join a squad to fight squad battles\"", run.Show());
@@ -206,6 +208,8 @@ public class BattleTests
         run.WaitFor(() => Sent(run, "checkrespawn") != null);
         run.Do("push respawn {\"playername\":[\"utf\",\"" + Me + "\"],\"spawnid\":[\"int\",5],\"adddata\":[\"obj\",{}]}");
         Assert.DoesNotContain("respawnblock", run.Show());
+        Assert.DoesNotContain("respawntimerMesh", run.Show()); // the timer and the paid respawn's price sit in the respawn block
+        Assert.DoesNotContain("respawnCostMesh", run.Show());
         run.Player.Wait(2);
         run.Do("click shootButton");
         run.Player.Wait(1);
@@ -287,6 +291,8 @@ public class BattleTests
         Assert.Equal("0", boosters["health"].GetComponent<GameBooster>().valueMesh.text);
 
         // no bullet booster left: the tap offers one for its price in crystals instead of asking the server to use it
+        Assert.DoesNotContain("costMesh  \"8\"", run.Show()); // the offer's price, shown with it
+        Assert.False(boosters["location"].GetComponent<GameBooster>().timeState.activeInHierarchy); // the location booster's time, shown while it works
         run.Do("click bullet");
         var screen = run.Show();
         Assert.Contains("costMesh  \"8\"", screen);
@@ -417,6 +423,7 @@ public class BattleTests
         ToBattle(run, "Map01");
         Players(run);
         Assert.DoesNotContain("replayButton", run.Show()); // the replay block waits for the round's end
+        foreach (var part in new[] { "votetimerMesh", "menuButton", "facebookButton", "energyMeshes", "statisticmask" }) Assert.DoesNotContain(part, run.Show());
         run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":12,\"kills\":1,\"deaths\":0},{\"playername\":\"bot2\",\"rankpointscurrent\":20,\"kills\":2,\"deaths\":0}]]}");
 
         // the round ends, Ghost ahead: the final table with its title, the vote timer and the replay's caption, no winner's block
@@ -432,6 +439,9 @@ public class BattleTests
         Assert.Equal(2, table.Split("Kill 10 enemies").Length); // the day's quest, once
         Assert.Contains("replayEnergy  \"3\" StaminaValueToTextMesh", table); // what a replay of Map01 takes
         Assert.DoesNotContain("acceptIcon", table);
+        Assert.Matches("menuButton\\s+caption  \"Menu\"", table);
+        Assert.Matches("facebookButton\\s+caption  \"Share\"", table);
+        Assert.DoesNotContain("energyMeshes", table); // shown by the player's own vote
 
         // with too little energy the vote offers the energy dialog instead; waiting closes it
         run.Do("push stamina {\"value\":[\"float\",0.0],\"lastusingtime\":[\"int\"," + Util.GetUTCUnixTimeSecsLikeInt() + "],\"facebooktime\":[\"int\",0]}");
@@ -463,6 +473,8 @@ public class BattleTests
         foreach (var value in new[] { "dollars  \"350\"", "cry  \"2\"", "rankpoints  \"12\"", "xp  \"40\"", "shoots  \"3\"", "kills  \"1\"", "accuary  \"66\"", "headshoots  \"1\"", "deaths  \"0\"" })
             Assert.Contains(value + " GUINumberAnimator", results);
         Assert.DoesNotContain("MainMenuElements", results);
+        Assert.DoesNotContain("OnState", results); // no award earned
+        Assert.Matches("menuButton\\s+caption  \"Menu\"", results);
         Assert.Equal(MenuBattleResults.States.idle, Object.FindObjectOfType<MenuBattleResults>().state);
         Assert.Null(Object.FindObjectOfType<GameScopeControl>()); // the battle's player ended with its scene
     }
