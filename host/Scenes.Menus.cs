@@ -34,6 +34,8 @@ public static partial class Scenes
     .Concat(Screen("RanksMenu", false, new Entry("Ranks", typeof(MenuRanks)) { setup = go =>
     {
         var ranks = go.GetComponent<MenuRanks>();
+        ranks.spiner.SetParent(ranks.loadinggo.transform, false); // the spinner turns while the list loads
+        ranks.scroll.transform.SetParent(ranks.contentgo.transform, false); // the rows, shown once loaded
         ranks.rankItemsInfo = Title.titles.Select(t => new RankItem { columns = 1 }).ToArray(); // a row a title of the server's list
         var row = ranks.rankrowprefab.GetComponent<RankItemRow>();
         row.rankIcons = Enumerable.Range(0, 3).Select(i => Child(row.transform, "icon" + i, typeof(tk2dSprite)).GetComponent<tk2dSprite>()).ToArray();
@@ -152,6 +154,9 @@ public static partial class Scenes
             var kinds = new[] { AchivementsMenuBase.Sections.achivements, AchivementsMenuBase.Sections.vip };
             menu.tabs.buttons = kinds.Select(k => Child(menu.tabs.transform, "Tab_" + k, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>()).ToArray();
             menu.sections = kinds.Select(k => new AchivementsMenuBase.Section { type = k, obj = go.transform.Find("Achivements_" + k).gameObject }).ToArray();
+            var header = Child(go.transform, "achivementsHeader"); // in the tabs' place for another player's achievements
+            Caption(header.transform, "ACHIVEMENTS_HEADER");
+            header.SetActive(false);
         } })
         .Concat(new[] { AchivementsMenuBase.Sections.achivements, AchivementsMenuBase.Sections.vip }.Select(k =>
             new Entry("Achivements_" + k, typeof(MenuAchivements)) { parent = "AchivementsMenuElements", inactive = k != AchivementsMenuBase.Sections.achivements, setup = go =>
@@ -161,6 +166,12 @@ public static partial class Scenes
                 UnityEngine.Object.DestroyImmediate(menu.achivementsTabs); // the screen's section tabs, hidden for another player's
                 menu.achivementsTabs = go.transform.parent.GetComponent<AchivementsMenuBase>().tabs.gameObject;
                 menu.spiner.SetParent(menu.loadinggo.transform, false); // the spinner turns while the list loads
+                menu.scroll.transform.SetParent(menu.contentgo.transform, false); // the rows, shown once loaded
+                UnityEngine.Object.DestroyImmediate(menu.achivementsHeader); // the screen's header, beside its tabs
+                menu.achivementsHeader = go.transform.parent.Find("achivementsHeader").gameObject;
+                foreach (var part in new Component[] { menu.currentVIP, menu.nextVIP, menu.progressBarVIP, menu.progressLabel }) // the VIP status, drawn with the VIP list
+                    if (k == AchivementsMenuBase.Sections.vip) part.transform.SetParent(menu.contentgo.transform, false);
+                    else UnityEngine.Object.DestroyImmediate(part.gameObject);
             } }))
         // the VIP section's info button and the screen it opens
         .Concat(new[] { new Entry("InfoVipButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "Achivements_vip", setup = go =>
