@@ -430,7 +430,10 @@ public static partial class Scenes
         b.buttonType = type;
         b.button = b.gameObject.AddComponent<tk2dUIItem>();
         b.gameObject.AddComponent<BoxCollider>();
-        b.costText = new[] { Child(b.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
+        b.costText = type == MenuStateButton.ButtonType.upgrade || type == MenuStateButton.ButtonType.delivery ? new[] { Child(b.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() } : new tk2dTextMesh[0];
+        if (type != MenuStateButton.ButtonType.delivery) Drop(ref b.timeText); // the delivery's countdown
+        Drop(ref b.amountText); Drop(ref b.textRequired); Drop(ref b.textRequiredMaxPart); Drop(ref b.textRequiredTuning); Drop(ref b.textWait); Drop(ref b.loadinggo); Drop(ref b.spiner); // the tunings' buttons' parts
+        if (type == MenuStateButton.ButtonType.install || type == MenuStateButton.ButtonType.installed) Caption(b, type == MenuStateButton.ButtonType.install ? "BTN_INSTALL" : "BTN_INSTALLED");
         b.gameObject.SetActive(false);
     }
 
@@ -439,8 +442,13 @@ public static partial class Scenes
         b.buttonType = type;
         b.button = b.gameObject.AddComponent<tk2dUIItem>();
         b.gameObject.AddComponent<BoxCollider>();
-        b.costText = new[] { Child(b.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
+        b.costText = type == MenuArmoryButton.ButtonType.upgrade || type == MenuArmoryButton.ButtonType.delivery ? new[] { Child(b.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() } : new tk2dTextMesh[0];
         foreach (var icon in new[] { b.camoIcon, b.handlingAeroIcon }) icon.gameObject.AddComponent<MeshRenderer>(); // the gift's tuning pictures, from the file server
+        foreach (var part in new Component[] { b.camoIcon, b.camoValueMesh, b.handlingAeroIcon, b.handlingAeroValueMesh }) part.transform.SetParent(b.tuningGift.transform, false); // shown with the gift
+        if (type != MenuArmoryButton.ButtonType.upgrade) Drop(ref b.tuningGift); // the tunings that come with a purchase
+        if (type != MenuArmoryButton.ButtonType.delivery) Drop(ref b.timeText);
+        if (type != MenuArmoryButton.ButtonType.requiredMaxPart) { Drop(ref b.textRequiredWeapon); Drop(ref b.textRequiredMaxPart); }
+        if (type == MenuArmoryButton.ButtonType.install || type == MenuArmoryButton.ButtonType.installed) Caption(b, type == MenuArmoryButton.ButtonType.install ? "BTN_INSTALL" : "BTN_INSTALLED");
         b.gameObject.SetActive(false);
     }
 }

@@ -20,6 +20,8 @@ public class ArmoryTests
         var screen = run.Show();
         Assert.Contains("description  \"M21  Mk.1 Mod.3", screen); // the installed weapon first
         Assert.Contains("installed  MenuArmoryButton", screen);
+        Assert.Contains("caption  \"Installed\"", screen);
+        Assert.DoesNotContain("timeText", screen); // the delivery's alone
 
         run.Do("click PSG1"); // 3000 rank points needed, the player has 1850
         run.Player.Wait(4);
@@ -52,6 +54,7 @@ public class ArmoryTests
         screen = run.Show();
         Assert.Contains("description  \"L42 Enfield  Mk.1 Mod.1", screen);
         Assert.Contains("install  MenuArmoryButton", screen);
+        Assert.Contains("caption  \"Install\"", screen);
         Assert.Contains("valueText  \"55\"", screen);
         Assert.DoesNotContain("girlRequiredText", screen); // the lock's box is gone with its text
         Assert.Equal("cam00", Texture("ArmoryWeapon"));
@@ -60,6 +63,7 @@ public class ArmoryTests
         var buy = UnityEngine.GameObject.Find("ArmoryWeapon").GetComponent<MenuArmory>().buttons.upgrade;
         run.WaitFor(() => string.Join(" ", new[] { buy.camoIcon, buy.handlingAeroIcon }.Select(i => i.GetComponent<UnityEngine.Renderer>().material.mainTexture?.name)) == "cam_square00 handle00", 5);
         Assert.Contains("description  \"M21 Smart  Mk.1 Mod.0", run.Show()); // its name
+        Assert.Matches("tuningGift\n *camoIcon.*\n *camoValueMesh  \"3\"", run.Show()); // 3 battles of each
 
         run.Do("click backBtn"); // the main menu preview's drones: a cell a drone, its model, description and cup
         run.Do("click RightBtn");
@@ -251,6 +255,7 @@ public class ArmoryTests
         run.Player.Wait(3);
         var screen = run.Show();
         Assert.Contains("description  \"TRAC300 barrel, stage 2\"", screen);
+        Assert.DoesNotContain("textWait", screen); // the tunings' buttons' parts
         Assert.Contains("upgrade  MenuUpgradeButton", screen);
 
         run.Do("click silencer"); // nothing bought yet: stage 1, 400 dollars
