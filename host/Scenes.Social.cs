@@ -442,7 +442,7 @@ public static partial class Scenes
     }
 
     /// <summary>A rating list's row prefab: its highlight backgrounds are sliced sprites, off (the row switches them on for the player's own); its
-    /// button's press highlight and the points icon off (shown while pressed).</summary>
+    /// points icon off (shown while pressed).</summary>
     static GameObject RatingRow(Type row)
     {
         var c = (Component)Prefab(row, row.Name);
@@ -452,12 +452,10 @@ public static partial class Scenes
                 if (g.GetComponent<tk2dSlicedSprite>() == null) g.AddComponent<tk2dSlicedSprite>();
                 g.SetActive(false);
             }
-        foreach (var b in c.GetComponentsInChildren<Button>(true)) b.Highlight.SetActive(false);
         if (c is RatingPlayerRow player) player.pointsIсon.gameObject.SetActive(false); // shown while the contract's progress is held
         return c.gameObject;
     }
 
-    /// <summary>A button's or a checkbox's caption, a label no game line writes: its word.</summary>
     static Dictionary<string, Type[]> SocialPrefabs => new Dictionary<string, Type[]>
     {
         ["SquadPlayerElement"] = new[] { typeof(SquadPlayerElement) },

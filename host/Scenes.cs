@@ -167,6 +167,7 @@ public static partial class Scenes
                 else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
                     f.SetValue(c, Activator.CreateInstance(type)); // Unity's serializer creates these itself
             }
+        if (c is Button button && button.Highlight != null) button.Highlight.SetActive(false); // the game's raycast button shows it while pressed
     }
 
     static bool Blankable(Type type)
