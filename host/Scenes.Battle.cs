@@ -310,8 +310,16 @@ public static partial class Scenes
         nodes.SetActive(false); // shown by MenuElementsDisable once the button has set its territory
         var map = nodes.AddComponent<WarNodesMenu>();
         Fill(map, new List<Component>(), 1);
+        NodesLoading(map);
         Drop(ref map.menuStamina); // looked up in the scene
         elements.elements = new[] { nodes.transform };
+    }
+
+    /// <summary>A node map's loading block: off (shown while a node attack is asked), its spinner inside it.</summary>
+    static void NodesLoading(WarNodesMenu map)
+    {
+        map.spiner.SetParent(map.loadinggo.transform, false);
+        map.loadinggo.SetActive(false);
     }
 
     // a place 30 m away at eye height, this many degrees to the right of where the player looks at the start

@@ -216,7 +216,7 @@ public static partial class Scenes
         } },
     })
     // the territory war's node map (MenuNavigator's back reads its first element's WarNodesMenu)
-    .Concat(Screen("WarNodesMenu", false, new Entry("WarNodesMenuElements", typeof(WarNodesMenu))))
+    .Concat(Screen("WarNodesMenu", false, new Entry("WarNodesMenuElements", typeof(WarNodesMenu)) { setup = go => NodesLoading(go.GetComponent<WarNodesMenu>()) }))
     // the chat: a tab and a room each (region, squad, alliance; the platoons' rooms behind their own tabs), opened by the main menu's
     // chat button; the new messages' badges on the button (squad and alliance) and on the tabs
     .Concat(new[] { new Entry("ChatButton", typeof(tk2dUIItem), typeof(MenuNavigateRequestChat)) { parent = "MainMenu", setup = go =>
