@@ -415,12 +415,14 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>What the yes/no dialog holds beyond its references: the ok button's localised caption.</summary>
+    /// <summary>What the yes/no dialog holds beyond its references: the ok button's localised caption, the price inside its crystals block.</summary>
     public class YesNoDialogParts : MonoBehaviour
     {
         void Awake()
         {
-            Caption(GetComponent<YesNoDialog>().okbutton, "BTN_OK");
+            var dialog = GetComponent<YesNoDialog>();
+            Caption(dialog.okbutton, "BTN_OK");
+            dialog.crystalsValue.transform.SetParent(dialog.crystals.transform, false); // shown with it, for a paid choice
         }
     }
 
