@@ -53,6 +53,13 @@ public static partial class Scenes
             foreach (var (button, word) in new[] { (options.musicbutton, "OPTIONS_MUSIC"), (options.soundsbutton, "OPTIONS_SOUNDS"), (options.creditsbutton, "OPTIONS_CREDITS"),
                 (options.infobutton, "OPTIONS_WHATS_NEW"), (options.reportbutton, "OPTIONS_SUPPORT"), (options.restorebutton, "OPTIONS_RESTORE"), (options.fbbutton, "OPTIONS_FACEBOOK"), (change, "OPTIONS_CHANGE_NAME") })
                 Caption(button, word);
+            var top = Engine.Roots.First(r => r.name == "TopPanel").transform.Find("Nickname").GetComponent<NicknameDialogControl>(); // a rename redraws the top panel's name and flag
+            foreach (var (name, part) in new (string, Component)[] { ("nickMesh", top.nickMesh), ("flagSprite", top.flagSprite) })
+            {
+                var f = typeof(OptionsMenu).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                UnityEngine.Object.DestroyImmediate(((Component)f.GetValue(options)).gameObject); // the blank showed ""
+                f.SetValue(options, part);
+            }
         } },
         new Entry("ResetProgress", typeof(tk2dUIItem), typeof(ResetProgressButton)) { setup = go => Caption(go.transform, "OPTIONS_RESET") }))
     // last week's best on the main menu, a view at a time (MenuMainRatings turns them every five seconds): players among friends,
@@ -389,6 +396,18 @@ public static partial class Scenes
             picker.flagPrefab.flagSprite = Child(row.transform, "flagSprite", typeof(tk2dSprite)).GetComponent<tk2dSprite>();
             picker.flagPrefab.flagText = Child(row.transform, "flagText", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>();
             picker.flagPrefab.btn2 = Child(row.transform, "btn2", typeof(Button), typeof(BoxCollider)).GetComponent<Button>();
+        }
+    }
+
+    /// <summary>What the connection warning holds beyond its references: the button's label inside the button, and the spinner, which
+    /// the code shows (with the button hidden) while it reconnects, starting off.</summary>
+    public class WarningDialogParts : MonoBehaviour
+    {
+        void Awake()
+        {
+            var dialog = GetComponent<WarningDialog>();
+            dialog.buttonLabel.transform.SetParent(dialog.button.transform, false);
+            dialog.spiner.gameObject.SetActive(false);
         }
     }
 

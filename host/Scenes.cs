@@ -32,7 +32,8 @@ public static partial class Scenes
             new Entry("NotificationsManager", typeof(NotificationsManager)), // takes its mask before the login sets it
             new Entry("SAAndroidBilling", typeof(SAAndroidBilling)),
             new Entry("SAFacebook", typeof(SAFacebook)),
-            new Entry("LogoAnimation", typeof(Animator), typeof(LogoAnimation)),
+            new Entry("LogoAnimation", typeof(Animator), typeof(LogoAnimation)) { setup = go =>
+                go.GetComponent<LogoAnimation>().loadingLabel.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "LOADING" }, // the label the loading bar fades in with
             new Entry("ConnectionControl", typeof(ConnectionControl)) { setup = go =>
             {
                 var cc = go.GetComponent<ConnectionControl>();
@@ -86,7 +87,7 @@ public static partial class Scenes
     // serialized GameObject fields that hold a prefab, and prefabs loaded from Resources: name -> the prefab's components
     static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]>
     {
-        ["warningDialogPrefab"] = new[] { typeof(WarningDialog) },
+        ["warningDialogPrefab"] = new[] { typeof(WarningDialog), typeof(WarningDialogParts) },
         ["nicknamedialogprefab"] = new[] { typeof(NicknameDialog), typeof(NicknameDialogParts) },
         ["LanguageElement"] = new[] { typeof(LanguageElement), typeof(tk2dTextMesh), typeof(tk2dSprite) },
     }.Concat(MenuPrefabs).Concat(ArmoryPrefabs).Concat(SocialPrefabs).Concat(BattlePrefabs).ToDictionary(p => p.Key, p => p.Value);

@@ -20,6 +20,9 @@ public class LaunchTests
         run.Do("server off");
         run.WaitFor(() => run.Show().Contains("message  \"" + Word("CONNECTION_PROBLEM_MESSAGE") + "\""));
         Assert.Contains("header  \"" + Word("CONNECTION_PROBLEM_HEADER") + "\"", run.Show());
+        Assert.Contains("button\n        buttonLabel  \"" + Word("CONNECTION_LOST_BTN") + "\"", run.Show()); // hidden with its button while reconnecting
+        Assert.DoesNotContain("spiner", run.Show()); // shown only while reconnecting
+        Assert.Contains("loadingLabel  \"" + Word("LOADING") + "\"", run.Show());
 
         var first = Dialog();
         run.Do("click button"); // too early: nobody is there yet
