@@ -130,7 +130,7 @@ public class Player
             case "server":
                 if (arg == "off") { Services.Game.Stop(); Services.Game = null; }
                 else if (arg == "on" && Services.Game == null) { Services.StartGame(); sentShown = 0; }
-                else if (arg == "error") Services.Game.LoginError = short.Parse(rest);
+                else if (arg == "error") Services.Game?.LoginError = short.Parse(rest); // with the server off: nothing to refuse
                 return "";
             case "pause": Engine.Pause(arg != "off"); return Settle(); // the app to the background ("pause"), or back ("pause off")
             case "quit": Quit = true; return "";
