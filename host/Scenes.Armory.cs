@@ -23,8 +23,8 @@ public static partial class Scenes
         {
             var shop = go.GetComponent<MenuShopBase>();
             shop.currentSection = MenuShopBase.Sections.diamons; // the tab the shop opens on
-            shop.tabs.buttons = new[] { "CashTab", "DiamonsTab", "BoostersTab", "AvatarsTab", "EmblemsTab", "FlagsTab" } // a tab a section, in the sections' order
-                .Select(t => Child(shop.tabs.transform, t, typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>()).ToArray();
+            shop.tabs.buttons = new[] { ("CashTab", "DOLLARS"), ("DiamonsTab", "CRYSTALS"), ("BoostersTab", "SHOP_TAB_BOOSTERS"), ("AvatarsTab", "SHOP_TAB_AVATARS"), ("EmblemsTab", "SHOP_TAB_EMBLEMS"), ("FlagsTab", "SHOP_TAB_FLAGS") } // a tab a section, in the sections' order, with its caption
+                .Select(t => { var tab = Child(shop.tabs.transform, t.Item1, typeof(tk2dUIItem), typeof(BoxCollider)).GetComponent<tk2dUIItem>(); Caption(tab, t.Item2); return tab; }).ToArray();
             var cash = Child(go.transform, "CashSection");
             var diamonds = Child(go.transform, "DiamonsSection");
             shop.sections = new[] { new MenuShopBase.Section { type = MenuShopBase.Sections.cash, obj = cash }, new MenuShopBase.Section { type = MenuShopBase.Sections.diamons, obj = diamonds } }
@@ -36,6 +36,8 @@ public static partial class Scenes
                     Fill(items, new List<Component>(), 1);
                     items.group = group;
                     items.scroll.contentContainer = Child(items.scroll.transform, "content");
+                    items.scroll.transform.SetParent(items.contentgo.transform, false); // the rows show once loaded
+                    Caption(items.shopprefab.GetComponent<ShopBuyElement>().buyButton, "BTN_BUY"); // a row's buy button
                     return new MenuShopBase.Section { type = (MenuShopBase.Sections)Enum.Parse(typeof(MenuShopBase.Sections), group.ToString().ToLower()), obj = section };
                 })).ToArray();
             foreach (var sku in Skus.GetSkus()) // a row a sku the login names: dollars on the cash tab, crystals on the diamonds tab
@@ -50,12 +52,15 @@ public static partial class Scenes
         return new Entry("TransferGift", typeof(tk2dUIItem), typeof(BoxCollider), typeof(TransferGift)) { parent = "ProfileMenuElements", setup = go =>
         {
             var gift = go.GetComponent<TransferGift>();
+            Caption(gift, "BTN_MAKE_GIFT");
             UnityEngine.Object.DestroyImmediate(gift.prefab); // the scene's prefab, not a blank child
             gift.prefab = Engine.Prefab("TransferGiftDialog");
             var dialog = gift.prefab.AddComponent<TransferGiftDialog>();
             Fill(dialog, new List<Component>(), 1);
             dialog.button.gameObject.AddComponent<BoxCollider>();
             Child(dialog.button.transform, "caption", typeof(LocalizationTextMesh)); // "make a gift" or "go to the shop"
+            Caption(dialog.transform.Find("m_BackButton"), "BTN_BACK"); // its back button (private)
+            foreach (var part in new Component[] { dialog.dollarsInput, dialog.crystalsInput, dialog.dollarsText, dialog.crystalsText }) part.transform.SetParent(dialog.resourceBlock.transform, false); // shown only with an allowance to give
             dialog.errormesh.gameObject.AddComponent<MeshRenderer>();
         } };
     }

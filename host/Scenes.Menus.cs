@@ -427,7 +427,7 @@ public static partial class Scenes
     }
 
     /// <summary>What the bonus dialog holds beyond its references: each reward's icon and texts inside its block (shown with it), the flag's
-    /// block switched off (the code only ever shows it).</summary>
+    /// block switched off (the code only ever shows it), the get and Facebook buttons' captions on their buttons.</summary>
     public class BonusDialogParts : MonoBehaviour
     {
         void Awake()
@@ -440,6 +440,7 @@ public static partial class Scenes
                 (d.Boosters, new Component[] { d.BoosterBullet, d.BoosterHealth, d.BoosterLocation }), (d.cup, new Component[] { d.cupIcon, d.cupText, d.cupValue }) })
                 foreach (var p in parts) p.transform.SetParent(block.transform, false);
             d.flag.SetActive(false);
+            foreach (var (button, label) in new[] { (d.getButton, d.getButtonLabel), (d.facebookButton, d.facebookButtonLabel) }) label.transform.SetParent(button.transform, false); // each caption on its button
         }
     }
 

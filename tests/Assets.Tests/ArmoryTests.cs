@@ -311,6 +311,7 @@ public class ArmoryTests
         var screen = run.Show();
         Assert.Contains("price  \"10\"", screen); // avatar 3 for crystals
         Assert.Contains("price  \"2 500\"", screen); // avatar 4 for dollars
+        Assert.Matches("AvatarsTab\n *caption  \"Avatars\"(.|\n)*AvatarsSection  MenuShopBuyItems\n *contentgo\n *scroll(.|\n)*buyButton\n *caption  \"Buy\"", screen); // the rows in the loaded block
         Assert.Equal("avatar_03 avatar_04", ShopPictures()); // each row shows what it sells
         run.Sent();
         run.Do("click buyButton"); // the first row
@@ -471,7 +472,11 @@ public class ArmoryTests
         run.Do("push player_profile " + MenusTests.Profile);
         run.Do("click TransferGift");
         run.Player.Wait(2);
-        Assert.Contains("caption  \"To the shop\"", run.Show()); // the account may give nothing yet
+        var screen = run.Show();
+        Assert.Contains("caption  \"To the shop\"", screen); // the account may give nothing yet
+        Assert.Matches("m_BackButton\n *caption  \"Back\"", screen);
+        Assert.DoesNotContain("dollarsText", screen); // nothing to type in
+        Assert.Matches("TransferGift  TransferGift\n *caption  \"Make a gift\"", screen);
         run.Sent();
         run.Do("click " + GiftButton);
         run.Player.Wait(2);
@@ -484,7 +489,7 @@ public class ArmoryTests
         run.Do("push gift_size_update {\"gift_dollars\":2000,\"gift_crystals\":10}");
         run.Do("click TransferGift");
         run.Player.Wait(2);
-        Assert.Contains("dollarsText  \"Dollars: 2000\"", run.Show());
+        Assert.Matches("resourceBlock\n *dollarsInput\n *crystalsInput\n *dollarsText  \"Dollars: 2000\"", run.Show());
         run.Do("type dollarsInput 3000"); // more than may be given
         run.Do("type crystalsInput 5");
         run.Do("click " + GiftButton);
@@ -499,7 +504,7 @@ public class ArmoryTests
         run.Do("push dollarsupdate {\"dollars\":11000}");
         run.Do("push crystalsupdate {\"crystals\":35}");
         run.Player.Wait(1);
-        var screen = run.Show();
+        screen = run.Show();
         Assert.Contains("Dollars  \"11 000\"", screen);
         Assert.Contains("Crystals  \"35\"", screen);
         Assert.DoesNotContain("TransferGiftDialog", screen); // the dialog closed with the gift sent
