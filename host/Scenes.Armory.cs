@@ -89,11 +89,7 @@ public static partial class Scenes
                 cell.tag = "BottomBtn";
                 cell.AddComponent<MenuDroneButton>().type = drone.type;
             }
-            scroll.useSelector = true;
-            scroll.visibleCells = Drone.drones.Length;
-            scroll.selector.AddComponent<tk2dUIItem>();
-            scroll.selector.AddComponent<Animator>();
-            scroll.selector.AddComponent<BoxCollider>();
+            Selector(scroll, Drone.drones.Length);
             preview.drone.GetComponentInChildren<PreviewMenuFullscreen>(true).items = new[] { drones }; // shown while the drone is in focus
             Child(preview.switchBtns.transform, "LeftBtn", typeof(tk2dUIItem), typeof(BoxCollider));
             Child(preview.switchBtns.transform, "RightBtn", typeof(tk2dUIItem), typeof(BoxCollider));
@@ -145,11 +141,7 @@ public static partial class Scenes
                 cell.AddComponent<MenuTuningBtn>().tuningType = type;
                 if (type != 0) Child(Child(cell.transform, "Icon").transform, "Lock");
             }
-            scroll.useSelector = true;
-            scroll.visibleCells = cells.Length;
-            scroll.selector.AddComponent<tk2dUIItem>();
-            scroll.selector.AddComponent<Animator>();
-            scroll.selector.AddComponent<BoxCollider>();
+            Selector(scroll, cells.Length);
         } };
     }
 
@@ -307,6 +299,16 @@ public static partial class Scenes
         return entries;
     }
 
+    /// <summary>A bottom scroll's selector, to tap, over that many cells on screen.</summary>
+    static void Selector(BottomScroll scroll, int visibleCells)
+    {
+        scroll.useSelector = true;
+        scroll.visibleCells = visibleCells;
+        scroll.selector.AddComponent<tk2dUIItem>();
+        scroll.selector.AddComponent<Animator>();
+        scroll.selector.AddComponent<BoxCollider>();
+    }
+
     /// <summary>The bottom scroll of an item screen: a cell a weapon or helmet the account has, a selector to tap.</summary>
     static Entry Bottom(string name, SniperArena.Items item)
     {
@@ -325,11 +327,7 @@ public static partial class Scenes
             var label = Engine.Prefab("label");
             label.transform.SetParent(badge.transform, false);
             badge.AddComponent<DeliveryInArmoryLabel>().label = label;
-            scroll.useSelector = true;
-            scroll.visibleCells = item == SniperArena.Items.weapon ? 4 : 3; // the account's items, each once on screen
-            scroll.selector.AddComponent<tk2dUIItem>();
-            scroll.selector.AddComponent<Animator>();
-            scroll.selector.AddComponent<BoxCollider>();
+            Selector(scroll, item == SniperArena.Items.weapon ? 4 : 3); // the account's items, each once on screen
             foreach (var tk2d in Engine.Roots.Where(r => !r.activeSelf).SelectMany(r => r.GetComponentsInChildren<tk2dCamera>(true)))
             {
                 var camera = tk2d.ScreenCamera; // this scene's tk2d pixel cameras: a unit a pixel
@@ -374,11 +372,7 @@ public static partial class Scenes
                 if (part is WeaponPart.WeaponPartType weaponPart) cell.AddComponent<MenuUpdWeaponButton>().weaponPart = weaponPart;
                 else cell.AddComponent<MenuUpdHelmetButton>().helmetPart = (HelmetPart.HelmetPartType)part;
             }
-            scroll.useSelector = true;
-            scroll.visibleCells = 3;
-            scroll.selector.AddComponent<tk2dUIItem>();
-            scroll.selector.AddComponent<Animator>();
-            scroll.selector.AddComponent<BoxCollider>();
+            Selector(scroll, 3);
         } };
     }
 

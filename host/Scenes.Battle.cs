@@ -227,11 +227,12 @@ public static partial class Scenes
             foreach (var b in new[] { bs.replayButton, bs.forcerespawnbutton }) b.gameObject.AddComponent<BoxCollider>();
             foreach (var o in new Component[] { bs.replayRotate, bs.energyMeshes.transform }) Fill(o.gameObject.AddComponent<SpritesAlphaControl>(), new List<Component>(), 1);
             Child(bs.replayMeshes.transform, "replayEnergy", typeof(tk2dTextMesh), typeof(StaminaValueToTextMesh)); // the energy a replay takes, beside the vote
-            UnityEngine.Object.Destroy(bs.dailyQuests.gameObject); // the day's quest: Start makes it from Resources (free-for-all)
-            bs.dailyQuests = null;
-            foreach (var o in new Component[] { bs.replayText, bs.replayButton, bs.replayRotate }) o.transform.SetParent(bs.replayMeshes.transform, false); // the replay's caption (the code writes it only after a restart), button and circle, in the replay block
+            Drop(ref bs.dailyQuests); // the day's quest: Start makes it from Resources (free-for-all)
+            // the end table's replay block: the replay's caption (the code writes it only after a restart), button and circle, the vote's timer
+            // and energy, the way to the menu and the post
+            foreach (var o in new Component[] { bs.replayText, bs.replayButton, bs.replayRotate, bs.votetimerMesh, bs.menuButton, bs.facebookButton, bs.energyMeshes.transform })
+                o.transform.SetParent(bs.replayMeshes.transform, false);
             bs.replayText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "REPLAY_BTN";
-            foreach (var o in new Component[] { bs.votetimerMesh, bs.menuButton, bs.facebookButton, bs.energyMeshes.transform }) o.transform.SetParent(bs.replayMeshes.transform, false); // the vote's timer, the way to the menu, the post and the vote's energy: the end table's
             bs.energyMeshes.SetActive(false); // shown by the player's own vote
             foreach (var o in new Component[] { bs.respawntimerMesh, bs.forcerespawnbutton, bs.forcerespawnbuttonUnactive }) o.transform.SetParent(bs.respawnblock.transform, false); // the respawn's timer and its paid respawn, each with its price
             bs.respawnCostMesh.transform.SetParent(bs.forcerespawnbutton.transform, false);

@@ -351,7 +351,7 @@ public static partial class Scenes
         ["rankrowprefab"] = new[] { typeof(RankItemRow) },
         ["ChatRegionElement"] = new[] { typeof(ChatRegionElement), typeof(tk2dTextMesh) },
         ["achivementrowprefab"] = new[] { typeof(AchivementItemRow) },
-        ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts), typeof(YesNoDialogParts) },
+        ["UnGooseDialog"] = new[] { typeof(YesNoDialog), typeof(YesNoDialogParts) },
         ["tutorialDialogPrefab"] = new[] { typeof(TutorialDialog) },
         ["tutorialDialog2Prefab"] = new[] { typeof(TutorialDialog2) },
         ["tutorialDialog3Prefab"] = new[] { typeof(TutorialDialog2) },
@@ -424,23 +424,15 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>What the yes/no dialogs hold beyond their references: the cancel button's localised caption (the shame cup's and the squad
-    /// defection's write their wait over it).</summary>
-    public class UnGooseDialogParts : MonoBehaviour
-    {
-        void Awake()
-        {
-            Child(GetComponent<YesNoDialog>().cancelbutton.transform, "caption", typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = "BTN_CANCEL";
-        }
-    }
-
-    /// <summary>What the yes/no dialog holds beyond its references: the ok button's localised caption, the price inside its crystals block.</summary>
+    /// <summary>What the yes/no dialogs hold beyond their references: the ok and cancel buttons' localised captions (the shame cup's and the
+    /// squad defection's write their wait over the cancel's), the price inside its crystals block.</summary>
     public class YesNoDialogParts : MonoBehaviour
     {
         void Awake()
         {
             var dialog = GetComponent<YesNoDialog>();
             Caption(dialog.okbutton, "BTN_OK");
+            Caption(dialog.cancelbutton, "BTN_CANCEL");
             dialog.crystalsValue.transform.SetParent(dialog.crystals.transform, false); // shown with it, for a paid choice
         }
     }

@@ -460,7 +460,7 @@ public static partial class Scenes
     {
         ["SquadPlayerElement"] = new[] { typeof(SquadPlayerElement) },
         ["ChatElement"] = new[] { typeof(ChatElement) },
-        ["YesNoDialog"] = new[] { typeof(YesNoDialog), typeof(UnGooseDialogParts), typeof(YesNoDialogParts) }, // its buttons' captions (the squad defection's wait button, the achievement's go)
+        ["YesNoDialog"] = new[] { typeof(YesNoDialog), typeof(YesNoDialogParts) }, // its buttons' captions (the squad defection's wait button, the achievement's go)
         ["MenuCreateSquad"] = new[] { typeof(MenuCreateSquad), typeof(CreateSquadDialogParts) },
         ["SquadRequestElement"] = new[] { typeof(SquadRequestElement) },
         ["PlatoonPlayerElement"] = new[] { typeof(PlatoonPlayerElement) },
