@@ -11,7 +11,8 @@ using UnityEngine.SceneManagement;
 public class Player
 {
     public const float Frame = 1f / 30;
-    public bool Quit { get; private set; }
+    bool quit;
+    public bool Quit { get { return quit || Application.QuitRequested; } } // typed, or the game's Application.Quit
     public readonly Services Services = new Services();
     int sentShown, postsShown;
 
@@ -133,7 +134,7 @@ public class Player
                 else if (arg == "error") Services.Game?.LoginError = short.Parse(rest); // with the server off: nothing to refuse
                 return "";
             case "pause": Engine.Pause(arg != "off"); return Settle(); // the app to the background ("pause"), or back ("pause off")
-            case "quit": Quit = true; return "";
+            case "quit": quit = true; return "";
             default: return "unknown command: " + words[0] + " (wait, click, type, key, drag, pinch, wheel, open, show, sent, push, join, server, pause, quit)";
         }
     }

@@ -33,7 +33,7 @@ namespace UnityEngine
             foreach (var go in Objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
             Objects.Clear(); coroutines.Clear(); invokes.Clear(); doomed.Clear();
             pendingScene = null; pendingLoad = null; fixedTime = 0;
-            Time.Reset();
+            Time.Reset(); Application.QuitRequested = false;
         }
 
         public static IEnumerable<GameObject> Roots { get { return Objects.Where(g => g.transform.parent == null).ToList(); } }

@@ -99,7 +99,7 @@ namespace UnityEngine
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static readonly List<string> OpenedUrls = new List<string>();
         public static void OpenURL(string url) { OpenedUrls.Add(url); Debug.Log("[engine] OpenURL " + url); }
-        public static bool QuitRequested { get; private set; }
+        public static bool QuitRequested { get; internal set; }
         public static void Quit() { QuitRequested = true; Debug.Log("[engine] Application.Quit"); }
     }
 
