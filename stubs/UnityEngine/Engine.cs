@@ -188,6 +188,7 @@ namespace UnityEngine
                 case CustomYieldInstruction y: return !y.keepWaiting;
                 case Coroutine child: return child.Done;
                 case AsyncOperation op: return op.isDone;
+                case WaitForEndOfFrame _: return true; // at the end of the frame it was yielded in, as Unity resumes it
                 default: return Time.frameCount > c.WaitFrame;
             }
         }

@@ -263,6 +263,12 @@ public class BattleTests
         run.Player.Wait(4);
         Assert.Contains("noiseEffect  GameSpecialDeviceEffect", run.Show());
         run.WaitFor(() => Sent(run, "ir_work_time") != null, 30);
+
+        // two kills in a row: the second turns in once the first has had its second, and stays its own time
+        run.Do("push kill {\"shooter\":[\"utf\",\"bot1\"],\"target\":[\"utf\",\"bot2\"],\"rp\":[\"int\",12],\"shooter_kills\":[\"int\",1],\"target_deaths\":[\"int\",1]}");
+        run.Do("push kill {\"shooter\":[\"utf\",\"bot2\"],\"target\":[\"utf\",\"bot1\"],\"rp\":[\"int\",12],\"shooter_kills\":[\"int\",1],\"target_deaths\":[\"int\",2]}");
+        run.Player.Wait(1.6f);
+        Assert.Contains("shooterText  \"GHOST\"", run.Show());
     }
 
     [Fact]
