@@ -38,6 +38,7 @@ public static partial class Scenes
             {
                 var cc = go.GetComponent<ConnectionControl>();
                 cc.menuSoundLoading.contenttype = cc.gameMenuSoundLoading.contenttype = LoadingBundle.ContentTypes.AC;
+                foreach (var part in new Component[] { cc.progressText, cc.progressBar, cc.menuSoundLoading, cc.gameMenuSoundLoading }) part.transform.SetParent(null, false); // the Prepare scene's: they go with it, not kept with ConnectionControl
             } },
         },
         ["Menu"] = new[]

@@ -32,6 +32,8 @@ public class StartTests
         Assert.Contains("header  \"Weapon\" PreviewMenuHeader", screen); // the preview blocks' headers
         Assert.Contains("header  \"Helmet\" PreviewMenuHeader", screen);
         Assert.Contains("header  \"Drone\" PreviewMenuHeader", screen);
+        Assert.DoesNotContain("Entering the menu...", screen); // Prepare's progress text, bar and loading bundles went with its scene
+        Assert.DoesNotContain("menuSoundLoading", screen);
         Assert.Contains(run.Sent(), s => s.StartsWith("sent check_rewards"));
     }
 
