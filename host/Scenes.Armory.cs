@@ -477,15 +477,21 @@ public class BottomTap : MonoBehaviour
 {
     void Start() { name = name.Replace("(Clone)", ""); GetComponent<tk2dUIItem>().OnClick += Tap; }
 
+    void Update() { GetComponent<tk2dUIItem>().enabled = Mathf.Abs(Steps()) <= 2; } // a cell beyond the five on screen: no tap reaches it
+
     void Tap()
+    {
+        var extents = tk2dCamera.Instance.ScreenExtents;
+        Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2f + Steps() * extents.xMax * 2 / 5, UnityEngine.Screen.height / 2f, 0);
+        GetComponentInParent<BottomScroll>().selector.GetComponent<tk2dUIItem>().SimulateClick();
+    }
+
+    int Steps()
     {
         // the scroll's layout: the selected cell in the middle of five, a tap two cells aside moves two
         var scroll = GetComponentInParent<BottomScroll>();
-        var extents = tk2dCamera.Instance.ScreenExtents;
         int n = scroll.elements.Length / 3, selected = System.Array.IndexOf(scroll.elements, scroll.GetSelectedElement()) % n;
         int target = System.Array.FindIndex(scroll.elements, e => e.name == name) % n, steps = ((target - selected) % n + n) % n;
-        if (steps > n / 2) steps -= n;
-        Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2f + steps * extents.xMax * 2 / 5, UnityEngine.Screen.height / 2f, 0);
-        scroll.selector.GetComponent<tk2dUIItem>().SimulateClick();
+        return steps > n / 2 ? steps - n : steps;
     }
 }

@@ -264,6 +264,7 @@ public class ArmoryTests
         run.Do("click silencer"); // nothing bought yet: stage 1, 400 dollars
         run.Player.Wait(3);
         Assert.Contains("description  \"TRAC300 silencer, stage 1\"", run.Show());
+        Assert.Equal("nothing to click there", run.Do("click trigger")); // three cells away: beyond the screen
         run.Sent();
         run.Do("click MenuRoot/UpgradeMenu/Upgrade/buttons/upgrade"); // the part's, beside the smart kit's
         run.Player.Wait(1);
