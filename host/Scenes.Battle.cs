@@ -155,6 +155,7 @@ public static partial class Scenes
             foreach (var f in typeof(MenuMapsScroll).GetFields().Where(f => f.DeclaringType == typeof(MenuMapsScroll) && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(tk2dTextMesh) || f.FieldType == typeof(DailyQuests))
                 && !pageParts[type].Contains(f.Name)).ToList()) // the other pages' parts: not on this page
                 UnityEngine.Object.DestroyImmediate((UnityEngine.Object)(f.GetValue(scroll) is Component c ? c.gameObject : f.GetValue(scroll)));
+            if (scroll.dailyQuests) scroll.dailyQuests.gameObject.SetActive(false); // the day's quest: shown by SetDailyQuests for the map in the middle
         } },
         new Entry(name + "MapsParent") { parent = name + "Maps" },
         new Entry(name + "Map", typeof(MenuMapElement)) { parent = name + "MapsParent", setup = go =>
@@ -234,6 +235,7 @@ public static partial class Scenes
                 o.transform.SetParent(bs.replayMeshes.transform, false);
             bs.replayText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "REPLAY_BTN";
             bs.energyMeshes.SetActive(false); // shown by the player's own vote
+            bs.votetimer = ServerData.VOTE_TIME; // the first round's vote (a restart's is set by Game)
             foreach (var o in new Component[] { bs.respawntimerMesh, bs.forcerespawnbutton, bs.forcerespawnbuttonUnactive }) o.transform.SetParent(bs.respawnblock.transform, false); // the respawn's timer and its paid respawn, each with its price
             bs.respawnCostMesh.transform.SetParent(bs.forcerespawnbutton.transform, false);
             bs.respawnUnactiveCostMesh.transform.SetParent(bs.forcerespawnbuttonUnactive.transform, false);
@@ -268,6 +270,8 @@ public static partial class Scenes
             var damage = go.GetComponent<GameDamage>(); // the eyes and the gun camera fall when the player dies: held still until then
             foreach (var o in new[] { damage.playerEyes, damage.gunCamera }) { o.AddComponent<Rigidbody>().isKinematic = true; o.AddComponent<BoxCollider>(); }
             damage.playerEyes.AddComponent<Blur>().enabled = false;
+            damage.heenComp.health = 1; // the health bar: full, yellow below 75%, orange below half, red below a quarter
+            (damage.heenComp.middlecolor, damage.heenComp.lowcolor, damage.heenComp.diecolor) = (Color.yellow, new Color(1, 0.5f, 0), Color.red);
             if (finder.lookAtEnemy != null) UnityEngine.Object.DestroyImmediate(finder.lookAtEnemy.gameObject); // looks at no one yet
             var noise = go.GetComponent<GameSpecialDevice>().noiseEffect; // the IR vision's screen effect sits under the GUI camera, off until switched on
             noise.transform.SetParent(Engine.Roots.First(r => r.name == "tk2dCamera" && Engine.InScene(r)).transform, false);
@@ -379,6 +383,12 @@ public static partial class Scenes
                 {
                     header.titleMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MAP_SELECT_FFA";
                     header.youwinmeshes.SetActive(false);
+                    Caption(header.youwinmeshes.transform, "VICTORY_HEADER");
+                }
+                if (g.GetComponent<BS_HeaderTeam>() is BS_HeaderTeam team) // a team's title in its block, shown while it leads: Leading, at the end Victory
+                {
+                    team.title.wordIndex = "LEADING_HEADER";
+                    team.title.transform.SetParent(team.youwinmeshes.transform, false);
                 }
                 if (g.GetComponent<GameScope>() is GameScope scope) // the scope's zoomed view: shown when the scope opens, with its zoom arrows, each hidden at its limit of the zoom bar's turn
                 {

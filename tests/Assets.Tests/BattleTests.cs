@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -11,19 +12,20 @@ public class BattleTests
     /// <summary>The last request of this command the client sent, or null.</summary>
     static GameServerStandIn.Request Sent(Run run, string cmd) { return run.Player.Services.Game.Sent.LastOrDefault(r => r.Cmd == cmd); }
 
-    /// <summary>From the main menu through the map select screen: the play button of the map's card in the free-for-all page.</summary>
-    static void PickMap(Run run, string map)
+    /// <summary>From the main menu through the map select screen: the play button of the map's card in the mode's page (free-for-all).</summary>
+    static void PickMap(Run run, string map, SniperArena.BattleMode mode = SniperArena.BattleMode.DeathMatch)
     {
         run.Do("click BattleButton");
         run.Player.Wait(2);
-        var button = Object.FindObjectsOfType<LoadGameButton>().First(b => b.map == map && b.type == SniperArena.BattleMode.DeathMatch && b.gameObject.activeInHierarchy);
+        while (!Object.FindObjectsOfType<LoadGameButton>().Any(b => b.type == mode && b.gameObject.activeInHierarchy)) { run.Do("click RightBtn"); run.Player.Wait(2); } // to the mode's page
+        var button = Object.FindObjectsOfType<LoadGameButton>().First(b => b.map == map && b.type == mode && b.gameObject.activeInHierarchy);
         Assert.True(button.GetComponent<tk2dUIItem>().Click());
     }
 
     /// <summary>Matchmaking's downloads, then the server finds no room, creates one and puts the player in it: the level loads.</summary>
-    static void ToLevel(Run run, string map)
+    static void ToLevel(Run run, string map, SniperArena.BattleMode mode = SniperArena.BattleMode.DeathMatch)
     {
-        PickMap(run, map);
+        PickMap(run, map, mode);
         run.WaitFor(() => Sent(run, "findgame") != null, 30);
         run.Player.Services.Game.Push("findGameResponse", "{\"success\":[\"bool\",false]}");
         run.WaitFor(() => Sent(run, "creategame") != null);
@@ -33,17 +35,17 @@ public class BattleTests
     }
 
     /// <summary>In the level, the server answers the client's userloadgame: the battle starts.</summary>
-    static void ToBattle(Run run, string map)
+    static void ToBattle(Run run, string map, SniperArena.BattleMode mode = SniperArena.BattleMode.DeathMatch)
     {
-        ToLevel(run, map);
+        ToLevel(run, map, mode);
         run.WaitFor(() => Sent(run, "userloadgame") != null);
         run.Do("push user_team {\"playername\":[\"utf\",\"" + Me + "\"],\"team\":[\"int\",0]}");
         run.Do("push userLoadGameResponse {\"playername\":[\"utf\",\"" + Me + "\"],\"spawnid\":[\"int\",5],\"adddata\":[\"obj\",{\"seekpower\":[\"double\",10.0]}]}");
     }
 
-    static void AddPlayer(Run run, string name, string nick, int flag = 3)
+    static void AddPlayer(Run run, string name, string nick, int flag = 3, int team = 0)
     {
-        run.Do("push addstatisticplayer {\"name\":[\"utf\",\"" + name + "\"],\"nick\":[\"utf\",\"" + nick + "\"],\"flag\":[\"int\"," + flag + "],\"kills\":[\"int\",0],\"deaths\":[\"int\",0],\"rankpointscurrent\":[\"int\",0],\"rp\":[\"long\",900],\"weapontype\":[\"int\",7],\"helmettype\":[\"int\",0],\"weaponnamemod\":[\"utf\",\"\"],\"helmetnamemod\":[\"utf\",\"\"],\"team\":[\"int\",0],\"squad_name\":[\"utf\",\"\"],\"avatar_id\":[\"int\",-1],\"user_id\":[\"int\",77]}");
+        run.Do("push addstatisticplayer {\"name\":[\"utf\",\"" + name + "\"],\"nick\":[\"utf\",\"" + nick + "\"],\"flag\":[\"int\"," + flag + "],\"kills\":[\"int\",0],\"deaths\":[\"int\",0],\"rankpointscurrent\":[\"int\",0],\"rp\":[\"long\",900],\"weapontype\":[\"int\",7],\"helmettype\":[\"int\",0],\"weaponnamemod\":[\"utf\",\"\"],\"helmetnamemod\":[\"utf\",\"\"],\"team\":[\"int\"," + team + "],\"squad_name\":[\"utf\",\"\"],\"avatar_id\":[\"int\",-1],\"user_id\":[\"int\",77]}");
     }
 
     /// <summary>The players of a free-for-all battle: the player, then two others placed in front of the player.</summary>
@@ -84,6 +86,12 @@ public class BattleTests
         // the team page's maps stay locked without a squad: no play button to press there
         Assert.Contains(Object.FindObjectsOfType<MenuMapsScroll>(), m => m.type == SniperArena.BattleMode.TeamVsTeam); // its maps shown
         Assert.All(Object.FindObjectsOfType<LoadGameButton>().Where(b => b.type == SniperArena.BattleMode.TeamVsTeam), b => Assert.False(b.gameObject.activeInHierarchy));
+        run.Do("click RightBtn"); // the team battle's page: too few cards for the day's quest, and no blank label for it
+        run.Player.Wait(2);
+        Assert.Contains("HeaderName  \"Team battle\"", run.Show());
+        Assert.DoesNotContain("dailyQuests  DailyQuests", run.Show());
+        run.Do("click LeftBtn");
+        run.Player.Wait(2);
         run.Do("click LeftBtn"); // back to the free-for-all page
         run.Player.Wait(2);
         Assert.DoesNotContain("Join a squad", run.Show());
@@ -223,11 +231,14 @@ public class BattleTests
         ToBattle(run, "Map02");
         Players(run);
         var health = Object.FindObjectOfType<GameHealthEnergy>();
+        run.Player.Wait(2);
+        Assert.Equal(Color.white, health.borderhealth.color); // full from the start, in the bar's own colour
 
-        // Ghost hits the player: the health bar falls to what the server says is left
+        // Ghost hits the player: the health bar falls to what the server says is left, and turns yellow
         run.Do("push takeDamage {\"shooter\":[\"utf\",\"bot2\"],\"target\":[\"utf\",\"" + Me + "\"],\"health\":[\"double\",55.0],\"s_h\":[\"double\",100.0]}");
         run.Player.Wait(2);
         Assert.InRange(health.normalbar.Value, 0.54f, 0.56f);
+        Assert.Equal(Color.yellow, health.borderhealth.color);
 
         // the player kills Viper: the kill feed names both
         run.Do("push kill {\"shooter\":[\"utf\",\"" + Me + "\"],\"target\":[\"utf\",\"bot1\"],\"rp\":[\"int\",12],\"shooter_kills\":[\"int\",1],\"target_deaths\":[\"int\",1]}");
@@ -429,6 +440,7 @@ public class BattleTests
         // the round ends, Ghost ahead: the final table with its title, the vote timer and the replay's caption, no winner's block
         run.Do("push gameplayend {}");
         run.Player.Wait(2);
+        Assert.Matches("votetimerMesh  \"0[89]\"", run.Show()); // the first round's vote counts down from its time
         run.Do("push voteTimerTick {\"timer\":[\"int\",8]}");
         var table = run.Show();
         Assert.Equal("012 01 00", Row(table, "HAWKEYE"));
@@ -459,12 +471,17 @@ public class BattleTests
         Assert.Single(run.Player.Services.Game.Sent, r => r.Cmd == "voteforreplay");
         Assert.Equal(stamina - ServerData.GetStaminaCost("Map01"), Stamina.Value);
         run.Do("push votedforreplay {\"player\":[\"utf\",\"" + Me + "\"],\"cost\":[\"int\",1]}");
+        Assert.Contains("energyMeshes", run.Show()); // the player's own vote shows its energy
         run.Do("push votedforreplay {\"player\":[\"utf\",\"bot2\"],\"cost\":[\"int\",1]}");
         Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "acceptIcon"));
 
         // the round is played again and ends; then the server sends the results and ends the game; the menu opens on the results screen
         run.Do("push restartgame {}");
+        AddPlayer(run, Me, "Hawkeye");
+        run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":30,\"kills\":3,\"deaths\":0}]]}");
         run.Do("push gameplayend {}");
+        run.Player.Wait(2);
+        Assert.Matches("youwinmeshes\\s+caption  \"Victory\"", run.Show()); // the player won this one
         run.Do("push gamebattleresults {\"iswin\":[\"bool\",true],\"dollars\":[\"int\",350],\"crystals\":[\"int\",2],\"rankpoints\":[\"int\",12],\"experience\":[\"int\",40],\"stamina\":[\"int\",1],\"shoots\":[\"int\",3],\"kills\":[\"int\",1],\"accuary\":[\"double\",66.7],\"headshoots\":[\"int\",1],\"deaths\":[\"int\",0],\"stamina_val\":[\"double\",4.0],\"lastusingtime\":[\"int\",0],\"popups\":[\"arr\",[]],\"boosters\":[\"int[]\",[0,0,0]]}");
         run.Do("push gameend {}");
         run.WaitFor(() => Engine.SceneName == "Menu");
@@ -477,5 +494,22 @@ public class BattleTests
         Assert.Matches("menuButton\\s+caption  \"Menu\"", results);
         Assert.Equal(MenuBattleResults.States.idle, Object.FindObjectOfType<MenuBattleResults>().state);
         Assert.Null(Object.FindObjectOfType<GameScopeControl>()); // the battle's player ended with its scene
+    }
+
+    [Fact]
+    public void ATeamBattlesTableShowsLeadingOverTheLeadingTeamAndVictoryOverTheWinners()
+    {
+        using var run = Start();
+        ToBattle(run, "Map01", SniperArena.BattleMode.OpenTeamVsOpenTeam);
+        AddPlayer(run, Me, "Hawkeye", team: 1);
+        AddPlayer(run, "bot1", "Viper", team: 2);
+        run.Do("push statisticupdate {\"playersstatistic\":[\"arr\",[{\"playername\":\"" + Me + "\",\"rankpointscurrent\":24,\"kills\":2,\"deaths\":0}]]}");
+        run.Do("click showButton");
+        Assert.Single(Regex.Matches(run.Show(), "title  \"Leading\"")); // in the blue team's block only
+        Assert.Equal("Blue team", Object.FindObjectsOfType<BS_HeaderTeam>().Single(h => h.youwinmeshes.activeSelf).teamName.text);
+        run.Do("click showButton");
+        run.Do("push gameplayend {}");
+        run.Player.Wait(2);
+        Assert.Single(Regex.Matches(run.Show(), "title  \"Victory\""));
     }
 }

@@ -116,6 +116,7 @@ public class GameStatisticBattle : MonoBehaviour {
         forcerespawnbutton.OnClick += ForceRespawnClick;
         respawntimer_ = respawntimer;
         votetimer_ = votetimer;
+        namemyself = SAUser.DEVICE_ID;
         exitButton.OnClick += OnExitClick;
         replayButton.OnClick += OnReplayClick;
         facebookButton.OnClick += OnFacebookClick;
