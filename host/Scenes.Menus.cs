@@ -366,7 +366,7 @@ public static partial class Scenes
     };
 
     /// <summary>What the name dialogs hold beyond their references: the header's and button's words (the first name's or the paid rename's),
-    /// and in the first name's dialog its flag: tapped, it opens the flag picker (ProfileOptionsMenuFlagController), a region's row opens its flags.</summary>
+    /// and its flag: tapped, it opens the flag picker (ProfileOptionsMenuFlagController), a region's row opens its flags.</summary>
     public class NicknameDialogParts : MonoBehaviour
     {
         void Awake()
@@ -376,7 +376,6 @@ public static partial class Scenes
             dialog.header.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = words + "_HEADER";
             dialog.buttonLabel.transform.SetParent(dialog.button.transform, false);
             dialog.buttonLabel.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = words + "_BUTTON";
-            if (dialog is ChangeNicknameDialog) return;
             var flag = MenusChild(dialog.dialog, "flag", typeof(tk2dSprite), typeof(tk2dUIItem), typeof(BoxCollider));
             var picker = flag.AddComponent<ProfileOptionsMenuFlagController>();
             picker.dialog = dialog;

@@ -1,6 +1,6 @@
 // The options screen's language selector (LanguageSelectController) and its localised caption, and its chat region
 // selector (GUISelectorWithScroll), in the options screen's "Options" object (Scenes.Menus.cs); the player's ID
-// (DbIdPrinter) and the look sensitivity slider (SensitivityController); the screen's Facebook, credits and patch
+// (DbIdPrinter) and the look sensitivity slider (SensitivityController, kept by AimUpdater); the screen's Facebook, credits and patch
 // notes buttons, as the scene wires them; and the credits screen (CreditsMenu).
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +31,7 @@ public static partial class Scenes
             selector.current.AddComponent<tk2dTextMesh>();
         } },
         new Entry("PlayerId", typeof(tk2dTextMesh), typeof(DbIdPrinter)) { parent = "Options", setup = go => OptionsInfoButtons(go.transform.parent.GetComponent<OptionsMenu>()) },
-        new Entry("Sensitivity", typeof(SensitivityController)) { parent = "Options", setup = go =>
+        new Entry("Sensitivity", typeof(SensitivityController), typeof(AimUpdater)) { parent = "Options", setup = go =>
         {
             var bar = go.GetComponent<SensitivityController>().bar;
             bar.name = "SensitivityBar"; // its thumb is dragged along the bar
