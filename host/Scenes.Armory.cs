@@ -226,6 +226,7 @@ public static partial class Scenes
         ["paintStatPrefab"] = new[] { typeof(MenuPaintStat) },
         ["lockBtn"] = new[] { typeof(MenuBottomLockBtn), typeof(LockBtnParts) },
         ["MessageGirl07Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(ShopInfoDialogParts), typeof(MessageDialogParts) },
+        ["messagedialogprefab"] = new[] { typeof(MessageGirl01Dialog), typeof(MessageDialogParts) }, // the upgrade screens' (MenuUpgradeButtons)
     };
 
     /// <summary>What a cash offer's info dialog holds: the list of the offer's lines (InfoMenu, no header of its own: the dialog's names the offer), one row to copy per line.</summary>

@@ -345,7 +345,9 @@ public static partial class Scenes
         ["bonusDialogPrefab"] = new[] { typeof(BonusDialog), typeof(BonusDialogParts) },
         ["energydialogPrefab"] = new[] { typeof(EnergyDialog), typeof(EnergyDialogParts) },
         ["confirmDialogPrefab"] = new[] { typeof(ConfirmDialog), typeof(ConfirmDialogParts) },
+        ["MessageGirl01Dialog"] = new[] { typeof(MessageGirl01Dialog), typeof(MessageDialogParts) },
         ["MessageGirl02Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) },
+        ["MessageGirl03Dialog"] = new[] { typeof(MessageGirl03Dialog), typeof(MessageDialogParts) },
         ["MessageGirl06Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) }, // the login's info messages
         ["messageDialogPrefab"] = new[] { typeof(MessageDialog), typeof(MessageDialogParts) },
         ["rankrowprefab"] = new[] { typeof(RankItemRow) },
@@ -454,12 +456,15 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>What the message dialogs hold beyond their references: the ok button's localised caption.</summary>
+    /// <summary>What the message dialogs hold beyond their references: the ok button's localised caption, or the label the code
+    /// writes (MessageGirl03Dialog's) on the button.</summary>
     public class MessageDialogParts : MonoBehaviour
     {
         void Awake()
         {
-            Caption(GetComponent<MessageDialog>().okbutton, "BTN_OK");
+            var dialog = GetComponent<MessageDialog>();
+            if (dialog is MessageGirl03Dialog girl) girl.okbuttonLabel.transform.SetParent(girl.okbutton.transform, false);
+            else Caption(dialog.okbutton, "BTN_OK");
         }
     }
 

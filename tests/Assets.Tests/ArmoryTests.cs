@@ -274,6 +274,15 @@ public class ArmoryTests
         Assert.Contains("Dollars  \"12 100\"", screen);
         Assert.Contains("delivery  MenuUpgradeButton", screen);
         Assert.Contains("14 ^Cbbbbbbffmin", screen); // the quarter hour's delivery
+        run.Do("click barrel");
+        run.Player.Wait(3);
+        run.Do("click MenuRoot/UpgradeMenu/Upgrade/buttons/upgrade"); // another part, while the silencer is delivered
+        Assert.Matches("message  \"Another item is being delivered. Wait until it arrives.\"\n *okbutton\n *caption  \"OK\"", run.Show());
+        run.Do("click okbutton");
+        run.Do("click silencer");
+        run.Player.Wait(3);
+        Assert.All(System.Enum.GetValues<WeaponPart.WeaponPartType>().Select(p => Weapons.GetActiveWeapon().DeliveryMessage(p, 1)).Concat(System.Enum.GetValues<HelmetPart.HelmetPartType>().Select(p => Helmets.GetActiveHelmet().DeliveryMessage(p, 1))),
+            m => Assert.DoesNotContain("_PARTS_", m)); // each part's name is a word
 
         run.Do("click delivery");
         run.Player.Wait(1);
@@ -530,6 +539,7 @@ public class ArmoryTests
         run.Player.Wait(1);
         var screen = run.Show();
         Assert.Contains("The smart kit is installed on your M21.", screen);
+        Assert.Matches("okbutton\n *okbuttonLabel  \"OK\"", screen); // its label on its button
         Assert.DoesNotContain("smartButtons", screen); // the smart M21 has no kit of its own
         Assert.Equal(13, Weapons.GetActiveWeapon().type);
 
