@@ -372,11 +372,11 @@ public static partial class Scenes
         void Awake()
         {
             var dialog = GetComponent<NicknameDialog>();
-            var words = dialog is ChangeNicknameDialog ? "CHANGE_NICKNAME" : "NICKNAME";
+            var words = dialog is ChangeNicknameDialog ? "CHANGE_NICKNAME" : dialog is ChangePlatoonDialog ? "CHANGE_PLATOON" : "NICKNAME";
             dialog.header.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = words + "_HEADER";
             dialog.buttonLabel.transform.SetParent(dialog.button.transform, false);
             dialog.buttonLabel.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = words + "_BUTTON";
-            if (dialog is ChangeNicknameDialog) return;
+            if (dialog is ChangeNicknameDialog || dialog is ChangePlatoonDialog) return; // a platoon's rename sends no flag
             var flag = MenusChild(dialog.dialog, "flag", typeof(tk2dSprite), typeof(tk2dUIItem), typeof(BoxCollider));
             var picker = flag.AddComponent<ProfileOptionsMenuFlagController>();
             picker.dialog = dialog;
@@ -554,6 +554,7 @@ public static partial class Scenes
             Fill(block.tuning.gameObject.AddComponent<DailyRewardsTuningBlock>(), new List<Component>(), 1);
             foreach (var (count, t) in new[] { (block.money_count, block.money), (block.crystal_count, block.crystal), (block.boost_count, block.boost) }) count.transform.SetParent(t, false);
             Drop(ref block.tuning_count); // no code writes it: the tuning block shows its own
+            block.moneySingle.gameObject.SetActive(false); block.crystalSingle.gameObject.SetActive(false); // only the dialog's (setVertical) shows them, for a reward of dollars or crystals alone
             return block;
         }
     }

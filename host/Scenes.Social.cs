@@ -145,8 +145,11 @@ public static partial class Scenes
             p.seperatorPrefab.SetActive(false); // its copy shown by the code
             p.createButton.AddComponent<tk2dUIItem>();
             p.createButton.name = "CreatePlatoonButton";
+            var edit = p.editBtn.AddComponent<tk2dUIItem>(); // the commander's rename
+            edit.sendMessageTarget = go; edit.SendMessageOnClickMethodName = "OnPlatoonChange";
+            Caption(edit, "CHANGE_PLATOON_BUTTON");
             p.SquadName.input.name = "PlatoonNameInput";
-            foreach (var t in new Component[] { p.PlayerCountTextMesh, p.SquadNameTextMesh, p.SquadWeeklyPointsTextMesh, p.SquadPointsTextMesh, p.minScoreCup })
+            foreach (var t in new Component[] { p.PlayerCountTextMesh, p.SquadNameTextMesh, p.SquadWeeklyPointsTextMesh, p.SquadPointsTextMesh, p.minScoreCup, p.editBtn.transform })
                 t.transform.SetParent(p.InPlatoon.transform, false); // the platoon's, shown while in it
             foreach (var t in new Component[] { p.createButton.transform, p.SquadName, p.errormesh }) t.transform.SetParent(p.OutPlatoon.transform, false); // creating one, while in none
             p.createCost.transform.SetParent(p.createButton.transform, false); // the button's price and caption
@@ -465,6 +468,7 @@ public static partial class Scenes
         ["SquadRequestElement"] = new[] { typeof(SquadRequestElement) },
         ["PlatoonPlayerElement"] = new[] { typeof(PlatoonPlayerElement) },
         ["PlatoonInviteShortRow"] = new[] { typeof(PlatoonInviteShortRow) },
+        ["ChangePlatoonDialog"] = new[] { typeof(ChangePlatoonDialog), typeof(NicknameDialogParts) }, // the commander's rename: its header's and button's words
         ["MercHireDialog"] = new[] { typeof(MercHireDialog), typeof(MercHireDialogParts) },
         ["RatingPlayerRow"] = new[] { typeof(RatingPlayerRow) },
         ["RatingSquadRow"] = new[] { typeof(RatingSquadRow) },
