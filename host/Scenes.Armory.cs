@@ -181,8 +181,12 @@ public static partial class Scenes
         Fill(b, new List<Component>(), 1);
         b.button.name = name + "Button"; // the button to tap, hidden while the purchase waits for its answer
         b.button.gameObject.AddComponent<BoxCollider>();
-        b.costText = new[] { Child(go.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() };
-        if (b is MenuCamouflageButton) b.textWait.gameObject.AddComponent<LocalizationTextMesh>(); // the camo's sets its word; the handling's and aero's their text
+        bool buy = type == MenuStateButton.ButtonType.upgrade; // the buy button alone writes its price, free uses, wait and spinner
+        b.costText = buy ? new[] { Child(go.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() } : new tk2dTextMesh[0];
+        if (buy) { b.amountText.transform.SetParent(b.yelowSprites.transform, false); b.spiner.SetParent(b.loadinggo.transform, false); } // the free uses shown with the free look, the spinner while the purchase waits
+        else { Drop(ref b.amountText); Drop(ref b.textWait); Drop(ref b.loadinggo); Drop(ref b.spiner); }
+        if (buy && b is MenuCamouflageButton) b.textWait.gameObject.AddComponent<LocalizationTextMesh>(); // the camo's sets its word; the handling's and aero's their text
+        if (buy || type == MenuStateButton.ButtonType.requiredCup) Drop(ref b.textRequired); // the rank's, the installed's uses and the tunings' (hidden) alone
         b.textRequiredMaxPart.gameObject.SetActive(false); // shown by its state
         if (type == MenuStateButton.ButtonType.requiredTuning) b.textRequiredTuning.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "REQUIRED_TUNING"; // beside the required tuning's icon
         else Drop(ref b.textRequiredTuning);

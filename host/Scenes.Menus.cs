@@ -412,13 +412,16 @@ public static partial class Scenes
     }
 
     /// <summary>What the help dialog holds beyond its references: its details link is a button (woken before the dialog, which listens to it);
-    /// its close button hides it.</summary>
+    /// its close button hides it; each requirement's icon and text sit in its block; the get button, unused, is off.</summary>
     public class HelpDialogParts : MonoBehaviour
     {
         void Awake()
         {
             var dialog = GetComponent<HelpDialog>();
             dialog.details.AddComponent<tk2dUIItem>();
+            foreach (var (part, block) in new[] { (dialog.cupIcon, dialog.cup), (dialog.cupText, dialog.cup), (dialog.hwIcon, dialog.hw), (dialog.hwText, dialog.hw), ((Component)dialog.rankIcon, dialog.rank), (dialog.rankText, dialog.rank), (dialog.getButtonLabel, dialog.getButton.gameObject) })
+                part.transform.SetParent(block.transform, false); // shown with their block
+            dialog.getButton.gameObject.SetActive(false); // no code shows it, nor writes its label
             var close = MenusChild(dialog.dialog, "closeButton", typeof(tk2dUIItem)).GetComponent<tk2dUIItem>();
             close.sendMessageTarget = gameObject; close.SendMessageOnClickMethodName = "Hide"; // the button's message, as the prefab sets it
         }

@@ -28,6 +28,7 @@ public static partial class Scenes
         foreach (var tab in tabs) Caption(tab.transform, "SQUAD_TAB_" + tab.name.Substring(4).ToUpper());
         m.buttons1 = new[] { tabs[0].GetComponent<tk2dUIItem>(), tabs[2].GetComponent<tk2dUIItem>() }; // another squad's: its players and its alliances
         m.buttons2 = tabs.Select(t => t.GetComponent<tk2dUIItem>()).ToArray();
+        Drop(ref m.settingsBtn); m.settingsBtn = tabs[1]; // the settings tab, the player's own squad's alone
         m.sections = new[] { MenuSquad.Sections.squad, MenuSquad.Sections.settings, MenuSquad.Sections.battles, MenuSquad.Sections.diplomacy }
             .Select(s => new MenuSquad.Section { type = s, obj = go.transform.Find("Squad_" + s).gameObject }).ToArray();
     } }))
@@ -44,6 +45,8 @@ public static partial class Scenes
             Drop(ref p.squadJoinText); // the join button's label (Awake finds it)
             foreach (var part in new[] { "m_squadJoinButtonBack", "squadJoinButtonGlow" }) go.transform.Find(part).SetParent(join.transform, false); // its back and glow
             Caption(p.buySlotsButton, "SQUAD_SLOTS_BUY");
+            p.squadInfoButton.AddComponent<tk2dUIItem>(); p.squadInfoButton.AddComponent<MenuNavigateRequest>().menuName = "InfoSquadMenu"; // the squad info screen, as the squad dialog's info
+            Caption(p.squadInfoButton.transform, "INFO_BTN");
             p.SquadEmblem.gameObject.SetActive(false); p.seperatorPrefab.SetActive(false); // shown by the code (the separator's copy) with the squad's data
             MemberMenus(p.playerPrefab.GetComponent<SquadPlayerElement>());
             var requests = go.transform.parent.GetComponent<MenuSquad>().squadRequestBtn; // the requests screen's button
@@ -65,6 +68,7 @@ public static partial class Scenes
             s.statusDescription.gameObject.SetActive(false); s.SquadEmblem.gameObject.SetActive(false); // shown by the code (a choice made, the squad's data)
             s.PayAndSaveTextMesh.transform.SetParent(s.PayAndSaveButton.transform, false); // the button's price and caption
             s.PayAndSaveLabel.transform.SetParent(s.PayAndSaveButton.transform, false);
+            s.BuyEmblems.transform.SetParent(s.EmblemsBlock.transform, false); // shown with the emblems, for a squad made
             foreach (var (b, word) in new[] { (s.SaveButton.transform, "SAVE_BTN"), (s.InactiveSaveButton.transform, "SAVE_BTN"), (s.LeaveSquadButton.transform, "LEAVE_SQUAD"), (s.BuyEmblems.transform, "BUY_EMBLEMS_BTN") })
                 Caption(b, word);
             s.errormesh.gameObject.AddComponent<MeshRenderer>();
@@ -103,6 +107,7 @@ public static partial class Scenes
         r.playerPrefab = ((Component)Prefab(typeof(SquadRequestElement), "SquadRequestElement")).gameObject;
         Caption(r.playerPrefab.GetComponent<SquadRequestElement>().squadInviteButton, "ACCEPT_BTN");
         Caption(r.playerPrefab.GetComponent<SquadRequestElement>().squadRejectButton, "REJECT_BTN");
+        var row = r.playerPrefab.GetComponent<SquadRequestElement>(); row.Highlight.SetActive(false); row.LoadingGO.SetActive(false); // no code shows them
         Caption(r.NoInviteText.transform, "SQUAD_NO_REQUESTS");
         r.SquadEmblem.gameObject.SetActive(false); r.seperatorPrefab.SetActive(false); // shown by the code (the separator's copy) with the requests
     } }))

@@ -34,7 +34,8 @@ public class ArmoryTests
         run.Do("click required"); // the lock's help: the rank needed, and a link to the ranks
         run.Player.Wait(1);
         Assert.Contains("HelpDialog(Clone)  HelpDialog", run.Show());
-        Assert.Contains("rankText  \"Rank SERGEANT is needed; yours is CORPORAL.\"", run.Show());
+        Assert.Matches("rank\n *rankIcon\n *rankText  \"Rank SERGEANT is needed; yours is CORPORAL.\"", run.Show()); // in its block
+        Assert.DoesNotMatch("getButton|cupText|hwText", run.Show());
         run.Do("click closeButton");
         run.Player.Wait(1);
         Assert.DoesNotContain("HelpDialog", run.Show());
@@ -356,6 +357,7 @@ public class ArmoryTests
         var screen = run.Show();
         Assert.Contains("namecamo  \"Forest for 20 battles\"", screen); // the installed camo first
         Assert.Contains("textRequired  \"12 battles left\"", screen);
+        Assert.DoesNotMatch("amountText|textWait|cost  \"\"|loadinggo|spiner", screen); // the buy button's parts
         Assert.Equal("cam01", Texture("WeaponCamo"));
 
         run.Do("click cam02");
@@ -363,6 +365,7 @@ public class ArmoryTests
         screen = run.Show();
         Assert.Contains("namecamo  \"Desert for 20 battles\"", screen);
         Assert.Contains("cost  \"15\"", screen); // crystals
+        Assert.DoesNotMatch("amountText|textRequired|spiner", screen); // the free uses, shown when free, the spinner while the purchase waits
         Assert.Equal("cam02", Texture("WeaponCamo"));
         run.Sent();
         run.Do("click upgradeButton");

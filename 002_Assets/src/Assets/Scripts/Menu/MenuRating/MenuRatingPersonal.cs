@@ -20,7 +20,7 @@ public class MenuRatingPersonal : MonoBehaviour
       void OnEnable()
       {
             Hook(true);
-            if (scroll.contentContainer.transform.childCount == 0)
+            if (area == Areas.squad_search || scroll.contentContainer.transform.childCount == 0) // find squad: the squads to join now
                   Request();
       }
 
