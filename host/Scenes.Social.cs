@@ -362,6 +362,8 @@ public static partial class Scenes
             l.scroll.backgroundUIItem.name = "ScrollBox"; // the list's box: a tap on a row lands on it (MenuRating's tests)
             ratings.tests = ratings.tests.Append(l.scroll.backgroundUIItem).ToArray();
             if (area != MenuRatingPersonal.Areas.mercs && l.rowPrefab.GetComponent<RatingPlayerRow>() is RatingPlayerRow r) Drop(ref r.prolongBtn); // the employer's mercs' rows prolong
+            if (area != MenuRatingPersonal.Areas.mercs && area != MenuRatingPersonal.Areas.contracts && l.rowPrefab.GetComponent<RatingPlayerRow>() is RatingPlayerRow p)
+            { Drop(ref p.costValue); Drop(ref p.progress); Drop(ref p.timeBtn); Drop(ref p.progressBar); p.contracts.gameObject.SetActive(false); } // the contracts' parts (Setup colours `contracts`): a tap on the name opens the profile
             l.transform.SetParent(c.Content.transform, false);
             l.gameObject.SetActive(open);
         }
@@ -414,13 +416,14 @@ public static partial class Scenes
         Caption(hire.transform, "MERC_HIRE_BUTTON");
         fishing.gameObject.SetActive(false);
         var squad = Panel("Squad", MenuRatingPersonal.Type.squad);
-        foreach (var f in new[] { "ratingPosition", "ratingReward", "ratingPositionRoyal", "ratingRewardRoyal", "ratingPositionTournament", "ratingRewardTournament" })
-            Set(squad, f, Enumerable.Range(0, 3).Select(i => Child(squad.Content.transform, f + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray()); // the places' rewards
         List(squad, "weekRating", MenuRatingPersonal.Areas.squad_week, typeof(RatingSquadRow), menu.squadWeek, true);
         List(squad, "weekRoyalrating", MenuRatingPersonal.Areas.squad_royale, typeof(RatingSquadRow), menu.squadRoyal);
         List(squad, "alltimerating", MenuRatingPersonal.Areas.squad_alltime, typeof(RatingSquadRow));
         List(squad, "TournamentRating", MenuRatingPersonal.Areas.tournament, typeof(RatingSquadRow));
         List(squad, "flagrating", MenuRatingPersonal.Areas.squad_search, typeof(RatingSquadRow)); // find squad: the squads to join
+        foreach (var (f, list) in new[] { ("ratingPosition", squad.weekRating), ("ratingReward", squad.weekRating), ("ratingPositionRoyal", squad.weekRoyalrating),
+            ("ratingRewardRoyal", squad.weekRoyalrating), ("ratingPositionTournament", squad.TournamentRating), ("ratingRewardTournament", squad.TournamentRating) })
+            Set(squad, f, Enumerable.Range(0, 3).Select(i => Child(list.transform, f + i, typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray()); // the places' rewards, in their tab's list
         foreach (var (b, word) in new[] { ("weekbtn", "WEEK"), ("weekRoyalbtn", "ROYAL"), ("alltimebtn", "ALLTIME"), ("TournamentBtn", "TOURNAMENT"), ("flagbtn", "FIND") })
             Look(Button(squad, b), "RATINGS_TAB_" + word, b == "weekbtn");
         var alliance = Panel("Alliances", MenuRatingPersonal.Type.squad);
@@ -549,6 +552,7 @@ public static partial class Scenes
         {
             var dialog = GetComponent<MercHireDialog>();
             dialog.button.name = "HireButton";
+            dialog.noSquadText.gameObject.SetActive(false); // shown by the code when the cup option is taken without a squad
             Caption(dialog.cupOptionTrigger.transform, "MERC_CUP_OPTION");
         }
     }

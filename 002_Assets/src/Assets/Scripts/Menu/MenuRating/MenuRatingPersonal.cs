@@ -87,12 +87,12 @@ public class MenuRatingPersonal : MonoBehaviour
             scroll.ContentLength = 0;
       }
 
-      T AddRow<T>(int i, int count) where T : Component
+      T AddRow<T>(int i, int count, bool wake = true) where T : Component
       {
             GameObject go = (GameObject)Instantiate(rowPrefab);
             go.transform.parent = scroll.contentContainer.transform;
             go.transform.localPosition = new Vector3(0, -i * rowHeight, 0);
-            go.SetActive(true);
+            go.SetActive(wake);
             scroll.ContentLength = count * rowHeight;
             return go.GetComponent<T>();
       }
@@ -191,12 +191,13 @@ public class MenuRatingPersonal : MonoBehaviour
             {
                   Contract c = contracts[i];
                   bool merc = area == Areas.mercs; // the employer's mercs: each row is the hired mercenary; the mercenary's contracts: the employer
-                  RatingPlayerRow row = AddRow<RatingPlayerRow>(i, n);
+                  RatingPlayerRow row = AddRow<RatingPlayerRow>(i, n, false); // woken once it knows its prolongation: its Prolong is decided at waking
                   row.user_id = merc ? c.merc_id : c.employer_id;
                   row.contract_id = c.id;
                   row.contract_merc_id = c.merc_id;
                   row.cup_option = c.squad_cup;
                   row.is_prolong = c.IsProlonged();
+                  row.gameObject.SetActive(true);
                   row.points_progress = c.progress;
                   row.points_goal = c.goal;
                   row.posemesh.text = (i + 1).ToString();

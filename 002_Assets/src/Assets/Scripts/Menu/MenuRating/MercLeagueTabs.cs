@@ -5,6 +5,11 @@ public class MercLeagueTabs : MonoBehaviour
       public tk2dTextMesh[] requirements;
       public Color currentColor = Color.yellow;
 
+      void OnEnable()
+      {
+            MercLeagueRequirements();
+      }
+
       // Contracts a week each merc league asks (min/max), the mercenary's own league marked.
       public void MercLeagueRequirements()
       {

@@ -12,6 +12,7 @@ public class ProfileMenuElement : MonoBehaviour
 	public new tk2dTextMesh name;
 	public FriendInviteButton friendInvite;
 	public FriendDeleteButton friendDelete;
+	public MercHireButton mercHire;
 	public ProfileMenuBase profileMenu; // the sections, and the squad invite button
 
 	void OnEnable()
@@ -42,7 +43,7 @@ public class ProfileMenuElement : MonoBehaviour
 	}
 
 	// Shows the player's own values, or another player's once get_player_profile has answered, with the buttons
-	// that profile offers: add or remove a friend, invite into the player's squad.
+	// that profile offers: add or remove a friend, invite into the player's squad, hire an active mercenary.
 	public void Init()
 	{
 		bool other = player != SAUser.USER_DB_ID && PlayerProfile.Instance.user_id == player;
@@ -50,6 +51,7 @@ public class ProfileMenuElement : MonoBehaviour
 		friendInvite.gameObject.SetActive(other && !friend);
 		friendDelete.gameObject.SetActive(other && friend);
 		profileMenu.squadInviteBtn.SetActive(other && SAUser.squad_id != 0 && PlayerProfile.Instance.squad_id != SAUser.squad_id);
+		mercHire.gameObject.SetActive(other && PlayerProfile.Instance.is_merc_active);
 		if (player == SAUser.USER_DB_ID)
 			Show(SAUser.avatar_id, SAUser.goose, SAUser.flag_id, Rankpoints.Value, SAUser.GetFullName());
 		else if (PlayerProfile.Instance.user_id == player)
