@@ -238,10 +238,8 @@ public static partial class Scenes
     {
         void Awake()
         {
-            var info = MenusChild(GetComponent<MessageGirl02Dialog>().dialog, "lines", typeof(InfoMenu)).GetComponent<InfoMenu>();
-            Fill(info, new List<Component>(), 1);
+            var info = InfoList(GetComponent<MessageGirl02Dialog>().dialog, "lines", "line");
             Drop(ref info.header);
-            Fill(MenusChild(info.scrollablearea.contentContainer.transform, "line", typeof(CreditsElement)).GetComponent<CreditsElement>(), new List<Component>(), 1);
         }
     }
 

@@ -575,11 +575,16 @@ public static partial class Scenes
             var dialog = GetComponent<MessageGirl02Dialog>();
             dialog.header.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "WHATS_NEW_HEADER";
             dialog.message.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "WHATS_NEW_MESSAGE";
-            var info = MenusChild(dialog.dialog, "notes", typeof(InfoMenu)).GetComponent<InfoMenu>();
-            Fill(info, new List<Component>(), 1);
-            info.header.wordIndex = "PATCH_NOTES_HEADER";
-            var row = MenusChild(info.scrollablearea.contentContainer.transform, "note", typeof(CreditsElement)).GetComponent<CreditsElement>();
-            Fill(row, new List<Component>(), 1);
+            InfoList(dialog.dialog, "notes", "note").header.wordIndex = "PATCH_NOTES_HEADER";
         }
+    }
+
+    /// <summary>A dialog's list of lines (InfoMenu, with its header), one row to copy per line.</summary>
+    static InfoMenu InfoList(Transform parent, string name, string row)
+    {
+        var info = MenusChild(parent, name, typeof(InfoMenu)).GetComponent<InfoMenu>();
+        Fill(info, new List<Component>(), 1);
+        Fill(MenusChild(info.scrollablearea.contentContainer.transform, row, typeof(CreditsElement)).GetComponent<CreditsElement>(), new List<Component>(), 1);
+        return info;
     }
 }
