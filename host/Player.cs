@@ -213,6 +213,7 @@ public class Player
         {
             if (sprite.color.a == 0) parts.Add("(clear)");
             if ((sprite.color.r, sprite.color.g, sprite.color.b) != (1, 1, 1)) parts.Add("(tint " + sprite.color + ")"); // a tinted sprite (grey: a button that can't be pressed)
+            if (sprite.CurrentSprite.name != "") parts.Add("[" + sprite.CurrentSprite.name + "]"); // the sprite it shows (a flag, an icon)
         }
         sb.Append(new string(' ', depth * 2)).Append(t.name);
         if (parts.Count > 0) sb.Append("  ").Append(string.Join(" ", parts));

@@ -69,6 +69,7 @@ public static partial class Scenes
             s.PayAndSaveTextMesh.transform.SetParent(s.PayAndSaveButton.transform, false); // the button's price and caption
             s.PayAndSaveLabel.transform.SetParent(s.PayAndSaveButton.transform, false);
             s.BuyEmblems.transform.SetParent(s.EmblemsBlock.transform, false); // shown with the emblems, for a squad made
+            ((Component)typeof(MenuSquadSettings).GetField("cupUpdaterSquad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(s)).transform.SetParent(s.EmblemsBlock.transform, false); // the squad's cups, as its emblems
             foreach (var (b, word) in new[] { (s.SaveButton.transform, "SAVE_BTN"), (s.InactiveSaveButton.transform, "SAVE_BTN"), (s.LeaveSquadButton.transform, "LEAVE_SQUAD"), (s.BuyEmblems.transform, "BUY_EMBLEMS_BTN") })
                 Caption(b, word);
             s.errormesh.gameObject.AddComponent<MeshRenderer>();
@@ -87,6 +88,7 @@ public static partial class Scenes
             row.squadRejectButton.transform.SetParent(row.squadControlButton.transform, false);
             Caption(row.squadInviteButton, "ACCEPT_BTN");
             Caption(row.squadRejectButton, "REJECT_BTN");
+            row.LoadingGO.SetActive(false); // no code shows it
             d.allianceDismissText.transform.SetParent(d.allianceDismissButton.transform, false); // the button's caption, written by the code
             Caption(d.allianceInviteButton, "ALLIANCE_INVITE_BTN");
             d.seperatorPrefab.SetActive(false); // its copy shown by the code
@@ -213,7 +215,7 @@ public static partial class Scenes
             go.GetComponent<PlatoonInviteShortMenu>().squadsInvitePrefab = PlatoonInviteRow() },
         // mercenaries: hire the merc whose profile is shown; what the mercs brought while their employer was away; the running contract's
         // block on the main menu
-        new Entry("MercHireButton", typeof(tk2dUIItem), typeof(MercHireButton)) { parent = "ProfileMenuElement" },
+        new Entry("MercHireButton", typeof(tk2dUIItem), typeof(MercHireButton)) { parent = "ProfileMenuElement", setup = go => Caption(go.transform, "MERC_HIRE_BUTTON") },
         new Entry("MercEmployerRewardOfflineChecker", typeof(MercEmployerRewardOfflineChecker)),
         new Entry("MercContractInfo", typeof(MercContractInfo)) { parent = "MainMenu", setup = go =>
         {
@@ -463,7 +465,7 @@ public static partial class Scenes
                 if (g.GetComponent<tk2dSlicedSprite>() == null) g.AddComponent<tk2dSlicedSprite>();
                 g.SetActive(false);
             }
-        if (c is RatingPlayerRow player) player.pointsIсon.gameObject.SetActive(false); // shown while the contract's progress is held
+        if (c is RatingPlayerRow player) { player.pointsIсon.gameObject.SetActive(false); Caption(player.prolongBtn, "MERC_PROLONG_BUTTON"); } // pointsIсon: shown while the contract's progress is held
         return c.gameObject;
     }
 
@@ -554,13 +556,15 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>What the merc hire dialog holds beyond its references: its hire button's own name, the cup option's caption.</summary>
+    /// <summary>What the merc hire dialog holds beyond its references: its hire button's own name, caption and price, the terms in its content, the cup option's caption.</summary>
     public class MercHireDialogParts : MonoBehaviour
     {
         void Awake()
         {
             var dialog = GetComponent<MercHireDialog>();
             dialog.button.name = "HireButton";
+            foreach (var part in new Component[] { dialog.buttonText, dialog.costText }) part.transform.SetParent(dialog.button.transform, false); // the button's caption and price
+            foreach (var part in new Component[] { dialog.pointsText, dialog.commissionText, dialog.cupOptionTrigger }) part.transform.SetParent(dialog.contentGO.transform, false); // the hire's terms: hidden while it is closed
             dialog.noSquadText.gameObject.SetActive(false); // shown by the code when the cup option is taken without a squad
             Caption(dialog.cupOptionTrigger.transform, "MERC_CUP_OPTION");
         }

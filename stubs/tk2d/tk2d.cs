@@ -31,7 +31,7 @@ public class tk2dSpriteDefinition { public string name; }
 public class tk2dSpriteCollectionData : UnityEngine.Object
 {
     internal static readonly tk2dSpriteCollectionData Default = new tk2dSpriteCollectionData();
-    readonly List<string> names = new List<string>();
+    readonly List<string> names = new List<string> { "" }; // id 0: a sprite not named
     public int GetSpriteIdByName(string n) { int i = names.IndexOf(n ?? ""); if (i < 0) { i = names.Count; names.Add(n ?? ""); } return i; }
     internal string Name(int id) { return id >= 0 && id < names.Count ? names[id] : ""; }
 }

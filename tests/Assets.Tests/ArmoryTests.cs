@@ -34,7 +34,7 @@ public class ArmoryTests
         run.Do("click required"); // the lock's help: the rank needed, and a link to the ranks
         run.Player.Wait(1);
         Assert.Contains("HelpDialog(Clone)  HelpDialog", run.Show());
-        Assert.Matches("rank\n *rankIcon\n *rankText  \"Rank SERGEANT is needed; yours is CORPORAL.\"", run.Show()); // in its block
+        Assert.Matches("rank\n *rankIcon[^\n]*\n *rankText  \"Rank SERGEANT is needed; yours is CORPORAL.\"", run.Show()); // in its block
         Assert.DoesNotMatch("getButton|cupText|hwText", run.Show());
         run.Do("click closeButton");
         run.Player.Wait(1);
@@ -123,7 +123,7 @@ public class ArmoryTests
         Assert.Contains("Dollars  \"3 500\"", screen);
         run.WaitFor(() => run.Player.Services.Game.Sent.Any(r => r.ToString().StartsWith("checkweapondelivery")), 70);
         Assert.Contains(run.Sent(), s => s == "sent checkweapondelivery {\"weapontype\":[\"int\",13]}");
-        run.Do("push weapondelivered {\"weapontype\":13,\"camo_type\":0,\"camo_leftuses\":0,\"handling_type\":0,\"handling_leftuses\":0}");
+        run.Do("push weapondelivered {\"weapontype\":13,\"camo_type\":0,\"camo_leftuses\":3,\"handling_type\":0,\"handling_leftuses\":3}");
         run.Player.Wait(1);
         Assert.Contains("install  MenuArmoryButton", run.Show());
         run.Do("click install");

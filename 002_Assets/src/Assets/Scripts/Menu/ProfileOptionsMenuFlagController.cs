@@ -17,6 +17,7 @@ public class ProfileOptionsMenuFlagController : MonoBehaviour
     void Start()
     {
         flagSprite.SetSprite(ServerData.flagInfo[dialog.defflag].name);
+        dialog.OnDialogOpened += () => RefreshFlag(dialog.defflag); // the flag its opener sets then (the player's own)
         int n = 0;
         foreach (var region in ServerData.flag_regions)
         {
