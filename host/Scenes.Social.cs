@@ -54,6 +54,7 @@ public static partial class Scenes
             requests.AddComponent<tk2dUIItem>();
             requests.AddComponent<MenuNavigateRequest>().menuName = "SquadRequestMenu";
             Caption(requests.transform, "SQUAD_REQUESTS_BTN");
+            requests.SetActive(false); // shown by the code for the player's own squad alone
         } },
         new Entry("Squad_settings", typeof(MenuSquadSettings)) { parent = "SquadMenuElements", setup = go =>
         {
@@ -143,8 +144,9 @@ public static partial class Scenes
             p.playerPrefab = ((Component)Prefab(typeof(PlatoonPlayerElement), "PlatoonPlayerElement")).gameObject;
             MemberMenus(p.playerPrefab.GetComponent<PlatoonPlayerElement>());
             var invite = (PlatoonInviteShortRow)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow"); // an invite to the player: no invite button
-            Drop(ref invite.inviteButton);
+            Drop(ref invite.inviteButton); Drop(ref invite.Type); // the type is the open tab's: only the profile's rows write it
             p.platoonPrefab = invite.gameObject;
+            Drop(ref p.OnlineCountTextMesh); // declared only: nothing writes it
             Drop(ref p.sectionPrefab); // the invites' section header: a prefab, out of the scene
             p.sectionPrefab = ((Component)Prefab(typeof(tk2dTextMesh), "sectionPrefab")).gameObject;
             p.acceptButton.AddComponent<tk2dUIItem>(); p.acceptButton.AddComponent<PlatoonJoinButton>();
@@ -465,6 +467,8 @@ public static partial class Scenes
                 if (g.GetComponent<tk2dSlicedSprite>() == null) g.AddComponent<tk2dSlicedSprite>();
                 g.SetActive(false);
             }
+        if (c is RatingSquadRow squad) { Drop(ref squad.cup); Drop(ref squad.cupIcon); Drop(ref squad.cupValue); } // nothing reads or writes the squad's and platoon's cup
+        if (c is RatingPlatoonRow platoon) { Drop(ref platoon.cup); Drop(ref platoon.cupIcon); Drop(ref platoon.cupValue); }
         if (c is RatingPlayerRow player) { player.pointsIсon.gameObject.SetActive(false); Caption(player.prolongBtn, "MERC_PROLONG_BUTTON"); } // pointsIсon: shown while the contract's progress is held
         return c.gameObject;
     }
@@ -518,6 +522,7 @@ public static partial class Scenes
     {
         var row = (PlatoonInviteShortRow)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow");
         row.inviteButton.name = "PlatoonInviteButton";
+        Drop(ref row.Emblem); Drop(ref row.userBadge); Drop(ref row.userFlag); Drop(ref row.userAvatar); Drop(ref row.userName); // the invite's sender: the profile writes only the type and name
         row.inviteButton.AddComponent<tk2dUIItem>();
         Child(row.inviteButton.transform, "label", typeof(tk2dTextMesh));
         return row.gameObject;

@@ -13,6 +13,7 @@ public class ProfileMenuElement : MonoBehaviour
 	public FriendInviteButton friendInvite;
 	public FriendDeleteButton friendDelete;
 	public MercHireButton mercHire;
+	public TransferGift gift; // a gift goes to the profile's player (PlayerProfile), never to oneself
 	public ProfileMenuBase profileMenu; // the sections, and the squad invite button
 
 	void OnEnable()
@@ -43,7 +44,7 @@ public class ProfileMenuElement : MonoBehaviour
 	}
 
 	// Shows the player's own values, or another player's once get_player_profile has answered, with the buttons
-	// that profile offers: add or remove a friend, invite into the player's squad, hire an active mercenary.
+	// that profile offers: add or remove a friend, invite into the player's squad, hire an active mercenary, make a gift.
 	public void Init()
 	{
 		bool other = player != SAUser.USER_DB_ID && PlayerProfile.Instance.user_id == player;
@@ -52,6 +53,7 @@ public class ProfileMenuElement : MonoBehaviour
 		friendDelete.gameObject.SetActive(other && friend);
 		profileMenu.squadInviteBtn.SetActive(other && SAUser.squad_id != 0 && PlayerProfile.Instance.squad_id != SAUser.squad_id);
 		mercHire.gameObject.SetActive(other && PlayerProfile.Instance.is_merc_active);
+		gift.gameObject.SetActive(other);
 		if (player == SAUser.USER_DB_ID)
 			Show(SAUser.avatar_id, SAUser.goose, SAUser.flag_id, Rankpoints.Value, SAUser.GetFullName());
 		else if (PlayerProfile.Instance.user_id == player)
