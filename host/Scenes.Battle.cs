@@ -165,7 +165,8 @@ public static partial class Scenes
                 e.nameMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = type == SniperArena.BattleMode.SquadTournament ? "TOURNAMENT_SLIDER" : string.Empty;
             e.staminaLabelMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MENU_STAMINA_LABEL";
             e.levelLabelMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MAP_LEVEL_LABEL";
-            e.mapDifficulty.gameObject.AddComponent<LocalizationTextMesh>();
+            if (SocialModes.Contains(name)) { Drop(ref e.maxPlayers); Drop(ref e.mapDifficulty); } // the competitions' cards: no players count nor difficulty (UpdateUI null-checks them)
+            else e.mapDifficulty.gameObject.AddComponent<LocalizationTextMesh>();
             foreach (var part in new[] { "special_offer", "owner_bonus" }) // a territory's offer and its owners' bonus, each with its text: shown by the territory's tick
             {
                 var block = (GameObject)typeof(MenuMapElement).GetField(part, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e);
@@ -192,6 +193,7 @@ public static partial class Scenes
                 var m = go.GetComponent<Matchmaking>();
                 m.gameSoundLoading.contenttype = m.weaponSoundLoading.contenttype = LoadingBundle.ContentTypes.AC;
                 m.weaponCamoLoading.contenttype = LoadingBundle.ContentTypes.Tex2D;
+                Drop(ref m.stepText); // no code writes it
             } },
         },
         ["Game"] = Level(),
@@ -207,15 +209,15 @@ public static partial class Scenes
         new Entry("tk2dCamera", typeof(tk2dCamera), typeof(tk2dUICamera)) { tag = "GuiCamera" },
         new Entry("SceneName") { setup = go => go.AddComponent<SceneNameControl>().sceneName = SniperArena.SceneNames.Game }, // each level is a Game scene
         new Entry("DialogCamera", typeof(DialogCamera)) { tag = "DialogCamera" },
-        new Entry("Game", typeof(Game), typeof(GameTimer), typeof(GameEvents)), // updates before the gun is ready: Game inits while it loads
+        new Entry("Game", typeof(Game), typeof(GameTimer), typeof(GameEvents)) { setup = go => Drop(ref go.GetComponent<GameTimer>().timerMesh) }, // updates before the gun is ready: Game inits while it loads; the HUD shows the time
         new Entry("HUD", typeof(HudBridge), typeof(tk2dSlicedSprite)) { setup = go => go.GetComponent<HudBridge>().hitMarker.AddComponent<Animator>() },
         new Entry("Scope", typeof(GameScope)) { parent = "HUD" },
         new Entry("ActionButtons", typeof(GameActionButtons)) { parent = "HUD", setup = go =>
         {
             var hide = go.GetComponent<GameActionButtons>().hideButton.gameObject; // the special device (IR vision) button: its charge mask and counter
-            Child(hide.transform, "counterText", typeof(tk2dTextMesh));
             var special = hide.AddComponent<SpecialButton>();
             Fill(special, new List<Component>(), 1);
+            go.transform.parent.Find("visionCountMesh").SetParent(hide.transform.Find("counter"), false); // the counter's text: the IR's seconds left (HudBridge), flipped and hidden with it
             special.maskmaxvalue = 100;
         } },
         new Entry("Boosters") { parent = "HUD" }, // the boosters' buttons, each named for its type; with none left a tap offers one for crystals
@@ -251,7 +253,12 @@ public static partial class Scenes
         new Entry("BlackScreen", typeof(BlackScreen)) { parent = "HUD" },
         new Entry("SerialMessages", typeof(SerialMessages)) { parent = "HUD" },
         new Entry("DirectionMarker", typeof(HitDirectionMarker)) { parent = "HUD" },
-        new Entry("TPARSwitch", typeof(tk2dUIItem), typeof(BoxCollider), typeof(GameTPARSwitch)) { parent = "HUD" }, // the smart rifle's auto-fire switch
+        new Entry("TPARSwitch", typeof(tk2dUIItem), typeof(BoxCollider), typeof(GameTPARSwitch)) { parent = "HUD", setup = go => // the smart rifle's auto-fire switch
+        {
+            var s = go.GetComponent<GameTPARSwitch>();
+            s.scope.transform.SetParent(s.onState.transform, false); // its icon: tinted by its state, off with it for a plain rifle
+            Drop(ref s.timeState); Drop(ref s.costMesh); Drop(ref s.valueMesh); Drop(ref s.timeValueMesh); // a booster's parts the code never reads
+        } },
         new Entry("PumpkinBonus", typeof(MapBonusPumpkinBtn)) { parent = "HUD" }, // the player's pumpkin bonus and its time left
         new Entry("Player", typeof(GameLooking), typeof(GameScopeControl), typeof(GameShoot), typeof(GameDamage), typeof(WeaponsSetupForGame),
             typeof(GameSpecialDevice), typeof(GameEnemyFinder), typeof(GameScopeControl.ZoomTouchControl)) { tag = "Player", setup = go =>
@@ -273,6 +280,7 @@ public static partial class Scenes
             damage.heenComp.health = 1; // the health bar: full, yellow below 75%, orange below half, red below a quarter
             (damage.heenComp.middlecolor, damage.heenComp.lowcolor, damage.heenComp.diecolor) = (Color.yellow, new Color(1, 0.5f, 0), Color.red);
             if (finder.lookAtEnemy != null) UnityEngine.Object.DestroyImmediate(finder.lookAtEnemy.gameObject); // looks at no one yet
+            Drop(ref go.GetComponent<GameShoot>().bulletCountMesh); Drop(ref go.GetComponent<GameSpecialDevice>().counterMesh); // never written: the HUD shows the bullets and the IR's count
             var noise = go.GetComponent<GameSpecialDevice>().noiseEffect; // the IR vision's screen effect sits under the GUI camera, off until switched on
             noise.transform.SetParent(Engine.Roots.First(r => r.name == "tk2dCamera" && Engine.InScene(r)).transform, false);
             noise.gameObject.SetActive(false);

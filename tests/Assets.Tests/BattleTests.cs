@@ -117,6 +117,7 @@ public class BattleTests
         using var run = Start();
         PickMap(run, "Map03");
         run.WaitFor(() => Sent(run, "findgame") != null, 30);
+        Assert.DoesNotContain("stepText", run.Show()); // no code writes it
         Assert.Equal("findgame {\"map\":[\"int\",2],\"battle_mode\":[\"int\",0],\"a\":[\"utf\",\"d41d8cd98f00b204e9800998ecf8427e\"]}", Sent(run, "findgame").ToString());
         Assert.NotNull(EnemyCharacter.enemy.standPrefab);
         Assert.NotNull(EnemyCharacter.enemy.lyingPrefab);
@@ -153,6 +154,7 @@ public class BattleTests
         var enemies = Object.FindObjectsOfType<GameEnemy>();
         Assert.Equal(new[] { "bot1", "bot2" }, enemies.Select(e => e.nameEnemy).OrderBy(n => n));
         Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "Enemy_Stand(Clone)"));
+        Assert.DoesNotMatch("(timerMesh|bulletCountMesh|counterMesh)  \"\"", run.Show()); // no blank labels that no code writes: the HUD shows the time and bullets
 
         // the game timer ticks: the bad connection icon shows once they stop for longer than the limit (2 s), and goes once they come again
         static bool Icon(string screen) => screen.Split('\n').Any(l => l.Trim() == "indicator");
@@ -270,6 +272,8 @@ public class BattleTests
         Assert.Equal(1, Sent(run, "gamechat").Params.GetInt("wordid"));
 
         // IR vision: the special device's button switches it on; its effect shows and its working time is reported
+        Assert.Matches("hideButton  SpecialButton\n +mask\n +counter\n +visionCountMesh  \"20\"\n", run.Show()); // its counter: the IR's seconds left
+        Assert.Contains("TPARSwitch  GameTPARSwitch\n  PumpkinBonus", run.Show()); // the smart rifle's switch: nothing of it with the plain M21
         run.Do("click hideButton");
         run.Player.Wait(4);
         Assert.Contains("noiseEffect  GameSpecialDeviceEffect", run.Show());
