@@ -86,6 +86,7 @@ public static partial class Scenes
             var profile = go.GetComponent<ProfileMenuBase>();
             var names = Enum.GetNames(typeof(ProfileMenuBase.Sections)).Where(n => n != "def").ToArray();
             profile.tabs.buttons = names.Select(n => Child(profile.tabs.transform, "Tab_" + n, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>()).ToArray();
+            foreach (var tab in profile.tabs.buttons) Caption(tab, "PROFILE_" + tab.name.Substring(4).ToUpper()); // PROFILE_BATTLES is the battles count's word too
             profile.sections = names.Select(n => new ProfileMenuBase.Section
             {
                 type = (ProfileMenuBase.Sections)Enum.Parse(typeof(ProfileMenuBase.Sections), n),
@@ -176,6 +177,7 @@ public static partial class Scenes
                 menu.achivementsTabs = go.transform.parent.GetComponent<AchivementsMenuBase>().tabs.gameObject;
                 menu.spiner.SetParent(menu.loadinggo.transform, false); // the spinner turns while the list loads
                 menu.scroll.transform.SetParent(menu.contentgo.transform, false); // the rows, shown once loaded
+                Caption(menu.achivementrowprefab.GetComponent<AchivementItemRow>().rewardButton, "GET_BTN"); // a row's button for a stage's reward
                 UnityEngine.Object.DestroyImmediate(menu.achivementsHeader); // the screen's header, beside its tabs
                 menu.achivementsHeader = go.transform.parent.Find("achivementsHeader").gameObject;
                 foreach (var part in new Component[] { menu.currentVIP, menu.nextVIP, menu.progressBarVIP, menu.progressLabel }) // the VIP status, drawn with the VIP list
@@ -200,6 +202,8 @@ public static partial class Scenes
             var tutorial = go.GetComponent<TutorialControllermenu>();
             var screens = Engine.Roots.First(r => r.name == "MenuRoot").transform;
             T Find<T>(string name) where T : Component => screens.GetComponentsInChildren<T>(true).First(c => c.name == name);
+            Drop(ref tutorial.weaponMenu); Drop(ref tutorial.weaponEquip); Drop(ref tutorial.resaultTableButton); Drop(ref tutorial.upgradeBtn); // the blanks the screens' objects below replace
+            Drop(ref tutorial.crystalBtn); Drop(ref tutorial.installedBtn); Drop(ref tutorial.selector); Drop(ref tutorial.updateCurentButton);
             tutorial.weaponMenu = Find<tk2dUIItem>("ArmoryButton");
             tutorial.weaponEquip = Find<MenuArmory>("ArmoryWeapon").buttons.install.button;
             tutorial.resaultTableButton = Find<MenuBattleResults>("BattleResults").menuButton;
@@ -210,6 +214,7 @@ public static partial class Scenes
             tutorial.selector = upgrade.partNavigator.selector;
             tutorial.updateCurentButton = upgrade.buttons.upgrade.gameObject;
             foreach (var pointer in new[] { tutorial.arrow, tutorial.arrow2, tutorial.arrow3, tutorial.tutor402Enable }) pointer.SetActive(false);
+            tutorial.tutorial4StageGO.SetActive(false); // no code shows it: the upgrade stages only bring it forward
         } },
     };
 
@@ -421,6 +426,7 @@ public static partial class Scenes
         {
             var dialog = GetComponent<HelpDialog>();
             dialog.details.AddComponent<tk2dUIItem>();
+            Caption(dialog.details.transform, "HELP_RANKS_BTN"); // it opens the ranks' list
             foreach (var (part, block) in new[] { (dialog.cupIcon, dialog.cup), (dialog.cupText, dialog.cup), (dialog.hwIcon, dialog.hw), (dialog.hwText, dialog.hw), ((Component)dialog.rankIcon, dialog.rank), (dialog.rankText, dialog.rank), (dialog.getButtonLabel, dialog.getButton.gameObject) })
                 part.transform.SetParent(block.transform, false); // shown with their block
             dialog.getButton.gameObject.SetActive(false); // no code shows it, nor writes its label
@@ -535,6 +541,8 @@ public static partial class Scenes
             dialog.prefab = Engine.Prefab("DailyRewardsList");
             var list = dialog.prefab.AddComponent<DailyRewardsController>();
             Fill(list, new List<Component>(), 1);
+            list.spiner.SetParent(list.loadinggo.transform, false); // the spinner turns while the list loads
+            list.scroll.transform.SetParent(list.contentgo.transform, false); // the days, shown once loaded
             list.completeColor = new Color(0.4f, 0.75f, 0.3f); // the days taken: a green highlight
             DestroyImmediate(list.rowprefab);
             list.rowprefab = Engine.Prefab("DailyRewardsRow");

@@ -12,6 +12,7 @@ public static partial class Scenes
         new Entry("SquadButton", typeof(tk2dUIItem), typeof(SquadMenuInitialization)) { parent = "MainMenu", setup = go =>
         {
             var b = go.GetComponent<SquadMenuInitialization>();
+            Drop(ref b.button); // the blank the scene's own button replaces
             b.button = go.GetComponent<tk2dUIItem>();
             b.MySquadInitialization = true;
             b.menumainratings = null; // not a row of the squads' preview

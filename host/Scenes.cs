@@ -62,7 +62,13 @@ public static partial class Scenes
             new Entry("MenuRoot"),
             new Entry("MenuNavigator", typeof(MenuNavigator)) { parent = "MenuRoot", setup = go =>
                 go.GetComponent<MenuNavigator>().history = new List<MenuElements> { go.transform.parent.Find("MainMenu").GetComponent<MenuElements>() } },
-        }.Concat(Screen("MainMenu", true, new Entry("MainMenuElements", typeof(MainMenuElements))))
+        }.Concat(Screen("MainMenu", true, new Entry("MainMenuElements", typeof(MainMenuElements)) { setup = go =>
+        {
+            foreach (var (button, word) in new[] { ("ArmoryButton", "MENU_MAIN_ARMORY"), ("HelmetsButton", "MENU_MAIN_HELMETS"), ("ShopButton", "MENU_MAIN_SHOP"), ("UpgradeButton", "MENU_MAIN_UPGRADE"),
+                ("CamouflageButton", "MENU_HELMET_CAMO_BUTTON"), ("HandlingButton", "MENU_MAIN_HANDLING"), ("BattleButton", "MENU_MAIN_BATTLE"), ("SquadButton", "MENU_MAIN_SQUAD"),
+                ("PlatoonsButton", "PROFILE_PLATOONS"), ("RatingsButton", "MENU_MAIN_RATINGS"), ("ChatButton", "MENU_MAIN_CHAT") })
+                Caption(go.transform.parent.GetComponentsInChildren<tk2dUIItem>(true).First(b => b.name == button), word); // the main menu's buttons' fixed captions
+        } }))
          .Concat(MenuScreens).Concat(ArmoryScreens).Concat(SocialScreens).Concat(BattleMenuScreens).Concat(OptionsScreens).Concat(MenusTutorial).ToArray(),
     }.Concat(BattleScenes).ToDictionary(p => p.Key, p => p.Value);
 
@@ -77,11 +83,15 @@ public static partial class Scenes
     static void Caption(Component parent, string word) =>
         Child(parent.transform, "caption", typeof(tk2dTextMesh), typeof(LocalizationTextMesh)).GetComponent<LocalizationTextMesh>().wordIndex = word;
 
-    /// <summary>A menu screen under MenuRoot, as MenuNavigator finds it, with its elements (active only on the current screen).</summary>
+    /// <summary>A menu screen under MenuRoot, as MenuNavigator finds it, with its elements (active, with its background and bottom menu, only on the current screen).</summary>
     public static IEnumerable<Entry> Screen(string name, bool current, params Entry[] elements)
     {
         yield return new Entry(name, typeof(MenuElements)) { parent = "MenuRoot", setup = go =>
-            go.GetComponent<MenuElements>().elements = elements.Select(e => go.transform.Find(e.name)).ToArray() };
+        {
+            var menu = go.GetComponent<MenuElements>();
+            menu.elements = elements.Select(e => go.transform.Find(e.name)).ToArray();
+            foreach (var part in new[] { menu.background, menu.bottomMenu }) part.gameObject.SetActive(current); // MenuNavigator shows them as the screen opens
+        } };
         foreach (var e in elements) { e.parent = e.parent ?? name; e.inactive = !current; yield return e; }
     }
 

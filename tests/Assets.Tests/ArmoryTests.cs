@@ -36,6 +36,7 @@ public class ArmoryTests
         Assert.Contains("HelpDialog(Clone)  HelpDialog", run.Show());
         Assert.Matches("rank\n *rankIcon[^\n]*\n *rankText  \"Rank SERGEANT is needed; yours is CORPORAL.\"", run.Show()); // in its block
         Assert.DoesNotMatch("getButton|cupText|hwText", run.Show());
+        Assert.Matches("details\n *caption  \"Ranks\"", run.Show());
         run.Do("click closeButton");
         run.Player.Wait(1);
         Assert.DoesNotContain("HelpDialog", run.Show());

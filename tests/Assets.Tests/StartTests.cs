@@ -32,6 +32,8 @@ public class StartTests
         Assert.Contains("header  \"Weapon\" PreviewMenuHeader", screen); // the preview blocks' headers
         Assert.Contains("header  \"Helmet\" PreviewMenuHeader", screen);
         Assert.Contains("header  \"Drone\" PreviewMenuHeader", screen);
+        Assert.Matches("SquadButton  SquadMenuInitialization\n *caption  \"Squad\"", screen); // the main menu's buttons' captions, no blank left over
+        Assert.Matches("TutorialControllermenu  TutorialControllermenu\n\\S", screen); // the finished tutorial shows nothing of its own
         Assert.DoesNotContain("Entering the menu...", screen); // Prepare's progress text, bar and loading bundles went with its scene
         Assert.DoesNotContain("menuSoundLoading", screen);
         Assert.Contains(run.Sent(), s => s.StartsWith("sent check_rewards"));
