@@ -128,6 +128,7 @@ public static partial class Scenes
             var socials = go.GetComponent<ProfileSocialsMenu>();
             var kinds = new[] { ProfileSocialsMenu.Sections.squad, ProfileSocialsMenu.Sections.platoon };
             socials.tabs.buttons = kinds.Select(k => Child(socials.tabs.transform, "SocialsTab_" + k, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>()).ToArray();
+            foreach (var tab in socials.tabs.buttons) Caption(tab, "PROFILE_" + tab.name.Substring(11).ToUpper() + "S"); // Squads, Platoons
             socials.sections = kinds.Select(k => new ProfileSocialsMenu.Section { type = k, obj = go.transform.Find("Socials_" + k).gameObject }).ToArray();
         } },
         new Entry("SocialsStatistics", typeof(SocialsStatiscticsMenu)) { parent = "Profile_socials", setup = go =>
@@ -163,6 +164,7 @@ public static partial class Scenes
             var menu = go.GetComponent<AchivementsMenuBase>();
             var kinds = new[] { AchivementsMenuBase.Sections.achivements, AchivementsMenuBase.Sections.vip };
             menu.tabs.buttons = kinds.Select(k => Child(menu.tabs.transform, "Tab_" + k, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>()).ToArray();
+            foreach (var (tab, word) in menu.tabs.buttons.Zip(new[] { "PROFILE_ACHIEVEMENTS", "VIP" })) Caption(tab, word);
             menu.sections = kinds.Select(k => new AchivementsMenuBase.Section { type = k, obj = go.transform.Find("Achivements_" + k).gameObject }).ToArray();
             var header = Child(go.transform, "achivementsHeader"); // in the tabs' place for another player's achievements
             Caption(header.transform, "ACHIVEMENTS_HEADER");
