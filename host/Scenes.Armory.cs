@@ -408,6 +408,7 @@ public static partial class Scenes
                 Fill(loaded, new List<Component>(), 1);
                 upgrade.weaponsLoaded = loaded;
             }
+            (smart.menuArmory.menuWeaponLoaded, smart.menuArmory.menuHelmetLoaded, smart.menuArmory.stats) = (upgrade.weaponsLoaded, upgrade.helmetsLoaded, upgrade.stats); // the kit's item, delivered and installed, shows in the screen's model and stats
             upgrade.stages.leftBtn.gameObject.AddComponent<BoxCollider>();
             upgrade.stages.rightBtn.gameObject.AddComponent<BoxCollider>();
             upgrade.stages.leftBtn.name = "StageLeft";

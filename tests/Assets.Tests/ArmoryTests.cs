@@ -567,4 +567,22 @@ public class ArmoryTests
         Assert.Contains("The smart kit is installed on your helmet.", run.Show());
         Assert.Equal(2, Helmets.GetActiveHelmet().type);
     }
+
+    [Fact]
+    public void TheSmartKitBoughtAsAWeaponIsDeliveredAndInstalledOnTheUpgradeScreen()
+    {
+        using var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click UpgradeButton");
+        run.Player.Wait(4);
+        run.Do("click MenuRoot/UpgradeMenu/Upgrade/smartButtons/upgrade");
+        run.Do("push weaponbuyed {\"weapontype\":13}");
+        run.Do("push weapondelivered {\"weapontype\":13,\"camo_type\":0,\"camo_leftuses\":3,\"handling_type\":0,\"handling_leftuses\":3}");
+        run.Player.Wait(1);
+        run.Do("click MenuRoot/UpgradeMenu/Upgrade/smartButtons/install");
+        Assert.Contains(run.Sent(), s => s == "sent installweapon {\"weapontype\":[\"int\",13]}");
+        run.Do("push weaponinstalled {\"weapontype\":13}");
+        run.Player.Wait(1);
+        Assert.Matches("smartButtons  MenuArmoryButtons2\n *installed  MenuArmoryButton", run.Show()); // the kit's item shown in the screen's model and stats
+    }
 }
