@@ -182,9 +182,11 @@ public static partial class Scenes
         b.button.name = name + "Button"; // the button to tap, hidden while the purchase waits for its answer
         b.button.gameObject.AddComponent<BoxCollider>();
         bool buy = type == MenuStateButton.ButtonType.upgrade; // the buy button alone writes its price, free uses, wait and spinner
-        b.costText = buy ? new[] { Child(go.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() } : new tk2dTextMesh[0];
+        b.costText = buy ? new[] { b.greenSprites, b.blueSpites }.Select(look => Child(look.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>()).ToArray() : new tk2dTextMesh[0]; // the price with the dollars' or crystals' look (a free one shows the yellow alone)
         if (buy) { b.amountText.transform.SetParent(b.yelowSprites.transform, false); b.spiner.SetParent(b.loadinggo.transform, false); } // the free uses shown with the free look, the spinner while the purchase waits
-        else { Drop(ref b.amountText); Drop(ref b.textWait); Drop(ref b.loadinggo); Drop(ref b.spiner); }
+        else { Drop(ref b.amountText); Drop(ref b.textWait); Drop(ref b.loadinggo); Drop(ref b.spiner); Drop(ref b.blueSpites); Drop(ref b.greenSprites); Drop(ref b.yelowSprites); } // the looks too: SetCost picks one
+        if (type != MenuStateButton.ButtonType.required && type != MenuStateButton.ButtonType.requiredTuning && (type != MenuStateButton.ButtonType.requiredMaxPart || b is MenuWeaponServiceButton)) Drop(ref b.iconRequired); // the rank's (SetRequired) and the required tuning's (SetRequiredTuning)
+        if (type != MenuStateButton.ButtonType.requiredCup) Drop(ref b.requiredCupSprite); // SetRequiredCupIcon's
         if (buy && b is MenuCamouflageButton) b.textWait.gameObject.AddComponent<LocalizationTextMesh>(); // the camo's sets its word; the handling's and aero's their text
         if (buy || type == MenuStateButton.ButtonType.requiredCup) Drop(ref b.textRequired); // the rank's, the installed's uses and the tunings' (hidden) alone
         b.textRequiredMaxPart.gameObject.SetActive(false); // shown by its state
@@ -455,7 +457,9 @@ public static partial class Scenes
         b.gameObject.AddComponent<BoxCollider>();
         b.costText = type == MenuStateButton.ButtonType.upgrade || type == MenuStateButton.ButtonType.delivery ? new[] { Child(b.transform, "cost", typeof(tk2dTextMesh)).GetComponent<tk2dTextMesh>() } : new tk2dTextMesh[0];
         if (type != MenuStateButton.ButtonType.delivery) Drop(ref b.timeText); // the delivery's countdown
-        Drop(ref b.amountText); Drop(ref b.textRequired); Drop(ref b.textRequiredMaxPart); Drop(ref b.textRequiredTuning); Drop(ref b.textWait); Drop(ref b.loadinggo); Drop(ref b.spiner); // the tunings' buttons' parts
+        Drop(ref b.amountText); Drop(ref b.textRequired); Drop(ref b.textRequiredMaxPart); Drop(ref b.textRequiredTuning); Drop(ref b.textWait); Drop(ref b.loadinggo); Drop(ref b.spiner); Drop(ref b.yelowSprites); Drop(ref b.iconRequired); // the tunings' buttons' parts
+        if (type != MenuStateButton.ButtonType.upgrade) { Drop(ref b.blueSpites); Drop(ref b.greenSprites); } // the part's price look, set by its SetCost
+        if (type != MenuStateButton.ButtonType.requiredCup) Drop(ref b.requiredCupSprite);
         if (type == MenuStateButton.ButtonType.install || type == MenuStateButton.ButtonType.installed) Caption(b, type == MenuStateButton.ButtonType.install ? "BTN_INSTALL" : "BTN_INSTALLED");
         b.gameObject.SetActive(false);
     }
@@ -471,6 +475,9 @@ public static partial class Scenes
         if (type != MenuArmoryButton.ButtonType.upgrade) Drop(ref b.tuningGift); // the tunings that come with a purchase
         if (type != MenuArmoryButton.ButtonType.delivery) Drop(ref b.timeText);
         if (type != MenuArmoryButton.ButtonType.requiredMaxPart) { Drop(ref b.textRequiredWeapon); Drop(ref b.textRequiredMaxPart); }
+        if (type != MenuArmoryButton.ButtonType.upgrade) { Drop(ref b.blueSpites); Drop(ref b.greenSprites); } // the price look, set by its SetCost
+        if (type != MenuArmoryButton.ButtonType.required && type != MenuArmoryButton.ButtonType.requiredCupRank) Drop(ref b.requiredSprite); // SetRequiredIcon's
+        if (type != MenuArmoryButton.ButtonType.requiredCup && type != MenuArmoryButton.ButtonType.requiredCupRank) Drop(ref b.requiredCupSprite); // SetRequiredCupIcon's
         if (type == MenuArmoryButton.ButtonType.install || type == MenuArmoryButton.ButtonType.installed) Caption(b, type == MenuArmoryButton.ButtonType.install ? "BTN_INSTALL" : "BTN_INSTALLED");
         b.gameObject.SetActive(false);
     }

@@ -369,13 +369,14 @@ public class ArmoryTests
         Assert.Contains("namecamo  \"Forest for 20 battles\"", screen); // the installed camo first
         Assert.Contains("textRequired  \"12 battles left\"", screen);
         Assert.DoesNotMatch("amountText|textWait|cost  \"\"|loadinggo|spiner", screen); // the buy button's parts
+        Assert.DoesNotMatch("Sprites|Spites|iconRequired|requiredCupSprite", screen); // the buy button's looks, the required buttons' icons
         Assert.Equal("cam01", Texture("WeaponCamo"));
 
         run.Do("click cam02");
         run.Player.Wait(3);
         screen = run.Show();
         Assert.Contains("namecamo  \"Desert for 20 battles\"", screen);
-        Assert.Contains("cost  \"15\"", screen); // crystals
+        Assert.Matches("blueSpites\n *cost  \"15\"", screen); // crystals: the price in their look (a free one shows the yellow alone)
         Assert.DoesNotMatch("amountText|textRequired|spiner", screen); // the free uses, shown when free, the spinner while the purchase waits
         Assert.Equal("cam02", Texture("WeaponCamo"));
         run.Sent();
@@ -584,5 +585,11 @@ public class ArmoryTests
         run.Do("push weaponinstalled {\"weapontype\":13}");
         run.Player.Wait(1);
         Assert.Matches("smartButtons  MenuArmoryButtons2\n *installed  MenuArmoryButton", run.Show()); // the kit's item shown in the screen's model and stats
+        Assert.DoesNotMatch("blueSpites|yelowSprites|iconRequired|requiredSprite|requiredCupSprite", run.Show()); // the installed kit's and the part's buy button: no other type's parts
+        run.Do("click backBtn");
+        run.Player.Wait(1);
+        run.Do("click CamouflageButton");
+        run.Player.Wait(4);
+        Assert.Contains("namecamo  \"Forest for 20 battles\"", run.Show()); // the smart M21's camos, as the M21's
     }
 }
