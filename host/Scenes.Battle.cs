@@ -248,8 +248,19 @@ public static partial class Scenes
         } },
         new Entry("NetworkIndicator", typeof(GameNetworkIndicator)) { parent = "HUD" }, // the bad connection icon: shown while the game timer's ticks have stopped
         new Entry("WarNodeButton", typeof(tk2dUIItem), typeof(BoxCollider), typeof(InGameWarNodeButton)) { parent = "HUD", setup = WarNodeButton }, // relocation in war and tournament battles
-        new Entry("BattleLog", typeof(GameBattleLog)) { parent = "HUD" },
-        new Entry("Chat", typeof(Chat)) { parent = "HUD", setup = go => go.GetComponent<Chat>().controls.chatwords.SetActive(false) }, // the quick chat's words: shown by its button
+        new Entry("BattleLog", typeof(GameBattleLog)) { parent = "HUD", setup = go =>
+        {
+            var bonus = go.GetComponent<GameBattleLog>().bonusElementPrefab.GetComponent<GamebattleLogBonusElement>(); // a bonus line: Setup translates the word it holds and shows the bonus's icon
+            bonus.actionText.text = "GAME_MESSAGE_BONUS";
+            (bonus.dollarName, bonus.cryName, bonus.staminaName, bonus.healthName, bonus.batteryName, bonus.adrenalineName, bonus.bulletName, bonus.assistantName, bonus.pumpkinName) =
+                ("bonus_dollar", "bonus_crystal", "bonus_stamina", "bonus_health", "bonus_battery", "bonus_adrenaline", "bonus_bullet", "bonus_assistant", "bonus_pumpkin");
+        } },
+        new Entry("Chat", typeof(Chat)) { parent = "HUD", setup = go =>
+        {
+            var controls = go.GetComponent<Chat>().controls;
+            controls.chatwords.SetActive(false); // the quick chat's words: shown by its button
+            (controls.upcolor, controls.downcolor) = (Color.gray, Color.white); // its background: darker while pressed (OnDown sets upcolor), back to white as it starts once let go
+        } },
         new Entry("BlackScreen", typeof(BlackScreen)) { parent = "HUD" },
         new Entry("SerialMessages", typeof(SerialMessages)) { parent = "HUD" },
         new Entry("DirectionMarker", typeof(HitDirectionMarker)) { parent = "HUD" },
@@ -259,7 +270,12 @@ public static partial class Scenes
             s.scope.transform.SetParent(s.onState.transform, false); // its icon: tinted by its state, off with it for a plain rifle
             Drop(ref s.timeState); Drop(ref s.costMesh); Drop(ref s.valueMesh); Drop(ref s.timeValueMesh); // a booster's parts the code never reads
         } },
-        new Entry("PumpkinBonus", typeof(MapBonusPumpkinBtn)) { parent = "HUD" }, // the player's pumpkin bonus and its time left
+        new Entry("PumpkinBonus", typeof(MapBonusPumpkinBtn)) { parent = "HUD", setup = go => // the player's pumpkin bonus and its time left: shown with it while the pumpkin lasts
+        {
+            var pumpkin = go.GetComponent<MapBonusPumpkinBtn>();
+            pumpkin.timer.transform.SetParent(pumpkin.button.transform, false);
+            pumpkin.button.SetActive(false);
+        } },
         new Entry("Player", typeof(GameLooking), typeof(GameScopeControl), typeof(GameShoot), typeof(GameDamage), typeof(WeaponsSetupForGame),
             typeof(GameSpecialDevice), typeof(GameEnemyFinder), typeof(GameScopeControl.ZoomTouchControl)) { tag = "Player", setup = go =>
         {

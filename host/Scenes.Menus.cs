@@ -355,6 +355,7 @@ public static partial class Scenes
         ["MessageGirl01Dialog"] = new[] { typeof(MessageGirl01Dialog), typeof(MessageDialogParts) },
         ["MessageGirl02Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) },
         ["MessageGirl03Dialog"] = new[] { typeof(MessageGirl03Dialog), typeof(MessageDialogParts) },
+        ["MessageGirl04Dialog"] = new[] { typeof(MessageGirl01Dialog), typeof(MessageDialogParts) }, // a new player's first tap of a battle booster: what it does
         ["MessageGirl06Dialog"] = new[] { typeof(MessageGirl02Dialog), typeof(MessageDialogParts) }, // the login's info messages
         ["messageDialogPrefab"] = new[] { typeof(MessageDialog), typeof(MessageDialogParts) },
         ["rankrowprefab"] = new[] { typeof(RankItemRow) },

@@ -154,6 +154,7 @@ public class BattleTests
         var enemies = Object.FindObjectsOfType<GameEnemy>();
         Assert.Equal(new[] { "bot1", "bot2" }, enemies.Select(e => e.nameEnemy).OrderBy(n => n));
         Assert.Equal(2, run.Show().Split('\n').Count(l => l.Trim() == "Enemy_Stand(Clone)"));
+        Assert.DoesNotMatch("\nEnemy_(Stand|Sit|Lying)\n", run.Show()); // the enemy bundle's model templates stay off: only their copies show
         Assert.DoesNotMatch("(timerMesh|bulletCountMesh|counterMesh)  \"\"", run.Show()); // no blank labels that no code writes: the HUD shows the time and bullets
 
         // the game timer ticks: the bad connection icon shows once they stop for longer than the limit (2 s), and goes once they come again
@@ -264,6 +265,7 @@ public class BattleTests
         run.Do("push gamechat {\"id\":[\"int\",2],\"playername\":[\"utf\",\"Ghost\"]}");
         Assert.Contains("namemesh  \"GHOST:\"", run.Show());
         run.Do("click sh_btn");
+        Assert.Equal(Color.white, Object.FindObjectOfType<Chat>().controls.sh_btnbg.color); // the button's background, let go: as it starts
         Assert.Equal(6, run.Show().Split('\n').Count(l => l.Trim() == "Word  ChatWord"));
         Assert.Contains("mesh  \"HELLO!\"", run.Show()); // the words, translated at login from the list loaded at the start
         Assert.DoesNotContain("GAMECHAT_", run.Show());
@@ -289,10 +291,14 @@ public class BattleTests
     [Fact]
     public void ABoosterTapAsksTheServerToUseItAndWithNoneLeftOffersToBuyOneForCrystals()
     {
-        using var run = Start();
+        using var run = MenusTests.StartWith(a => a.PutInt("battles_counter", 15)); // a new player's: a booster's first tap says what it does
+        PlayerPrefs.SetInt("BOOSTER_BULLET", 1); // the bullet booster's words seen already
         ToBattle(run, "Map01");
         Players(run);
         var health = Object.FindObjectOfType<GameHealthEnergy>();
+        run.Do("click health");
+        Assert.Contains("header  \"Health booster\"", run.Show());
+        run.Do("click okbutton");
         run.Do("push takeDamage {\"shooter\":[\"utf\",\"bot2\"],\"target\":[\"utf\",\"" + Me + "\"],\"health\":[\"double\",40.0],\"s_h\":[\"double\",100.0]}");
         run.Player.Wait(2);
         Assert.InRange(health.normalbar.Value, 0.39f, 0.41f);
@@ -353,6 +359,8 @@ public class BattleTests
         run.Do(Taken(Me, 1, 1));
         var log = run.Show();
         Assert.Contains("valueText  \"300\"", log);
+        Assert.Contains("actionText  \"picked up\"", log);
+        Assert.DoesNotContain(" timer  ", log); // the pumpkin's time: shown only with its button, while the player wears one
         Assert.Single(Object.FindObjectsOfType<MapBonus>());
 
         // Ghost takes the pumpkin: it leaves its place and Ghost wears it instead of a head
