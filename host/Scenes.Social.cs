@@ -114,6 +114,7 @@ public static partial class Scenes
         var row = r.playerPrefab.GetComponent<SquadRequestElement>(); row.Highlight.SetActive(false); row.LoadingGO.SetActive(false); // no code shows them
         Caption(r.NoInviteText.transform, "SQUAD_NO_REQUESTS");
         r.SquadEmblem.gameObject.SetActive(false); r.seperatorPrefab.SetActive(false); // shown by the code (the separator's copy) with the requests
+        foreach (var label in new Component[] { r.PlayerCountTextMesh, r.SquadNameTextMesh }) label.transform.SetParent(r.contentgo.transform, false); // written with the answer, as contentgo is shown
     } }))
     // the platoons: a tab a platoon type, one platoon view for them all, opened by the main menu's platoons button
     .Concat(new[] { new Entry("PlatoonsButton", typeof(tk2dUIItem), typeof(MenuNavigateRequest)) { parent = "MainMenu", setup = go =>
@@ -576,10 +577,10 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>What the war node prefab holds beyond its references: its cooldown icon, hidden until a node cools down.</summary>
+    /// <summary>What the war node prefab holds beyond its references: its cooldown icon, hidden until a node cools down; its play icon, hidden until the code opens the node (the qualification's nodes past its rooms stay locked).</summary>
     public class WarNodeParts : MonoBehaviour
     {
-        void Awake() { GetComponent<LoadGameNodeButton>().iconCooldown.gameObject.SetActive(false); }
+        void Awake() { var n = GetComponent<LoadGameNodeButton>(); n.iconCooldown.gameObject.SetActive(false); n.iconPlay.gameObject.SetActive(false); }
     }
 
     /// <summary>An object of the main menu screen: shown and hidden with it.</summary>
