@@ -84,6 +84,10 @@ public static partial class Scenes
             go.AddComponent<BattleResultsClip>();
             foreach (var o in new[] { results.blitzkriegOnState, results.coldbloodOnState, results.bestOnState }) o.gameObject.SetActive(false); // the round's awards: shown when earned
             Caption(results.menuButton, "BATTLE_MENU_BTN");
+            // Menu: the button's message, as the scene sets it, goes back under the results (the main menu, or the screens ForceMenuNavigator puts between), as the
+            // tutorial takes its press; the screen's own handler only plays a sound, and the back button is off while the results show
+            results.menuButton.sendMessageTarget = go.transform.parent.parent.Find("MenuNavigator").gameObject;
+            results.menuButton.SendMessageOnClickMethodName = "OnBackBtn";
             Caption(results.facebookButton, "FACEBOOK_SHARE");
         } }).Select(e => { if (e.name == "BattleResultsMenu") e.components = new[] { typeof(MenuElements), typeof(ForceMenuNavigator) }; return e; })) // opened by itself after a battle
      .Concat(new[] { new Entry("BackButton", typeof(tk2dUIItem), typeof(MenuBackButton), typeof(BoxCollider)) { parent = "TopPanel" } });
@@ -400,6 +404,13 @@ public static partial class Scenes
                 }
                 if (g.GetComponent<GameScope>() is GameScope scope) // the scope's zoomed view: shown when the scope opens, with its zoom arrows, each hidden at its limit of the zoom bar's turn
                 {
+                    // its body (content: hidden on death and under the scoreboard) holds the free aim, the reload count shown in its place, the bullets, the kill words and the
+                    // zoomed view; that holds the crosshair, the zoom's parts, the shadows, the next shot's count and the locked target's block (name, squad, flag, rank, health, revenge)
+                    foreach (var part in new Component[] { scope.freeScope.transform, scope.zoomScope.transform, scope.reloadIndicator.transform, scope.bulletCountMesh, scope.serialMessages }) part.transform.SetParent(scope.content.transform, false);
+                    foreach (var part in new Component[] { scope.crosshair.transform, scope.enemyObj.transform, scope.enemyHealthObj.transform, scope.nextShootIndicator.transform, scope.zoomValueMesh, scope.zoomBar, scope.zoomButton, scope.scopeShadow.UpLeft, scope.scopeShadow.UpRight, scope.scopeShadow.DownLeft, scope.scopeShadow.DownRight }) part.transform.SetParent(scope.zoomScope.transform, false);
+                    foreach (var part in new Component[] { scope.healthProgressBar, scope.revenge.transform, scope.squadnameMesh, scope.nicknameMesh, scope.flag, scope.rankIcon }) part.transform.SetParent(scope.enemyHealthObj.transform, false);
+                    scope.reloadText.transform.SetParent(scope.reloadIndicator.transform, false);
+                    foreach (var off in new[] { scope.reloadIndicator, scope.nextShootIndicator, scope.revenge, scope.enemyObj }) off.SetActive(false); // each only switched on: during a reload, after a shot, at the killer, on a lock with the elite sight's red aim
                     scope.zoomScope.SetActive(false);
                     scope.zoomLimits.min = -45;
                     scope.zoomLimits.max = -135;

@@ -215,6 +215,7 @@ public class BattleTests
         // Ghost kills the player: the respawn timer runs, then the client asks to respawn; the server's respawn puts the player back, looking ahead
         run.Do("push kill {\"shooter\":[\"utf\",\"bot2\"],\"target\":[\"utf\",\"" + Me + "\"],\"rp\":[\"int\",12],\"shooter_kills\":[\"int\",1],\"target_deaths\":[\"int\",1]}");
         Assert.Matches("respawnblock\\s+respawntimerMesh  \"0[1-9]\"", run.Show());
+        Assert.DoesNotContain("zoomBar", run.Show()); // dead, the scope's parts go with its body (and out of the scope the zoom's parts with the zoomed view)
         run.WaitFor(() => Sent(run, "checkrespawn") != null);
         run.Do("push respawn {\"playername\":[\"utf\",\"" + Me + "\"],\"spawnid\":[\"int\",5],\"adddata\":[\"obj\",{}]}");
         Assert.DoesNotContain("respawnblock", run.Show());
@@ -504,6 +505,9 @@ public class BattleTests
         Assert.Matches("menuButton\\s+caption  \"Menu\"", results);
         Assert.Equal(MenuBattleResults.States.idle, Object.FindObjectOfType<MenuBattleResults>().state);
         Assert.Null(Object.FindObjectOfType<GameScopeControl>()); // the battle's player ended with its scene
+        run.Do("click menuButton");
+        run.Player.Wait(3);
+        Assert.Contains("MainMenuElements", run.Show()); // Menu leads back to the main menu
     }
 
     [Fact]
