@@ -426,6 +426,7 @@ public static partial class Scenes
                     foreach (var part in new Component[] { scope.crosshair.transform, scope.enemyObj.transform, scope.enemyHealthObj.transform, scope.nextShootIndicator.transform, scope.zoomValueMesh, scope.zoomBar, scope.zoomButton, scope.scopeShadow.UpLeft, scope.scopeShadow.UpRight, scope.scopeShadow.DownLeft, scope.scopeShadow.DownRight }) part.transform.SetParent(scope.zoomScope.transform, false);
                     foreach (var part in new Component[] { scope.healthProgressBar, scope.revenge.transform, scope.squadnameMesh, scope.nicknameMesh, scope.flag, scope.rankIcon }) part.transform.SetParent(scope.enemyHealthObj.transform, false);
                     scope.reloadText.transform.SetParent(scope.reloadIndicator.transform, false);
+                    (scope.reloadParts, scope.nextShootParts) = (Segments(scope.reloadIndicator), Segments(scope.nextShootIndicator)); // each indicator's ring: its segments fade one by one over the reload or the wait
                     foreach (var off in new[] { scope.reloadIndicator, scope.nextShootIndicator, scope.revenge, scope.enemyObj }) off.SetActive(false); // each only switched on: during a reload, after a shot, at the killer, on a lock with the elite sight's red aim
                     scope.zoomScope.SetActive(false);
                     scope.zoomLimits.min = -45;
@@ -435,6 +436,7 @@ public static partial class Scenes
                 }
                 return o;
             };
+            tk2dSprite[] Segments(GameObject indicator) => Enumerable.Range(0, 8).Select(i => Child(indicator.transform, "part" + i, typeof(tk2dSprite)).GetComponent<tk2dSprite>()).ToArray();
             first(go);
         };
         return entries;
