@@ -470,8 +470,8 @@ public static partial class Scenes
                 g.SetActive(false);
             }
         if (c is RatingSquadRow squad) { Drop(ref squad.cup); Drop(ref squad.cupIcon); Drop(ref squad.cupValue); } // nothing reads or writes the squad's and platoon's cup
-        if (c is RatingPlatoonRow platoon) { Drop(ref platoon.cup); Drop(ref platoon.cupIcon); Drop(ref platoon.cupValue); }
-        if (c is RatingPlayerRow player) { player.pointsIсon.gameObject.SetActive(false); Caption(player.prolongBtn, "MERC_PROLONG_BUTTON"); } // pointsIсon: shown while the contract's progress is held
+        if (c is RatingPlatoonRow platoon) { Drop(ref platoon.cup); Drop(ref platoon.cupIcon); Drop(ref platoon.cupValue); Drop(ref platoon.Icon); Drop(ref platoon.Status); } // nor the platoon's icon and status (a Platoon has no emblem nor status word)
+        if (c is RatingPlayerRow player) { player.pointsIсon.gameObject.SetActive(false); Caption(player.prolongBtn, "MERC_PROLONG_BUTTON"); Drop(ref player.cost); Drop(ref player.costIcon); Drop(ref player.statusIсon); } // pointsIсon: shown while the contract's progress is held; no code reads or writes the cost and status icon
         return c.gameObject;
     }
 
