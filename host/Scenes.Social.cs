@@ -316,7 +316,7 @@ public static partial class Scenes
         {
             setup(go);
             var map = go.GetComponent<MenuMapsScroll>().maps[0].GetComponent<MenuMapElement>();
-            map.income.transform.SetParent(Child(map.transform, "incomeGroup").transform, false); // the income line, hidden while there is none
+            if (type != SniperArena.BattleMode.SquadTournament) map.income.transform.SetParent(Child(map.transform, "incomeGroup").transform, false); // the income line, hidden while there is none (no tournament's)
             page(go);
         };
         if (e.name == "PlayButton") e.setup = go => go.name = name + "PlayButton"; // after its map found it

@@ -80,6 +80,7 @@ public class BattleTests
         Assert.Contains("weaponCamoValueMesh  \"12\"", screen); // the installed camo's battles left
         Assert.DoesNotContain("attack_hold", screen); // the competitions' parts stay on their pages
         Assert.DoesNotContain("special_offer", screen); // a territory's offer, shown by its card only
+        Assert.DoesNotMatch("squadControl|cupsReq|season", screen); // the territories', the cups' and the tournament's labels: not on a map's card
         run.Do("click RightBtn"); // the team page
         run.Player.Wait(2);
         Assert.Contains("label  \"Join a squad to fight squad battles\"", run.Show());
