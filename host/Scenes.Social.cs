@@ -143,7 +143,6 @@ public static partial class Scenes
         new Entry("Platoon", typeof(MenuPlatoon)) { parent = "PlatoonMenuElements", setup = go =>
         {
             var p = go.GetComponent<MenuPlatoon>();
-            Drop(ref p.playerPrefab); Drop(ref p.platoonPrefab); // the blanks: their rows are prefabs, out of the scene
             p.playerPrefab = ((Component)Prefab(typeof(PlatoonPlayerElement), "PlatoonPlayerElement")).gameObject;
             MemberMenus(p.playerPrefab.GetComponent<PlatoonPlayerElement>());
             var invite = (PlatoonInviteShortRow)Prefab(typeof(PlatoonInviteShortRow), "PlatoonInviteShortRow"); // an invite to the player: no invite button

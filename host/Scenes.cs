@@ -174,6 +174,8 @@ public static partial class Scenes
                     foreach (var p in parts) Fill(prefab.AddComponent(p), new List<Component>(), depth + 1);
                     f.SetValue(c, prefab);
                 }
+                else if (type == typeof(GameObject) && f.Name.EndsWith("prefab", StringComparison.OrdinalIgnoreCase))
+                    f.SetValue(c, Engine.Prefab(f.Name)); // a row or dialog to copy: a blank prefab, out of the scene, not a blank shown in it
                 else if (Blankable(type))
                     f.SetValue(c, inScene.FirstOrDefault(x => type.IsInstanceOfType(x) && x != c && type.Assembly == typeof(SniperArena).Assembly && !x.GetComponent<tk2dTextMesh>()) ?? Blank(type, f.Name, c.transform, inScene, depth + 1));
                 else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
