@@ -53,7 +53,6 @@ public static partial class Scenes
         {
             var gift = go.GetComponent<TransferGift>();
             Caption(gift, "BTN_MAKE_GIFT");
-            UnityEngine.Object.DestroyImmediate(gift.prefab); // the scene's prefab, not a blank child
             gift.prefab = Engine.Prefab("TransferGiftDialog");
             var dialog = gift.prefab.AddComponent<TransferGiftDialog>();
             Fill(dialog, new List<Component>(), 1);
@@ -220,7 +219,6 @@ public static partial class Scenes
         element.price.redLine.GetComponent<Renderer>().enabled = false;
         var info = element.infoBtn.AddComponent<tk2dUIItem>(); // the offer's info, shown if it has words
         info.sendMessageTarget = row; info.SendMessageOnClickMethodName = "OnInfoBtn";
-        UnityEngine.Object.DestroyImmediate(element.spinerDialogPrefab);
         element.spinerDialogPrefab = Engine.Prefab("spinerDialogPrefab");
         Fill(element.spinerDialogPrefab.AddComponent<SpinerDialog>(), new List<Component>(), 1);
     }
@@ -322,7 +320,6 @@ public static partial class Scenes
             var scroll = go.GetComponent<BottomScroll>();
             var items = go.GetComponent<BottomItemsController>();
             items.item = item;
-            UnityEngine.Object.DestroyImmediate(items.prefab); // the scene's prefab, not a blank child
             items.prefab = Engine.Prefab("BottomItem");
             foreach (var t in ArmoryPrefabs["BottomItem"]) items.prefab.AddComponent(t);
             if (item == SniperArena.Items.weapon) items.prefab.AddComponent<MenuArmoryWeaponButton>().flagId = 1; // the maker's flag

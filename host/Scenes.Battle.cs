@@ -135,12 +135,13 @@ public static partial class Scenes
         [SniperArena.BattleMode.SquadTournament] = new[] { "checkInButton", "checkInMessage", "checkInMatchTime", "signUpText", "signUpPlayer", "payFineButton" },
     };
 
-    // the labels that a kind of map card's code writes, beyond every card's own (name, energy, level, the maps' players and difficulty): a territory's and a
-    // platoon's (InitMaps, their ticks), the tournament's (TourneyTick); no code writes bid_squad_id, attacker_squad_text nor the cups' labels
-    static string[] CardLabels(SniperArena.BattleMode type) => ("nameMesh staminaLabelMesh staminaValueMesh levelLabelMesh levelValueMesh mapDifficulty maxPlayers " + (
+    // the labels that a kind of map card's code writes, beyond every card's own (name, energy, level): a territory's and a platoon's (InitMaps, their
+    // ticks), the tournament's (TourneyTick), the plain maps' players and difficulty (the competitions' cards have none: UpdateUI null-checks them);
+    // no code writes bid_squad_id, attacker_squad_text nor the cups' labels
+    static string[] CardLabels(SniperArena.BattleMode type) => ("nameMesh staminaLabelMesh staminaValueMesh levelLabelMesh levelValueMesh " + (
         type == SniperArena.BattleMode.Platoon || type == SniperArena.BattleMode.SquadWar ? "squadControl squadControlTime income toAttackText timeText"
         : type == SniperArena.BattleMode.SquadTournament ? "endSeasonText endSeasonTime toBattleText toBattleTimer lastEnemyText lastEnemyName lastResultText lastResultValue "
-            + "lastScoreText lastScoreValue seasonBattlesText seasonBattlesValue seasonScoreText seasonScoreValue membersOnlineText membersOnlineValue" : "")).Split(' ');
+            + "lastScoreText lastScoreValue seasonBattlesText seasonBattlesValue seasonScoreText seasonScoreValue membersOnlineText membersOnlineValue" : "mapDifficulty maxPlayers")).Split(' ');
 
     // a battle mode's page of the carousel: its title, and its content (shown on the page in the middle): the scroll of maps, made by the code
     // from the one map element it holds, and the page's MapsMenu; the first page's content is the one shown
@@ -176,10 +177,10 @@ public static partial class Scenes
                 e.nameMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = type == SniperArena.BattleMode.SquadTournament ? "TOURNAMENT_SLIDER" : string.Empty;
             e.staminaLabelMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MENU_STAMINA_LABEL";
             e.levelLabelMesh.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "MAP_LEVEL_LABEL";
-            if (SocialModes.Contains(name)) { Drop(ref e.maxPlayers); Drop(ref e.mapDifficulty); } // the competitions' cards: no players count nor difficulty (UpdateUI null-checks them)
-            else e.mapDifficulty.gameObject.AddComponent<LocalizationTextMesh>();
-            foreach (var f in typeof(MenuMapElement).GetFields().Where(f => f.FieldType == typeof(tk2dTextMesh) && !CardLabels(type).Contains(f.Name))) // the other kinds' labels: blank here
+            var labels = CardLabels(type);
+            foreach (var f in typeof(MenuMapElement).GetFields().Where(f => f.FieldType == typeof(tk2dTextMesh) && !labels.Contains(f.Name))) // the other kinds' labels: blank here
             { UnityEngine.Object.DestroyImmediate(((Component)f.GetValue(e)).gameObject); f.SetValue(e, null); }
+            if (e.mapDifficulty != null) e.mapDifficulty.gameObject.AddComponent<LocalizationTextMesh>(); // the plain maps' difficulty word
             foreach (var part in new[] { "special_offer", "owner_bonus" }) // a territory's offer and its owners' bonus, each with its text: shown by the territory's tick
             {
                 var block = (GameObject)typeof(MenuMapElement).GetField(part, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(e);

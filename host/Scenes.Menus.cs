@@ -249,7 +249,6 @@ public static partial class Scenes
         foreach (var t in new[] { menu.menuWeaponLoaded.transform, menu.menuHelmetLoaded.transform }) t.SetParent(menu.modelblock.transform, false); // the models
         foreach (var t in new[] { menu.scroll.transform, menu.contentgo.transform, menu.loadinggo.transform, menu.ownedText.transform }) t.SetParent(menu.ownedGO.transform, false);
         menu.ownedGO.SetActive(false);
-        UnityEngine.Object.DestroyImmediate(menu.textprefab); // the scene's prefab, not a blank child
         menu.textprefab = Engine.Prefab("ProfileEquipmentRow");
         menu.textprefab.AddComponent<tk2dUIItem>();
         Fill(menu.textprefab.AddComponent<ProfileEquipmentElement>(), new List<Component>(), 1);
@@ -540,14 +539,12 @@ public static partial class Scenes
             Caption(dialog.allButton, "DAILY_REWARDS_ALL");
             Caption(dialog.backButton, "BTN_BACK");
             dialog.bottomText.gameObject.AddComponent<LocalizationTextMesh>().wordIndex = "DAILY_REWARDS_ALL_TAKEN";
-            DestroyImmediate(dialog.prefab); // the list of all days is a prefab of its own
-            dialog.prefab = Engine.Prefab("DailyRewardsList");
+            dialog.prefab = Engine.Prefab("DailyRewardsList"); // the list of all days is a prefab of its own
             var list = dialog.prefab.AddComponent<DailyRewardsController>();
             Fill(list, new List<Component>(), 1);
             list.spiner.SetParent(list.loadinggo.transform, false); // the spinner turns while the list loads
             list.scroll.transform.SetParent(list.contentgo.transform, false); // the days, shown once loaded
             list.completeColor = new Color(0.4f, 0.75f, 0.3f); // the days taken: a green highlight
-            DestroyImmediate(list.rowprefab);
             list.rowprefab = Engine.Prefab("DailyRewardsRow");
             var row = list.rowprefab.AddComponent<DailyRewardsRow>();
             Fill(row, new List<Component>(), 1);

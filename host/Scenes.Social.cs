@@ -149,7 +149,6 @@ public static partial class Scenes
             Drop(ref invite.inviteButton); Drop(ref invite.Type); // the type is the open tab's: only the profile's rows write it
             p.platoonPrefab = invite.gameObject;
             Drop(ref p.OnlineCountTextMesh); // declared only: nothing writes it
-            Drop(ref p.sectionPrefab); // the invites' section header: a prefab, out of the scene
             p.sectionPrefab = ((Component)Prefab(typeof(tk2dTextMesh), "sectionPrefab")).gameObject;
             p.acceptButton.AddComponent<tk2dUIItem>(); p.acceptButton.AddComponent<PlatoonJoinButton>();
             Caption(p.acceptButton.transform, "ACCEPT_BTN");
@@ -371,7 +370,6 @@ public static partial class Scenes
             Set(c, field, l);
             l.area = area;
             l.platoonType = platoonType;
-            Drop(ref l.rowPrefab); // the list's blank: its row is a prefab, out of the scene
             l.rowPrefab = RatingRow(row);
             l.scroll.backgroundUIItem.name = "ScrollBox"; // the list's box: a tap on a row lands on it (MenuRating's tests)
             ratings.tests = ratings.tests.Append(l.scroll.backgroundUIItem).ToArray();

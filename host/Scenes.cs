@@ -64,10 +64,11 @@ public static partial class Scenes
                 go.GetComponent<MenuNavigator>().history = new List<MenuElements> { go.transform.parent.Find("MainMenu").GetComponent<MenuElements>() } },
         }.Concat(Screen("MainMenu", true, new Entry("MainMenuElements", typeof(MainMenuElements)) { setup = go =>
         {
+            var buttons = go.transform.parent.GetComponentsInChildren<tk2dUIItem>(true);
             foreach (var (button, word) in new[] { ("ArmoryButton", "MENU_MAIN_ARMORY"), ("HelmetsButton", "MENU_MAIN_HELMETS"), ("ShopButton", "MENU_MAIN_SHOP"), ("UpgradeButton", "MENU_MAIN_UPGRADE"),
                 ("CamouflageButton", "MENU_HELMET_CAMO_BUTTON"), ("HandlingButton", "MENU_MAIN_HANDLING"), ("BattleButton", "MENU_MAIN_BATTLE"), ("SquadButton", "MENU_MAIN_SQUAD"),
                 ("PlatoonsButton", "PROFILE_PLATOONS"), ("RatingsButton", "MENU_MAIN_RATINGS"), ("ChatButton", "MENU_MAIN_CHAT") })
-                Caption(go.transform.parent.GetComponentsInChildren<tk2dUIItem>(true).First(b => b.name == button), word); // the main menu's buttons' fixed captions
+                Caption(buttons.First(b => b.name == button), word); // the main menu's buttons' fixed captions
         } }))
          .Concat(MenuScreens).Concat(ArmoryScreens).Concat(SocialScreens).Concat(BattleMenuScreens).Concat(OptionsScreens).Concat(MenusTutorial).ToArray(),
     }.Concat(BattleScenes).ToDictionary(p => p.Key, p => p.Value);

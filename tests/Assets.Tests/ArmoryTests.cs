@@ -13,6 +13,16 @@ public class ArmoryTests
         return run;
     }
 
+    /// <summary>The upgrade screen of the installed M21.</summary>
+    static Run ToUpgrade()
+    {
+        var run = new Run();
+        run.Player.Wait(1);
+        run.Do("click UpgradeButton");
+        run.Player.Wait(4);
+        return run;
+    }
+
     [Fact]
     public void ArmoryMovesBetweenWeaponsShowingNameStatsLockAndState()
     {
@@ -79,10 +89,7 @@ public class ArmoryTests
     [Fact]
     public void InstallingAWeaponSendsItsTypeAndTheAnswerShowsItInstalled()
     {
-        using var run = new Run();
-        run.Player.Wait(1);
-        run.Do("click UpgradeButton"); // the installed M21's silencer, bought and delivered, waits to be installed
-        run.Player.Wait(4);
+        using var run = ToUpgrade(); // the installed M21's silencer, bought and delivered, waits to be installed
         run.Do("click silencer");
         run.Player.Wait(3);
         run.Do("click MenuRoot/UpgradeMenu/Upgrade/buttons/upgrade");
@@ -252,10 +259,7 @@ public class ArmoryTests
     [Fact]
     public void UpgradingAPartSendsItsStageAndTheAnswersDeliverAndInstallIt()
     {
-        using var run = new Run();
-        run.Player.Wait(1);
-        run.Do("click UpgradeButton"); // the installed M21's parts
-        run.Player.Wait(4);
+        using var run = ToUpgrade(); // the installed M21's parts
         run.Do("click barrel"); // stage 1 installed: stage 2 is for sale
         run.Player.Wait(3);
         var screen = run.Show();
@@ -528,10 +532,7 @@ public class ArmoryTests
     [Fact]
     public void TheSmartKitOfTheInstalledWeaponIsSoldOnTheUpgradeScreenAndItsAnswerInstallsIt()
     {
-        using var run = new Run();
-        run.Player.Wait(1);
-        run.Do("click UpgradeButton");
-        run.Player.Wait(4);
+        using var run = ToUpgrade();
         Assert.Contains("cost  \"9 000\"", run.Show()); // the account's smart M21 ("wrq": the M21's type + 1), not owned: the kit's price
         run.Sent();
         run.Do("click MenuRoot/UpgradeMenu/Upgrade/smartButtons/upgrade");
@@ -572,10 +573,7 @@ public class ArmoryTests
     [Fact]
     public void TheSmartKitBoughtAsAWeaponIsDeliveredAndInstalledOnTheUpgradeScreen()
     {
-        using var run = new Run();
-        run.Player.Wait(1);
-        run.Do("click UpgradeButton");
-        run.Player.Wait(4);
+        using var run = ToUpgrade();
         run.Do("click MenuRoot/UpgradeMenu/Upgrade/smartButtons/upgrade");
         run.Do("push weaponbuyed {\"weapontype\":13}");
         run.Do("push weapondelivered {\"weapontype\":13,\"camo_type\":0,\"camo_leftuses\":3,\"handling_type\":0,\"handling_leftuses\":3}");
