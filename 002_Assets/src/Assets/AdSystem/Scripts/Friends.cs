@@ -65,10 +65,27 @@ namespace adsystem
         private static extern void Friends_Callbacks(AdSystemOnFriendsInviteFailed c1, AdSystemOnFriendsProgressFailed c2, AdSystemOnFriendsInviteResponseReceived c3, AdSystemOnFriendsProgressReceived c4, AdSystemOnFriendsChallengersFailed c5, AdSystemOnFriendsChallengersReceived c6,
                                                      /*helper*/ AdSystemEnumDict b1, AdSystemEnumDictAdd b2, AdSystemByteArrayDict b3, AdSystemByteArrayDictAdd b4, AdSystemDictRelease b5, AdSystemCreateByteArray h1, AdSystemDestroyByteArray h2, AdSystemStringArray s1, AdSystemStringArraySet s2, AdSystemStringArrayRelease s3);
         
+        private static readonly global::AdSystemOnFriendsInviteFailed inviteFailedCallback = AdSystemOnFriendsInviteFailed;
+        private static readonly global::AdSystemOnFriendsProgressFailed progressFailedCallback = AdSystemOnFriendsProgressFailed;
+        private static readonly global::AdSystemOnFriendsInviteResponseReceived inviteResponseReceivedCallback = AdSystemOnFriendsInviteResponseReceived;
+        private static readonly global::AdSystemOnFriendsProgressReceived progressReceivedCallback = AdSystemOnFriendsProgressReceived;
+        private static readonly global::AdSystemOnFriendsChallengersFailed challengersFailedCallback = AdSystemOnFriendsChallengersFailed;
+        private static readonly global::AdSystemOnFriendsChallengersReceived challengersReceivedCallback = AdSystemOnFriendsChallengersReceived;
+        private static readonly global::AdSystemEnumDict enumDictCallback = AdSystemEnumDict;
+        private static readonly global::AdSystemEnumDictAdd enumDictAddCallback = AdSystemEnumDictAdd;
+        private static readonly global::AdSystemByteArrayDict byteArrayDictCallback = AdSystemByteArrayDict;
+        private static readonly global::AdSystemByteArrayDictAdd byteArrayDictAddCallback = AdSystemByteArrayDictAdd;
+        private static readonly global::AdSystemDictRelease dictReleaseCallback = AdSystemDictRelease;
+        private static readonly global::AdSystemCreateByteArray createByteArrayCallback = AdSystemCreateByteArray;
+        private static readonly global::AdSystemDestroyByteArray destroyByteArrayCallback = AdSystemDestroyByteArray;
+        private static readonly global::AdSystemStringArray stringArrayCallback = AdSystemStringArray;
+        private static readonly global::AdSystemStringArraySet stringArraySetCallback = AdSystemStringArraySet;
+        private static readonly global::AdSystemStringArrayRelease stringArrayReleaseCallback = AdSystemStringArrayRelease;
+
         static Friends()
         {
-            Friends_Callbacks(AdSystemOnFriendsInviteFailed, AdSystemOnFriendsProgressFailed, AdSystemOnFriendsInviteResponseReceived, AdSystemOnFriendsProgressReceived, AdSystemOnFriendsChallengersFailed, AdSystemOnFriendsChallengersReceived,
-                              AdSystemEnumDict, AdSystemEnumDictAdd, AdSystemByteArrayDict, AdSystemByteArrayDictAdd, AdSystemDictRelease, AdSystemCreateByteArray, AdSystemDestroyByteArray, AdSystemStringArray, AdSystemStringArraySet, AdSystemStringArrayRelease);
+            Friends_Callbacks(inviteFailedCallback, progressFailedCallback, inviteResponseReceivedCallback, progressReceivedCallback, challengersFailedCallback, challengersReceivedCallback,
+                              enumDictCallback, enumDictAddCallback, byteArrayDictCallback, byteArrayDictAddCallback, dictReleaseCallback, createByteArrayCallback, destroyByteArrayCallback, stringArrayCallback, stringArraySetCallback, stringArrayReleaseCallback);
         }
 
         [MonoPInvokeCallback (typeof (AdSystemOnFriendsInviteFailed))]
