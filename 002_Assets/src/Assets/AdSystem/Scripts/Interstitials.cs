@@ -52,9 +52,14 @@ namespace adsystem
         
         [DllImport("AdSystem_Android_Bridge")]
         private static extern void Interstitials_Callbacks(AdSystemOnInterstitialsLoadStarted c1, AdSystemOnInterstitialsLoadCompleted c2, AdSystemOnInterstitialsLoadFailed c3, AdSystemOnInterstitialsShow c4, AdSystemOnInterstitialsHide c5);
+        private static readonly global::AdSystemOnInterstitialsLoadStarted loadStartedCallback = AdSystemOnInterstitialsLoadStarted;
+        private static readonly global::AdSystemOnInterstitialsLoadCompleted loadCompletedCallback = AdSystemOnInterstitialsLoadCompleted;
+        private static readonly global::AdSystemOnInterstitialsLoadFailed loadFailedCallback = AdSystemOnInterstitialsLoadFailed;
+        private static readonly global::AdSystemOnInterstitialsShow showCallback = AdSystemOnInterstitialsShow;
+        private static readonly global::AdSystemOnInterstitialsHide hideCallback = AdSystemOnInterstitialsHide;
         static Interstitials()
         {
-            Interstitials_Callbacks(AdSystemOnInterstitialsLoadStarted, AdSystemOnInterstitialsLoadCompleted, AdSystemOnInterstitialsLoadFailed, AdSystemOnInterstitialsShow, AdSystemOnInterstitialsHide);
+            Interstitials_Callbacks(loadStartedCallback, loadCompletedCallback, loadFailedCallback, showCallback, hideCallback);
         }
         
         [MonoPInvokeCallback (typeof (AdSystemOnInterstitialsLoadStarted))]
