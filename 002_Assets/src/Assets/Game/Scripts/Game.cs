@@ -918,6 +918,7 @@ public class Game : MonoBehaviour
             if (enemy == null)
             {
                 int idx                                 = PlayerBattleStats.GetPlayerIDByName(stats.GetUtfString("name"));
+                if (idx < 0) { continue; }
 
                 int team                                = PlayerBattleStats.players[idx].team;
 
