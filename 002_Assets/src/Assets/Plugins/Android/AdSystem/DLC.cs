@@ -23,17 +23,28 @@ namespace adsystem {
 			AdSystemOnDlcFileUpdateUpToDate c8,
 			AdSystemOnDlcIsFileUpToDate c9);
 
+		// Delegates handed to native code are kept alive for the lifetime of the program
+		static AdSystemOnDlcListUpdated cbListUpdated = AdSystemOnDlcListUpdated;
+		static AdSystemOnDlcListLoadedFromCache cbListLoadedFromCache = AdSystemOnDlcListLoadedFromCache;
+		static AdSystemOnDlcFileUpdateStart cbFileUpdateStart = AdSystemOnDlcFileUpdateStart;
+		static AdSystemOnDlcFileUpdateProgress cbFileUpdateProgress = AdSystemOnDlcFileUpdateProgress;
+		static AdSystemOnDlcFileUpdateComplete cbFileUpdateComplete = AdSystemOnDlcFileUpdateComplete;
+		static AdSystemOnDlcFileUpdateCanceled cbFileUpdateCanceled = AdSystemOnDlcFileUpdateCanceled;
+		static AdSystemOnDlcFileUpdateFailed cbFileUpdateFailed = AdSystemOnDlcFileUpdateFailed;
+		static AdSystemOnDlcFileUpdateUpToDate cbFileUpdateUpToDate = AdSystemOnDlcFileUpdateUpToDate;
+		static AdSystemOnDlcIsFileUpToDate cbIsFileUpToDate = AdSystemOnDlcIsFileUpToDate;
+
 		static DLC () {
 			DLC_Callbacks (
-				AdSystemOnDlcListUpdated,
-				AdSystemOnDlcListLoadedFromCache,
-				AdSystemOnDlcFileUpdateStart,
-				AdSystemOnDlcFileUpdateProgress,
-				AdSystemOnDlcFileUpdateComplete,
-				AdSystemOnDlcFileUpdateCanceled,
-				AdSystemOnDlcFileUpdateFailed,
-				AdSystemOnDlcFileUpdateUpToDate,
-				AdSystemOnDlcIsFileUpToDate);
+				cbListUpdated,
+				cbListLoadedFromCache,
+				cbFileUpdateStart,
+				cbFileUpdateProgress,
+				cbFileUpdateComplete,
+				cbFileUpdateCanceled,
+				cbFileUpdateFailed,
+				cbFileUpdateUpToDate,
+				cbIsFileUpToDate);
 		}
 
 		[MonoPInvokeCallback (typeof(AdSystemOnDlcListUpdated))]
