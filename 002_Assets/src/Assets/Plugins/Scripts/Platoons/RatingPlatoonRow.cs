@@ -73,10 +73,12 @@ public class RatingPlatoonRow : MonoBehaviour {
 
 	void OnEnable()
 	{
+		Localization.OnRefresh-=OnRefreshLocalization;
 		Localization.OnRefresh+=OnRefreshLocalization;
 		
 		if (this.Button != null)
 		{
+			this.Button.OnPressed -= OnButton;
 			this.Button.OnPressed += OnButton;
 		}
 
