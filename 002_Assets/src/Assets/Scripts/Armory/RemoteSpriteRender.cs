@@ -14,6 +14,10 @@ public class RemoteSpriteRender : MonoBehaviour
         Texture2D tex;
         if (cache.TryGetValue(key, out tex))
         {
+            pending = null;
+            if (loading != null)
+                Destroy(loading);
+            loading = null;
             GetComponent<Renderer>().material.mainTexture = tex;
             return;
         }
