@@ -61,9 +61,13 @@ public class RatingSquadRow : MonoBehaviour {
 
     private void OnEnable()
     {
+        Localization.OnRefresh -= this.OnRefreshLocalization;
         Localization.OnRefresh += this.OnRefreshLocalization;
         if (this.SquadButton != null)
+        {
+            this.SquadButton.OnPressed -= new System.Action(this.OnSquadButton);
             this.SquadButton.OnPressed += new System.Action(this.OnSquadButton);
+        }
         this.guicamera = tk2dCamera.Instance;
         this.borderX = guicamera.ScreenExtents.xMax - 272.0f;
         squadData.localPosition = new Vector3(-this.borderX + 65.0f, squadData.localPosition.y, squadData.localPosition.z);
