@@ -38,6 +38,8 @@ public class ManifestDownloader : MonoBehaviour
 		yield return www;
 		if (!string.IsNullOrEmpty (www.error)) {
 			Debug.LogError ("Cant load assetbundle manifest: " + www.error);
+			if (DownloadComplete != null)
+				DownloadComplete ();
 			yield break;
 		}
 		manifest = www.assetBundle.LoadAsset ("AssetBundleManifest") as AssetBundleManifest;
@@ -61,6 +63,8 @@ public class ManifestDownloader : MonoBehaviour
 
 	public Hash128 GetHash (string name)
 	{
+		if (manifest == null)
+			return new Hash128();
 		Hash128 hash = manifest.GetAssetBundleHash(name);
 
 		if (!hash.isValid) {
@@ -73,6 +77,8 @@ public class ManifestDownloader : MonoBehaviour
 
 	public Hash128 GetHash2 (string name)
 	{
+		if (manifest == null)
+			return new Hash128();
 		Hash128 hash = manifest.GetAssetBundleHash(name);
 		return hash;
 	}
