@@ -1,8 +1,10 @@
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using System.Collections.Generic;
 
 public class AndroidLocalNotification : ILocalNotification
 {
+    private static readonly HashSet<int> scheduledIds = new HashSet<int>();
     public void ScheduleNotification(int id, string title, string message, int seconds)
     {
         AndroidNotification(id, title, message, seconds * 1000L);
@@ -44,6 +46,7 @@ public class AndroidLocalNotification : ILocalNotification
 			alarmManager.Call("set", alarmManager.GetStatic<int>("RTC_WAKEUP"), currentMillis + timeOffset, pendingIntent);
 		else
 			alarmManager.Call("setRepeating", alarmManager.GetStatic<int>("RTC_WAKEUP"), currentMillis + timeOffset, interval, pendingIntent);
+		scheduledIds.Add(id);
 	}
 
     static void AndroidClearAllNotifications()
@@ -56,5 +59,17 @@ public class AndroidLocalNotification : ILocalNotification
 
         AndroidJavaObject NotificationManager = currentPlayer.Call<AndroidJavaObject>("getSystemService", currentPlayer.GetStatic<string>("NOTIFICATION_SERVICE"));
         NotificationManager.Call("cancelAll");
+
+        AndroidJavaObject alarmManager = currentPlayer.Call<AndroidJavaObject>("getSystemService", currentPlayer.GetStatic<string>("ALARM_SERVICE"));
+        AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", currentPlayer, new AndroidJavaClass("com.dortarex.sniperarena.timealarm.TimeAlarm"));
+        AndroidJavaClass pendingIntentClass = new AndroidJavaClass("android.app.PendingIntent");
+        int FLAG_UPDATE_CURRENT = pendingIntentClass.GetStatic<int>("FLAG_UPDATE_CURRENT");
+        foreach (int id in scheduledIds)
+        {
+            AndroidJavaObject pendingIntent = pendingIntentClass.CallStatic<AndroidJavaObject>("getBroadcast", currentPlayer, id, intent, FLAG_UPDATE_CURRENT);
+            alarmManager.Call("cancel", pendingIntent);
+            pendingIntent.Call("cancel");
+        }
+        scheduledIds.Clear();
     }
 }
