@@ -118,7 +118,18 @@ public class InfoTournamentMenu : MonoBehaviour
             int mSched = schedTime % 100;
 
             int hLocal = hSched + hCurrentOffset;
-            int mLocal = mSched + 0;
+            int mLocal = mSched + currentOffset.Minutes;
+
+            if (mLocal < 0)
+            {
+                mLocal = mLocal + 60;
+                hLocal = hLocal - 1;
+            }
+            if (mLocal >= 60)
+            {
+                mLocal = mLocal - 60;
+                hLocal = hLocal + 1;
+            }
 
             if (hLocal < 0)
             {
