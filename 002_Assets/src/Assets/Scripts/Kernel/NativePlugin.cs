@@ -330,7 +330,7 @@ public class NativePlugin : MonoBehaviour
 			AndroidJavaObject dataDir = activity.Call<AndroidJavaObject>("getDir", new object[]
 			{
 				"data",
-				1
+				0
 			});
 			result = dataDir.Call<string>("getAbsolutePath", new object[0]);
 		}
@@ -466,15 +466,23 @@ public class NativePlugin : MonoBehaviour
 		{
 			return false;
 		}
-		if (model.StartsWith("iPhone") && model.CompareTo("iPhone5") < 0)
+		if (model.StartsWith("iPhone") && ModelGeneration("iPhone") < 5)
 		{
 			return true;
 		}
-		if (model.StartsWith("iPad") && model.CompareTo("iPad3") < 0)
+		if (model.StartsWith("iPad") && ModelGeneration("iPad") < 3)
 		{
 			return true;
 		}
 		return false;
+	}
+
+	private static int ModelGeneration(string prefix)
+	{
+		int end = model.IndexOf(',');
+		string num = (end > prefix.Length) ? model.Substring(prefix.Length, end - prefix.Length) : model.Substring(prefix.Length);
+		int gen;
+		return int.TryParse(num, out gen) ? gen : int.MaxValue;
 	}
 
 	private static string AndroidGetPackageName()
@@ -579,7 +587,11 @@ public class NativePlugin : MonoBehaviour
 			string text = string.Empty;
 			try
 			{
-				AndroidJavaObject telephonyManager = new AndroidJavaObject("android.telephony.TelephonyManager", new object[0]);
+				AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+				AndroidJavaObject telephonyManager = activity.Call<AndroidJavaObject>("getSystemService", new object[]
+				{
+					"phone"
+				});
 				text = telephonyManager.Call<string>("getNetworkCountryIso", new object[0]);
 			}
 			catch (Exception)
