@@ -8,6 +8,7 @@ public class FlagRegionElement : MonoBehaviour {
     public string cameraName;
 
     void Start(){
+        btn.OnPressed -= this.Check;
         btn.OnPressed += this.Check;
         btn.cameraName = this.cameraName;
     }
@@ -16,6 +17,7 @@ public class FlagRegionElement : MonoBehaviour {
         flagText.text = text;
         flagText.Commit();
         region = reg;
+        btn.OnPressed -= this.Check;
         btn.OnPressed += this.Check;
     }
 
