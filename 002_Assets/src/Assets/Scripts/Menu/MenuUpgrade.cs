@@ -215,7 +215,7 @@ public class MenuUpgrade : MonoBehaviour
     void OnDownloadError ()
     {
         Caching.CleanCache();
-        OnEnable();
+        Refresh();
     }
 
 	void Awake ()
