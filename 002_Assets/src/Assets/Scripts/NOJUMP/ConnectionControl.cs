@@ -299,7 +299,7 @@ public class ConnectionControl : MonoBehaviour
             StartCoroutine("WaitForGKStart");
         }
 
-        if (NativePlugin.IsGoogle())
+        else if (NativePlugin.IsGoogle())
         {
             StartCoroutine("WaitForGPGStart");
 
