@@ -118,7 +118,7 @@ public class MenuShopBuyItems : MonoBehaviour
 	{
 		yield return new WaitForSeconds(1f);
 
-		if (Util.GetUTCUnixTimeSecsLikeInt() >= updateTime)
+		if (Util.GetUTCUnixTimeMSecs() >= updateTime)
 		{
 			Reset();
 			On();
