@@ -95,10 +95,10 @@ public class MenuSquadBattles : MonoBehaviour
 		int pos = 0;
 		
 		#region Current war
-		if (SAUser.squad != null)
+		if (otherSquad != null || SAUser.squad != null)
 		{
 
-			Squad squad = SAUser.squad;
+			Squad squad = otherSquad ?? SAUser.squad;
 			squadID = squad.id;
 			SquadEmblem.gameObject.SetActive(true);
 			SquadEmblem.spriteId = SquadEmblem.GetSpriteIdByName(Shop.emblems[squad.emblem_id].name);
