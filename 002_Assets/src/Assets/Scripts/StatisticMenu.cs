@@ -244,7 +244,7 @@ public class ProfileStatisticMenu : MonoBehaviour
 		{
 			for (int i = 0; i < Mathf.Min (tempCups.Length, PlayerProfile.Instance.cups.Length); ++i) 
 			{
-				tempCups[i].value.text = ("^CFFB400FF" + PlayerProfile.Instance.Cups(i + 1));
+				tempCups[i].value.text = ("^CFFB400FF" + PlayerProfile.Instance.Cups(i < 20 ? i + 1 : i + 2));
 			}
 		}
 		
