@@ -179,6 +179,9 @@ public class MenuAeroButton : MenuStateButton
 
     void BuyCamo(SniperArena.Items item)
     {
+        if (Helmets.GetActiveHelmet() == null)
+            return;
+
         switch (menuCamBtns.menuCamo.GetTuning().moneytype)
         {
             case Money.MoneyTypes.Dollars:
