@@ -178,6 +178,8 @@ public class LoadingBundle : MonoBehaviour
                     textMesh.text = download.error;
                 }
 
+                loading = false;
+
                 if (OnDownloadError != null)
                     OnDownloadError();
 
