@@ -56,13 +56,13 @@ public class Button : MonoBehaviour
 			Touch[] touches = Input.touches;
 			foreach (Touch touch in touches)
 			{
-				if (this.pressed && (this.previousPosition - touch.position).magnitude > 20f)
+				if (this.pressed && touch.fingerId == this.fingerID && (this.previousPosition - touch.position).magnitude > 20f)
 				{
 					this.pressed = false;
 				}
 				if (touch.phase != TouchPhase.Began && (touch.phase != TouchPhase.Ended || !this.pressed))
 				{
-					return;
+					continue;
 				}
 				int count = tk2dUIManager.allCameras.Count;
 				bool flag = false;
@@ -105,6 +105,7 @@ public class Button : MonoBehaviour
 				{
 					this.previousPosition = touch.position;
 					this.previousTime = Time.time;
+					this.fingerID = touch.fingerId;
 					this.pressed = true;
 				}
 				else if (touch.phase == TouchPhase.Ended && this.pressed && touch.fingerId == this.fingerID)
