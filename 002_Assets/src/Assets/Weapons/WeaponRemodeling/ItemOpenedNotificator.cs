@@ -105,7 +105,7 @@ public class ItemOpenedNotificator : MonoBehaviour
     {
         foreach (var item in Weapons.weapons)
         {
-            if(item != null && item.rankpoints_required >= Rankpoints.Value && item.rankpoints_required < m_oldRankPointValue)
+            if(item != null && item.rankpoints_required <= Rankpoints.Value && item.rankpoints_required > m_oldRankPointValue)
             {
                 var key = ITEM_OPEN_KEY + item.DefaultName;
                 var value = (OPEN_NEW_ITEM)PlayerPrefs.GetInt(key, (int)OPEN_NEW_ITEM.UNDEFINED);
@@ -125,7 +125,7 @@ public class ItemOpenedNotificator : MonoBehaviour
     {
         foreach (var item in Helmets.helmets)
         {
-            if (item != null && item.rankpoints_required >= Rankpoints.Value && item.rankpoints_required < m_oldRankPointValue)
+            if (item != null && item.rankpoints_required <= Rankpoints.Value && item.rankpoints_required > m_oldRankPointValue)
             {
                 var key = ITEM_OPEN_KEY + item.DefaultName;
                 var value = (OPEN_NEW_ITEM)PlayerPrefs.GetInt(key, (int)OPEN_NEW_ITEM.UNDEFINED);
@@ -146,7 +146,7 @@ public class ItemOpenedNotificator : MonoBehaviour
         foreach (var item in Tunings.tunings)
         {
 			var tuning = ((Tunings.Tuning)item);
-            if (tuning != null && ((Tunings.Tuning)item).rankpoints_required >= Rankpoints.Value && tuning.rankpoints_required < m_oldRankPointValue)
+            if (tuning != null && ((Tunings.Tuning)item).rankpoints_required <= Rankpoints.Value && tuning.rankpoints_required > m_oldRankPointValue)
             {
                 var key = ITEM_OPEN_KEY + tuning.tuningType;
                 var value = (OPEN_NEW_ITEM)PlayerPrefs.GetInt(key, (int)OPEN_NEW_ITEM.UNDEFINED);
