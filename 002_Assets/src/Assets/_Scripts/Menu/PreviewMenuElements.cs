@@ -109,7 +109,7 @@ public class PreviewMenuElements : MonoBehaviour
 
 	void OnEnable ()
 	{
-		if (SniperArena.currentItem == SniperArena.Items.drone)
+		if (SniperArena.currentItem == SniperArena.Items.drone && elements != null)
 			Move (true);
 		
 		if (Weapons.GetActiveWeapon ().camo_type != 0) {
@@ -578,7 +578,7 @@ public class PreviewMenuElements : MonoBehaviour
 	{
 		pmdl = elements [1].GetComponent<PreviewMenuDroneLinks> ();
 
-		Drone currDrone = Drone.drones[1];
+		Drone currDrone = Drone.drones[Drone.active];
 
 		pmdl.helmetsLoaded.controller.Switch(currDrone.type);
 	}
