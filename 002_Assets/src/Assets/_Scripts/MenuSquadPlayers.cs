@@ -73,6 +73,8 @@ public class MenuSquadPlayers : MonoBehaviour
 			squadID = MenuSquad.squadID;
 			SocketServerLink.Instance.SquadGetData(squadID);
 		}
+		SocketServerLink.Instance.OnSquadDataOk -= On;
+		SocketServerLink.Instance.OnSquadError -= OnError;
 		SocketServerLink.Instance.OnSquadDataOk += On;
 		SocketServerLink.Instance.OnSquadError += OnError;
 	}
@@ -134,6 +136,10 @@ public class MenuSquadPlayers : MonoBehaviour
 			if (result)
 			{
 				OnGetSquadInfo();
+			}
+			else
+			{
+				inprocess = false;
 			}
 		}
 	}
