@@ -31,8 +31,9 @@ public class PlatoonInfoMenu : InfoMenu {
 				int time2 = pt.time;
 				int hour = time2 / 100;
 				int min = time2 % 100;
-				int hour2 = hour + delta_hour;
-				int min2 = min;
+				int min2 = min + tspan.Minutes;
+				int hour2 = hour + delta_hour + (min2 < 0 ? -1 : (min2 >= 60 ? 1 : 0));
+				min2 = (min2 + 60) % 60;
 				if (hour2 < 0) {
 					hour2 = 24 + hour2;
 				}
