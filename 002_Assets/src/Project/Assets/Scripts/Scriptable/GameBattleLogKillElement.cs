@@ -24,7 +24,7 @@ public class GameBattleLogKillElement : MonoBehaviour {
 		targetFlagSprt.transform.localPosition = new Vector3(addoffset, targetFlagSprt.transform.localPosition.y, targetFlagSprt.transform.localPosition.z);
 		addoffset += targetFlagSprt.GetBounds().size.x + flagoffset;
 		targetText.transform.localPosition = new Vector3(addoffset, targetText.transform.localPosition.y, targetText.transform.localPosition.z);
-		addoffset += targetText.GetEstimatedMeshBoundsForString(actionText.text).size.x;
+		addoffset += targetText.GetEstimatedMeshBoundsForString(targetText.text).size.x;
 		addoffset += leftaddoffset;
 		addoffset += (shooterText.text.Length * leftaddoncharacteroffset) + (actionText.text.Length * leftaddoncharacteroffset) + (targetText.text.Length * leftaddoncharacteroffset);
 		transform.localPosition = new Vector3(addoffset / 2 * -1, transform.localPosition.y, transform.localPosition.z);
