@@ -57,6 +57,8 @@ public class SquadJoinButton : MonoBehaviour
 
     private void OnRemoveBlock()
     {
+        if (MenuSquadPlayers.squad == null || SAUser.squad_id != 0 || SAUser.HasRequest(MenuSquadPlayers.squad.id)) { return; }
+
         if (Money.Pay(ServerData.SQUAD_DEFECTION_COST, Money.MoneyTypes.Crystals))
         {
             OnSquadJoin();
