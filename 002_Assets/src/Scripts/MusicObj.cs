@@ -4,18 +4,24 @@ using UnityEngine;
 public class MusicObj : MonoBehaviour
 {
     private float volume;
+    private bool muted;
 
     void OnApplicationPause(bool paused)
     {
         AudioSource audio = GetComponent<AudioSource>();
         if (paused)
         {
-            volume = audio.volume;
-            audio.volume = 0f;
+            if (!muted)
+            {
+                volume = audio.volume;
+                audio.volume = 0f;
+                muted = true;
+            }
         }
-        else
+        else if (muted)
         {
             audio.volume = volume;
+            muted = false;
         }
     }
 }
