@@ -38,6 +38,8 @@ public class PlatoonsConditions
             text += "\n" + Localization.GetTranslationForWord(Localization.GetWord(Title.GetName(rankpoints)));
         if (weapons.Length > 0)
             text += "\n" + string.Join(", ", weapons.Select(w => Weapons.GetWeaponViaType(w).DefaultName).ToArray());
+        if (cups.Length > 0)
+            text += "\n" + string.Join(", ", cups.Select(c => Localization.GetTranslationForWordIndex(ProfileStatisticMenu.CupName[c])).ToArray());
         var dialog = DialogCamera.Instance.CreateDailog<MessageGirl02Dialog>();
         dialog.SetMessage(text);
         dialog.Show();
