@@ -162,7 +162,7 @@ public class Squad
 
     public void OnChangeMemberStatus(int user_id, int status)
     {
-        var member = members.Find(m1 => m1.user_id == user_id);
+        var member = members.Find(m1 => m1 != null && m1.user_id == user_id);
         if (member != null)
             member.status = status;
     }
@@ -170,7 +170,7 @@ public class Squad
     {
         foreach (var member in members)
         {
-            if (member.user_id == id) return member;
+            if (member != null && member.user_id == id) return member;
         }
         return null;
     }
@@ -203,7 +203,7 @@ public class Squad
     {
         int count = 0;
         for (int i = 0; i < members.Count; i++)
-            if (members[i].is_online) count++;
+            if (members[i] != null && members[i].is_online) count++;
         return count;
     }
 }
