@@ -402,10 +402,10 @@ public class MapSelectMenu : MonoBehaviour
 				}
 				
 				TransformData elementCornersTransform = TransformUtils.Clone(elements[0].transform); ;
-                if (allElements.Count < 4)
+                if (allElements.Count < 3)
 				{
 					destroyContainer = elements[0];
-					elements[0] = (GameObject) Instantiate(elements[3], elementCornersTransform.position , elementCornersTransform.rotation);
+					elements[0] = (GameObject) Instantiate(elements[elements.Count - 1], elementCornersTransform.position , elementCornersTransform.rotation);
 				}
 				elementMiddle = elements[1];
 				elementConners = elements.Last();
@@ -438,10 +438,10 @@ public class MapSelectMenu : MonoBehaviour
 				
 				GameObject elementConners1 = elements.Last();
 				TransformData elementConnersTransform = TransformUtils.Clone(elementConners1.transform); ;
-				if (allElements.Count < 4)
+				if (allElements.Count < 3)
 				{
-					destroyContainer = elements[3];
-					elements[3] = (GameObject) Instantiate(elements[0], elementConnersTransform.position , elementConnersTransform.rotation);
+					destroyContainer = elements[elements.Count - 1];
+					elements[elements.Count - 1] = (GameObject) Instantiate(elements[0], elementConnersTransform.position , elementConnersTransform.rotation);
 				}
 				elementMiddle = elements[1];
 				
