@@ -42,8 +42,11 @@ namespace adsystem {
 		[DllImport("AdSystem_Android_Bridge")]
 		private static extern void DortarexOfferwall_Callbacks(AdSystemOnDortarexOfferwallLoaded c1, AdSystemOnDortarexOfferwallLoadFailed c2);
 		
+		private static readonly AdSystemOnDortarexOfferwallLoaded loadedCallback = new AdSystemOnDortarexOfferwallLoaded(AdSystemOnDortarexOfferwallLoaded);
+		private static readonly AdSystemOnDortarexOfferwallLoadFailed loadFailedCallback = new AdSystemOnDortarexOfferwallLoadFailed(AdSystemOnDortarexOfferwallLoadFailed);
+		
 		static DortarexOfferwall() {
-			DortarexOfferwall_Callbacks(AdSystemOnDortarexOfferwallLoaded, AdSystemOnDortarexOfferwallLoadFailed);
+			DortarexOfferwall_Callbacks(loadedCallback, loadFailedCallback);
 		}
 		
 		[MonoPInvokeCallback(typeof(AdSystemOnDortarexOfferwallLoaded))]
@@ -178,9 +181,13 @@ namespace adsystem {
 			result.textureType = (ETextureTypes)AndroidJNI.GetIntField(adNativeRef, textureTypeField);
 			
 			IntPtr linkUrl = AndroidJNI.GetObjectField(adNativeRef, linkField);
-			IntPtr urlClass = AndroidJNI.GetObjectClass(linkUrl);
-			IntPtr urlToExternalForm = AndroidJNI.GetMethodID(urlClass, "toExternalForm", "()Ljava/lang/String;");
-			string urlString = AndroidJNI.CallStringMethod(linkUrl, urlToExternalForm, new jvalue[0]);
+			IntPtr urlClass = IntPtr.Zero;
+			string urlString = null;
+			if (linkUrl != IntPtr.Zero) {
+				urlClass = AndroidJNI.GetObjectClass(linkUrl);
+				IntPtr urlToExternalForm = AndroidJNI.GetMethodID(urlClass, "toExternalForm", "()Ljava/lang/String;");
+				urlString = AndroidJNI.CallStringMethod(linkUrl, urlToExternalForm, new jvalue[0]);
+			}
 			result.link = urlString == null ? null : new Uri(urlString);
 			
 			AndroidJNI.DeleteLocalRef(adNativeRef);
