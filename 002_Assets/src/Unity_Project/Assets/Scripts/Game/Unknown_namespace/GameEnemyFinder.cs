@@ -130,7 +130,7 @@ public class GameEnemyFinder : MonoBehaviour
 			   target.tag == "EnemyLegs")
 			{
 				
-				if(lookAtEnemy == null)
+				if(lookAtEnemy != target.transform.root.GetComponent<GameEnemy>())
 				{
 					lookAtEnemy = target.transform.root.GetComponent<GameEnemy>();
 					
