@@ -67,6 +67,8 @@ public WarTerritory(WarTerritory a)
     	min_bid = a.min_bid;
     	mode = a.mode;
 	bid_squad_id = a.bid_squad_id;
+	bid_squad_name = a.bid_squad_name;
+	bid_user_name = a.bid_user_name;
 	bid_up = a.bid_up;
 	bid_value = a.bid_value;
 	owner_squad_id = a.owner_squad_id;
@@ -77,6 +79,9 @@ public WarTerritory(WarTerritory a)
 	attacker_squad_name = a.attacker_squad_name;
 	attacker_squad_emblem_id = a.attacker_squad_emblem_id;
 	winner = a.winner;
+	icon_bundle_version = a.icon_bundle_version;
+	territory_icon = a.territory_icon;
+	instance_id = a.instance_id;
 
 	nodes = new Dictionary<int, WarNode>();
 	foreach (int key in a.nodes.Keys) {
