@@ -9,6 +9,12 @@ namespace adsystem
     {
         private GCHandle? listenerRef;
 
+        private static AdSystemOnOfferwallPointsReceived pointsReceivedCallback;
+
+        private static AdSystemOnOfferwallShow showCallback;
+
+        private static AdSystemOnOfferwallHide hideCallback;
+
         [DllImport("AdSystem_Android_Bridge")]
         private static extern void Offerwalls_Callbacks(AdSystemOnOfferwallPointsReceived c1, AdSystemOnOfferwallShow c2, AdSystemOnOfferwallHide c3);
 
@@ -23,7 +29,10 @@ namespace adsystem
 
         static Offerwalls()
         {
-            Offerwalls_Callbacks(new AdSystemOnOfferwallPointsReceived(AdSystemOnOfferwallPointsReceived), new AdSystemOnOfferwallShow(AdSystemOnOfferwallShow), new AdSystemOnOfferwallHide(AdSystemOnOfferwallHide));
+            pointsReceivedCallback = new AdSystemOnOfferwallPointsReceived(AdSystemOnOfferwallPointsReceived);
+            showCallback = new AdSystemOnOfferwallShow(AdSystemOnOfferwallShow);
+            hideCallback = new AdSystemOnOfferwallHide(AdSystemOnOfferwallHide);
+            Offerwalls_Callbacks(pointsReceivedCallback, showCallback, hideCallback);
         }
 
         public Offerwalls(Communicator communicator, IOfferwalls listener, Parameters parameters)
