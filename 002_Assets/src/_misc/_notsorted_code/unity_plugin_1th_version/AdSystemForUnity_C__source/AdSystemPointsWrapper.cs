@@ -10,13 +10,15 @@ namespace adsystem
         private GCHandle? listenerRef;
         private IntPtr nativeListenerRef;
         private IntPtr nativeRef;
+        private static AdSystemOnPointsReceived onPointsReceivedCallback;
 
         [DllImport("AdSystem_Android_Bridge")]
         private static extern void Points_Callbacks(AdSystemOnPointsReceived c1);
 
         static Points()
         {
-            Points_Callbacks(new AdSystemOnPointsReceived(AdSystemOnPointsReceived));
+            onPointsReceivedCallback = new AdSystemOnPointsReceived(AdSystemOnPointsReceived);
+            Points_Callbacks(onPointsReceivedCallback);
         }
 
         public Points(Communicator communicator, IPoints listener)
