@@ -88,9 +88,24 @@ namespace adsystem
 
         }
 
+        private static AdSystemOnSavesModuleReady savesModuleReadyCallback;
+        private static AdSystemOnPlayerConnect playerConnectCallback;
+        private static AdSystemOnPlayerDisconnect playerDisconnectCallback;
+        private static AdSystemOnPlayerConnectionError playerConnectionErrorCallback;
+        private static AdSystemOnSavesConnectionError savesConnectionErrorCallback;
+        private static AdSystemOnSavesConflict savesConflictCallback;
+        private static AdSystemOnSavesStateChange savesStateChangeCallback;
+
         static Saves()
         {
-            Saves_Callbacks(AdSystemOnSavesModuleReady, AdSystemOnPlayerConnect, AdSystemOnPlayerDisconnect, AdSystemOnPlayerConnectionError, AdSystemOnSavesConnectionError, AdSystemOnSavesConflict, AdSystemOnSavesStateChange);
+            savesModuleReadyCallback = AdSystemOnSavesModuleReady;
+            playerConnectCallback = AdSystemOnPlayerConnect;
+            playerDisconnectCallback = AdSystemOnPlayerDisconnect;
+            playerConnectionErrorCallback = AdSystemOnPlayerConnectionError;
+            savesConnectionErrorCallback = AdSystemOnSavesConnectionError;
+            savesConflictCallback = AdSystemOnSavesConflict;
+            savesStateChangeCallback = AdSystemOnSavesStateChange;
+            Saves_Callbacks(savesModuleReadyCallback, playerConnectCallback, playerDisconnectCallback, playerConnectionErrorCallback, savesConnectionErrorCallback, savesConflictCallback, savesStateChangeCallback);
         }
 
         [AOT.MonoPInvokeCallback(typeof(AdSystemSavesCreateByteArray))]
