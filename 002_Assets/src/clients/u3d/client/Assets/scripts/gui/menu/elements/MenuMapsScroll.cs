@@ -337,7 +337,7 @@ public class MenuMapsScroll : MonoBehaviour
                     maps.Add(newMap);
                 }
             }
-            for (int k = 0; k < count; k++)
+            for (int k = 0; k < territories.Count; k++)
             {
                 var terr = territories[k];
                 Transform mapTransform = maps[k];
@@ -382,7 +382,7 @@ public class MenuMapsScroll : MonoBehaviour
                     maps.Add(newMap);
                 }
             }
-            for (int k = 0; k < count; k++)
+            for (int k = 0; k < modes.Count; k++)
             {
                 var mode = modes[k];
                 Transform mapTransform = maps[k];
@@ -430,7 +430,7 @@ public class MenuMapsScroll : MonoBehaviour
 					maps.Add(newMap);
 				}
 			}
-			for (int k = 0; k < count; k++)
+			for (int k = 0; k < orderedMaps.Count(); k++)
 			{
 				Transform mapTransform = maps[k];
 				MenuMapElement e = mapTransform.GetComponent<MenuMapElement>();
