@@ -508,6 +508,7 @@ public class Menu : MonoBehaviour
       SocketServer.Instance.OnAllianceReward -= OnAllianceReward;
       SocketServer.Instance.OnRatingReward -= OnRatingReward;
       SocketServer.Instance.OnSpecialReward -= OnSpecialReward;
+      SocketServer.Instance.OnWarBidReturned -= OnWarBidReturned;
       SocketServer.Instance.OnChangeLeague -= OnChangeLeague;
       SocketServer.Instance.OnSquadChangeLeague -= OnSquadChangeLeague;
       SocketServer.Instance.OnGiftRewardDollars -= OnGiftRewardDollars;
