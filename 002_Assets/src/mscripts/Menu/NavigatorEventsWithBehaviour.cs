@@ -96,7 +96,7 @@ public class MenuNavigatorEvents
 
 	private void MenuHide (MenuElements element)
 	{
-		if(OnMenuHide != null)
+		if(m_element == element && OnMenuHide != null)
 		{
 			OnMenuHide(m_element);
 		}
@@ -104,6 +104,11 @@ public class MenuNavigatorEvents
 
 	private void MenuHided (MenuElements element)
 	{
+		if(m_element != element)
+			return;
+
+		currentState = States.Hide;
+
 		if(OnMenuHided != null)
 		{
 			OnMenuHided(m_element);
