@@ -59,6 +59,7 @@ public class Services
         Game?.Stop();
         Game = null;
         http?.Close();
+        http = null;
     }
 
     void Serve(IAsyncResult result)
@@ -66,17 +67,22 @@ public class Services
         HttpListenerContext context;
         try { context = http.EndGetContext(result); http.BeginGetContext(Serve, null); }
         catch (Exception) { return; }
-        var path = Path.Combine(Data, "www", context.Request.Url.AbsolutePath.TrimStart('/'));
-        byte[] body;
-        if (context.Request.HttpMethod == "POST")
+        try
         {
-            using (var reader = new StreamReader(context.Request.InputStream)) lock (Posts) Posts.Add(context.Request.Url.AbsolutePath + " " + reader.ReadToEnd());
-            lock (Answers) body = Encoding.UTF8.GetBytes(Answers.TryGetValue(context.Request.Url.AbsolutePath, out var answer) ? answer : "{}");
+            var path = Path.Combine(Data, "www", context.Request.Url.AbsolutePath.TrimStart('/'));
+            byte[] body;
+            if (context.Request.HttpMethod == "POST")
+            {
+                using (var reader = new StreamReader(context.Request.InputStream)) lock (Posts) Posts.Add(context.Request.Url.AbsolutePath + " " + reader.ReadToEnd());
+                lock (Answers) body = Encoding.UTF8.GetBytes(Answers.TryGetValue(context.Request.Url.AbsolutePath, out var answer) ? answer : "{}");
+            }
+            else if (File.Exists(path) && context.Request.Url.AbsolutePath.StartsWith("/bundles/")) body = File.ReadAllBytes(path);
+            else if (File.Exists(path)) body = Encoding.UTF8.GetBytes(File.ReadAllText(path).Replace("{web}", Web).Replace("{address}", settings.address));
+            else { context.Response.StatusCode = 404; body = new byte[0]; }
+            context.Response.KeepAlive = false; // a start after a stop reaches the new server, not a kept connection to the last one
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
         }
-        else if (File.Exists(path)) body = Encoding.UTF8.GetBytes(File.ReadAllText(path).Replace("{web}", Web).Replace("{address}", settings.address));
-        else { context.Response.StatusCode = 404; body = new byte[0]; }
-        context.Response.KeepAlive = false; // a start after a stop reaches the new server, not a kept connection to the last one
-        context.Response.OutputStream.Write(body, 0, body.Length);
-        context.Response.Close();
+        catch (Exception) { context.Response.Abort(); }
     }
 }
