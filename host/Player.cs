@@ -39,8 +39,12 @@ public class Player
             if (type.ContainsGenericParameters) continue;
             var fields = type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral).ToList();
             if (fields.Count == 0) continue;
-            foreach (var f in fields.Where(f => !f.IsInitOnly)) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            if (type.TypeInitializer != null) Rerun(type.TypeInitializer);
+            try
+            {
+                foreach (var f in fields.Where(f => !f.IsInitOnly)) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                if (type.TypeInitializer != null) Rerun(type.TypeInitializer);
+            }
+            catch (Exception e) when (e.GetBaseException() is EntryPointNotFoundException) { } // hands its callbacks to a native entry the bridge's stand-in lacks: the game never reaches that type
         }
         Application.persistentDataPath = dataPath;
         // the game's subscriptions to the stand-ins' static events end with the process too
