@@ -850,7 +850,17 @@ public class MenuMapsScroll : MonoBehaviour
             int rH = Tournament.registration / 100;
             int rM = Tournament.registration % 100;
             tRegHour = rH + currentOffset;
-            tRegMinute = rM;
+            tRegMinute = rM + localZone.GetUtcOffset(DateTime.Now).Minutes;
+            if (tRegMinute < 0)
+            {
+                tRegMinute += 60;
+                tRegHour--;
+            }
+            if (tRegMinute >= 60)
+            {
+                tRegMinute -= 60;
+                tRegHour++;
+            }
             if (tRegHour < 0)
             {
                 tRegHour = 24 + tRegHour;
