@@ -15,8 +15,12 @@ namespace adsystem {
 			EntryPoint = "Communicator_Callbacks")]
 		static extern void Communicator_Callbacks(AdSystemOnCommunicatorResponseReceived c1, AdSystemOnCommunicatorResponseReceiveFailed c2, AdSystemOnCommunicatorDeviceIdLoaded c3);
 
+		static readonly AdSystemOnCommunicatorResponseReceived responseReceivedCallback = new AdSystemOnCommunicatorResponseReceived(AdSystemOnCommunicatorResponseReceived);
+		static readonly AdSystemOnCommunicatorResponseReceiveFailed responseReceiveFailedCallback = new AdSystemOnCommunicatorResponseReceiveFailed(AdSystemOnCommunicatorResponseReceiveFailed);
+		static readonly AdSystemOnCommunicatorDeviceIdLoaded deviceIdLoadedCallback = new AdSystemOnCommunicatorDeviceIdLoaded(AdSystemOnCommunicatorDeviceIdLoaded);
+
 		static Communicator() {
-			Communicator_Callbacks(AdSystemOnCommunicatorResponseReceived, AdSystemOnCommunicatorResponseReceiveFailed, AdSystemOnCommunicatorDeviceIdLoaded);
+			Communicator_Callbacks(responseReceivedCallback, responseReceiveFailedCallback, deviceIdLoadedCallback);
 		}
 
         [MonoPInvokeCallback(typeof(AdSystemOnCommunicatorResponseReceived))]
