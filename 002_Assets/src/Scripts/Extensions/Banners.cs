@@ -14,9 +14,14 @@ namespace adsystem
 
         private GCHandle? listenerRef = null;
 
+        private static readonly AdSystemOnBannersOpen openCallback = OnBannersOpen;
+        private static readonly AdSystemOnBannersClose closeCallback = OnBannersClose;
+        private static readonly AdSystemOnBannersLoaded loadedCallback = OnBannersLoaded;
+        private static readonly AdSystemOnBannersLoadFailed loadFailedCallback = OnBannersLoadFailed;
+
         static Banners()
         {
-            Banners_Callbacks(OnBannersOpen, OnBannersClose, OnBannersLoaded, OnBannersLoadFailed);
+            Banners_Callbacks(openCallback, closeCallback, loadedCallback, loadFailedCallback);
         }
 
         public Banners(Communicator communicator, IBanners listener, Parameters parameters)
