@@ -11,8 +11,12 @@ namespace adsystem {
 		[DllImport("AdSystem_Android_Bridge")]
 		private static extern void Offers_Callbacks(AdSystemOnOffersUpdate c1, AdSystemOnOffersUpdateNext c2, AdSystemOnOffersExpired c3);
 		
+		private static readonly AdSystemOnOffersUpdate updateCallback = new AdSystemOnOffersUpdate(AdSystemOnOffersUpdate);
+		private static readonly AdSystemOnOffersUpdateNext updateNextCallback = new AdSystemOnOffersUpdateNext(AdSystemOnOffersUpdateNext);
+		private static readonly AdSystemOnOffersExpired expiredCallback = new AdSystemOnOffersExpired(AdSystemOnOffersExpired);
+		
 		static Offers() {
-			Offers_Callbacks(AdSystemOnOffersUpdate, AdSystemOnOffersUpdateNext, AdSystemOnOffersExpired);
+			Offers_Callbacks(updateCallback, updateNextCallback, expiredCallback);
 		}
 		
 		[MonoPInvokeCallback(typeof(AdSystemOnOffersUpdate))]
