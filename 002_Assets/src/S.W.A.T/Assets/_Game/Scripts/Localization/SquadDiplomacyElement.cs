@@ -139,10 +139,12 @@ public class SquadDiplomacyElement : MonoBehaviour
 
     void OnEnable()
     {
+        Localization.OnRefresh -= OnRefreshLocalization;
         Localization.OnRefresh += OnRefreshLocalization;
 
         if (SquadButton != null)
         {
+            SquadButton.OnPressed -= OnSquadButton;
             SquadButton.OnPressed += OnSquadButton;
         }
 
