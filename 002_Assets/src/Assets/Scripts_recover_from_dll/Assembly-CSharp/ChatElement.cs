@@ -24,6 +24,7 @@ public class ChatElement : MonoBehaviour
 		ChatMenuElements.canPress = true;
 		if (ProfileButton != null)
 		{
+			ProfileButton.OnPressed -= OnProfileButton;
 			ProfileButton.OnPressed += OnProfileButton;
 		}
 	}
