@@ -10,6 +10,7 @@ public static partial class Scenes
     static IEnumerable<Entry> MenuScreens => new[]
     {
         new Entry("DeliveryNotificator", typeof(DeliveryNotificator)), // the scene's own: it has started before MainMenuElements checks deliveries
+        new Entry("ItemOpenedNotificator", typeof(ItemOpenedNotificator)), // tells of the weapons, helmets and camouflages that a rise of rank points opens
         new Entry("MenuSoundsDownload", typeof(MenuSoundsDownload)) { setup = go => // plays the menu music (its sounds' bundle, if not yet loaded)
             go.GetComponent<MenuSoundsDownload>().soundsLoading.contenttype = LoadingBundle.ContentTypes.AC },
         MenusButton("ProfileBtn", "ProfileMenu"),
