@@ -291,6 +291,19 @@ public class BattleTests
     }
 
     [Fact]
+    public void APlayerOnTheMapBeforeTheStatisticsNameHimIsPassedOverAndThePlayersAfterHimAppear()
+    {
+        using var run = Start();
+        ToBattle(run, "Map01");
+        AddPlayer(run, Me, "Hawkeye");
+        AddPlayer(run, "bot1", "Viper");
+        run.Do("push onmapplayers {\"players\":[\"arr\",[{\"name\":\"bot2\",\"spawnid\":2,\"camouflage\":[\"double\",0.0],\"lookAt\":\"\",\"health\":[\"double\",100.0]},{\"name\":\"bot1\",\"spawnid\":1,\"camouflage\":[\"double\",0.0],\"lookAt\":\"\",\"health\":[\"double\",100.0]}]]}");
+        var spawnPoints = Object.FindObjectOfType<Game>().spawnPoints;
+        Assert.Null(spawnPoints.GetEnemyViaName("bot2"));
+        Assert.NotNull(spawnPoints.GetEnemyViaName("bot1"));
+    }
+
+    [Fact]
     public void ABoosterTapAsksTheServerToUseItAndWithNoneLeftOffersToBuyOneForCrystals()
     {
         using var run = MenusTests.StartWith(a => a.PutInt("battles_counter", 15)); // a new player's: a booster's first tap says what it does
