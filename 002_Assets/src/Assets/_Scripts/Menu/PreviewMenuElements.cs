@@ -113,7 +113,9 @@ public class PreviewMenuElements : MonoBehaviour
 			Move (true);
 		
 		if (Weapons.GetActiveWeapon ().camo_type != 0) {
+			loadingweaponcamobundle.OnDownloadedTex2D -= OnDownloadedCamo;
 			loadingweaponcamobundle.OnDownloadedTex2D += OnDownloadedCamo;
+			loadingweaponcamobundle.OnStartDownload -= OnStartCamoDownload;
 			loadingweaponcamobundle.OnStartDownload += OnStartCamoDownload;
 		}
 
