@@ -56,7 +56,7 @@ public class Button : MonoBehaviour
 			Touch[] touches = Input.touches;
 			foreach (Touch touch in touches)
 			{
-				if (this.pressed && touch.fingerId == this.fingerID && (this.previousPosition - touch.position).magnitude > 20f)
+				if (this.pressed && touch.fingerId == this.fingerID && (this.previousPosition - touch.position).magnitude > MAX_DELTA_MOVEMENT)
 				{
 					this.pressed = false;
 				}
@@ -111,7 +111,7 @@ public class Button : MonoBehaviour
 				else if (touch.phase == TouchPhase.Ended && this.pressed && touch.fingerId == this.fingerID)
 				{
 					this.pressed = false;
-					if (Time.time - this.previousTime < 1.5f && this.OnPressed != null)
+					if (Time.time - this.previousTime < MAX_TIME && this.OnPressed != null)
 					{
 						this.OnPressed();
 					}
@@ -119,7 +119,7 @@ public class Button : MonoBehaviour
 			}
 			return;
 		}
-		if (this.pressed && (this.previousPosition - (Vector2)Input.mousePosition).magnitude > 20f)
+		if (this.pressed && (this.previousPosition - (Vector2)Input.mousePosition).magnitude > MAX_DELTA_MOVEMENT)
 		{
 			this.pressed = false;
 		}
@@ -173,7 +173,7 @@ public class Button : MonoBehaviour
 		else if (this.pressed)
 		{
 			this.pressed = false;
-			if (Time.time - this.previousTime < 1.5f && this.OnPressed != null)
+			if (Time.time - this.previousTime < MAX_TIME && this.OnPressed != null)
 			{
 				this.OnPressed();
 			}
