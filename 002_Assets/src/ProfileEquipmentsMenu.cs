@@ -250,12 +250,12 @@ public class ProfileEquipmentsMenu : MonoBehaviour
 			}
 			else
 			{
-				mod = modsCount % 5;
-				level = (int) (modsCount / 5);
+				mod = modsCount % MODULE;
+				level = modsCount / MODULE;
 
 				if (mod == 0)
 				{
-					mod = 5;
+					mod = MODULE;
 				}
 				else
 				{
@@ -291,12 +291,12 @@ public class ProfileEquipmentsMenu : MonoBehaviour
 		}
 		else
 		{
-			mod = modsCount % 5;
-			level = (int) (modsCount / 5);
+			mod = modsCount % MODULE;
+			level = modsCount / MODULE;
 
 			if (mod == 0)
 			{
-				mod = 5;
+				mod = MODULE;
 			}
 			else
 			{
