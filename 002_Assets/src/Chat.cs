@@ -84,12 +84,7 @@ public class Chat : MonoBehaviour
 	private void Start()
 	{
 		Transform transform = controls.chatlog.transform;
-		Vector3 localPosition = controls.chatlog.transform.localPosition;
-		float x = localPosition.x;
-		Vector3 localPosition2 = controls.chatlog.transform.localPosition;
-		float y = localPosition2.y + messageoffset;
-		Vector3 localPosition3 = controls.chatlog.transform.localPosition;
-		transform.localPosition = new Vector3(x, y, localPosition3.z);
+		transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y + messageoffset, transform.localPosition.z);
 		controls.sh_btn.OnClick += OnSelectClick;
 		controls.sh_btn.OnDown += OnSelectDown;
 		controls.sh_btn.OnUp += OnSelectUp;

@@ -338,12 +338,7 @@ public class ChatElements : MonoBehaviour
 	{
 		foreach (Transform item in scroll.contentContainer.transform)
 		{
-			Transform transform = item;
-			float x = item.localPosition.x;
-			Vector3 localPosition = item.localPosition;
-			float num = localPosition.y - 110f;
-			Vector3 localPosition2 = item.localPosition;
-			transform.localPosition = new Vector3(x, num, localPosition2.z);
+			item.localPosition = new Vector3(item.localPosition.x, item.localPosition.y - ROW_SIZE, item.localPosition.z);
 		}
 		AddMessage(ChatRoom.messages.Count - 1);
 		UpdateFreeMessages();
@@ -355,7 +350,7 @@ public class ChatElements : MonoBehaviour
 		{
 			GameObject gameObject = Object.Instantiate(chatprefab);
 			gameObject.transform.parent = scroll.contentContainer.transform;
-			gameObject.transform.localPosition = new Vector3(0f, (float)(ChatRoom.messages.Count - i - 1) * 110f * -1f, 0f);
+			gameObject.transform.localPosition = new Vector3(0f, (ChatRoom.messages.Count - i - 1) * ROW_SIZE * -1f, 0f);
 			ChatElement component = gameObject.GetComponent<ChatElement>();
 			component.rankicon.SetSprite(Title.GetImageNameRank(ChatRoom.messages[i].title_id));
 			component.flagicon.SetSprite(ServerData.flagInfo[ChatRoom.messages[i].flag_id].name);
