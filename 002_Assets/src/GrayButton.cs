@@ -5,14 +5,14 @@ using UnityEngine;
 public class GrayButton : MonoBehaviour
 {
 	public Color grayColor = Color.gray;
-	private bool isGrayed;
+	private bool pressable;
 
 	public bool grayed
 	{
-		get { return isGrayed; }
+		get { return pressable; }
 		set
 		{
-			isGrayed = value;
+			pressable = value;
 			foreach (tk2dBaseSprite sprite in GetComponentsInChildren<tk2dBaseSprite>())
 				sprite.color = value ? Color.white : grayColor;
 		}
