@@ -29,6 +29,11 @@ public class AlphaSaver : MonoBehaviour
 
     public void SaverPersonal()
     {
+        //Обработка на коллайдер
+        foreach (ProfileMenuInitialization ts in GetComponentsInChildren<ProfileMenuInitialization>())
+        {
+            profButtons.Add(ts);
+        }
         if (firstTimePersonal)
         {
             firstTimePersonal = false;
@@ -48,15 +53,14 @@ public class AlphaSaver : MonoBehaviour
 
             ChangeAlpha(defaultAlpha);
         }
-        //Обработка на коллайдер
-        foreach (ProfileMenuInitialization ts in GetComponentsInChildren<ProfileMenuInitialization>())
-        {
-            profButtons.Add(ts);
-        }
     }
 
     public void SaverSquad()
     {
+        foreach (SquadMenuInitialization ts in GetComponentsInChildren<SquadMenuInitialization>())
+        {
+            profButtonsSquad.Add(ts);
+        }
         if (firstTimeSquad)
         {
             firstTimeSquad = false;
@@ -76,10 +80,6 @@ public class AlphaSaver : MonoBehaviour
             }
 
             ChangeAlpha(defaultAlpha);
-        }
-        foreach (SquadMenuInitialization ts in GetComponentsInChildren<SquadMenuInitialization>())
-        {
-            profButtonsSquad.Add(ts);
         }
     }
 
