@@ -297,6 +297,7 @@ public class ProfileStatisticMenu : MonoBehaviour
         cup4.gameObject.SetActive(PlayerProfile.Instance.squad_id > 0 || PlayerProfile.Instance.Cups(4) > 0);
 		cup5.gameObject.SetActive(PlayerProfile.Instance.Cups(1) > 0 || PlayerProfile.Instance.Cups(5) > 0);
         cup6.gameObject.SetActive(PlayerProfile.Instance.Cups(4) > 0 || PlayerProfile.Instance.Cups(6) > 0);
+        cup7.gameObject.SetActive(PlayerProfile.Instance.Cups(7) > 0);
         cup8.gameObject.SetActive(PlayerProfile.Instance.squad_id > 0 || PlayerProfile.Instance.Cups(8) > 0);
         cup9.gameObject.SetActive(PlayerProfile.Instance.Cups(2) > 0 || PlayerProfile.Instance.Cups(9) > 0);
         cup10.gameObject.SetActive(PlayerProfile.Instance.Cups(5) > 0 || PlayerProfile.Instance.Cups(10) > 0);
@@ -304,6 +305,7 @@ public class ProfileStatisticMenu : MonoBehaviour
         cup12.gameObject.SetActive(PlayerProfile.Instance.Cups(1) > 0 || PlayerProfile.Instance.Cups(12) > 0);
         cup13.gameObject.SetActive(PlayerProfile.Instance.Cups(4) > 0 || PlayerProfile.Instance.Cups(6) > 0 || PlayerProfile.Instance.Cups(13) > 0);
         cup14.gameObject.SetActive(PlayerProfile.Instance.Cups(8) > 0 || PlayerProfile.Instance.Cups(14) > 0);
+        cup15.gameObject.SetActive(PlayerProfile.Instance.Cups(15) > 0);
         cup16.gameObject.SetActive(PlayerProfile.Instance.Cups(11) > 0 || PlayerProfile.Instance.Cups(16) > 0);
         cup17.gameObject.SetActive(PlayerProfile.Instance.Cups(12) > 0 || PlayerProfile.Instance.Cups(17) > 0);
         cup18.gameObject.SetActive(PlayerProfile.Instance.Cups(13) > 0 || PlayerProfile.Instance.Cups(18) > 0);
