@@ -318,8 +318,10 @@ public class MenuSquadSettings : MonoBehaviour {
     {
         loadingGO.SetActive(true);
         SocketServerLink.Instance.SquadLeave(SAUser.squad_id);
-        SocketServerLink.Instance.OnSquadLeaveOk += () =>
+        SocketServer.OnSocketServerDgt onLeaveOk = null;
+        onLeaveOk = () =>
         {
+            SocketServerLink.Instance.OnSquadLeaveOk -= onLeaveOk;
             MenuNavigator mn = FindObjectOfType(typeof(MenuNavigator)) as MenuNavigator;
             mn.OnBackBtn();
             MenuElements squadMenu = GameObject.Find("SquadMenu").GetComponent<MenuElements>();
@@ -332,6 +334,7 @@ public class MenuSquadSettings : MonoBehaviour {
                 nick.text = "^CE13E2DFF[" + Localization.GetTranslationForWord(Localization.GetWord("MERC_TAG_2")) + league + "] ^CffffffFF" + nick.text;
             }
         };
+        SocketServerLink.Instance.OnSquadLeaveOk += onLeaveOk;
     }
 
     void OnSave()

@@ -228,8 +228,10 @@ public class SquadPlayerElement : MonoBehaviour
         LoadingGO.SetActive(true);
         SocketServerLink.Instance.SquadLeave(SAUser.squad_id);
 
-        SocketServerLink.Instance.OnSquadLeaveOk += delegate
+        SocketServer.OnSocketServerDgt onLeaveOk = null;
+        onLeaveOk = delegate
         {
+            SocketServerLink.Instance.OnSquadLeaveOk -= onLeaveOk;
             MenuNavigator menu = FindObjectOfType(typeof(MenuNavigator)) as MenuNavigator;
             menu.OnBackBtn();
             MenuElements next = GameObject.Find("SquadMenu").GetComponent<MenuElements>();
@@ -245,6 +247,7 @@ public class SquadPlayerElement : MonoBehaviour
                 nick.text = "^CE13E2DFF[" + Localization.GetTranslationForWord(Localization.GetWord("MERC_TAG_2")) + sectorID + "] ^CffffffFF" + nick.text;
             }
         };
+        SocketServerLink.Instance.OnSquadLeaveOk += onLeaveOk;
     }
 
     void OnPromoteButton()
